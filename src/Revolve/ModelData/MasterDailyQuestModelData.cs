@@ -1,0 +1,11 @@
+using Revolve.ModelData.Abstract;
+
+namespace Revolve.ModelData
+{
+    /// <summary>
+    /// デイリークエスト情報.
+    /// </summary>
+    public class MasterDailyQuestModelData : QuestModelDataAbstract
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Revolve.ModelData.Abstract;
+
+namespace Revolve.ModelData
+{
+    /// <summary>
+    /// イベントクエスト情報.
+    /// </summary>
+    public class MasterEventQuestModelData : QuestModelDataAbstract
+    {
+    }
+}

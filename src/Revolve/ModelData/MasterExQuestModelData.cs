@@ -1,0 +1,11 @@
+using Revolve.ModelData.Abstract;
+
+namespace Revolve.ModelData
+{
+    /// <summary>
+    /// エクストラクエスト情報.
+    /// </summary>
+    public class MasterExQuestModelData : QuestModelDataAbstract
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Revolve.ModelData.Abstract;
+
+namespace Revolve.ModelData
+{
+    /// <summary>
+    /// ノーマルミッション情報.
+    /// </summary>
+    public class MasterNormalMissionModelData : MasterMissionModelDataAbstract
+    {
+    }
+}

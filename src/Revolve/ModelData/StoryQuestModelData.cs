@@ -1,0 +1,11 @@
+using Revolve.ModelData.Abstract;
+
+namespace Revolve.ModelData
+{
+    /// <summary>
+    /// メインクエスト情報.
+    /// </summary>
+    public class StoryQuestModelData : QuestModelDataAbstract
+    {
+    }
+}
