@@ -36,6 +36,12 @@ public class InitScene : MonoBehaviour {
 
     // Use this for initialization
     private System.Collections.IEnumerator Start() {
+        if (!isFirstSetup)
+        {
+            isFirstSetup = true;
+            FirstSetup();
+        }
+
         if (Application.isPlaying)
         {
             Transform initRootTransform = GameObject.Find("Root").transform;
@@ -71,7 +77,7 @@ public class InitScene : MonoBehaviour {
         MainThreadDispatcher.Enqueue(() =>
         {
             CriManaPlayer.Init();
-            SceneTransitionManager.Instance.ChangeScene(Constats.SceneName.Start.GetStringValue());
+            FadeSceneTransition.Instance.FadeChangeScene(SceneNameEnum.Title);
         });
     }
 

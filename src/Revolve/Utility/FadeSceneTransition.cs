@@ -11,7 +11,7 @@ namespace Revolve.Utility
 	/// Persistent manager that runs one scene transition at a time and relays loading progress to
 	/// the wait screen.
 	/// </summary>
-	public class FadeSceneTransition : MonoBehaviour
+	public class FadeSceneTransition : UnityEngine.MonoBehaviour
 	{
 		private static FadeSceneTransition _instance;
 
@@ -92,7 +92,7 @@ namespace Revolve.Utility
 			// read again, which loads the prefab in its place.
 			if (ImageRoot == null)
 			{
-				Destroy(gameObject);
+				DestroyImmediate(gameObject);
 				var temp = Instance;
 				return;
 			}

@@ -1,0 +1,43 @@
+// The host: plays Unity's part and no more. It starts the game server stand-in on this machine,
+// loads scene Init as a Unity player loads its first scene, and runs frames. Commands on standard
+// input, one a line, stand in for the finger on the screen:
+//   frames N | wait S | tap PATH | type PATH TEXT | show [PATH] | scene NAME | quit
+using System;
+using System.Globalization;
+using StandIn;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Host.Start("Init");
+        World.Frame();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            var parts = line.Split(new[] { ' ' }, 2);
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            try
+            {
+                switch (parts[0])
+                {
+                    case "frames": Host.RunFrames(int.Parse(rest)); break;
+                    case "wait": Host.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+                    case "tap": if (!Host.Tap(rest)) Console.WriteLine("(input blocked: " + rest + ")"); break;
+                    case "type":
+                        var p = rest.Split(new[] { ' ' }, 2);
+                        Host.Type(p[0], p.Length > 1 ? p[1] : "");
+                        break;
+                    case "show": Console.Write(Host.Show(rest)); break;
+                    case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(rest); break;
+                    case "quit": return 0;
+                    default: Console.WriteLine("unknown command: " + parts[0]); break;
+                }
+            }
+            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+        }
+        return 0;
+    }
+}

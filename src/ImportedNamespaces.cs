@@ -1,0 +1,3 @@
+// Namespaces that files import without using any type of theirs.
+namespace Revolve.Lib.Audio { }
+namespace Revolve.Models { }
