@@ -10,6 +10,9 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        var url = new Uri(System.IO.File.ReadAllText(System.IO.Path.Combine(Prefabs.ResourcesRoot, "Settings/server.txt")).Trim());
+        var server = new GameServer.Server();
+        server.Start(url.Port);
         Host.Start("Init");
         World.Frame();
         string line;
@@ -32,12 +35,13 @@ public static class Program
                         break;
                     case "show": Console.Write(Host.Show(rest)); break;
                     case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(rest); break;
-                    case "quit": return 0;
+                    case "quit": server.Stop(); return 0;
                     default: Console.WriteLine("unknown command: " + parts[0]); break;
                 }
             }
             catch (Exception e) { Console.WriteLine("error: " + e.Message); }
         }
+        server.Stop();
         return 0;
     }
 }

@@ -95,6 +95,11 @@ namespace StandIn
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (go.GetComponent(r.m_Type0) == null && !r.m_Type0.IsAbstract) AddComponent(go, r.m_Type0);
             if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
+            if (type == typeof(MonoBehaviour) || type.IsAbstract)
+            {
+                Debug.LogError("AddComponent: can't add the script behaviour " + type.Name + ": it is not a script class");
+                return null;
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = go;
             go.components.Add(c);
@@ -409,6 +414,9 @@ namespace StandIn
         /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, then deferred destruction.</summary>
         public static void Frame()
         {
+            List<System.Threading.Tasks.Task> waiting;
+            lock (pending) { waiting = pending.ToList(); pending.Clear(); }
+            foreach (var t in waiting) t.Wait(TimeSpan.FromSeconds(30));
             Time.Advance();
             foreach (var b in LiveBehaviours())
                 if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
@@ -434,6 +442,11 @@ namespace StandIn
             }
             foreach (var p in due) DestroyNow(p.Value);
         }
+
+        static readonly List<System.Threading.Tasks.Task> pending = new List<System.Threading.Tasks.Task>();
+        /// <summary>Background work (a web request, a worker thread) that the next frame waits for, so it
+        /// completes within a frame of game time however fast frames run.</summary>
+        public static void Track(System.Threading.Tasks.Task task) { lock (pending) pending.Add(task); }
 
         /// <summary>Queues an action for the end of the current frame.</summary>
         public static void AtEndOfFrame(Action a) { lock (endOfFrame) endOfFrame.Add(a); }

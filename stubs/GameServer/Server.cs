@@ -1,0 +1,272 @@
+// Plain stand-in for the game's server: an HttpListener on 127.0.0.1 with its state in memory.
+// It serves the start-up files the title screen fetches (initialize, version, environment, tips)
+// and the API routes the client calls, each answered from the request and the state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    /// <summary>One player's account and data.</summary>
+    public class Account
+    {
+        public string PlayerId, Name, Uuid, PassCode, TransferCode, SessionId;
+        public int UserId, LoginId, LoginCount;
+        public JObject User;
+        public JArray Cards = new JArray(), Decks = new JArray(), Partners = new JArray(), Presents = new JArray();
+        public JObject Items = new JObject();
+    }
+
+    public class Server : IDisposable
+    {
+        readonly HttpListener listener = new HttpListener();
+        readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+        readonly Random random = new Random();
+        Thread thread;
+        int nextUserId = 1;
+
+        public int Port { get; private set; }
+        public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
+        /// <summary>The maintenance switch and its message, as the initialize file carries them.</summary>
+        public bool Maintenance;
+        public string MaintenanceMessage = "ただいまメンテナンス中です。\nしばらくお待ちください。";
+        /// <summary>The oldest app version the server accepts.</summary>
+        public string MinimumVersion = "1.0.0";
+        public string StoreUrl = "market://details?id=com.example.game";
+        /// <summary>The environment each released app version connects to; any other version has no version file.</summary>
+        public Dictionary<string, string> VersionEnvironments = new Dictionary<string, string> { { "1.0.0", "prd" } };
+        /// <summary>The tips the title screen loads into the master database.</summary>
+        public List<Dictionary<string, string>> Tips = new List<Dictionary<string, string>>
+        {
+            new Dictionary<string, string> { { "title", "デッキ編成" }, { "description", "カードメニューからデッキを編成できます。" } },
+            new Dictionary<string, string> { { "title", "ショップ" }, { "description", "ショップではカードパックを購入できます。" } },
+            new Dictionary<string, string> { { "title", "フレンド" }, { "description", "フレンドとルームマッチで対戦できます。" } },
+        };
+        /// <summary>What a new account starts with: card ids and counts, the deck, the partner and items.</summary>
+        public Dictionary<string, int> StartingCards = new Dictionary<string, int>();
+        public string StartingPartnerId = "partner_001";
+        public Dictionary<string, int> StartingItems = new Dictionary<string, int>();
+
+        public IEnumerable<Account> Accounts { get { lock (accounts) return accounts.Values.ToList(); } }
+
+        /// <summary>Listens on 127.0.0.1 at that port, or at a free one for 0.</summary>
+        public void Start(int port = 0)
+        {
+            Port = port != 0 ? port : FreePort();
+            listener.Prefixes.Add(BaseUrl);
+            listener.Start();
+            thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
+            thread.Start();
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public void Stop()
+        {
+            if (listener.IsListening) listener.Stop();
+            listener.Close();
+        }
+        public void Dispose() { Stop(); }
+
+        void Loop()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
+            }
+        }
+
+        void Handle(HttpListenerContext ctx)
+        {
+            int status = 200;
+            object body;
+            try
+            {
+                var form = ReadForm(ctx.Request);
+                lock (accounts) body = Route(ctx.Request.Url.AbsolutePath.TrimStart('/'), form, ctx.Request.Headers, ref status);
+            }
+            catch (Exception e)
+            {
+                status = 500;
+                body = new { error = e.Message };
+            }
+            var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = "application/json; charset=utf-8";
+            try { ctx.Response.OutputStream.Write(bytes, 0, bytes.Length); ctx.Response.Close(); }
+            catch (Exception) { }
+        }
+
+        static Dictionary<string, string> ReadForm(HttpListenerRequest req)
+        {
+            var form = new Dictionary<string, string>();
+            void Add(string query)
+            {
+                foreach (var pair in query.TrimStart('?').Split('&').Where(p => p.Length > 0))
+                {
+                    var kv = pair.Split(new[] { '=' }, 2);
+                    form[Uri.UnescapeDataString(kv[0].Replace('+', ' '))] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                }
+            }
+            Add(req.Url.Query);
+            if (req.HasEntityBody)
+                using (var r = new StreamReader(req.InputStream, Encoding.UTF8)) Add(r.ReadToEnd());
+            return form;
+        }
+
+        object Route(string path, Dictionary<string, string> form, System.Collections.Specialized.NameValueCollection headers, ref int status)
+        {
+            if (path == "initialize.json")
+            {
+                return new { min_version = MinimumVersion, store_url = StoreUrl, maintenance = Maintenance, maintenance_message = MaintenanceMessage };
+            }
+            if (path.StartsWith("version/"))
+            {
+                var version = Path.GetFileNameWithoutExtension(path);
+                if (!VersionEnvironments.TryGetValue(version, out var env)) { status = 404; return new { }; }
+                return new { environment = env };
+            }
+            if (path.StartsWith("environment/"))
+                return new { url_api = BaseUrl + "api/", url_resource = BaseUrl + "resource/" };
+            if (path == "resource/tips.json") return Tips;
+            if (!path.StartsWith("api/")) { status = 404; return new { }; }
+
+            switch (path.Substring(4))
+            {
+                case "main/ping":
+                    return new { success = true };
+                case "account/create":
+                    return Create(form);
+                case "account/login":
+                    return Login(form, ref status);
+                case "account/transfer":
+                    return Transfer(form);
+            }
+            var account = accounts.Values.FirstOrDefault(a => a.SessionId != null && a.SessionId == headers["X-Session-Id"]);
+            if (account == null) { status = 401; return new { error = "session" }; }
+            switch (path.Substring(4))
+            {
+                case "user/data":
+                    return UserData(account);
+                case "user/transfer_code_issue":
+                    account.TransferCode = Code(8);
+                    return new { success = true, transfer_code = account.TransferCode };
+            }
+            status = 404;
+            return new { error = "no route " + path };
+        }
+
+        string Code(int length)
+        {
+            const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            return new string(Enumerable.Range(0, length).Select(_ => chars[random.Next(chars.Length)]).ToArray());
+        }
+
+        /// <summary>A name must have 1 to 12 characters, none of them markup or control characters.</summary>
+        static bool ValidName(string name)
+        {
+            return !string.IsNullOrEmpty(name) && name.Length <= 12
+                && !name.Any(c => "<>&\"'\\".IndexOf(c) >= 0 || char.IsControl(c) || char.IsSurrogate(c));
+        }
+
+        object Session(Account a)
+        {
+            a.SessionId = Guid.NewGuid().ToString("N");
+            return new { user_id = a.UserId, login_id = a.LoginId, device_type = 1, expire_at = 0, session_id = a.SessionId };
+        }
+
+        object Create(Dictionary<string, string> form)
+        {
+            form.TryGetValue("name", out var name);
+            if (!ValidName(name)) return new { success = false };
+            var id = nextUserId++;
+            var a = new Account
+            {
+                UserId = id,
+                LoginId = id,
+                PlayerId = (100000000 + id * 7919 % 100000000).ToString(),
+                Name = name,
+                Uuid = form.TryGetValue("uuid", out var uuid) ? uuid : "",
+                PassCode = Code(12),
+            };
+            a.User = new JObject
+            {
+                ["player_id"] = a.PlayerId, ["name"] = name, ["rank"] = 1, ["exp"] = 0, ["gold"] = 1000, ["craft_point"] = 0,
+                ["stone_free"] = 50, ["stone_payment"] = 0, ["partner_id"] = StartingPartnerId, ["title_id"] = "", ["follow_count"] = 0,
+                ["follower_count"] = 0, ["current_deck_id"] = 1,
+            };
+            foreach (var c in StartingCards) a.Cards.Add(new JObject { ["card_master_id"] = c.Key, ["num"] = c.Value });
+            var deck = StartingCards.SelectMany(c => Enumerable.Repeat(c.Key, c.Value)).Take(30).ToList();
+            a.Decks.Add(new JObject
+            {
+                ["id"] = 1, ["deck_name"] = "デッキ1", ["cards"] = string.Join(",", deck), ["leader_card_id"] = deck.FirstOrDefault() ?? "",
+            });
+            a.Partners.Add(new JObject { ["partner_id"] = StartingPartnerId, ["costume_id"] = "", ["medal"] = 0 });
+            foreach (var i in StartingItems) a.Items[i.Key] = i.Value;
+            accounts[a.PlayerId] = a;
+            return new { success = true, pass_code = a.PassCode, player_id = a.PlayerId, session = Session(a) };
+        }
+
+        object Login(Dictionary<string, string> form, ref int status)
+        {
+            form.TryGetValue("login_id", out var loginId);
+            form.TryGetValue("pass_code", out var passCode);
+            var a = accounts.Values.FirstOrDefault(x => x.LoginId.ToString() == loginId && x.PassCode == passCode);
+            if (a == null) return new { success = false };
+            a.LoginCount++;
+            return new { success = true, player_id = a.PlayerId, session = Session(a) };
+        }
+
+        object Transfer(Dictionary<string, string> form)
+        {
+            form.TryGetValue("player_id", out var playerId);
+            form.TryGetValue("transfer_code", out var code);
+            if (playerId == null || !accounts.TryGetValue(playerId, out var a) || a.TransferCode == null || a.TransferCode != code)
+                return new { success = false };
+            a.TransferCode = null;
+            a.PassCode = Code(12);
+            a.Uuid = form.TryGetValue("uuid", out var uuid) ? uuid : a.Uuid;
+            return new { success = true, pass_code = a.PassCode, player_id = a.PlayerId, session = Session(a) };
+        }
+
+        object UserData(Account a)
+        {
+            return new JObject
+            {
+                ["user"] = a.User, ["cards"] = a.Cards, ["decks"] = a.Decks, ["partners"] = a.Partners,
+                ["items"] = a.Items, ["presents"] = a.Presents,
+                ["action_data"] = new JObject { ["login_count"] = a.LoginCount },
+            };
+        }
+    }
+
+    public static class Program
+    {
+        /// <summary>Runs the server alone: `GameServer [port]`, until Enter.</summary>
+        public static void Main(string[] args)
+        {
+            var server = new Server();
+            server.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
+            Console.WriteLine("game server at " + server.BaseUrl);
+            Console.ReadLine();
+            server.Stop();
+        }
+    }
+}
