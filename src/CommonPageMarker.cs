@@ -32,7 +32,7 @@ public class CommonPageMarker : MonoBehaviour
     {
         set
         {
-            // The setter only toggles the highlight object.
+            isActive = value;
             ActiveMarker.SetActive(value);
         }
         get

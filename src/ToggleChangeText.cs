@@ -42,6 +42,6 @@ public class ToggleChangeText : MonoBehaviour
         // The two labels get complementary alphas that always sum to 1, so one fades out while the
         // other fades in.
         fromText.color = new Color(fromText.color.r, fromText.color.g, fromText.color.b, 1f-timer);
-        toText.color = new Color(fromText.color.r, fromText.color.g, fromText.color.b, timer);
+        toText.color = new Color(toText.color.r, toText.color.g, toText.color.b, timer);
     }
 }

@@ -25,7 +25,7 @@ namespace LANLEDOR.TransitionSystem
             message.text = R_M.Msg("3_0");
         }
 
-        public void SetEventHandle(TransitionSystem.EventHandle[] list)
+        public void SetEventHandle(params TransitionSystem.EventHandle[] list)
         {
             this.onEventHandles = list;
         }

@@ -33,7 +33,7 @@ namespace LANLEDOR.TransitionSystem
             this.LimitText.text = string.Format("{0:#,0}円",limit);
         }
 
-        public void SetEventHandle(TransitionSystem.EventHandle[] list)
+        public void SetEventHandle(params TransitionSystem.EventHandle[] list)
         {
             this.onEventHandles = list;
         }

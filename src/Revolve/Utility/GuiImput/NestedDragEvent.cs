@@ -12,7 +12,7 @@ namespace Revolve.Utility.GuiImput
 		/// Walks every ancestor, skipping self, and calls action on each component of type T, so
 		/// several handlers may all receive one event.
 		/// </summary>
-		public static void DoParentEventSystemHandler<T>(this Transform self, System.Action<T> action)
+		public static void DoParentEventSystemHandler<T>(this UnityEngine.Transform self, System.Action<T> action)
 			where T : IEventSystemHandler
 		{
 			for (var parent = self.transform.parent; parent != null; parent = parent.parent)
@@ -28,7 +28,7 @@ namespace Revolve.Utility.GuiImput
 	/// スクロールのドラッグとボタンのクリック判定の両方が動くようにするクラス
 	/// </summary>
 	public class NestedDragEvent :
-	MonoBehaviour,
+	UnityEngine.MonoBehaviour,
 	IEventSystemHandler,
 	IBeginDragHandler,
 	IDragHandler,

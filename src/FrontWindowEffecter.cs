@@ -1,0 +1,29 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// 通信待ちなどの間、画面への入力を止める
+/// </summary>
+public static class FrontWindowEffecter
+{
+	/// <summary>
+	/// 動いているEventSystemを止め、done が true を返すまで owner の上で毎フレーム問い、止めたものを戻す
+	/// </summary>
+	public static void BlockingUi(MonoBehaviour owner, Func<bool> done)
+	{
+		var stopped = UnityEngine.Object.FindObjectsOfType<EventSystem>();
+		foreach (var eventSystem in stopped) eventSystem.enabled = false;
+		owner.StartCoroutine(Wait(stopped, done));
+	}
+
+	static IEnumerator Wait(EventSystem[] stopped, Func<bool> done)
+	{
+		while (!done()) yield return null;
+		foreach (var eventSystem in stopped)
+		{
+			if (eventSystem != null) eventSystem.enabled = true;
+		}
+	}
+}
