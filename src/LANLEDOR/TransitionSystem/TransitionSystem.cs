@@ -96,7 +96,7 @@ namespace LANLEDOR.TransitionSystem
 			var go = Instantiate(Resources.Load<GameObject>("Window/" + windowName), transform, false);
 			go.name = windowName;
 			var window = go.GetComponent<Window>() ?? go.AddComponent<Window>();
-			var controller = window.controller = CreateController(windowName, go);
+			var controller = window.controller = window.CreateController();
 			controller?.onWindowCreate();
 			controller?.preProcessing();
 			// 少なくとも1フレーム待つので、開く前にウィンドウのStartが済む
@@ -110,19 +110,6 @@ namespace LANLEDOR.TransitionSystem
 			windows.Add(window);
 			window.opened = true;
 			controller?.onWindowOpen();
-		}
-
-		/// <summary>
-		/// コントローラはウィンドウ名+"Controller"のクラス(グローバル名前空間)。無ければコントローラなし
-		/// </summary>
-		static WindowControllerAbstract CreateController(string windowName, GameObject window)
-		{
-			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(windowName + "Controller"))
-				.FirstOrDefault(t => t != null && typeof(WindowControllerAbstract).IsAssignableFrom(t));
-			if (type == null) return null;
-			var controller = (WindowControllerAbstract)Activator.CreateInstance(type, true);
-			controller.parent = window;
-			return controller;
 		}
 
 		/// <summary>

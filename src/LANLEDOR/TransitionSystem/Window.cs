@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -15,6 +16,19 @@ namespace LANLEDOR.TransitionSystem
 		TransitionSystem Owner
 		{
 			get { return transform.parent.GetComponent<TransitionSystem>(); }
+		}
+
+		/// <summary>
+		/// コントローラはウィンドウ名+"Controller"のクラス(グローバル名前空間)で、parentにこのウィンドウが入る。無ければコントローラなし
+		/// </summary>
+		internal WindowControllerAbstract CreateController()
+		{
+			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name + "Controller"))
+				.FirstOrDefault(t => t != null && typeof(WindowControllerAbstract).IsAssignableFrom(t));
+			if (type == null) return null;
+			var created = (WindowControllerAbstract)Activator.CreateInstance(type, true);
+			created.parent = gameObject;
+			return created;
 		}
 
 		void Update()
