@@ -142,7 +142,7 @@ namespace Game.Tests
         public void BlockingUiHoldsInputUntilDone()
         {
             new GameObject("EventSystem").AddComponent<EventSystem>();
-            var owner = new GameObject("Owner").AddComponent<MonoBehaviour>();
+            var owner = new GameObject("Owner").AddComponent<Button>();
             TransitionSystem.openDialog("Dialog/SingleButtonDialog", "送信中");
             bool done = false;
             FrontWindowEffecter.BlockingUi(owner, () => done);
