@@ -1,3 +1,3 @@
 // Namespaces that files import without using any type of theirs.
 namespace Revolve.Lib.Audio { }
-namespace Revolve.Models { }
+namespace Revolve.DataContainer { }

@@ -15,12 +15,6 @@ namespace Revolve.Utility
 			// Days roll over at borderHours past midnight, 4 unless the master says otherwise.
 			var borderHours = MasterDefineModel.GetIntOrDefault("login_border_hours", 4);
 
-			//前ならFalse
-			if (Time.Year < DateTime.Now.Year)
-			{
-				return false;
-			}
-
 			// Shifting both times back by borderHours makes, for example, 03:00 count as the
 			// previous day.
 			DateTime nowBorderDate = DateTime.Now.AddHours(-borderHours);
@@ -32,7 +26,7 @@ namespace Revolve.Utility
 				return false;
 			}
 			// Only earlier days return false, so a Time on a later day also returns true.
-			if (deliveryBorderDate.DayOfYear < nowBorderDate.DayOfYear)
+			if (deliveryBorderDate.Year == nowBorderDate.Year && deliveryBorderDate.DayOfYear < nowBorderDate.DayOfYear)
 			{
 				return false;
 			}
