@@ -50,9 +50,9 @@ namespace GameServer
             new Dictionary<string, string> { { "title", "フレンド" }, { "description", "フレンドとルームマッチで対戦できます。" } },
         };
         /// <summary>What a new account starts with: card ids and counts, the deck, the partner and items.</summary>
-        public Dictionary<string, int> StartingCards = new Dictionary<string, int>();
+        public Dictionary<string, int> StartingCards = Enumerable.Range(1, 10).ToDictionary(i => "card_" + i.ToString("000"), i => 3);
         public string StartingPartnerId = "partner_001";
-        public Dictionary<string, int> StartingItems = new Dictionary<string, int>();
+        public Dictionary<string, int> StartingItems = new Dictionary<string, int> { { "item_001", 2 }, { "item_003", 1 } };
 
         public IEnumerable<Account> Accounts { get { lock (accounts) return accounts.Values.ToList(); } }
 
@@ -208,9 +208,8 @@ namespace GameServer
             };
             a.User = new JObject
             {
-                ["player_id"] = a.PlayerId, ["name"] = name, ["rank"] = 1, ["exp"] = 0, ["gold"] = 1000, ["craft_point"] = 0,
-                ["stone_free"] = 50, ["stone_payment"] = 0, ["partner_id"] = StartingPartnerId, ["title_id"] = "", ["follow_count"] = 0,
-                ["follower_count"] = 0, ["current_deck_id"] = 1,
+                ["uid"] = id, ["player_id"] = a.PlayerId, ["name"] = name, ["rank"] = 1, ["exp"] = 0, ["partner_id"] = StartingPartnerId,
+                ["gold"] = 1000, ["ether"] = 0, ["gem_free"] = 50, ["gem_payment"] = 0, ["follow_count"] = 0, ["max_follow_num"] = 20,
             };
             foreach (var c in StartingCards) a.Cards.Add(new JObject { ["card_master_id"] = c.Key, ["num"] = c.Value });
             var deck = StartingCards.SelectMany(c => Enumerable.Repeat(c.Key, c.Value)).Take(30).ToList();
@@ -218,7 +217,7 @@ namespace GameServer
             {
                 ["id"] = 1, ["deck_name"] = "デッキ1", ["cards"] = string.Join(",", deck), ["leader_card_id"] = deck.FirstOrDefault() ?? "",
             });
-            a.Partners.Add(new JObject { ["partner_id"] = StartingPartnerId, ["costume_id"] = "", ["medal"] = 0 });
+            a.Partners.Add(new JObject { ["partner_id"] = StartingPartnerId, ["costume_id"] = "001", ["medal"] = 0 });
             foreach (var i in StartingItems) a.Items[i.Key] = i.Value;
             accounts[a.PlayerId] = a;
             return new { success = true, pass_code = a.PassCode, player_id = a.PlayerId, session = Session(a) };

@@ -25,7 +25,7 @@ namespace Revolve.ApiModels
 			return GetRequest<T>(path, null, null);
 		}
 
-		public IObservable<T> GetRequest<T>(string path, Dictionary<string, string> header)
+		public IObservable<T> GetRequest<T>(string path, HTTP.Headers header)
 		{
 			return GetRequest<T>(path, null, header);
 		}
@@ -33,7 +33,7 @@ namespace Revolve.ApiModels
 		/// <summary>
 		/// param is sent as the query string; onError and onCompleted are also told of the outcome.
 		/// </summary>
-		public IObservable<T> GetRequest<T>(string path, Dictionary<string, string> param, Dictionary<string, string> header, Action<Exception> onError = null, Action onCompleted = null)
+		public IObservable<T> GetRequest<T>(string path, Dictionary<string, string> param, HTTP.Headers header, Action<Exception> onError = null, Action onCompleted = null)
 		{
 			var query = param == null || param.Count == 0 ? ""
 				: (path.Contains("?") ? "&" : "?") + string.Join("&", param.Select(x => Uri.EscapeDataString(x.Key) + "=" + Uri.EscapeDataString(x.Value ?? "")));
@@ -52,12 +52,12 @@ namespace Revolve.ApiModels
 			return SingletonMonoBehaviour<InitializeDataContainer>.Instance.urlApi + path;
 		}
 
-		static IObservable<T> Send<T>(Func<UnityWebRequest> create, Dictionary<string, string> header)
+		static IObservable<T> Send<T>(Func<UnityWebRequest> create, HTTP.Headers header)
 		{
 			return Observable.FromCoroutine<T>(observer => Request(create(), header, observer));
 		}
 
-		static IEnumerator Request<T>(UnityWebRequest request, Dictionary<string, string> header, IObserver<T> observer)
+		static IEnumerator Request<T>(UnityWebRequest request, HTTP.Headers header, IObserver<T> observer)
 		{
 			if (header != null)
 			{

@@ -8,5 +8,16 @@ namespace Revolve.Models
 	/// </summary>
 	public class SessionModel : ModelAbstract<SessionModelData>
 	{
+		/// <summary>
+		/// API認証用のヘッダー
+		/// </summary>
+		public HTTP.Headers GetHeaderData()
+		{
+			return new HTTP.Headers
+			{
+				{ "X-Session-Id", ModelData.SessionId },
+				{ "X-User-Id", ModelData.UserId.ToString() },
+			};
+		}
 	}
 }

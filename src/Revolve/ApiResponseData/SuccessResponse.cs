@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace Revolve.ApiResponseData
+{
+	/// <summary>
+	/// 成否だけを返すAPIの応答
+	/// </summary>
+	public class SuccessResponse
+	{
+		[JsonProperty("success")]
+		public bool Success;
+	}
+}
