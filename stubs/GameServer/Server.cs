@@ -18,10 +18,11 @@ namespace GameServer
     public class Account
     {
         public string PlayerId, Name, Uuid, PassCode, TransferCode, SessionId;
-        public int UserId, LoginId, LoginCount;
+        public int UserId, LoginId, LoginCount, CurrentDeckId;
         public JObject User;
         public JArray Cards = new JArray(), Decks = new JArray(), Partners = new JArray(), Presents = new JArray();
-        public JObject Items = new JObject();
+        public JArray Titles = new JArray(), Exchanges = new JArray(), Missions = new JArray(), RankMatches = new JArray();
+        public JObject Items = new JObject(), CostumeItems = new JObject();
     }
 
     public class Server : IDisposable
@@ -53,6 +54,10 @@ namespace GameServer
         public Dictionary<string, int> StartingCards = Enumerable.Range(1, 10).ToDictionary(i => "card_" + i.ToString("000"), i => 3);
         public string StartingPartnerId = "partner_001";
         public Dictionary<string, int> StartingItems = new Dictionary<string, int> { { "item_001", 2 }, { "item_003", 1 } };
+        public Dictionary<string, int> StartingCostumeItems = new Dictionary<string, int> { { "costume_001", 1 } };
+        public List<string> StartingTitles = new List<string> { "title_001" };
+        /// <summary>The information entries every player's data carries (information_id, title, category, start_at...).</summary>
+        public List<JObject> Information = new List<JObject>();
 
         public IEnumerable<Account> Accounts { get { lock (accounts) return accounts.Values.ToList(); } }
 
@@ -217,8 +222,11 @@ namespace GameServer
             {
                 ["id"] = 1, ["deck_name"] = "デッキ1", ["cards"] = string.Join(",", deck), ["leader_card_id"] = deck.FirstOrDefault() ?? "",
             });
+            a.CurrentDeckId = 1;
             a.Partners.Add(new JObject { ["partner_id"] = StartingPartnerId, ["costume_id"] = "001", ["medal"] = 0 });
             foreach (var i in StartingItems) a.Items[i.Key] = i.Value;
+            foreach (var i in StartingCostumeItems) a.CostumeItems[i.Key] = i.Value;
+            foreach (var t in StartingTitles) a.Titles.Add(t);
             accounts[a.PlayerId] = a;
             return new { success = true, pass_code = a.PassCode, player_id = a.PlayerId, session = Session(a) };
         }
@@ -249,9 +257,10 @@ namespace GameServer
         {
             return new JObject
             {
-                ["user"] = a.User, ["cards"] = a.Cards, ["decks"] = a.Decks, ["partners"] = a.Partners,
-                ["items"] = a.Items, ["presents"] = a.Presents,
-                ["action_data"] = new JObject { ["login_count"] = a.LoginCount },
+                ["user"] = a.User, ["cards"] = a.Cards, ["decks"] = a.Decks, ["current_deck_id"] = a.CurrentDeckId, ["partners"] = a.Partners,
+                ["items"] = a.Items, ["costume_items"] = a.CostumeItems, ["titles"] = a.Titles, ["presents"] = a.Presents,
+                ["information"] = new JArray(Information), ["exchanges"] = a.Exchanges, ["missions"] = a.Missions,
+                ["action_data"] = new JObject { ["login_count"] = a.LoginCount }, ["rank_matches"] = a.RankMatches,
             };
         }
     }

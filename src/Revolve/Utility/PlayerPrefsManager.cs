@@ -80,6 +80,11 @@ namespace Revolve.Utility
 			get { return PlayerPrefs.GetString("PlayerId", ""); }
 		}
 
+		public static void SetPlayerId(string playerId)
+		{
+			PlayerPrefs.SetString("PlayerId", playerId);
+		}
+
 		/// <summary>
 		/// 0未満ならアカウント未作成
 		/// </summary>
@@ -91,6 +96,11 @@ namespace Revolve.Utility
 		public static void SetUserName(string name)
 		{
 			PlayerPrefs.SetString("UserName", name);
+		}
+
+		public static string PassCode
+		{
+			get { return PlayerPrefs.GetString("PassCode", ""); }
 		}
 
 		public static void SetPassCode(string passCode)
