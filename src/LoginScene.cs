@@ -10,7 +10,7 @@ using UniRx;
 using UnityEngine;
 
 /// <summary>
-/// ログインシーン。保存したログインIDとパスコードでログインし、プレイヤーのデータを読み込んでマイページへ進む
+/// ログインシーン。保存したログインIDとこの端末のIDでログインし、プレイヤーのデータを読み込んでマイページへ進む
 /// </summary>
 public class LoginScene : MonoBehaviour
 {
@@ -20,7 +20,7 @@ public class LoginScene : MonoBehaviour
 		var param = new Dictionary<string, string>
 		{
 			{ "login_id", PlayerPrefsManager.LoginId.ToString() },
-			{ "pass_code", PlayerPrefsManager.PassCode },
+			{ "uuid", DeviceIDManager.GetDeviceID() },
 		};
 		jsonApi.PostRequest<LoginResponse>("account/login", param).Subscribe(res =>
 		{

@@ -49,7 +49,7 @@ public class TitleMenuDataController : MonoBehaviour {
         // A throwaway GameObject hosts the coroutine because this method is static and has no
         // component of its own.
         var DeleteDataObj = new GameObject("FileDeleteComponent");
-        var componentMono = DeleteDataObj.AddComponent<MonoBehaviour>();
+        var componentMono = DeleteDataObj.AddComponent<TitleMenuDataController>();
 
         TransitionSystem.closeDialog();
         TransitionSystem.openDialog(VIEW_PATH + "NoButtonDialog", "キャッシュ削除中・・・\n");

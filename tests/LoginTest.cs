@@ -29,12 +29,11 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        /// <summary>Creates an account as a first launch does and stores its login id and pass code.</summary>
+        /// <summary>Creates an account as a first launch does and stores its login id.</summary>
         string CreateAccount(string name)
         {
-            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "name", name }, { "uuid", "u1" }, { "device", "android" } });
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "name", name }, { "uuid", DeviceIDManager.GetDeviceID() }, { "device", "android" } });
             var res = JObject.Parse(new HttpClient().PostAsync(server.BaseUrl + "api/account/create", form).Result.Content.ReadAsStringAsync().Result);
-            PlayerPrefsManager.SetPassCode((string)res["pass_code"]);
             PlayerPrefsManager.SetLoginId((int)res["session"]["login_id"]);
             return (string)res["player_id"];
         }
@@ -72,10 +71,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WrongPassCodeShowsAnErrorWhoseOkGoesBackToTitle()
+        public void ALoginFromAnotherDeviceShowsAnErrorWhoseOkGoesBackToTitle()
         {
             CreateAccount("はなこ");
-            PlayerPrefsManager.SetPassCode("WRONG");
+            PlayerPrefs.SetString("DeviceID", "another-device");
             ChangeToLogin();
             Assert.True(Host.RunUntil(() => !FadeSceneTransition.Instance.IsFading.Value && TransitionSystem.GetDialogObject() != null, 20));
             Assert.Contains("ログインに失敗しました。", Host.Show());

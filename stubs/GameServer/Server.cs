@@ -17,7 +17,7 @@ namespace GameServer
     /// <summary>One player's account and data.</summary>
     public class Account
     {
-        public string PlayerId, Name, Uuid, PassCode, TransferCode, SessionId;
+        public string PlayerId, Name, Uuid, PassCode, SessionId;
         public int UserId, LoginId, LoginCount, CurrentDeckId;
         public JObject User;
         public JArray Cards = new JArray(), Decks = new JArray(), Partners = new JArray(), Presents = new JArray();
@@ -171,8 +171,8 @@ namespace GameServer
                 case "user/data":
                     return UserData(account);
                 case "user/transfer_code_issue":
-                    account.TransferCode = Code(8);
-                    return new { success = true, transfer_code = account.TransferCode };
+                    account.PassCode = Code(12);
+                    return new { success = true, pass_code = account.PassCode };
             }
             status = 404;
             return new { error = "no route " + path };
@@ -209,7 +209,7 @@ namespace GameServer
                 PlayerId = (100000000 + id * 7919 % 100000000).ToString(),
                 Name = name,
                 Uuid = form.TryGetValue("uuid", out var uuid) ? uuid : "",
-                PassCode = Code(12),
+                PassCode = "",
             };
             a.User = new JObject
             {
@@ -234,8 +234,8 @@ namespace GameServer
         object Login(Dictionary<string, string> form, ref int status)
         {
             form.TryGetValue("login_id", out var loginId);
-            form.TryGetValue("pass_code", out var passCode);
-            var a = accounts.Values.FirstOrDefault(x => x.LoginId.ToString() == loginId && x.PassCode == passCode);
+            form.TryGetValue("uuid", out var uuid);
+            var a = accounts.Values.FirstOrDefault(x => x.LoginId.ToString() == loginId && x.Uuid == uuid);
             if (a == null) return new { success = false };
             a.LoginCount++;
             return new { success = true, player_id = a.PlayerId, session = Session(a) };
@@ -244,11 +244,10 @@ namespace GameServer
         object Transfer(Dictionary<string, string> form)
         {
             form.TryGetValue("player_id", out var playerId);
-            form.TryGetValue("transfer_code", out var code);
-            if (playerId == null || !accounts.TryGetValue(playerId, out var a) || a.TransferCode == null || a.TransferCode != code)
+            form.TryGetValue("pass_code", out var code);
+            if (playerId == null || !accounts.TryGetValue(playerId, out var a) || a.PassCode == "" || a.PassCode != code)
                 return new { success = false };
-            a.TransferCode = null;
-            a.PassCode = Code(12);
+            a.PassCode = "";
             a.Uuid = form.TryGetValue("uuid", out var uuid) ? uuid : a.Uuid;
             return new { success = true, pass_code = a.PassCode, player_id = a.PlayerId, session = Session(a) };
         }

@@ -35,18 +35,13 @@ namespace StandIn
             return condition();
         }
 
-        /// <summary>An active object by a path of names from a root ("(Clone)" may be left off), or by its name alone.</summary>
+        /// <summary>An active object by a path of names ("(Clone)" may be left off) from a root, else from any object named
+        /// like its first part.</summary>
         public static GameObject Find(string path)
         {
             var parts = path.Trim('/').Split('/');
-            foreach (var root in World.Roots.Where(r => r.activeInHierarchy))
-            {
-                var found = Descend(root, parts, 0);
-                if (found != null) return found;
-            }
-            if (parts.Length == 1)
-                return World.AllObjects().FirstOrDefault(g => g.activeInHierarchy && Matches(g, parts[0]));
-            return null;
+            return World.Roots.Concat(World.AllObjects()).Where(g => g.activeInHierarchy)
+                .Select(g => Descend(g, parts, 0)).FirstOrDefault(g => g != null);
         }
         static bool Matches(GameObject g, string part) { return g.name == part || g.name == part + "(Clone)"; }
         static GameObject Descend(GameObject g, string[] parts, int i)

@@ -237,7 +237,16 @@ namespace UnityEngine
     {
         static Dictionary<string, string> values;
         static string loadedFrom;
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+        /// <summary>In persistentDataPath/Unity, the engine's own folder, which a cache clear keeps.</summary>
+        static string FilePath
+        {
+            get
+            {
+                var dir = Path.Combine(Application.persistentDataPath, "Unity");
+                Directory.CreateDirectory(dir);
+                return Path.Combine(dir, "playerprefs.json");
+            }
+        }
         static Dictionary<string, string> Values
         {
             get

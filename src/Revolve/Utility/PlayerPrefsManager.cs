@@ -98,6 +98,9 @@ namespace Revolve.Utility
 			PlayerPrefs.SetString("UserName", name);
 		}
 
+		/// <summary>
+		/// 引継ぎにも使うパスコード。空なら未発行
+		/// </summary>
 		public static string PassCode
 		{
 			get { return PlayerPrefs.GetString("PassCode", ""); }

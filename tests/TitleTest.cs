@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using LANLEDOR.TransitionSystem;
+using Revolve.Utility;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The title screens against a game server stand-in of the test's own, as a player goes through them.</summary>
+    public class TitleTest : GameTest
+    {
+        readonly GameServer.Server server = new GameServer.Server();
+
+        public TitleTest()
+        {
+            server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Stop();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        }
+
+        static bool Shown(string text) { return Host.Show().Contains(text); }
+
+        static void Launch()
+        {
+            Host.Start("Init");
+            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
+        }
+
+        /// <summary>Taps once the screen takes input again, as a player waits for it.</summary>
+        static void Tap(string path)
+        {
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Assert.True(Host.Tap(path));
+        }
+
+        static void Wait(string text) { Assert.True(Host.RunUntil(() => Shown(text), 10), "never shown: " + text + "\n" + Host.Show()); }
+
+        static void SignUp(string name)
+        {
+            Tap("TapArea");
+            Wait("利用規約");
+            Tap("UserPolicyDialog/PositiveButton");
+            Wait("ユーザー名を入力してください。");
+            Host.Type("InputFieldDialog/InputField", name);
+            Tap("InputFieldDialog/PositiveButton");
+        }
+
+        [Fact]
+        public void FirstLaunchAgreesToTheTermsNamesThePlayerAndReachesMyPage()
+        {
+            Launch();
+            SignUp("");
+            Wait("ユーザー名が入力されていません。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Host.Type("InputFieldDialog/InputField", "<script>");
+            Tap("InputFieldDialog/PositiveButton");
+            Wait("使用できない文字が含まれています。");
+            Assert.Empty(server.Accounts);
+            Tap("SingleButtonDialog/PositiveButton");
+            Host.Type("InputFieldDialog/InputField", "テスト");
+            Tap("InputFieldDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
+            Assert.Contains("\"テスト\"", Host.Show());
+            Assert.Equal(server.Accounts.Single().PlayerId, PlayerPrefsManager.PlayerId);
+        }
+
+        [Fact]
+        public void ASecondLaunchTapsStartAndLogsStraightIn()
+        {
+            Launch();
+            SignUp("ミナト");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+
+            Launch();
+            Assert.Contains(PlayerPrefsManager.PlayerId, Host.Show("TitleTopWindow/PlayerId"));
+            Tap("TapArea");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
+            Assert.Single(server.Accounts);
+        }
+
+        [Fact]
+        public void MaintenanceOnTheServerShowsTheMaintenanceDialog()
+        {
+            server.Maintenance = true;
+            Launch();
+            Wait("メンテナンス中");
+            Assert.Contains(server.MaintenanceMessage.Replace("\n", "\\n"), Host.Show("FlexibleTitleSingleButtonDialog"));
+            Tap("FlexibleTitleSingleButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Init", 5));
+        }
+
+        [Fact]
+        public void AnAppOlderThanTheServersMinimumShowsTheUpdateDialog()
+        {
+            server.MinimumVersion = "2.0.0";
+            Launch();
+            Wait("新しいバージョンの\\nアプリケーションがあります。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.Equal(server.StoreUrl, Application.LastOpenedUrl);
+        }
+
+        [Fact]
+        public void AVersionWithoutAVersionFileAsksADebugBuildWhichServerToUse()
+        {
+            server.VersionEnvironments.Clear();
+            Launch();
+            Wait("接続先を選んでください");
+            Tap("AccessDialog/Release");
+            Assert.Null(Host.Find("AccessDialog"));
+            SignUp("ミナト");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+        }
+
+        [Fact]
+        public void ATransferCodeIsIssuedAndThenShownWithThePlayerId()
+        {
+            Launch();
+            SignUp("ミナト");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20));
+            var main = TransitionSystem.getInstance("MainTransition");
+            main.asyncAdvance("TransferCodeViewWindow");
+            Wait("引継ぎコードが発行されていません。");
+            Tap("SingleButtonDialog/PositiveButton");
+
+            main.asyncAdvance("TransferIssueWindow");
+            Wait("発行する");
+            Tap("TransferIssueWindow/IssueButton");
+            Assert.True(Host.RunUntil(() => Host.Find("TransferCodeViewWindow") != null, 5));
+            Host.RunFrames(2);
+            var account = server.Accounts.Single();
+            var view = Host.Show("TransferCodeViewWindow");
+            Assert.Contains(account.PlayerId, view);
+            Assert.Contains(account.PassCode, view);
+        }
+
+        [Fact]
+        public void TheCacheClearDeletesItsFilesAndRestartsAtInit()
+        {
+            Launch();
+            File.WriteAllText(Path.Combine(DataDir, "cached.bin"), "x");
+            Directory.CreateDirectory(Path.Combine(DataDir, "AssetBundles"));
+            Directory.CreateDirectory(Path.Combine(DataDir, "HTTPCache"));
+            PlayerPrefs.SetInt("LoginId", 7);
+            Tap("CacheClearButton");
+            Wait("キャッシュを削除しますか？");
+            Tap("TwoButtonDialog/PositiveButton");
+            Wait("キャッシュを削除しました。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Init", 5));
+            Assert.False(File.Exists(Path.Combine(DataDir, "cached.bin")));
+            Assert.False(Directory.Exists(Path.Combine(DataDir, "AssetBundles")));
+            Assert.True(Directory.Exists(Path.Combine(DataDir, "HTTPCache")));
+            Assert.Equal(7, PlayerPrefsManager.LoginId);
+            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null, 10));
+        }
+    }
+}
