@@ -143,6 +143,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTitleMenuTransfersAnAccountToThisDeviceWithItsCode()
+        {
+            Launch();
+            SignUp("ミナト");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+            var account = server.Accounts.Single();
+            account.PassCode = "CODE2345";
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.SetString("DeviceID", "new-device");
+
+            Launch();
+            Tap("TransferButton");
+            Host.Type("InputFieldDialog/InputField", account.PlayerId);
+            Tap("InputFieldDialog/PositiveButton");
+            Host.Type("InputFieldDialog/InputField", "WRONG");
+            Tap("InputFieldDialog/PositiveButton");
+            Wait("プレイヤーIDまたは引継ぎコードが正しくありません。");
+            Tap("SingleButtonDialog/PositiveButton");
+
+            Tap("TransferButton");
+            Host.Type("InputFieldDialog/InputField", account.PlayerId);
+            Tap("InputFieldDialog/PositiveButton");
+            Host.Type("InputFieldDialog/InputField", "CODE2345");
+            Tap("InputFieldDialog/PositiveButton");
+            Wait("引継ぎが完了しました。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => Shown(account.PlayerId) && !FadeSceneTransition.Instance.IsFading.Value, 10));
+            Assert.Equal("new-device", account.Uuid);
+            Tap("TapArea");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && Shown("\"ミナト\""), 20), Host.Show());
+        }
+
+        [Fact]
         public void TheCacheClearDeletesItsFilesAndRestartsAtInit()
         {
             Launch();
