@@ -22,7 +22,7 @@ public class LoginScene : MonoBehaviour
 			{ "login_id", PlayerPrefsManager.LoginId.ToString() },
 			{ "uuid", DeviceIDManager.GetDeviceID() },
 		};
-		jsonApi.PostRequest<LoginResponse>("account/login", param).Subscribe(res =>
+		jsonApi.PostRequest<AccountCreateResponse>("account/login", param).Subscribe(res =>
 		{
 			if (!res.Success)
 			{

@@ -153,20 +153,19 @@ namespace Game.Tests
             PlayerPrefs.DeleteAll();
             PlayerPrefs.SetString("DeviceID", "new-device");
 
+            void Transfer(string code)
+            {
+                Tap("TransferButton");
+                Host.Type("InputFieldDialog/InputField", account.PlayerId);
+                Tap("InputFieldDialog/PositiveButton");
+                Host.Type("InputFieldDialog/InputField", code);
+                Tap("InputFieldDialog/PositiveButton");
+            }
             Launch();
-            Tap("TransferButton");
-            Host.Type("InputFieldDialog/InputField", account.PlayerId);
-            Tap("InputFieldDialog/PositiveButton");
-            Host.Type("InputFieldDialog/InputField", "WRONG");
-            Tap("InputFieldDialog/PositiveButton");
+            Transfer("WRONG");
             Wait("プレイヤーIDまたは引継ぎコードが正しくありません。");
             Tap("SingleButtonDialog/PositiveButton");
-
-            Tap("TransferButton");
-            Host.Type("InputFieldDialog/InputField", account.PlayerId);
-            Tap("InputFieldDialog/PositiveButton");
-            Host.Type("InputFieldDialog/InputField", "CODE2345");
-            Tap("InputFieldDialog/PositiveButton");
+            Transfer("CODE2345");
             Wait("引継ぎが完了しました。");
             Tap("SingleButtonDialog/PositiveButton");
             Assert.True(Host.RunUntil(() => Shown(account.PlayerId) && !FadeSceneTransition.Instance.IsFading.Value, 10));
