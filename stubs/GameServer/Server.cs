@@ -25,7 +25,15 @@ namespace GameServer
         public JObject Items = new JObject(), CostumeItems = new JObject();
     }
 
-    public class Server : IDisposable
+    /// <summary>Marks a Server method (Account, form) → answer as the handler of an api/ path that needs a session.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class RouteAttribute : Attribute
+    {
+        public readonly string Path;
+        public RouteAttribute(string path) { Path = path; }
+    }
+
+    public partial class Server : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
@@ -174,6 +182,9 @@ namespace GameServer
                     account.PassCode = Code(12);
                     return new { success = true, pass_code = account.PassCode };
             }
+            var handler = GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+                .FirstOrDefault(m => m.GetCustomAttributes(typeof(RouteAttribute), false).Cast<RouteAttribute>().Any(r => r.Path == path.Substring(4)));
+            if (handler != null) return handler.Invoke(this, new object[] { account, form });
             status = 404;
             return new { error = "no route " + path };
         }
