@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 namespace GameServer
 {
     /// <summary>One player's account and data.</summary>
-    public class Account
+    public partial class Account
     {
         public string PlayerId, Name, Uuid, PassCode, SessionId;
         public int UserId, LoginId, LoginCount, CurrentDeckId;
