@@ -13,14 +13,15 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        readonly List<KeyValuePair<Object, string>> persistent = new List<KeyValuePair<Object, string>>();
-        internal void AddPersistent(Object target, string method) { persistent.Add(new KeyValuePair<Object, string>(target, method)); }
+        readonly List<(Object Key, string Value, string Arg)> persistent = new List<(Object, string, string)>();
+        /// <summary>A call of target's method; arg, when set, is the call's own argument (as "Method(1)" in a prefab file).</summary>
+        internal void AddPersistent(Object target, string method, string arg = null) { persistent.Add((target, method, arg)); }
         public int GetPersistentEventCount() { return persistent.Count; }
 
         internal UnityEventBase CloneWith(Func<Object, Object> remap)
         {
             var n = (UnityEventBase)Activator.CreateInstance(GetType());
-            foreach (var p in persistent) n.persistent.Add(new KeyValuePair<Object, string>(remap(p.Key), p.Value));
+            foreach (var p in persistent) n.persistent.Add((remap(p.Key), p.Value, p.Arg));
             return n;
         }
 
@@ -33,9 +34,10 @@ namespace UnityEngine.Events
                 foreach (var c in go.GetComponents<Component>())
                 {
                     var m = c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
-                        .FirstOrDefault(x => x.Name == p.Value && x.GetParameters().Length <= args.Length);
+                        .FirstOrDefault(x => x.Name == p.Value && (p.Arg != null ? x.GetParameters().Length == 1 : x.GetParameters().Length <= args.Length));
                     if (m == null) continue;
-                    m.Invoke(c, args.Take(m.GetParameters().Length).ToArray());
+                    m.Invoke(c, p.Arg != null ? new[] { Convert.ChangeType(p.Arg, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) }
+                        : args.Take(m.GetParameters().Length).ToArray());
                     break;
                 }
             }
