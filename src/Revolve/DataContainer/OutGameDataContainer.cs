@@ -7,6 +7,7 @@ using Revolve.Models;
 using Revolve.Utility;
 using Revolve.Utility.MonoBehaviour;
 using UniRx;
+using UnityEngine;
 
 namespace Revolve.DataContainer
 {
@@ -55,8 +56,21 @@ namespace Revolve.DataContainer
 			get { return InformationMap.Values.Any(x => PlayerPrefsManager.InfoLastReadDate < x.UpdatedAtDateTime); }
 		}
 
-		public ShopAgeCategoryType ShopAgeCategory { get; private set; }
-		public DateTime ShopAgeLastCheckTime { get; private set; }
+		/// <summary>
+		/// 端末に保存した年齢区分
+		/// </summary>
+		public ShopAgeCategoryType ShopAgeCategory
+		{
+			get { return (ShopAgeCategoryType)PlayerPrefs.GetInt("ShopAgeCategory", (int)ShopAgeCategoryType.Allage); }
+		}
+
+		/// <summary>
+		/// 年齢区分を最後に選んだ日時 (選んでいなければ2000年1月1日)
+		/// </summary>
+		public DateTime ShopAgeLastCheckTime
+		{
+			get { return new DateTime(long.Parse(PlayerPrefs.GetString("ShopAgeLastCheckTime", new DateTime(2000, 1, 1).Ticks.ToString()))); }
+		}
 		int totalPurchase;
 
 		public string LastBattleRankMatchId { get; set; }
@@ -205,8 +219,8 @@ namespace Revolve.DataContainer
 		/// </summary>
 		public void SetShopAgeCategory(ShopAgeCategoryType category)
 		{
-			ShopAgeCategory = category;
-			ShopAgeLastCheckTime = DateTime.Now;
+			PlayerPrefs.SetInt("ShopAgeCategory", (int)category);
+			PlayerPrefs.SetString("ShopAgeLastCheckTime", DateTime.Now.Ticks.ToString());
 		}
 
 		/// <summary>

@@ -1,0 +1,7 @@
+/// <summary>
+/// ウィンドウ名
+/// </summary>
+public enum WindowNameEnum
+{
+	MypageTopWindow,
+}

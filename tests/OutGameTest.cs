@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using LANLEDOR.TransitionSystem;
+using Newtonsoft.Json.Linq;
+using Revolve.DataContainer;
+using Revolve.Utility;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>A player on My Page, logged in to a game server stand-in of the test's own.</summary>
+    public abstract class OutGameTest : GameTest
+    {
+        protected readonly GameServer.Server Server = new GameServer.Server();
+
+        protected OutGameTest()
+        {
+            Server.Start();
+            var init = new GameObject("InitializeDataContainer").AddComponent<InitializeDataContainer>();
+            init.urlApi = Server.BaseUrl + "api/";
+            init.KeepDestory();
+            SQLiteStartUp.SetUpDb();
+        }
+
+        public override void Dispose()
+        {
+            Server.Stop();
+            base.Dispose();
+        }
+
+        /// <summary>Creates an account as a first launch on that device does.</summary>
+        protected GameServer.Account CreateAccount(string name, string device)
+        {
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "name", name }, { "uuid", device }, { "device", "android" } });
+            var res = JObject.Parse(new HttpClient().PostAsync(Server.BaseUrl + "api/account/create", form).Result.Content.ReadAsStringAsync().Result);
+            return Server.Accounts.Single(a => a.PlayerId == (string)res["player_id"]);
+        }
+
+        /// <summary>Signs up on this device and logs in until My Page shows.</summary>
+        protected GameServer.Account LogIn(string name = "ミナト")
+        {
+            var account = CreateAccount(name, DeviceIDManager.GetDeviceID());
+            PlayerPrefsManager.SetLoginId(account.LoginId);
+            FadeSceneTransition.Instance.ChangeScene(new SceneTransitionConfig { SceneName = "Login", inTransitionType = TransitionType.BlackFade, outTransitionType = TransitionType.BlackFade });
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value && OutGameDataContainer.Instance.UserModel != null, 20));
+            Host.RunFrames(2);
+            return account;
+        }
+
+        protected static void Open(string window)
+        {
+            TransitionSystem.getInstance("MainTransition").asyncAdvance(window);
+            Assert.True(Host.RunUntil(() => TransitionSystem.getInstance("MainTransition").overlapped(window), 5), "not opened: " + window);
+            Host.RunFrames(2);
+        }
+
+        protected static void Wait(string text) { Assert.True(Host.RunUntil(() => Host.Show().Contains(text), 10), "never shown: " + text + "\n" + Host.Show()); }
+
+        /// <summary>Taps once the screen takes input again, as a player waits for it.</summary>
+        protected static void Tap(string path)
+        {
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked && Host.Find(path) != null, 5), "nothing to tap at " + path + "\n" + Host.Show());
+            Assert.True(Host.Tap(path), "blocked: " + path);
+        }
+    }
+}
