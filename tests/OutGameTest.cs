@@ -53,6 +53,12 @@ namespace Game.Tests
         protected static void Open(string window)
         {
             TransitionSystem.getInstance("MainTransition").asyncAdvance(window);
+            WaitOpen(window);
+        }
+
+        /// <summary>Waits until the window is open on top (its data loaded) and drawn.</summary>
+        protected static void WaitOpen(string window)
+        {
             Assert.True(Host.RunUntil(() => TransitionSystem.getInstance("MainTransition").overlapped(window), 5), "not opened: " + window);
             Host.RunFrames(2);
         }
@@ -62,7 +68,7 @@ namespace Game.Tests
         /// <summary>Taps once the screen takes input again, as a player waits for it.</summary>
         protected static void Tap(string path)
         {
-            Assert.True(Host.RunUntil(() => !Host.InputBlocked && Host.Find(path) != null, 5), "nothing to tap at " + path + "\n" + Host.Show());
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked && Host.Find(path) != null, 5), "nothing to tap at " + path + " blocked=" + Host.InputBlocked + string.Join("\n", World.Errors) + "\n" + Host.Show());
             Assert.True(Host.Tap(path), "blocked: " + path);
         }
     }

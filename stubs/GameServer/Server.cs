@@ -205,6 +205,7 @@ namespace GameServer
         object Session(Account a)
         {
             a.SessionId = Guid.NewGuid().ToString("N");
+            a.LastLogin = DateTime.Now;
             return new { user_id = a.UserId, login_id = a.LoginId, device_type = 1, expire_at = 0, session_id = a.SessionId };
         }
 

@@ -13,7 +13,7 @@ namespace Revolve.ApiModels
 	/// <summary>
 	/// JSONを返すAPIの呼び出し。応答を一度通知して完了し、通信失敗やエラー応答はOnErrorになる。
 	/// </summary>
-	public class JsonApiModel
+	public class JsonApiModel : Singleton<JsonApiModel>
 	{
 		public IObservable<T> GetRequestUrl<T>(string url)
 		{
