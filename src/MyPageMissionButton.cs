@@ -21,6 +21,7 @@ public class MyPageMissionButton : MonoBehaviour
     public void SetMission(UserMissionModelData user, MasterMissionModel model)
     {
         bannerImage.gameObject.SetActive(false);
+        missionPrefab.gameObject.SetActive(true);
         missionPrefab.PrefabLoad();
 
         var view = missionPrefab.GetScript<MissionItemController>();
@@ -80,8 +81,8 @@ public class MyPageMissionButton : MonoBehaviour
             return;
         }
 
-        // The sprite is assigned when the load finishes, not at once. The banner object is never
-        // re-enabled here.
+        // The sprite is assigned when the load finishes, not at once.
+        bannerImage.gameObject.SetActive(true);
         StartCoroutine(
             AssetBundleHelper.Banner.LoadEvent(imageName, sprite => { bannerImage.sprite = sprite; })
         );

@@ -187,15 +187,14 @@ class MyPageTopDataController : MonoBehaviour {
 		missionCount += MissionManager.GetAchieveMissions().FindAll(x => x.Item1.State == (int)MasterAchieveMissionModel.MissionState.CompleteNotReceive).Count;
 
 		if(0 < missionCount) {
-			MissionCountObject.GetComponentInChildren<Text>().text = "!";
+			MissionCountObject.GetComponentInChildren<Text>(true).text = "!";
 			MissionCountObject.SetActive(true);
 		}
 
 		var activeMissionList = MissionManager.GetAchieveMissions();
-		// FirstOrDefault on a list of reference tuples returns null when nothing matches, so
-		// reading activeMission.Item1 then depends on at least one forced achievement being ready
-		// to claim.
-		Tuple<UserMissionModelData , MasterAchieveMissionModel > activeMission = activeMissionList.FirstOrDefault(x => 0 < x.Item2.GetForcedOrder() && x.Item1.State == (int)MasterAchieveMissionModel.MissionState.CompleteNotReceive);
+		// The tuples are UniRx value pairs, so FirstOrDefault with no match gives a pair whose Item1
+		// is null.
+		UniRx.Tuple<UserMissionModelData , MasterAchieveMissionModel > activeMission = activeMissionList.FirstOrDefault(x => 0 < x.Item2.GetForcedOrder() && x.Item1.State == (int)MasterAchieveMissionModel.MissionState.CompleteNotReceive);
 		if( activeMission.Item1 != null) {
 			missionButton.SetMission(activeMission.Item1, activeMission.Item2);
 		} else {
@@ -215,9 +214,10 @@ class MyPageTopDataController : MonoBehaviour {
 					if(_f.Item1 != null) {
 						missionButton.SetMission(_f.Item1, _f.Item2);
 					} else {
-						var openedMission = _normal.Where(x => x.Item1.OpenAt.Value < DateTime.Now).OrderBy(x => x.Item1.MissionId).FirstOrDefault();
+						// A mission without an open date counts as opened.
+						var openedMission = _normal.Where(x => x.Item1.OpenAt.GetValueOrDefault() < DateTime.Now).OrderBy(x => x.Item1.MissionId).FirstOrDefault();
 						if(openedMission.Item1 != null) {
-							Debug.Log(openedMission.Item1.OpenAt.Value);
+							Debug.Log(openedMission.Item1.OpenAt);
 							missionButton.SetMission(openedMission.Item1, openedMission.Item2);
 						} else {
 							missionButton.SetBanner();
@@ -339,7 +339,7 @@ class MyPageTopDataController : MonoBehaviour {
 		} else {
 			buttons[0].SetActive (true);
 			buttons[1].SetActive (false);
-			count.GetComponentInChildren<Text>().text = txt;
+			count.GetComponentInChildren<Text>(true).text = txt;
 			count.SetActive(true);
 		}
 	}

@@ -10,16 +10,18 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LoginTest : GameTest
+    /// <summary>Past the title: a game server stand-in of the test's own, the API address, the sound player and the master database.</summary>
+    public abstract class LoggedOutTest : GameTest
     {
-        readonly GameServer.Server server = new GameServer.Server();
+        protected readonly GameServer.Server server = new GameServer.Server();
 
-        public LoginTest()
+        protected LoggedOutTest()
         {
             server.Start();
             var init = new GameObject("InitializeDataContainer").AddComponent<InitializeDataContainer>();
             init.urlApi = server.BaseUrl + "api/";
             init.KeepDestory();
+            new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
             SQLiteStartUp.SetUpDb();
         }
 
@@ -30,7 +32,7 @@ namespace Game.Tests
         }
 
         /// <summary>Creates an account as a first launch does and stores its login id.</summary>
-        string CreateAccount(string name)
+        protected string CreateAccount(string name)
         {
             var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "name", name }, { "uuid", DeviceIDManager.GetDeviceID() }, { "device", "android" } });
             var res = JObject.Parse(new HttpClient().PostAsync(server.BaseUrl + "api/account/create", form).Result.Content.ReadAsStringAsync().Result);
@@ -39,7 +41,7 @@ namespace Game.Tests
         }
 
         /// <summary>Goes to Login as the title does: the wait screen stays until the scene ends the loading.</summary>
-        static void ChangeToLogin()
+        protected static void ChangeToLogin()
         {
             FadeSceneTransition.Instance.ChangeScene(new SceneTransitionConfig
             {
@@ -47,7 +49,10 @@ namespace Game.Tests
                 waitTransitionType = TransitionWaitType.TipsProgress, LoadingWait = true, Interval = 0.3f, AsyncLoad = true,
             });
         }
+    }
 
+    public class LoginTest : LoggedOutTest
+    {
         [Fact]
         public void StoredLoginLoadsThePlayerAndReachesMypage()
         {

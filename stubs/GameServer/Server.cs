@@ -65,7 +65,7 @@ namespace GameServer
         public Dictionary<string, int> StartingCostumeItems = new Dictionary<string, int> { { "costume_001", 1 } };
         public List<string> StartingTitles = new List<string> { "title_001" };
         /// <summary>The information entries every player's data carries (information_id, title, category, start_at...).</summary>
-        public List<JObject> Information = new List<JObject>();
+        public List<JObject> Information = DefaultInformation();
 
         public IEnumerable<Account> Accounts { get { lock (accounts) return accounts.Values.ToList(); } }
 
@@ -238,6 +238,8 @@ namespace GameServer
             foreach (var i in StartingItems) a.Items[i.Key] = i.Value;
             foreach (var i in StartingCostumeItems) a.CostumeItems[i.Key] = i.Value;
             foreach (var t in StartingTitles) a.Titles.Add(t);
+            foreach (var p in StartingPresents) a.Presents.Add(p.DeepClone());
+            foreach (var m in StartingMissions) a.Missions.Add(m.DeepClone());
             accounts[a.PlayerId] = a;
             return new { success = true, pass_code = a.PassCode, player_id = a.PlayerId, session = Session(a) };
         }

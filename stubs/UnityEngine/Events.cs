@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events: events with runtime listeners and the persistent calls a
-// prefab file sets (a method by name on a component of the target object).
+// prefab file sets (a method by name on a component of the target object, or "Method(text)": a
+// method given that one string, as the inspector's static argument).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,12 +31,16 @@ namespace UnityEngine.Events
             {
                 var go = p.Key as GameObject;
                 if (go == null) continue;
+                var open = p.Value.IndexOf('(');
+                var name = open < 0 ? p.Value : p.Value.Substring(0, open);
+                var callArgs = open < 0 ? args : new object[] { p.Value.Substring(open + 1, p.Value.Length - open - 2) };
                 foreach (var c in go.GetComponents<Component>())
                 {
                     var m = c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
-                        .FirstOrDefault(x => x.Name == p.Value && x.GetParameters().Length <= args.Length);
+                        .FirstOrDefault(x => x.Name == name && (open < 0 ? x.GetParameters().Length <= args.Length
+                            : x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string)));
                     if (m == null) continue;
-                    m.Invoke(c, args.Take(m.GetParameters().Length).ToArray());
+                    m.Invoke(c, callArgs.Take(m.GetParameters().Length).ToArray());
                     break;
                 }
             }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Networking.UnityWebRequest and WWWForm: real HTTP with HttpClient. The
-// next frame waits for a request sent in this one, so it completes within a frame of game time.
+// Stand-in for UnityEngine.Networking.UnityWebRequest and WWWForm: real HTTP with HttpClient, to this
+// machine only (a request to any other host fails as a network error and is never sent). The next
+// frame waits for a request sent in this one, so it completes within a frame of game time.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,7 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddField(fieldName, Encoding.UTF8.GetString(contents)); }
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { AddField(fieldName, Encoding.UTF8.GetString(contents)); }
     }
 }
 
@@ -63,6 +64,13 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            if (!OnThisMachine(url))
+            {
+                isNetworkError = true;
+                error = "Cannot connect to destination host";
+                isDone = op.isDone = true;
+                return op;
+            }
             var task = Task.Run(async () =>
             {
                 try
@@ -84,6 +92,11 @@ namespace UnityEngine.Networking
             });
             World.Track(task);
             return op;
+        }
+        static bool OnThisMachine(string url)
+        {
+            Uri uri;
+            return Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsLoopback;
         }
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
         public void Dispose() { }

@@ -58,6 +58,15 @@ namespace LANLEDOR.TransitionSystem
 		}
 
 		/// <summary>
+		/// 積まれたウィンドウをすべて閉じてそのウィンドウだけにする。表示中ならそのまま
+		/// </summary>
+		public void asyncForceReplace(string windowName)
+		{
+			if (overlapped(windowName)) return;
+			StartCoroutine(Open(windowName, windows.ToList()));
+		}
+
+		/// <summary>
 		/// 一番上のウィンドウを閉じて一つ前に戻る
 		/// </summary>
 		public void back()

@@ -15,6 +15,7 @@ namespace Revolve.Models
 		{
 			TargetComplete = 1,
 			CompleteNotReceive = 2,
+			Received = 3,
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using Revolve.ModelData;
 using Revolve.Models.Abstract;
+using Revolve.Utility;
 
 namespace Revolve.Models
 {
@@ -25,11 +26,12 @@ namespace Revolve.Models
 		}
 
 		/// <summary>
-		/// 受取済みにする
+		/// 受取済みにし、中身をユーザーのデータに足す
 		/// </summary>
 		public void ReceivePresent()
 		{
 			ModelData.ReceiveFlag = 1;
+			ReceiveManager.RecieveItem(ModelData.ItemId, ModelData.Num);
 		}
 	}
 }

@@ -122,6 +122,7 @@ namespace Revolve.Utility
 		public static DateTime InfoLastReadDate
 		{
 			get { return TimeConverter.StringToDateTime(PlayerPrefs.GetString("InfoLastReadDate", "")); }
+			set { PlayerPrefs.SetString("InfoLastReadDate", value.ToString("yyyy-MM-dd HH:mm:ss")); }
 		}
 
 		public static int FirstMypageTransition

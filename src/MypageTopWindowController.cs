@@ -1,0 +1,44 @@
+using LANLEDOR.TransitionSystem;
+
+/// <summary>
+/// マイページ: 相方と背景を読み終えてから開く。開くたびにバッジとミッション枠を更新し、上に別のウィンドウが開くとボイスを解放する
+/// </summary>
+public class MypageTopWindowController : WindowControllerAbstract
+{
+	private MyPageTopDataController DataController
+	{
+		get { return parent.GetComponent<MyPageTopDataController>(); }
+	}
+
+	public override void preProcessing()
+	{
+		DataController.StartLoading();
+	}
+
+	public override bool isPreProcessing()
+	{
+		return !DataController.IsComplete;
+	}
+
+	public override void onWindowCreate()
+	{
+	}
+
+	public override void onWindowDestroy()
+	{
+	}
+
+	public override void onWindowOpen()
+	{
+		DataController.Open();
+	}
+
+	public override void onWindowClose()
+	{
+		DataController.Close();
+	}
+
+	public override void onUpdate()
+	{
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace Revolve.Utility.Resource
+{
+	/// <summary>
+	/// 画像アセットの読み込み。種類ごとの置き場から非同期に読み、読めたらコールバックに渡す
+	/// </summary>
+	public static partial class AssetBundleHelper
+	{
+		static IEnumerator Load<T>(string path, Action<T> callback) where T : UnityEngine.Object
+		{
+			var request = Resources.LoadAsync<T>(path);
+			yield return request;
+			callback((T)request.asset);
+		}
+
+		/// <summary>
+		/// 相方の画像
+		/// </summary>
+		public static class Partner
+		{
+			/// <summary>
+			/// 相方の衣装ごとの全身画像
+			/// </summary>
+			public static IEnumerator LoadFullImage(string partnerId, string costumeId, Action<Texture2D> callback)
+			{
+				return Load(string.Format("Partner/FullImage/{0}_{1}", partnerId, costumeId), callback);
+			}
+		}
+
+		/// <summary>
+		/// シナリオの画像
+		/// </summary>
+		public static class Adv
+		{
+			public static IEnumerator LoadBg(string bgName, Action<Texture2D> callback)
+			{
+				return Load("Adv/Bg/" + bgName, callback);
+			}
+		}
+
+		/// <summary>
+		/// バナー画像
+		/// </summary>
+		public static class Banner
+		{
+			/// <summary>
+			/// イベントのバナー
+			/// </summary>
+			public static IEnumerator LoadEvent(string bannerName, Action<Sprite> callback)
+			{
+				return Load("Banner/Event/" + bannerName, callback);
+			}
+		}
+	}
+}
