@@ -1,6 +1,7 @@
 // The prefab-file loader of the engine stand-in. A .prefab file under src/Resources holds one
 // GameObject a line, two spaces of indent per child level:
 //   Name: Component, Component | field=value, field=>ChildName, onClick=>Target.Method
+// (a persistent call may pass one text, onClick=>Target.Method(text), as the inspector's static argument).
 // Types go by short or full name. A value in quotes may hold ", "; "\n" is a line break. Vectors
 // and colours are numbers with spaces. `=>A;B` lists references (or persistent calls); `active=false`
 // starts the object inactive. Every serialized reference that the file leaves unset gets a child

@@ -1,0 +1,95 @@
+using System.Linq;
+using BestHTTP.Extensions;
+using StandIn;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The small system helpers: header parsing, web requests kept on this machine, push SDK set-up, image cache, scene reset, voices, history rows.</summary>
+    public class SystemUtilitiesTest : GameTest
+    {
+        [Fact]
+        public void AuthenticateHeaderGivesTheSchemeThenEachKeyAndValue()
+        {
+            var values = new WWWAuthenticateHeaderParser("Digest realm=\"game server\", qop=auth, Nonce=\"a,b\"").Values;
+            Assert.Equal(new[] { "digest", "realm", "qop", "nonce" }, values.Select(v => v.Key));
+            Assert.Equal(new[] { null, "game server", "auth", "a,b" }, values.Select(v => v.Value));
+            Assert.Empty(new WWWAuthenticateHeaderParser(null).Values);
+        }
+
+        [Fact]
+        public void WebRequestToAnotherMachineFailsWithoutBeingSent()
+        {
+            // 0.0.0.0 is not loopback, yet would only reach this machine were it sent
+            var request = UnityWebRequest.Get("http://0.0.0.0:9/report");
+            var op = request.SendWebRequest();
+            Assert.True(op.isDone && request.isNetworkError);
+            Assert.Equal("Cannot connect to destination host", request.error);
+        }
+
+        [Fact]
+        public void GrowthBeatSetsUpPushTagsTheBuildAndSendsLaunchOncePerDay()
+        {
+            var manager = new GameObject("GrowthBeat").AddComponent<GrowthBeatManager>();
+            var push = GrowthPush.GetInstance();
+            Assert.Equal("YOUR_APPLICATION_ID", push.ApplicationId);
+            Assert.Equal(Debug.isDebugBuild ? "Developement" : "Release", push.Tags["BuildEnv"]);
+            Assert.False(manager.TOKEN_SENT);
+            Host.RunFrames(2);
+            Assert.True(manager.TOKEN_SENT);
+            Assert.Equal("device-token-YOUR_SENDER_ID", manager.DEVICE_TOKEN);
+            manager.SendLaunchEvent();
+            manager.SendLaunchEvent();
+            Assert.Single(push.Events, e => e.Key == "Launch");
+        }
+
+        [Fact]
+        public void ImagePoolKeepsLoadedImagesAndLoadsAMissingTextureOnce()
+        {
+            var pool = new GameObject("ImagePool").AddComponent<ImagePool>();
+            pool.StartCoroutine(pool.AddSprite("ThumbSmall/card_001"));
+            Host.RunFrames(2);
+            Assert.Equal("card_001", pool.GetSprite("ThumbSmall/card_001").name);
+            Assert.Null(pool.GetSprite("ThumbSmall/card_002"));
+            Assert.Equal("bg_001", pool.GetTexture("Adv/Bg/bg_001").name);
+            Assert.Equal(new[] { "Adv/Bg/bg_001" }, pool.TextureKeyList);
+            World.Errors.Clear();
+        }
+
+        [Fact]
+        public void GameResetLoadsTheSceneAgainFromItsStart()
+        {
+            Host.Start("TestReset");
+            Host.Find("Reset/Label").GetComponent<Text>().text = "changed";
+            Host.Find("Reset").GetComponent<GameReset>().Reset();
+            Assert.Contains("Label \"start\"", Host.Show("Reset"));
+        }
+
+        [Fact]
+        public void VoiceHelperLoadsItsCueSheetPlaysFromItAndUnloadsItOnClose()
+        {
+            new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
+            var voice = new GameObject("Voice").AddComponent<PlayVoiceHelper>();
+            voice.SetUp("01_Minato");
+            Assert.NotNull(CriAtom.GetCueSheet("01_Minato"));
+            voice.PlayRandomVoice();
+            voice.Close();
+            Assert.Null(CriAtom.GetCueSheet("01_Minato"));
+            voice.Close();
+        }
+
+        [Fact]
+        public void HistoryRowsShowTheirTitleAndValue()
+        {
+            var history = Object.Instantiate(Resources.Load<GameObject>("Test/UserHistory"));
+            history.GetComponent<UserHistoryTitle>().SetUserHistoryTitle("戦績");
+            history.GetComponentInChildren<UserHistoryData>().SetData("勝利数", "12");
+            Assert.Contains("Title \"戦績\"", Host.Show("UserHistory"));
+            Assert.Contains("Label \"勝利数\"", Host.Show("UserHistory"));
+            Assert.Contains("Value \"12\"", Host.Show("UserHistory"));
+        }
+    }
+}
