@@ -93,6 +93,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ButtonsSlideOutAndBackAndDuelModeOpensThePartnerPanel()
+        {
+            Enter();
+            Tap("VisibleToggleButton");
+            Assert.False(Shown("MypageTopWindow/CountArea"));
+            Host.RunSeconds(1.1f);
+            Tap("VisibleToggleButton");
+            Assert.False(Shown("MypageTopWindow/CountArea"));
+            Host.RunSeconds(1.1f);
+            Assert.True(Shown("MypageTopWindow/CountArea"));
+
+            var battle = Host.Find("Mode/BattleButton").GetComponent<Button>();
+            Assert.False(battle.enabled || Shown("PartnerData/Panel"));
+            Tap("DuelButton");
+            Assert.True(battle.enabled && Shown("PartnerData/Panel"));
+            var panel = Host.Find("PartnerData/Panel").GetComponent<Animator>();
+            Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("open"));
+            Tap("Buttons/PartnerButton");
+            Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("close"));
+            Tap("NormalButton");
+            Assert.False(battle.enabled || Shown("PartnerData/Panel"));
+        }
+
+        [Fact]
         public void MissionSlotShowsTheMissionTheRulesChooseOrElseTheTopBanner()
         {
             Enter();
