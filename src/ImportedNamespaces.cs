@@ -13,3 +13,4 @@ namespace Revolve.Network.Photon.Result.MatchingFlow { }
 namespace Revolve.Network.Photon.ResultCode.MatchingFlow { }
 namespace Assets.Revolve.Scripts.Network.WebAPI.Models.ResponseParameters { }
 namespace CRI.HypeRTC.Clover.Deprecated { }
+namespace Revolve.UIController { }

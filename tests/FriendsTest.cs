@@ -16,6 +16,15 @@ namespace Game.Tests
             me = LogIn("ミナト");
         }
 
+        /// <summary>Opens that friend window from the friend tab, as a player does.</summary>
+        static void Menu(string button, string window)
+        {
+            if (Host.Find("FriendWindow") == null) Tab("FriendIcon", "FriendWindow");
+            WaitOpen("FriendWindow");
+            Tap("FriendWindow/" + button);
+            WaitOpen(window);
+        }
+
         static string Plates(string window) { return Host.Show(window + "/List"); }
 
         [Fact]
@@ -24,7 +33,7 @@ namespace Game.Tests
             Players();
             me.Follows.AddRange(new[] { hikari.PlayerId, souma.PlayerId });
             hikari.Follows.Add(me.PlayerId);
-            Open("FriendWindow");
+            Tab("FriendIcon", "FriendWindow");
             Assert.Contains("\"フレンド\"", Host.Show("FriendWindow/Header"));
 
             Tap("FriendWindow/FollowButton");
@@ -53,7 +62,7 @@ namespace Game.Tests
         {
             Players();
             me.Follows.Add(souma.PlayerId);
-            Open("FriendFollowWindow");
+            Menu("FollowButton", "FriendFollowWindow");
             Tap("FriendFollowWindow/List/FriendUserProfilePlate(Clone)");
             Wait("フォローを解除しますか？");
             Tap("UserProfileTwoButtonDialog/NegativeButton");
@@ -68,7 +77,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Host.Find("FriendFollowWindow") == null, 5));
 
             // no followers at all: the message, then the window closes
-            Open("FriendFollowerWindow");
+            Menu("FollowerButton", "FriendFollowerWindow");
             Wait("フォロワーはいません。");
             Tap("SingleButtonDialog/PositiveButton");
             Assert.True(Host.RunUntil(() => Host.Find("FriendFollowerWindow") == null, 5));
@@ -81,7 +90,7 @@ namespace Game.Tests
             hikari.Follows.Add(me.PlayerId);
             souma.Follows.Add(me.PlayerId);
             me.User["max_follow_num"] = 1;
-            Open("FriendFollowerWindow");
+            Menu("FollowerButton", "FriendFollowerWindow");
             Tap("FriendFollowerWindow/List/FriendUserProfilePlate(Clone)");
             Tap("UserProfileTwoButtonDialog/PositiveButton");
             Assert.True(Host.RunUntil(() => me.Follows.Count == 1, 5));
@@ -98,7 +107,7 @@ namespace Game.Tests
         public void SearchingByIdOffersToFollowAFoundPlayer()
         {
             Players();
-            Open("FriendIdSearchWindow");
+            Menu("IdSearchButton", "FriendIdSearchWindow");
             Assert.Contains(me.PlayerId, Host.Show("FriendIdSearchWindow/PlayerId"));
 
             void Search(string id, string shown)
@@ -120,7 +129,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Host.Find("FriendIdSearchWindow") == null, 5));
             Assert.Equal(new[] { souma.PlayerId }, me.Follows);
 
-            Open("FriendIdSearchWindow");
+            Menu("IdSearchButton", "FriendIdSearchWindow");
             Search(souma.PlayerId, "すでにフォローしているプレイヤーです。");
             Assert.Contains("ソウマ", Host.Show("UserProfileSingleButtonDialog"));
         }

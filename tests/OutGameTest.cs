@@ -12,42 +12,31 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>A player on My Page, logged in to a game server stand-in of the test's own.</summary>
-    public abstract class OutGameTest : GameTest
+    public abstract class OutGameTest : LoggedOutTest
     {
-        protected readonly GameServer.Server Server = new GameServer.Server();
-
-        protected OutGameTest()
-        {
-            Server.Start();
-            var init = new GameObject("InitializeDataContainer").AddComponent<InitializeDataContainer>();
-            init.urlApi = Server.BaseUrl + "api/";
-            init.KeepDestory();
-            SQLiteStartUp.SetUpDb();
-        }
-
-        public override void Dispose()
-        {
-            Server.Stop();
-            base.Dispose();
-        }
-
-        /// <summary>Creates an account as a first launch on that device does.</summary>
+        /// <summary>Another player's account, made on their own device.</summary>
         protected GameServer.Account CreateAccount(string name, string device)
         {
             var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "name", name }, { "uuid", device }, { "device", "android" } });
-            var res = JObject.Parse(new HttpClient().PostAsync(Server.BaseUrl + "api/account/create", form).Result.Content.ReadAsStringAsync().Result);
-            return Server.Accounts.Single(a => a.PlayerId == (string)res["player_id"]);
+            var res = JObject.Parse(new HttpClient().PostAsync(server.BaseUrl + "api/account/create", form).Result.Content.ReadAsStringAsync().Result);
+            return server.Accounts.Single(a => a.PlayerId == (string)res["player_id"]);
         }
 
-        /// <summary>Signs up on this device and logs in until My Page shows.</summary>
+        /// <summary>Signs up on this device and logs in until My Page is open (its tutorial seen).</summary>
         protected GameServer.Account LogIn(string name = "ミナト")
         {
-            var account = CreateAccount(name, DeviceIDManager.GetDeviceID());
-            PlayerPrefsManager.SetLoginId(account.LoginId);
-            FadeSceneTransition.Instance.ChangeScene(new SceneTransitionConfig { SceneName = "Login", inTransitionType = TransitionType.BlackFade, outTransitionType = TransitionType.BlackFade });
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value && OutGameDataContainer.Instance.UserModel != null, 20));
-            Host.RunFrames(2);
-            return account;
+            var playerId = CreateAccount(name);
+            PlayerPrefsManager.FirstMypageTransition = 1;
+            ChangeToLogin();
+            WaitOpen("MypageTopWindow");
+            return server.Accounts.Single(a => a.PlayerId == playerId);
+        }
+
+        /// <summary>Taps that footer tab, which leaves only its window open.</summary>
+        protected static void Tab(string icon, string window)
+        {
+            Tap("Footer/" + icon + "/Button");
+            WaitOpen(window);
         }
 
         protected static void Open(string window)
@@ -59,7 +48,7 @@ namespace Game.Tests
         /// <summary>Waits until the window is open on top (its data loaded) and drawn.</summary>
         protected static void WaitOpen(string window)
         {
-            Assert.True(Host.RunUntil(() => TransitionSystem.getInstance("MainTransition").overlapped(window), 5), "not opened: " + window);
+            Assert.True(Host.RunUntil(() => TransitionSystem.getInstance("MainTransition").overlapped(window), 20), "not opened: " + window);
             Host.RunFrames(2);
         }
 

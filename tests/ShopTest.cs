@@ -10,17 +10,15 @@ namespace Game.Tests
     {
         GameServer.Account account;
 
-        /// <summary>The store sells the shop's three products; My Page has readied the store.</summary>
+        /// <summary>The store sells the shop's three products; My Page readies the store.</summary>
         void OpenShop()
         {
             Store.Prices["gem_001"] = 120m;
             Store.Prices["gem_002"] = 490m;
             Store.Prices["gem_003"] = 1960m;
-            Server.StorePublicKey = Store.PublicKey;
             account = LogIn();
-            IAPManager.Instance.Initialize();
             Assert.True(Host.RunUntil(() => IAPManager.Instance.IsInitialized, 5));
-            Open("ShopWindow");
+            Tab("ShopIcon", "ShopWindow");
         }
 
         [Fact]
@@ -61,9 +59,9 @@ namespace Game.Tests
 
             // the shop remembers the choice for the day and counts what was bought
             OutGameDataContainer.Instance.SetTotalPurchase(4500);
-            Host.Find("ShopWindow").GetComponent<LANLEDOR.TransitionSystem.Window>().asyncCloseWindow();
-            Host.RunFrames(3);
-            Open("ShopWindow");
+            Tap("ShopWindow/Header/WindowHeader/BackButton");
+            WaitOpen("MypageTopWindow");
+            Tab("ShopIcon", "ShopWindow");
             Assert.DoesNotContain("年齢を選んでください。", Host.Show());
             Assert.DoesNotContain("￥1,960", Host.Show("ShopWindow"));
             Assert.Contains("￥490", Host.Show("ShopWindow"));
@@ -85,10 +83,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithoutTheStoreNothingCanBeBought()
+        public void AProductTheStoreDoesNotSellCannotBeBought()
         {
             account = LogIn();
-            Open("ShopWindow");
+            Tab("ShopIcon", "ShopWindow");
             Tap("Under20Button");
             Wait("購入不可");
             Tap("ShopWindow/List/Items/ShopItem(Clone)/Button");
@@ -101,7 +99,7 @@ namespace Game.Tests
         public void TheLegalNoticeRowOpensItsPage()
         {
             account = LogIn();
-            Open("ShopWindow");
+            Tab("ShopIcon", "ShopWindow");
             Tap("Over20Button");
             Tap("ShopWindow/List/Items/ShopWeb(Clone)/Button");
             Wait("法令に基づく表示");

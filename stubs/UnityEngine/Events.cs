@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events: events with runtime listeners and the persistent calls a
-// prefab file sets (a method by name on a component of the target object).
+// prefab file sets (a method by name on a component of the target object, or "Method(text)": a
+// method given that one argument (text, or a number or flag read from it), as the inspector's static argument).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,15 +14,14 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        readonly List<(Object Key, string Value, string Arg)> persistent = new List<(Object, string, string)>();
-        /// <summary>A call of target's method; arg, when set, is the call's own argument (as "Method(1)" in a prefab file).</summary>
-        internal void AddPersistent(Object target, string method, string arg = null) { persistent.Add((target, method, arg)); }
+        readonly List<KeyValuePair<Object, string>> persistent = new List<KeyValuePair<Object, string>>();
+        internal void AddPersistent(Object target, string method) { persistent.Add(new KeyValuePair<Object, string>(target, method)); }
         public int GetPersistentEventCount() { return persistent.Count; }
 
         internal UnityEventBase CloneWith(Func<Object, Object> remap)
         {
             var n = (UnityEventBase)Activator.CreateInstance(GetType());
-            foreach (var p in persistent) n.persistent.Add((remap(p.Key), p.Value, p.Arg));
+            foreach (var p in persistent) n.persistent.Add(new KeyValuePair<Object, string>(remap(p.Key), p.Value));
             return n;
         }
 
@@ -31,13 +31,16 @@ namespace UnityEngine.Events
             {
                 var go = p.Key as GameObject;
                 if (go == null) continue;
+                var open = p.Value.IndexOf('(');
+                var name = open < 0 ? p.Value : p.Value.Substring(0, open);
+                var callArgs = open < 0 ? args : new object[] { p.Value.Substring(open + 1, p.Value.Length - open - 2) };
                 foreach (var c in go.GetComponents<Component>())
                 {
                     var m = c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
-                        .FirstOrDefault(x => x.Name == p.Value && (p.Arg != null ? x.GetParameters().Length == 1 : x.GetParameters().Length <= args.Length));
+                        .FirstOrDefault(x => x.Name == name && (open < 0 ? x.GetParameters().Length <= args.Length : x.GetParameters().Length == 1));
                     if (m == null) continue;
-                    m.Invoke(c, p.Arg != null ? new[] { Convert.ChangeType(p.Arg, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) }
-                        : args.Take(m.GetParameters().Length).ToArray());
+                    if (open >= 0) callArgs = new[] { Convert.ChangeType(callArgs[0], m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+                    m.Invoke(c, callArgs.Take(m.GetParameters().Length).ToArray());
                     break;
                 }
             }

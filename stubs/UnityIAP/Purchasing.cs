@@ -1,8 +1,9 @@
-// Plain stand-in for Unity IAP (UnityEngine.Purchasing) and the store behind it. The store lists
-// only the products its catalogue prices (StandIn.Store.Prices, as a store console does) and
-// answers every purchase unpaid, unless a caller has paid for it with Store.PayNext. A paid
-// purchase carries a Google Play style receipt whose json is signed with the store's key; it stays
-// pending (and comes back at the next initialisation) until the app confirms it.
+// Plain stand-in for Unity IAP (UnityEngine.Purchasing). The store answers unpaid: a purchase the
+// game starts fails as declined. Only a test's own call leaves a paid purchase: StandIn.Store.PayNext
+// pays for the next one the game starts (the store then hands it over with a signed Google Play
+// receipt), SetPendingPurchase leaves one the game has not finished; the store hands those to the
+// game at initialisation, as Unity IAP does, and keeps them until the game confirms them. The store
+// sells the products it has a price for (Store.Prices); others are unavailable.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,52 +15,74 @@ using StandIn;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
+
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
-    public interface IPurchasingModule { }
-    public interface IExtensionProvider { }
-
-    public class StandardPurchasingModule : IPurchasingModule
-    {
-        public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
-    }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
 
     public class ProductDefinition
     {
-        public string id { get; internal set; }
-        public string storeSpecificId { get; internal set; }
-        public ProductType type { get; internal set; }
+        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        public string id { get; }
+        public string storeSpecificId { get; }
+        public ProductType type { get; }
     }
 
     public class ProductMetadata
     {
         public decimal localizedPrice { get; internal set; }
-        public string localizedPriceString { get; internal set; }
         public string isoCurrencyCode { get; internal set; }
     }
 
     public class Product
     {
-        public ProductDefinition definition { get; internal set; }
-        public ProductMetadata metadata { get; internal set; }
+        internal Product(ProductDefinition definition) { this.definition = definition; }
+        public ProductDefinition definition { get; }
         public bool availableToPurchase { get; internal set; }
-        public string transactionID { get; internal set; }
+        public ProductMetadata metadata { get; internal set; }
+        /// <summary>The store's receipt of the last purchase, or null</summary>
         public string receipt { get; internal set; }
-        public bool hasReceipt { get { return receipt != null; } }
+        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection
     {
-        internal readonly List<Product> list = new List<Product>();
-        public Product[] all { get { return list.ToArray(); } }
-        public Product WithID(string id) { return list.FirstOrDefault(p => p.definition.id == id); }
+        internal ProductCollection(List<Product> products) { all = products.ToArray(); }
+        public Product[] all { get; }
+        public Product WithID(string id) { return all.FirstOrDefault(p => p.definition.id == id); }
     }
 
     public class PurchaseEventArgs
     {
-        public Product purchasedProduct { get; internal set; }
+        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
+        public Product purchasedProduct { get; }
+    }
+
+    public interface IExtensionProvider { }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(string productId);
+        /// <summary>Finishes a purchase the game answered Pending for</summary>
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+    }
+
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
     }
 
     public class ConfigurationBuilder
@@ -68,132 +91,120 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
+            products.Add(new ProductDefinition(id, id, type));
             return this;
         }
     }
 
-    public interface IStoreListener
-    {
-        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
-        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
-        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
-    }
-
-    public interface IStoreController
-    {
-        ProductCollection products { get; }
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
-    }
-
     public static class UnityPurchasing
     {
-        /// <summary>The store answers on a later frame: initialised (then any unconfirmed purchase again), or failed.</summary>
+        /// <summary>At the end of the frame: OnInitialized (OnInitializeFailed without products), then
+        /// ProcessPurchase for each unfinished purchase of a configured product.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            Store.Later(() =>
+            World.AtEndOfFrame(() =>
             {
-                if (!Store.Reachable) { listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable); return; }
-                var controller = new Store.Controller(listener);
-                foreach (var d in builder.products)
+                if (builder.products.Count == 0)
                 {
-                    var listed = Store.Prices.TryGetValue(d.storeSpecificId, out var price);
-                    controller.products.list.Add(new Product
-                    {
-                        definition = d, availableToPurchase = listed,
-                        metadata = new ProductMetadata { localizedPrice = price, localizedPriceString = "¥" + price.ToString("#,0"), isoCurrencyCode = "JPY" },
-                    });
+                    listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                    return;
                 }
-                listener.OnInitialized(controller, null);
-                foreach (var p in Store.Unconfirmed.ToList())
+                var controller = new Controller(listener, builder.products.Select(d => new Product(d)
                 {
-                    var product = controller.products.WithID(p.Key);
+                    availableToPurchase = Store.Prices.ContainsKey(d.storeSpecificId),
+                    metadata = new ProductMetadata { localizedPrice = Store.Prices.TryGetValue(d.storeSpecificId, out var price) ? price : 0m, isoCurrencyCode = "JPY" },
+                }).ToList());
+                listener.OnInitialized(controller, controller);
+                foreach (var pending in Store.pending.ToList())
+                {
+                    var product = controller.products.all.FirstOrDefault(p => p.definition.storeSpecificId == pending.ProductId);
                     if (product == null) continue;
-                    product.receipt = p.Value.receipt;
-                    product.transactionID = p.Value.transactionID;
-                    controller.Process(product);
+                    product.receipt = pending.Receipt;
+                    product.transactionID = pending.TransactionId;
+                    if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete) Store.pending.Remove(pending);
                 }
             });
+        }
+
+        class Controller : IStoreController, IExtensionProvider
+        {
+            readonly IStoreListener listener;
+            public Controller(IStoreListener listener, List<Product> products) { this.listener = listener; this.products = new ProductCollection(products); }
+            public ProductCollection products { get; }
+
+            /// <summary>At the end of the frame: declined, unless a paid purchase was ordered; that one is handed over as pending.</summary>
+            public void InitiatePurchase(string productId)
+            {
+                var product = products.WithID(productId);
+                World.AtEndOfFrame(() =>
+                {
+                    if (product == null || !product.availableToPurchase) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
+                    if (Store.pending.Any(p => p.ProductId == product.definition.storeSpecificId)) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending); return; }
+                    if (Store.paid == 0) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
+                    Store.paid--;
+                    var purchase = Store.Receipt(product.definition.storeSpecificId);
+                    product.receipt = purchase.Receipt;
+                    product.transactionID = purchase.TransactionId;
+                    if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete) Store.pending.Remove(purchase);
+                });
+            }
+
+            public void ConfirmPendingPurchase(Product product)
+            {
+                Store.pending.RemoveAll(p => p.ProductId == product.definition.storeSpecificId && p.TransactionId == product.transactionID);
+            }
         }
     }
 }
 
 namespace StandIn
 {
-    using UnityEngine.Purchasing;
-
-    /// <summary>The store the IAP stand-in talks to.</summary>
+    /// <summary>The store's side of the IAP stand-in: purchases paid for but not finished by the game.</summary>
     public static class Store
     {
-        /// <summary>Price of each product the store sells, by store-specific id; others are unavailable.</summary>
+        public class PendingPurchase
+        {
+            public string ProductId, Receipt, TransactionId;
+        }
+
+        internal static readonly List<PendingPurchase> pending = new List<PendingPurchase>();
+        /// <summary>The price of each product the store sells, by store product id.</summary>
         public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
-        public static bool Reachable = true;
-        static int paidPurchases;
+        internal static int paid;
         static readonly RSA key = RSA.Create(2048);
-        internal static readonly Dictionary<string, (string receipt, string transactionID)> Unconfirmed = new Dictionary<string, (string, string)>();
 
-        static Store() { World.Resetting += () => { Prices.Clear(); Reachable = true; paidPurchases = 0; Unconfirmed.Clear(); }; }
+        static Store() { World.Resetting += () => { pending.Clear(); Prices.Clear(); paid = 0; }; }
 
-        /// <summary>The public half of the key that signs receipts (base64 SubjectPublicKeyInfo), as the store console shows it.</summary>
-        public static string PublicKey { get { return Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()); } }
+        /// <summary>The next purchase the game starts is paid for (for tests only)</summary>
+        public static void PayNext() { paid++; }
 
-        /// <summary>The next purchase is paid by the player.</summary>
-        public static void PayNext() { paidPurchases++; }
-
-        internal static void Later(Action action)
+        /// <summary>A paid purchase with its Google Play receipt: the order json and the store's signature of it.</summary>
+        internal static PendingPurchase Receipt(string productId)
         {
-            Action once = null;
-            once = () =>
+            var token = Guid.NewGuid().ToString("N");
+            var json = JsonMapper.ToJson(new Dictionary<string, object>
             {
-                World.FrameEnd -= once;
-                try { action(); } catch (Exception e) { World.LogException(e); }
+                { "orderId", "GPA." + token.Substring(0, 16) }, { "packageName", UnityEngine.Application.bundleIdentifier }, { "productId", productId },
+                { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }, { "purchaseState", 0 }, { "purchaseToken", token },
+            });
+            var signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+            var payload = JsonMapper.ToJson(new Dictionary<string, string> { { "json", json }, { "signature", signature } });
+            var purchase = new PendingPurchase
+            {
+                ProductId = productId, TransactionId = token,
+                Receipt = JsonMapper.ToJson(new Dictionary<string, string> { { "Store", "GooglePlay" }, { "TransactionID", token }, { "Payload", payload } }),
             };
-            World.FrameEnd += once;
+            pending.Add(purchase);
+            return purchase;
         }
 
-        internal class Controller : IStoreController
+        /// <summary>A paid purchase of that store product that the game has not finished (for tests only)</summary>
+        public static void SetPendingPurchase(string productId, string receipt, string transactionId)
         {
-            readonly IStoreListener listener;
-            public ProductCollection products { get; } = new ProductCollection();
-            public Controller(IStoreListener listener) { this.listener = listener; }
-
-            public void InitiatePurchase(string productId)
-            {
-                var product = products.WithID(productId);
-                Later(() =>
-                {
-                    if (product == null || !product.availableToPurchase) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
-                    if (Unconfirmed.ContainsKey(productId)) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending); return; }
-                    if (paidPurchases == 0) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
-                    paidPurchases--;
-                    var token = Guid.NewGuid().ToString("N");
-                    var json = JsonMapper.ToJson(new Dictionary<string, object>
-                    {
-                        { "orderId", "GPA." + token.Substring(0, 16) }, { "packageName", UnityEngine.Application.bundleIdentifier }, { "productId", product.definition.storeSpecificId },
-                        { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }, { "purchaseState", 0 }, { "purchaseToken", token },
-                    });
-                    var signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
-                    var payload = JsonMapper.ToJson(new Dictionary<string, string> { { "json", json }, { "signature", signature } });
-                    product.transactionID = token;
-                    product.receipt = JsonMapper.ToJson(new Dictionary<string, string> { { "Store", "GooglePlay" }, { "TransactionID", token }, { "Payload", payload } });
-                    Unconfirmed[productId] = (product.receipt, token);
-                    Process(product);
-                });
-            }
-
-            internal void Process(Product product)
-            {
-                if (listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product }) == PurchaseProcessingResult.Complete)
-                    ConfirmPendingPurchase(product);
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-                Unconfirmed.Remove(product.definition.id);
-                product.receipt = null;
-            }
+            pending.Add(new PendingPurchase { ProductId = productId, Receipt = receipt, TransactionId = transactionId });
         }
+
+        /// <summary>The purchases still waiting for the game to confirm them</summary>
+        public static IReadOnlyList<PendingPurchase> Pending { get { return pending; } }
     }
 }

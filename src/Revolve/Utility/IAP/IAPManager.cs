@@ -9,8 +9,7 @@ using UnityEngine.Purchasing;
 namespace Revolve.Utility.IAP
 {
 	/// <summary>
-	/// ストア課金の窓口。ショップの商品を登録して初期化し、初期化と購入の状態を流す。
-	/// 購入はサーバーが受け取るまで保留(Pending)にし、OnCompletePurchaseで確定する
+	/// ストア課金。ショップの商品でストアを初期化し、ストアから届いた購入を終えるまで保留にして知らせる
 	/// </summary>
 	public class IAPManager : SingletonMonoBehaviour<IAPManager>, IStoreListener
 	{
@@ -22,10 +21,13 @@ namespace Revolve.Utility.IAP
 			PurchaseFailed,
 		}
 
-		readonly Subject<IAPStateType> changePurchaseState = new Subject<IAPStateType>();
-		IStoreController controller;
-		PurchaseEventArgs purchaseEvent;
+		private readonly Subject<IAPStateType> changePurchaseState = new Subject<IAPStateType>();
+		private IStoreController controller;
+		private PurchaseEventArgs purchaseEvent;
 
+		/// <summary>
+		/// 状態が変わるたびに流す (購読前の状態は流さない)
+		/// </summary>
 		public IObservable<IAPStateType> ChangePurchaseStateObservable
 		{
 			get { return changePurchaseState; }
@@ -38,11 +40,12 @@ namespace Revolve.Utility.IAP
 
 		protected override void OnAwake()
 		{
+			// ストアとのつながりはシーンを跨いで持つ
 			KeepDestory();
 		}
 
 		/// <summary>
-		/// ショップマスターの商品でストアを初期化する
+		/// ショップの全商品でストアを初期化する
 		/// </summary>
 		public void Initialize()
 		{
@@ -54,18 +57,24 @@ namespace Revolve.Utility.IAP
 			UnityPurchasing.Initialize(this, builder);
 		}
 
+		/// <summary>
+		/// ストアの商品 (初期化前は空)
+		/// </summary>
 		public List<Product> GetProducts()
 		{
 			return controller == null ? new List<Product>() : controller.products.all.ToList();
 		}
 
+		/// <summary>
+		/// 購入を始める。結果は PurchasePending か PurchaseFailed で流れる
+		/// </summary>
 		public void OnPurchaseClicked(string productId)
 		{
 			controller.InitiatePurchase(productId);
 		}
 
 		/// <summary>
-		/// 保留中の購入。無ければnull
+		/// 最後に届いた購入
 		/// </summary>
 		public PurchaseEventArgs GetPurchaseEvent()
 		{
@@ -73,12 +82,11 @@ namespace Revolve.Utility.IAP
 		}
 
 		/// <summary>
-		/// サーバーが受け取った購入を確定する
+		/// サーバーで付与を終えた購入をストアで完了にする
 		/// </summary>
 		public void OnCompletePurchase(string productId)
 		{
 			controller.ConfirmPendingPurchase(controller.products.WithID(productId));
-			purchaseEvent = null;
 		}
 
 		public void OnInitialized(IStoreController storeController, IExtensionProvider extensions)
@@ -92,6 +100,9 @@ namespace Revolve.Utility.IAP
 			changePurchaseState.OnNext(IAPStateType.InitializeFailed);
 		}
 
+		/// <summary>
+		/// 付与はサーバーが行うので、OnCompletePurchase まで保留にする
+		/// </summary>
 		public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
 		{
 			purchaseEvent = e;
@@ -101,7 +112,6 @@ namespace Revolve.Utility.IAP
 
 		public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 		{
-			purchaseEvent = null;
 			changePurchaseState.OnNext(IAPStateType.PurchaseFailed);
 		}
 	}
