@@ -225,7 +225,7 @@ public class BattleRankStateController : MonoBehaviour
     private IEnumerator ExpUpAnimationCoroutine(IObserver<Unit> observer, CancellationToken cancellationToken, int startExp, int endExp)
     {
         this.animationNowRank = MasterBattleRankModel.NeedPointToRankModel(startExp, 0);
-        this.animationNextRank = this.animationNowRank.GetNextRankModel(1, 0);
+        this.animationNextRank = this.animationNowRank.GetNextRankModel(1, 0) ?? this.animationNowRank;
         this.workExp = startExp;
         int speed = (this.animationNextRank.ModelData.NeedPoint - this.animationNowRank.ModelData.NeedPoint) / this.animationSpeed;
         if (speed <= 0)
@@ -271,7 +271,7 @@ public class BattleRankStateController : MonoBehaviour
             this.workRankUpCount++;
             this.animationPrevRank = this.animationNowRank;
             this.animationNowRank = this.animationNextRank;
-            this.animationNextRank = this.animationNowRank.GetNextRankModel(1, 0);
+            this.animationNextRank = this.animationNowRank.GetNextRankModel(1, 0) ?? this.animationNowRank;
             speed = (this.animationNextRank.ModelData.NeedPoint - this.animationNowRank.ModelData.NeedPoint) / this.animationSpeed;
             if (speed <= 0)
             {

@@ -224,7 +224,7 @@ public class ResultRankController : MonoBehaviour
         //アニメーションの元ランク
         animationNowRank = UserRankModel.ExpToRankModel(startExp);
         //次のランク
-        animationNextRank = animationNowRank.GetNextRankModel();
+        animationNextRank = animationNowRank.GetNextRankModel() ?? animationNowRank;
 
         workExp = startExp;
 
@@ -285,7 +285,7 @@ public class ResultRankController : MonoBehaviour
             //次のランクを現在のランクにする
             animationNowRank = animationNextRank;
             //今のランクの次のランクを取得する
-            animationNextRank = animationNowRank.GetNextRankModel();
+            animationNextRank = animationNowRank.GetNextRankModel() ?? animationNowRank;
 
             //次に増える経験値を計算する
             speed = (animationNextRank.ModelData.TotalExp - animationNowRank.ModelData.TotalExp) / animationSpeed;

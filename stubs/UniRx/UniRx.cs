@@ -21,6 +21,14 @@ namespace UniRx
         public override string ToString() { return "()"; }
     }
 
+    /// <summary>UniRx's own token: cancelled once the subscription that handed it out is disposed.</summary>
+    public struct CancellationToken
+    {
+        readonly BooleanDisposable source;
+        internal CancellationToken(BooleanDisposable source) { this.source = source; }
+        public bool IsCancellationRequested { get { return source != null && source.IsDisposed; } }
+    }
+
     public static class Disposable
     {
         public static readonly IDisposable Empty = System.Reactive.Disposables.Disposable.Empty;
@@ -154,6 +162,17 @@ namespace UniRx
                 var stopped = false;
                 var c = runner.StartCoroutine(Guard(coroutine(o), o, () => stopped));
                 return System.Reactive.Disposables.Disposable.Create(() => { stopped = true; if (runner) runner.StopCoroutine(c); });
+            });
+        }
+        /// <summary>Runs the coroutine on the hidden host; disposing cancels the token it is handed (the coroutine
+        /// ends itself on seeing it) and detaches the observer.</summary>
+        public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, CancellationToken, IEnumerator> coroutine)
+        {
+            return Rx.Create<T>(o =>
+            {
+                var cancel = new BooleanDisposable();
+                CoroutineRunner.Get().StartCoroutine(Guard(coroutine(o, new CancellationToken(cancel)), o, () => false));
+                return cancel;
             });
         }
         static IEnumerator Guard<T>(IEnumerator e, IObserver<T> o, Func<bool> stopped)

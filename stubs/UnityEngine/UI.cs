@@ -300,6 +300,7 @@ namespace UnityEngine.UI
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public RectTransform content;
         public RectTransform viewport;
+        public Scrollbar verticalScrollbar;
         public bool horizontal = true;
         public bool vertical = true;
         public bool inertia = true;
