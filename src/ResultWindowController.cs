@@ -48,7 +48,7 @@ public class ResultWindowController : WindowControllerAbstract
             { "rank_match_id", outGameData.LastBattleRankMatchId },
         };
         isLoading = true;
-        new JsonApiModel().GetRequest<BattleResultResponse>("battle/result", param, outGameData.SessionModel.GetHeaderData())
+        new JsonApiModel().PostRequest<BattleResultResponse>("battle/result", param, outGameData.SessionModel.GetHeaderData())
             .Subscribe(res => { response = res; isLoading = false; }, e =>
             {
                 Debug.LogError(e);

@@ -42,9 +42,9 @@ namespace Revolve.ApiModels
 				.DoOnCompleted(() => { if (onCompleted != null) onCompleted(); });
 		}
 
-		public IObservable<T> PostRequest<T>(string path, Dictionary<string, string> param)
+		public IObservable<T> PostRequest<T>(string path, Dictionary<string, string> param, HTTP.Headers header = null)
 		{
-			return Send<T>(() => UnityWebRequest.Post(ApiUrl(path), param ?? new Dictionary<string, string>()), null);
+			return Send<T>(() => UnityWebRequest.Post(ApiUrl(path), param ?? new Dictionary<string, string>()), header);
 		}
 
 		static string ApiUrl(string path)
