@@ -17,6 +17,22 @@ namespace Revolve.Utility.Resource
 		}
 
 		/// <summary>
+		/// ランクのアイコン
+		/// </summary>
+		public static IEnumerator LoadRankImage(string rankNo, Action<Sprite> callback)
+		{
+			return Load("Rank/rank_" + rankNo, callback);
+		}
+
+		/// <summary>
+		/// 報酬などのアイテムのアイコン
+		/// </summary>
+		public static IEnumerator LoadFlexible(string itemId, Action<Sprite> callback)
+		{
+			return Load("Item/" + itemId, callback);
+		}
+
+		/// <summary>
 		/// 相方の画像
 		/// </summary>
 		public static class Partner
@@ -27,6 +43,14 @@ namespace Revolve.Utility.Resource
 			public static IEnumerator LoadFullImage(string partnerId, string costumeId, Action<Texture2D> callback)
 			{
 				return Load(string.Format("Partner/FullImage/{0}_{1}", partnerId, costumeId), callback);
+			}
+
+			/// <summary>
+			/// 相方のメダル
+			/// </summary>
+			public static IEnumerator LoadMedal(string partnerId, Action<Sprite> callback)
+			{
+				return Load("Partner/medal_" + partnerId, callback);
 			}
 		}
 
