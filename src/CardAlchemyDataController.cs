@@ -53,8 +53,8 @@ public class CardAlchemyDataController : MonoBehaviour
     public AlchemyUserCard SelectUserCard { get { return selectUserCard; } }
 
     /// <summary>
-    /// Sort order local to this screen; the initial list is sorted by the shared
-    /// CardModel.CurrentSortOption, but the sort dialog here only changes this field.
+    /// Sort order local to this screen; the initial list and the sort dialog here both use this
+    /// field.
     /// </summary>
     private CardModel.SortOption NowSort = CardModel.SortOption.eHavingNum;
 
@@ -140,8 +140,8 @@ public class CardAlchemyDataController : MonoBehaviour
         //ユーザーの持っているカードのリストからアルケミーの素材のリストのものだけ残す
         alchemyBaseUserCardList = userCardList.Where(userCard => alchemyBaseIdList.Contains(userCard.ModelData.CardId)).ToList();
 
-        // Sorted with the shared sort option, while later re-sorts on this screen use NowSort.
-        alchemyBaseUserCardList = UserCardModel.Sort(alchemyBaseUserCardList, CardModel.CurrentSortOption);
+        // Sorted with NowSort, as later re-sorts on this screen are.
+        alchemyBaseUserCardList = UserCardModel.Sort(alchemyBaseUserCardList, NowSort);
 
         // With no owned base card there is nothing to evolve, so the user sees a message and the
         // window closes; the selection and material view are left unset.

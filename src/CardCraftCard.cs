@@ -68,21 +68,21 @@ public class CardCraftCard : CardBoxUserCard {
 
     public override void ChangeModeType(int type)
     {
-        // Mode 2 shows the owned count; the count is looked up by CardImageId, and a missing entry
+        // Mode 2 shows the owned count; the count is looked up by CardId, and a missing entry
         // is treated as 0 copies.
         if (type == 2)
         {
             //所持数を表示するモードの時は所持カードを取得する
             UserCardModel userCard;
             OutGameDataContainer dataContainer = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
-            if (dataContainer.UserCardMap.ContainsKey(cardModel.ModelData.CardImageId))
+            if (dataContainer.UserCardMap.ContainsKey(cardModel.ModelData.CardId))
             {
-                userCard = dataContainer.UserCardMap[cardModel.ModelData.CardImageId];
+                userCard = dataContainer.UserCardMap[cardModel.ModelData.CardId];
             }
             else
             {
                 UserCardModelData data = new UserCardModelData();
-                data.CardId = cardModel.ModelData.CardImageId;
+                data.CardId = cardModel.ModelData.CardId;
                 data.Num = 0;
                 userCard = data.ToModel<UserCardModel, UserCardModelData>();
             }
@@ -105,9 +105,9 @@ public class CardCraftCard : CardBoxUserCard {
             {
                 //所持カードを取得する
                 OutGameDataContainer dataContainer = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
-                if (dataContainer.UserCardMap.ContainsKey(cardModel.ModelData.CardImageId))
+                if (dataContainer.UserCardMap.ContainsKey(cardModel.ModelData.CardId))
                 {
-                    int count = dataContainer.UserCardMap[cardModel.ModelData.CardImageId].ModelData.Num;
+                    int count = dataContainer.UserCardMap[cardModel.ModelData.CardId].ModelData.Num;
                     // Redraws only when the owned count differs from the last shown value, and
                     // that redraw updates prevCount.
                     if (prevCount != count)

@@ -36,25 +36,24 @@ public class CardDeckMenuSlide : MonoBehaviour {
 
 	public void SetDeckList(List<DeckModel> deckList) {
 		this.deckList = deckList;
-		// The lambdas capture the parameter, not the field, so clearing the field on disable does
-		// not empty them.
+		// The lambdas read the field, so clearing the field on disable empties them.
 		slideView.GetViewPrefab = (i) => {
-			if(deckList == null) {
+			if(this.deckList == null) {
 				return null;
 			}
-			if(0 <= i && i < deckList.Count) {
+			if(0 <= i && i < this.deckList.Count) {
 				return deckPrefab;
 			} else {
 				return null;
 			}
 		};
 		slideView.SetViewObject = (i, gameObject) => {
-			if(deckList == null) {
+			if(this.deckList == null) {
 				return;
 			}
-			if(0 <= i && i < deckList.Count) {
-				Debug.Log(deckList[i]);
-				gameObject.GetComponent<CardDeckMenuList>().SetCardList(deckList[i].ToCardList(), deckList[i].GetLeaderCard().ModelData.CardId);
+			if(0 <= i && i < this.deckList.Count) {
+				Debug.Log(this.deckList[i]);
+				gameObject.GetComponent<CardDeckMenuList>().SetCardList(this.deckList[i].ToCardList(), this.deckList[i].GetLeaderCard().ModelData.CardId);
 			}
 		};
 

@@ -1,3 +1,4 @@
+using System;
 using Revolve.Models;
 using UniRx;
 using UnityEngine;

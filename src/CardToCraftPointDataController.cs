@@ -10,7 +10,7 @@ public class CardToCraftPointDataController : CardSellDataController
     {
         foreach(var card in sellAreaCards)
         {
-            card.SetDataController(this);
+            card.SetCardSellController(this);
         }
 
         // Recomputes the shown subtotal on every selection change; an empty list yields 0.

@@ -133,9 +133,9 @@ public class DeckInfoController : MonoBehaviour {
 			var sessionModel = SingletonMonoBehaviour<OutGameDataContainer>.Instance.SessionModel;
 			HTTP.Headers headers = sessionModel.GetHeaderData();
 			bool open = false;
-			// The name goes into the query string as typed, without escaping.
+			// The name goes into the query string escaped.
 			var getQuery = "?deck_id=" + this.deckId +
-				"&name=" + input;
+				"&name=" + Uri.EscapeDataString(input);
 			jsonApiModel
 				.GetRequest<SuccessResponse>("deck/name_change" + getQuery, headers)
 				.Subscribe(res => {

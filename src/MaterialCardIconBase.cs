@@ -23,6 +23,7 @@ public class MaterialCardIconBase : CardIconBase
         // The item icon is hidden here, so an icon first set with SetItem and then with SetCard
         // shows the card art.
         itemImageIcon.gameObject.SetActive(false);
+        cardImage.gameObject.SetActive(true);
         // The thumbnail loads asynchronously, and the sprite is only replaced when the callback
         // runs.
         StartCoroutine(Revolve.Utility.Resource.AssetBundleHelper.Card.LoadThumbSmall(card, s =>

@@ -108,6 +108,16 @@ namespace UniRx
         }
     }
 
+    /// <summary>The class that holds ObserveEveryValueChanged, for callers that name it (the extension form is on Observable).</summary>
+    public static class ObserveExtensions
+    {
+        public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(TSource source, Func<TSource, TProperty> propertySelector)
+            where TSource : class
+        {
+            return Observable.ObserveEveryValueChanged(source, propertySelector);
+        }
+    }
+
     public static class UnityUIComponentExtensions
     {
         public static IObservable<Unit> OnClickAsObservable(this Button button)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events: events with runtime listeners and the persistent calls a
-// prefab file sets (a method by name on a component of the target object).
+// prefab file sets (a method by name on a component of the target object, with the event's
+// arguments or with one fixed argument, as the inspector sets).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +14,14 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        readonly List<KeyValuePair<Object, string>> persistent = new List<KeyValuePair<Object, string>>();
-        internal void AddPersistent(Object target, string method) { persistent.Add(new KeyValuePair<Object, string>(target, method)); }
+        readonly List<(Object target, string method, string argument)> persistent = new List<(Object, string, string)>();
+        internal void AddPersistent(Object target, string method, string argument = null) { persistent.Add((target, method, argument)); }
         public int GetPersistentEventCount() { return persistent.Count; }
 
         internal UnityEventBase CloneWith(Func<Object, Object> remap)
         {
             var n = (UnityEventBase)Activator.CreateInstance(GetType());
-            foreach (var p in persistent) n.persistent.Add(new KeyValuePair<Object, string>(remap(p.Key), p.Value));
+            foreach (var p in persistent) n.persistent.Add((remap(p.target), p.method, p.argument));
             return n;
         }
 
@@ -28,17 +29,24 @@ namespace UnityEngine.Events
         {
             foreach (var p in persistent.ToList())
             {
-                var go = p.Key as GameObject;
+                var go = p.target as GameObject;
                 if (go == null) continue;
                 foreach (var c in go.GetComponents<Component>())
                 {
                     var m = c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
-                        .FirstOrDefault(x => x.Name == p.Value && x.GetParameters().Length <= args.Length);
+                        .FirstOrDefault(x => x.Name == p.method && (p.argument == null ? x.GetParameters().Length <= args.Length : x.GetParameters().Length == 1));
                     if (m == null) continue;
-                    m.Invoke(c, args.Take(m.GetParameters().Length).ToArray());
+                    m.Invoke(c, p.argument == null ? args.Take(m.GetParameters().Length).ToArray() : new[] { Argument(p.argument, m.GetParameters()[0].ParameterType) });
                     break;
                 }
             }
+        }
+
+        /// <summary>A fixed argument (string, number, bool or enum name) as the method's parameter type.</summary>
+        static object Argument(string value, Type type)
+        {
+            if (type.IsEnum) return Enum.Parse(type, value);
+            return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

@@ -36,6 +36,7 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
+        [Obsolete("use activeSelf")] public bool active { get { return activeSelfValue; } set { SetActive(value); } }
         public bool activeInHierarchy
         {
             get { return activeSelfValue && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

@@ -71,6 +71,12 @@ namespace StandIn
         {
             var go = Find(path);
             if (go == null) throw new InvalidOperationException("Nothing active at " + path);
+            return Tap(go);
+        }
+
+        /// <summary>Taps that object (one of several with the same path, such as the items of a list).</summary>
+        public static bool Tap(GameObject go)
+        {
             if (InputBlocked || go.GetComponentsInParent<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
             var data = new PointerEventData(EventSystem.current) { pointerPress = go, pointerEnter = go };
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));

@@ -1,6 +1,6 @@
 // The prefab-file loader of the engine stand-in. A .prefab file under src/Resources holds one
 // GameObject a line, two spaces of indent per child level:
-//   Name: Component, Component | field=value, field=>ChildName, onClick=>Target.Method
+//   Name: Component, Component | field=value, field=>ChildName, onClick=>Target.Method, onClick=>Target.Method(arg)
 // Types go by short or full name. A value in quotes may hold ", "; "\n" is a line break. Vectors
 // and colours are numbers with spaces. `=>A;B` lists references (or persistent calls); `active=false`
 // starts the object inactive. Every serialized reference that the file leaves unset gets a child
@@ -191,8 +191,10 @@ namespace StandIn
                 var ev = (UnityEventBase)Get(info, target);
                 foreach (var call in value.Substring(1).Split(';'))
                 {
-                    var d = call.LastIndexOf('.');
-                    ev.AddPersistent(Lookup(go, call.Substring(0, d)), call.Substring(d + 1));
+                    int paren = call.IndexOf('(');
+                    var method = paren < 0 ? call : call.Substring(0, paren);
+                    var d = method.LastIndexOf('.');
+                    ev.AddPersistent(Lookup(go, method.Substring(0, d)), method.Substring(d + 1), paren < 0 ? null : call.Substring(paren + 1, call.Length - paren - 2));
                 }
                 return;
             }

@@ -1,0 +1,9 @@
+namespace Revolve.ApiResponseData
+{
+	/// <summary>
+	/// カードのBメタル変換の応答
+	/// </summary>
+	public class CardToCraftPointResponse
+	{
+	}
+}
