@@ -26,6 +26,7 @@ namespace Game.Tests
             init.KeepDestory();
             new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
             SQLiteStartUp.SetUpDb();
+            Revolve.Models.CardModel.CurrentSortOption = Revolve.Models.CardModel.SortOption.eNone;
         }
 
         public override void Dispose()
@@ -97,8 +98,8 @@ namespace Game.Tests
 
         static void SetNum(GameServer.Account a, string cardId, int num)
         {
-            a.Cards.Add(new JObject { ["card_master_id"] = cardId, ["num"] = num });
-            foreach (var c in a.Cards.Where(c => (string)c["card_master_id"] == cardId).ToList().SkipLast(1)) c.Remove();
+            foreach (var c in a.Cards.Where(c => (string)c["card_master_id"] == cardId).ToList()) c.Remove();
+            if (num > 0) a.Cards.Add(new JObject { ["card_master_id"] = cardId, ["num"] = num });
         }
 
         [Fact]
@@ -137,6 +138,295 @@ namespace Game.Tests
             Assert.Equal(new[] { "影の魔王", "大地の巨人" }, tiles.Take(2).Select(x => x.CardModel.ModelData.Name));
             Assert.Contains("valueText \"1400\"", Host.Show("CardBoxWindow/List/BoxUserCard"));
             Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void EvolutionSpendsSpareMaterialsAndGoldForTheEvolvedCard()
+        {
+            OpenCardMenu(a => { SetNum(a, "card_002", 5); a.Items["item_001"] = 2; });
+            Open("AlchemyButton", "CardAlchemyWindow");
+            var area = Host.Show("CardAlchemyWindow/AlchemyArea");
+            Assert.Contains("EvolveCard \"紅蓮の竜\"", area);
+            Assert.Contains("Gold \"1000\"", area);
+            Assert.Contains("Count1 \"2/2\"", area);
+            Assert.Contains("Count2 \"2/1\"", area);
+            Assert.DoesNotContain("Material3", area);
+            Tap("CardAlchemyWindow/AlchemyButton");
+            Shows("カードを進化させますか？");
+            Tap("TwoButtonDialog/PositiveButton");
+            Shows("カードが進化しました。");
+            Assert.Equal(0, (int)account.User["gold"]);
+            Assert.Equal(3, Num(account, "card_002"));
+            Assert.Equal(4, Num(account, "card_003"));
+            Assert.Equal(1, (int)account.Items["item_001"]);
+            Assert.Equal(0, OutGameDataContainer.Instance.UserModel.ModelData.Gold);
+            Assert.Contains("Gold \"0\"", Host.Show("UserData"));
+            Tap("SingleButtonDialog/PositiveButton");
+            Shows("Count1 \"0/2\"", "CardAlchemyWindow/AlchemyArea");
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void EvolutionIsRefusedWithoutGoldOrWithMaterialsInDecks()
+        {
+            OpenCardMenu(a => { SetNum(a, "card_002", 5); a.User["gold"] = 999; });
+            Open("AlchemyButton", "CardAlchemyWindow");
+            Tap("CardAlchemyWindow/AlchemyButton");
+            Shows("ゴールドが足りません。");
+            Tap("SingleButtonDialog/PositiveButton");
+            // all three copies of the base card are in the deck
+            Tap(Tile("CardAlchemyWindow/List", "ロックドラゴン"));
+            Shows("Count1 \"0/1\"", "CardAlchemyWindow/AlchemyArea");
+            Tap("CardAlchemyWindow/AlchemyButton");
+            Shows("素材が足りません。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.Equal(999, (int)account.User["gold"]);
+            Assert.Equal(5, Num(account, "card_002"));
+        }
+
+        [Fact]
+        public void EvolutionWithoutABaseCardSaysSoAndCloses()
+        {
+            OpenCardMenu(a => { SetNum(a, "card_002", 0); SetNum(a, "card_008", 0); });
+            Open("AlchemyButton", "CardAlchemyWindow");
+            Shows("進化できるカードがありません。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardMenuWindow"), 5));
+        }
+
+        [Fact]
+        public void CraftMakesTheChosenCardForCraftPoints()
+        {
+            OpenCardMenu(a => a.User["ether"] = 150);
+            Open("CraftButton", "CardCraftWindow");
+            Assert.Equal(22, Host.Find("CardCraftWindow/List").GetComponentsInChildren<CardCraftCard>().Length);
+            Assert.Contains("Value \"150\"", Host.Show("CardCraftWindow/CraftPoint"));
+            Tap("CardCraftWindow/CraftButton");
+            Shows("作成するカードを選んでください。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Tap(Tile("CardCraftWindow/List", "紅蓮の竜"));
+            Tap("CardCraftWindow/CraftButton");
+            Shows("Bメタルが足りません。");
+            Tap("SingleButtonDialog/PositiveButton");
+
+            var hawk = Tile("CardCraftWindow/List", "ウインドホーク");
+            Assert.True(Active(hawk.transform, "GrayOut"));
+            Tap(hawk);
+            Assert.Contains("Need \"100\"", Host.Show("CardCraftWindow/Select"));
+            Assert.True(Active(hawk.transform, "Select"));
+            Tap("CardCraftWindow/CraftButton");
+            Tap("TwoButtonDialog/PositiveButton");
+            Shows("カードを作成しました。");
+            Assert.Equal(50, (int)account.User["ether"]);
+            Assert.Equal(1, Num(account, "card_011"));
+            Assert.False(Active(hawk.transform, "GrayOut"));
+            Assert.Contains("Value \"50\"", Host.Show("CardCraftWindow/CraftPoint"));
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void SaleMovesSpareCopiesToTheSellAreaAndSellsThemForGold()
+        {
+            OpenCardMenu(a => { SetNum(a, "card_001", 5); SetNum(a, "card_011", 1); SetNum(a, "card_012", 2); });
+            Open("SellButton", "CardSellWindow");
+            var tiles = Host.Find("CardSellWindow/List").GetComponentsInChildren<CardSellUserAreaCard>();
+            Assert.Equal(11, tiles.Length);
+            var salamander = tiles.First(x => x.CardModel.ModelData.Name == "サラマンダー");
+            Assert.Equal(5, salamander.CardCount);
+            for (int i = 0; i < 3; i++) Tap(salamander.gameObject);
+            // the deck holds the other three copies
+            Assert.Equal(3, salamander.CardCount);
+            Assert.Contains("nameText \"サラマンダー\"", Host.Show("CardSellWindow/SellArea/Slot1"));
+            Assert.Contains("countText \"2\"", Host.Show("CardSellWindow/SellArea/Slot1"));
+            Assert.Contains("Value \"20\"", Host.Show("CardSellWindow/Subtotal"));
+            // a single copy is kept
+            var hawk = tiles.First(x => x.CardModel.ModelData.Name == "ウインドホーク");
+            Tap(hawk.gameObject);
+            Assert.Equal(1, hawk.CardCount);
+            Assert.Contains("Value \"20\"", Host.Show("CardSellWindow/Subtotal"));
+            Tap("CardSellWindow/SellArea/Slot1");
+            Assert.Equal(4, salamander.CardCount);
+            Assert.Contains("Value \"10\"", Host.Show("CardSellWindow/Subtotal"));
+
+            Tap("CardSellWindow/SellButton");
+            Shows("選んだカードを売却しますか？");
+            Tap("TwoButtonDialog/PositiveButton");
+            Shows("カードを売却しました。");
+            Assert.Equal(1010, (int)account.User["gold"]);
+            Assert.Equal(4, Num(account, "card_001"));
+            Tap("SingleButtonDialog/PositiveButton");
+            Tap("CardSellWindow/SellButton");
+            Shows("売却するカードを選んでください。");
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void ConversionTakesAtMostFiveCardsAndAddsTheirCraftPoints()
+        {
+            OpenCardMenu(a => { foreach (var i in Enumerable.Range(1, 6)) SetNum(a, "card_00" + i, 5); });
+            Open("ToCraftPointButton", "CardToCraftPointWindow");
+            Shows("\"Bメタル変換\"", "CardToCraftPointWindow/Header");
+            var tiles = Host.Find("CardToCraftPointWindow/List").GetComponentsInChildren<CardSellUserAreaCard>();
+            foreach (var tile in tiles.Take(5)) Tap(tile.gameObject);
+            Assert.Contains("Value \"350\"", Host.Show("CardToCraftPointWindow/Subtotal"));
+            Tap(tiles[5].gameObject);
+            Shows("一度に変換できるのは5枚までです。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Tap("CardToCraftPointWindow/ResetButton");
+            Assert.Contains("Value \"0\"", Host.Show("CardToCraftPointWindow/Subtotal"));
+            Tap(tiles[0].gameObject);
+            Tap(tiles[2].gameObject);
+            Assert.Contains("Value \"305\"", Host.Show("CardToCraftPointWindow/Subtotal"));
+            Tap("CardToCraftPointWindow/SellButton");
+            Shows("選んだカードをBメタルに変換しますか？");
+            Tap("TwoButtonDialog/PositiveButton");
+            Shows("Bメタルに変換しました。");
+            Assert.Equal(305, (int)account.User["ether"]);
+            Assert.Equal(4, Num(account, "card_003"));
+            Assert.Equal(305, OutGameDataContainer.Instance.UserModel.ModelData.CraftPoint);
+            Assert.Empty(World.Errors);
+        }
+
+        static string Deck(GameServer.Account a, int id, string key) { return (string)a.Decks.First(d => (int)d["id"] == id)[key]; }
+
+        /// <summary>Opens the deck list from the card menu and waits until it has slid to the current deck.</summary>
+        static void OpenDecks()
+        {
+            Open("DeckButton", "CardDeckMenuWindow");
+            Host.RunFrames(3);
+        }
+
+        [Fact]
+        public void DeckListShowsEachDeckFromTheCurrentOneAndChoosesTheDeckForBattle()
+        {
+            OpenCardMenu(a => a.Decks.Add(new JObject { ["id"] = 2, ["deck_name"] = "速攻", ["cards"] = "card_010,card_010,card_004", ["leader_card_id"] = "card_004" }));
+            OpenDecks();
+            var info = Host.Show("CardDeckMenuWindow/DeckInfo");
+            Assert.Contains("deckTilte \"デッキ1\"", info);
+            Assert.Contains("cost0Text \"3\"", info);
+            Assert.Contains("cost2Text \"9\"", info);
+            Assert.Contains("elementFireText \"9\"", info);
+            Assert.Contains("elementLightText \"0\"", info);
+            var cards = Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>();
+            Assert.Equal(30, cards.Length);
+            Assert.Equal(new[] { "サラマンダー" }, cards.Where(x => Active(x, "Leader")).Select(x => x.CardModel.ModelData.Name));
+            Assert.Equal(2, Host.Find("CardDeckMenuWindow/Pager").GetComponentsInChildren<CardDeckMenuPagerMarker>().Length);
+            Assert.True(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "rightArrow"));
+            Assert.False(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "leftArrow"));
+
+            Host.Find("CardDeckMenuWindow/Slide").GetComponent<CardDeckMenuSlide>().MoveSlide(1);
+            Shows("deckTilte \"速攻\"", "CardDeckMenuWindow/DeckInfo");
+            Assert.Equal(3, Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>().Length);
+            Assert.True(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "leftArrow"));
+            Tap("CardDeckMenuWindow/BattleSelectButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardMenuWindow"), 5));
+            Assert.Equal(2, OutGameDataContainer.Instance.CurrentDeckId);
+            OpenDecks();
+            Shows("deckTilte \"速攻\"", "CardDeckMenuWindow/DeckInfo");
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void DeckRenameAsksAgainForAnEmptyOrRefusedName()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            Tap("CardDeckMenuWindow/DeckInfo/NameEditButton");
+            Assert.Contains("[デッキ1]", Host.Show("InputFieldDialog"));
+            Host.Type("InputFieldDialog/InputField", "");
+            Tap("InputFieldDialog/PositiveButton");
+            Shows("デッキ名を入力してください。", "SingleButtonDialog");
+            Tap("SingleButtonDialog/PositiveButton");
+            Host.Type("InputFieldDialog/InputField", "<b>強</b>");
+            Tap("InputFieldDialog/PositiveButton");
+            Shows("デッキ名を変更できませんでした。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Host.Type("InputFieldDialog/InputField", "火 #1+水");
+            Tap("InputFieldDialog/PositiveButton");
+            Shows("deckTilte \"火 #1+水\"", "CardDeckMenuWindow/DeckInfo");
+            Assert.Equal("火 #1+水", Deck(account, 1, "deck_name"));
+            Assert.Equal("火 #1+水", OutGameDataContainer.Instance.DeckList[0].ModelData.Name);
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void AceChangeSelectsADeckCardAndSavesItOnEnter()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            Tap("CardDeckMenuWindow/Header/WindowHeader/RightButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckLeaderEditWindow"), 5));
+            Host.RunFrames(2);
+            Assert.Contains("DeckName \"デッキ1\"", Host.Show("CardDeckLeaderEditWindow"));
+            Assert.Contains("nameText \"サラマンダー\"", Host.Show("CardDeckLeaderEditWindow/Detail"));
+            var selected = Host.Find("CardDeckLeaderEditWindow/Cards").GetComponentsInChildren<LeaderEditCard>().Where(x => x.IsSelect).ToList();
+            Assert.Equal("サラマンダー", selected.Single().CardModel.ModelData.Name);
+            Tap(Tile("CardDeckLeaderEditWindow/Cards", "紅蓮の竜"));
+            Assert.Contains("nameText \"紅蓮の竜\"", Host.Show("CardDeckLeaderEditWindow/Detail"));
+            Assert.False(selected[0].IsSelect);
+            Tap("CardDeckLeaderEditWindow/EnterButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckMenuWindow"), 5));
+            Assert.Equal("card_003", Deck(account, 1, "leader_card_id"));
+            Host.RunFrames(2);
+            var marked = Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>().Where(x => Active(x, "Leader"));
+            Assert.Equal(new[] { "紅蓮の竜" }, marked.Select(x => x.CardModel.ModelData.Name));
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void DeckEditSwapsCardsWithinTheLimitsAndSavesTheDeck()
+        {
+            OpenCardMenu(a => SetNum(a, "card_011", 3));
+            OpenDecks();
+            Tap("CardDeckMenuWindow/EditButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckEditWindow"), 5));
+            Host.RunFrames(3);
+            Assert.Contains("DeckCount \"30/30\"", Host.Show("CardDeckEditWindow"));
+            var salamander = Tile("CardDeckEditWindow/UserCards", "サラマンダー").GetComponent<DeckUserCard>();
+            Assert.True(Active(salamander, "GrayOut"));
+            Assert.Contains("valueText", Host.Show("CardDeckEditWindow/UserCards/DeckUserCard"));
+            for (int i = 0; i < 3; i++) Tap(Tile("CardDeckEditWindow/DeckArea/Scroll/Content", "サラマンダー"));
+            Assert.Contains("DeckCount \"27/30\"", Host.Show("CardDeckEditWindow"));
+            Assert.False(Active(salamander, "GrayOut"));
+            var hawk = Tile("CardDeckEditWindow/UserCards", "ウインドホーク");
+            for (int i = 0; i < 4; i++) Tap(hawk);
+            Assert.Contains("DeckCount \"30/30\"", Host.Show("CardDeckEditWindow"));
+            Assert.True(Active(hawk.transform, "GrayOut"));
+
+            Tap("CardDeckEditWindow/Header/WindowHeader/BackButton");
+            Shows("デッキの変更を破棄しますか？");
+            Tap("TwoButtonDialog/NegativeButton");
+            Host.RunFrames(2);
+            Assert.True(Main.overlapped("CardDeckEditWindow"));
+            Tap("CardDeckEditWindow/EnterButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckMenuWindow"), 5));
+            var saved = Deck(account, 1, "cards").Split(',');
+            Assert.Equal(3, saved.Count(x => x == "card_011"));
+            Assert.DoesNotContain("card_001", saved);
+            // the ace left the deck: the first card takes its place
+            Assert.Equal("card_002", Deck(account, 1, "leader_card_id"));
+            Assert.Equal("card_002", OutGameDataContainer.Instance.DeckList[0].ModelData.LeaderCardId);
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void DeckEditKeepsAnUnfilledDeckAndDiscardsOnlyWhenConfirmed()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            Tap("CardDeckMenuWindow/EditButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckEditWindow"), 5));
+            Host.RunFrames(3);
+            Tap("CardDeckEditWindow/ResetButton");
+            Assert.Contains("DeckCount \"0/30\"", Host.Show("CardDeckEditWindow"));
+            Assert.Contains("cost1Text \"0\"", Host.Show("CardDeckEditWindow/DeckInfo"));
+            Tap("CardDeckEditWindow/EnterButton");
+            Assert.True(Main.overlapped("CardDeckEditWindow"));
+            Tap("CardDeckEditWindow/Header/WindowHeader/BackButton");
+            Tap("TwoButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckMenuWindow"), 5));
+            Assert.Equal(30, Deck(account, 1, "cards").Split(',').Length);
+            Assert.Equal(30, OutGameDataContainer.Instance.DeckList[0].ToCardList().Count);
         }
     }
 }
