@@ -169,19 +169,25 @@ namespace Game.Tests
         [Fact]
         public void EvolutionIsRefusedWithoutGoldOrWithMaterialsInDecks()
         {
-            OpenCardMenu(a => { SetNum(a, "card_002", 5); a.User["gold"] = 999; });
+            OpenCardMenu(a => { SetNum(a, "card_002", 5); SetNum(a, "card_008", 6); a.User["gold"] = 999; });
             Open("AlchemyButton", "CardAlchemyWindow");
-            Tap("CardAlchemyWindow/AlchemyButton");
-            Shows("ゴールドが足りません。");
-            Tap("SingleButtonDialog/PositiveButton");
-            // all three copies of the base card are in the deck
-            Tap(Tile("CardAlchemyWindow/List", "ロックドラゴン"));
-            Shows("Count1 \"0/1\"", "CardAlchemyWindow/AlchemyArea");
+            // the base cards come most owned first, and the first is chosen
+            Assert.Contains("EvolveCard \"大地の巨人\"", Host.Show("CardAlchemyWindow/AlchemyArea"));
+            // the deck holds all three copies of the second material
+            Assert.Contains("Count2 \"0/2\"", Host.Show("CardAlchemyWindow/AlchemyArea"));
             Tap("CardAlchemyWindow/AlchemyButton");
             Shows("素材が足りません。");
             Tap("SingleButtonDialog/PositiveButton");
+            Tap(Tile("CardAlchemyWindow/List", "フレイムナイト"));
+            Tap("CardAlchemyWindow/AlchemyButton");
+            Shows("ゴールドが足りません。");
+            Tap("SingleButtonDialog/PositiveButton");
+            // the second material was an item and is a card again: its art shows again
+            Tap(Tile("CardAlchemyWindow/List", "ロックドラゴン"));
+            Assert.True(Active(Host.Find("CardAlchemyWindow/AlchemyArea/Material2").transform, "cardImage"));
+            Assert.False(Active(Host.Find("CardAlchemyWindow/AlchemyArea/Material2").transform, "itemImageIcon"));
             Assert.Equal(999, (int)account.User["gold"]);
-            Assert.Equal(5, Num(account, "card_002"));
+            Assert.Equal(6, Num(account, "card_008"));
         }
 
         [Fact]
@@ -247,6 +253,16 @@ namespace Game.Tests
             Tap("CardSellWindow/SellArea/Slot1");
             Assert.Equal(4, salamander.CardCount);
             Assert.Contains("Value \"10\"", Host.Show("CardSellWindow/Subtotal"));
+
+            // holding a tile shows the card and does not move it
+            var finger = new UnityEngine.EventSystems.PointerEventData(null);
+            salamander.OnPointerDown(finger);
+            Host.RunSeconds(0.6f);
+            salamander.OnPointerUp(finger);
+            salamander.OnPointerClick(finger);
+            Shows("Name \"サラマンダー\"", "CardDetailDialog");
+            Tap("CardDetailDialog/PositiveButton");
+            Assert.Equal(4, salamander.CardCount);
 
             Tap("CardSellWindow/SellButton");
             Shows("選んだカードを売却しますか？");
@@ -361,9 +377,15 @@ namespace Game.Tests
             Assert.Contains("nameText \"サラマンダー\"", Host.Show("CardDeckLeaderEditWindow/Detail"));
             var selected = Host.Find("CardDeckLeaderEditWindow/Cards").GetComponentsInChildren<LeaderEditCard>().Where(x => x.IsSelect).ToList();
             Assert.Equal("サラマンダー", selected.Single().CardModel.ModelData.Name);
-            Tap(Tile("CardDeckLeaderEditWindow/Cards", "紅蓮の竜"));
+            var dragon = Tile("CardDeckLeaderEditWindow/Cards", "紅蓮の竜");
+            Tap(dragon);
             Assert.Contains("nameText \"紅蓮の竜\"", Host.Show("CardDeckLeaderEditWindow/Detail"));
             Assert.False(selected[0].IsSelect);
+            // the selection frame pulses: it fades and grows over a second
+            var frame = dragon.transform.Find("Select");
+            Host.RunFrames(30);
+            Assert.InRange(frame.GetComponent<UnityEngine.UI.Image>().color.a, 0.3f, 0.6f);
+            Assert.InRange(frame.localScale.x, 1.05f, 1.15f);
             Tap("CardDeckLeaderEditWindow/EnterButton");
             Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckMenuWindow"), 5));
             Assert.Equal("card_003", Deck(account, 1, "leader_card_id"));
