@@ -8,3 +8,12 @@ namespace Revolve.Web { }
 namespace Revolve.UIController { }
 namespace Revolve.Network.WebAPI { }
 namespace Assets.Revolve.Scripts.Network.WebAPI.Models.ResponseParameters { }
+namespace Revolve.Views { }
+namespace Revolve.WindowAction { }
+namespace Revolve.Db { }
+namespace Revolve.Utility.Manager { }
+namespace Revolve.Utility.TransitionSystem { }
+namespace Revolve.Utility.Touch { }
+namespace Revolve.Utility.DataType { }
+namespace Revolve.Scripts.GUI.Menu.Deck { }
+namespace Utility { }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Revolve.Models;
 using UnityEngine;
 
 namespace Revolve.Utility.Resource
@@ -30,6 +31,20 @@ namespace Revolve.Utility.Resource
 		public static IEnumerator LoadFlexible(string itemId, Action<Sprite> callback)
 		{
 			return Load("Item/" + itemId, callback);
+		}
+
+		/// <summary>
+		/// カードの画像
+		/// </summary>
+		public static class Card
+		{
+			/// <summary>
+			/// カードの小さいサムネイル
+			/// </summary>
+			public static IEnumerator LoadThumbSmall(CardModel card, Action<Sprite> onLoad)
+			{
+				return Load("Card/ThumbSmall/" + card.ModelData.CardImageId, onLoad);
+			}
 		}
 
 		/// <summary>
