@@ -14,3 +14,12 @@ namespace Revolve.Network.Photon.ResultCode.MatchingFlow { }
 namespace Assets.Revolve.Scripts.Network.WebAPI.Models.ResponseParameters { }
 namespace CRI.HypeRTC.Clover.Deprecated { }
 namespace Revolve.UIController { }
+namespace Revolve.Views { }
+namespace Revolve.WindowAction { }
+namespace Revolve.Db { }
+namespace Revolve.Utility.Manager { }
+namespace Revolve.Utility.TransitionSystem { }
+namespace Revolve.Utility.Touch { }
+namespace Revolve.Utility.DataType { }
+namespace Revolve.Scripts.GUI.Menu.Deck { }
+namespace Utility { }

@@ -1,9 +1,10 @@
-// Plain stand-in for the SPFX effect runtime. An effect object carries an SPFXInstance; KickTrigger
-// plays the clip of that trigger, which raises the clip events its prefab file lists
-// (clipEvents: "trigger:seconds:name" entries) through SPFXSystem.ClipEventEventCallback at those
-// seconds of game time. Nothing is drawn.
-using System.Collections;
-using System.Linq;
+// Plain stand-in for the SPFX effect player: an effect plays for the length its prefab gives, raises
+// the clip events its prefab lists ("seconds name") at their times after Play, and records the
+// triggers kicked and the textures swapped. A trigger the prefab lists in endTriggers ends it at once.
+// Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace SPFX
@@ -17,29 +18,46 @@ namespace SPFX
     {
         public delegate void ClipEventEvent(CLIPEVENTDATA data);
         public static event ClipEventEvent ClipEventEventCallback;
-        internal static void Raise(CLIPEVENTDATA data) { ClipEventEventCallback?.Invoke(data); }
+        internal static void Raise(string name) { ClipEventEventCallback?.Invoke(new CLIPEVENTDATA { StrParam1 = name }); }
     }
 
     public class SPFXInstance : MonoBehaviour
     {
+        public float length = 1f;
         public string[] clipEvents = new string[0];
-        int playing;
+        public int[] endTriggers = new int[0];
+        public bool playOnAwake = true;
+        public readonly List<int> KickedTriggers = new List<int>();
+        public readonly Dictionary<string, Texture> SwappedTextures = new Dictionary<string, Texture>();
+        float startedAt = -1f;
+        int raised;
+        bool ended;
 
-        /// <summary>True while a kicked clip still has events to raise.</summary>
-        public bool IsPlaying { get { return playing > 0; } }
+        public bool Playing { get { return startedAt >= 0f && !ended; } }
+        public bool PlayEnded { get { return ended; } }
 
+        void Awake() { if (playOnAwake) Play(); }
+        public void Load() { }
+        public void Play() { startedAt = Time.time; raised = 0; ended = false; }
         public void KickTrigger(int trigger)
         {
-            foreach (var e in clipEvents.Select(x => x.Split(':')).Where(x => int.Parse(x[0]) == trigger))
-                StartCoroutine(Raise(float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture), e[2]));
+            KickedTriggers.Add(trigger);
+            if (Array.IndexOf(endTriggers, trigger) >= 0) ended = true;
         }
+        public void SwapTexture(string name, Texture texture) { SwappedTextures[name] = texture; }
 
-        IEnumerator Raise(float seconds, string name)
+        void Update()
         {
-            playing++;
-            yield return new WaitForSeconds(seconds);
-            playing--;
-            SPFXSystem.Raise(new CLIPEVENTDATA { StrParam1 = name });
+            if (!Playing) return;
+            var t = Time.time - startedAt;
+            while (raised < clipEvents.Length)
+            {
+                var e = clipEvents[raised].Split(new[] { ' ' }, 2);
+                if (float.Parse(e[0], CultureInfo.InvariantCulture) > t) break;
+                raised++;
+                SPFXSystem.Raise(e[1]);
+            }
+            if (t >= length) ended = true;
         }
     }
 }

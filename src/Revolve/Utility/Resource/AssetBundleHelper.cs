@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Revolve.Models;
 using UnityEngine;
 
 namespace Revolve.Utility.Resource
@@ -17,11 +18,33 @@ namespace Revolve.Utility.Resource
 		}
 
 		/// <summary>
-		/// どの種類のIDでもよいアイコン画像 (Item/ID)
+		/// ランクのアイコン
 		/// </summary>
-		public static IEnumerator LoadFlexible(string id, Action<Sprite> callback)
+		public static IEnumerator LoadRankImage(string rankNo, Action<Sprite> callback)
 		{
-			return Load("Item/" + id, callback);
+			return Load("Rank/rank_" + rankNo, callback);
+		}
+
+		/// <summary>
+		/// 報酬などのアイテムのアイコン
+		/// </summary>
+		public static IEnumerator LoadFlexible(string itemId, Action<Sprite> callback)
+		{
+			return Load("Item/" + itemId, callback);
+		}
+
+		/// <summary>
+		/// カードの画像
+		/// </summary>
+		public static class Card
+		{
+			/// <summary>
+			/// カードの小さいサムネイル
+			/// </summary>
+			public static IEnumerator LoadThumbSmall(CardModel card, Action<Sprite> onLoad)
+			{
+				return Load("Card/ThumbSmall/" + card.ModelData.CardImageId, onLoad);
+			}
 		}
 
 		/// <summary>
@@ -35,6 +58,14 @@ namespace Revolve.Utility.Resource
 			public static IEnumerator LoadFullImage(string partnerId, string costumeId, Action<Texture2D> callback)
 			{
 				return Load(string.Format("Partner/FullImage/{0}_{1}", partnerId, costumeId), callback);
+			}
+
+			/// <summary>
+			/// 相方のメダル
+			/// </summary>
+			public static IEnumerator LoadMedal(string partnerId, Action<Sprite> callback)
+			{
+				return Load("Partner/medal_" + partnerId, callback);
 			}
 		}
 
