@@ -25,7 +25,12 @@ public class EffectOpenIconController : MonoBehaviour
 	[SerializeField]
 	private GameObject rareFrame;
 
+	[SerializeField]
+	private Text nameText;
+
 	private bool isOpen;
+
+	private CardModel cardModel;
 
 	/// <summary>
 	/// 報酬を伏せた状態で持たせる
@@ -76,5 +81,39 @@ public class EffectOpenIconController : MonoBehaviour
 		isOpen = true;
 		cover.SetActive(false);
 		content.SetActive(true);
+	}
+	/// <summary>
+	/// パックのカードを伏せた状態で持たせ、伏せた面が出てくる演出を始める
+	/// </summary>
+	public void SetCardModel(CardModel card)
+	{
+		cardModel = card;
+		rareFrame.SetActive(card.ModelData.RarityId >= 3);
+		nameText.text = card.ModelData.Name;
+		StartCoroutine(AssetBundleHelper.Card.LoadThumbSmall(card, sprite => icon.sprite = sprite));
+		isOpen = false;
+		cover.SetActive(true);
+		content.SetActive(false);
+		GetComponent<Animation>().Play();
+	}
+
+	public CardModel GetCardMaster()
+	{
+		return cardModel;
+	}
+
+	/// <summary>
+	/// パックのカードを開く演出。開いた時に onOpen を呼び、演出が終わるまで待つ
+	/// </summary>
+	public IEnumerator StartPackOpenAnimation(Action<EffectOpenIconController> onOpen)
+	{
+		Animation animation = GetComponent<Animation>();
+		animation.Play();
+		Skip();
+		onOpen(this);
+		while (animation.isPlaying)
+		{
+			yield return null;
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using System.Collections;
 
@@ -82,7 +83,7 @@ public class PackEffectDataController : MonoBehaviour
 
 		//エフェクト生成
 		if (SingletonMonoBehaviour<PackResultDataContainer>.Instance.ResultType == PackResultDataContainer.PackType.FreeBox ||
-		    SingletonMonoBehaviour<PackResultDataContainer>.Instance.ResultType == PackResultDataContainer.PackType.RoundBox)
+		    SingletonMonoBehaviour<PackResultDataContainer>.Instance.ResultType == PackResultDataContainer.PackType.ShareBox)
 		{
 			GachaEffect = Instantiate(GachaSilverEffectObject);
 		}

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using LANLEDOR.TransitionSystem;
 using Revolve.DataContainer;
 using Revolve.Utility.IAP;
 using StandIn;
@@ -106,6 +108,91 @@ namespace Game.Tests
             Assert.Contains("html/ordinances.html", Host.Show("WebViewDialog"));
             Tap("WebViewDialog/PositiveButton");
             Assert.Null(Host.Find("WebViewDialog"));
+        }
+
+        const string Pack1 = "PackWindow/Scroll/Contents/PackButton(Clone)";
+
+        /// <summary>The pack tab shows the packs on sale now; the player picks the n-th pack's free or paid stones.</summary>
+        void OpenBuyDialog(int pack, string stones)
+        {
+            if (Host.Find("PackWindow") == null) Tab("PackIcon", "PackWindow");
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Host.Find("PackWindow/Scroll/Contents").transform.GetChild(pack).Find(stones).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Wait("BuyPackDialog");
+        }
+
+        [Fact]
+        public void APackBoughtWithFreeStonesPlaysItsEffectAndRevealsTheDrawnCards()
+        {
+            server.PackPools["pack_001"] = new Dictionary<string, int> { { "card_018", 1 } };
+            account = LogIn();
+            account.User["gem_free"] = 1000;
+            OutGameDataContainer.Instance.UserModel.ModelData.StoneFree = 1000;
+            OpenBuyDialog(0, "FreeButton");
+            var shown = Host.Show("PackWindow");
+            Assert.Contains("スターターパック", shown);
+            Assert.Contains("エレメンタルパック", shown);
+            Assert.DoesNotContain("旧パック", shown);
+            shown = Host.Show("BuyPackDialog");
+            Assert.Contains("\"現在の無償ジェム\"", shown);
+            Assert.Contains("Num \"1000\"", shown);
+            Assert.Contains("UseNum \"100個\"", shown);
+            Assert.Contains("UseNum \"1000個\"", shown);
+            Assert.DoesNotContain("HalfBanner", shown);
+            Tap("BuyPackDialog/Left/Button");
+
+            WaitOpen("PackEffectWindow");
+            Assert.Equal(900, (int)account.User["gem_free"]);
+            Assert.NotNull(Host.Find("GachaGold(Clone)"));
+            Host.RunSeconds(1);
+            Tap("PackEffectWindow/TapArea");
+            Assert.Equal(new[] { 1, 4 }, Host.Find("GachaGold(Clone)").GetComponent<SPFX.SPFXInstance>().KickedTriggers.Take(2));
+            WaitOpen("PackResultWindow");
+
+            // the first copy of a card the player lacks shows its details; the others only open
+            Wait("CardDetailDialog");
+            Assert.Contains("影の魔王", Host.Show("CardDetailDialog"));
+            Tap("CardDetailDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => Host.Find("PackResultWindow/NextButton").GetComponent<UnityEngine.UI.Button>().interactable, 15));
+            Assert.Null(Host.Find("CardDetailDialog"));
+            Assert.Equal(5, Host.Find("PackResultWindow/Back/Icons").transform.childCount);
+            Tap("PackResultWindow/NextButton");
+            Assert.Equal(5, OutGameDataContainer.Instance.UserCardMap["card_018"].ModelData.Num);
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && Host.Find("PackResultDataContainer") == null, 10));
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
+        public void PaidStonesBuyTheServicePackOrABoxAndTooFewStonesBuyNothing()
+        {
+            account = LogIn();
+            OpenBuyDialog(1, "ShareButton");
+            var shown = Host.Show("BuyPackDialog");
+            Assert.Contains("\"<color=#FF6000>サービスパック</color>輝石<color=#FF6000>75個</color>!!\"", shown);
+            Assert.Contains("Text \"サービスパック\"", shown);
+            Assert.Contains("UseNum \"75個\"", shown);
+            Tap("BuyPackDialog/Left/Button");
+            Wait("ジェムが足りません。");
+            Assert.Equal(50, (int)account.User["gem_free"]);
+            Tap("SingleButtonDialog/PositiveButton");
+
+            account.User["gem_payment"] = 1500;
+            OutGameDataContainer.Instance.UserModel.ModelData.StonePayment = 1500;
+            Tap(Pack1 + "/FreeButton");
+            Tap("BuyPackDialog/NegativeButton");
+            Assert.Null(TransitionSystem.GetDialogObject());
+            OpenBuyDialog(1, "ShareButton");
+            Tap("BuyPackDialog/Right/Button");
+            WaitOpen("PackEffectWindow");
+            Assert.NotNull(Host.Find("GachaSilver(Clone)"));
+            Assert.Equal(0, (int)account.User["gem_payment"]);
+            Host.RunSeconds(1);
+            Tap("PackEffectWindow/TapArea");
+            WaitOpen("PackResultWindow");
+            Tap("PackResultWindow/SkipButton");
+            Assert.True(Host.RunUntil(() => Host.Find("PackResultWindow/NextButton").GetComponent<UnityEngine.UI.Button>().interactable, 20));
+            Assert.Null(TransitionSystem.GetDialogObject());
+            Assert.Equal(25, Host.Find("PackResultWindow/Back/Icons").transform.childCount);
         }
     }
 }

@@ -1,8 +1,10 @@
 // Plain stand-in for the SPFX effect player: an effect plays for the length its prefab gives, raises
-// the clip events its prefab lists ("seconds name") at their times after Play, and records the
-// triggers kicked and the textures swapped. A trigger the prefab lists in endTriggers ends it at once.
-// Nothing is drawn.
+// the clip events its prefab lists ("seconds name") at their times after Play, and those of a
+// trigger's clip ("@trigger seconds name") at their times after that trigger is kicked; it records
+// the triggers kicked and the textures swapped. A trigger the prefab lists in endTriggers ends it at
+// once. Nothing is drawn.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -43,6 +45,17 @@ namespace SPFX
         {
             KickedTriggers.Add(trigger);
             if (Array.IndexOf(endTriggers, trigger) >= 0) ended = true;
+            foreach (var e in clipEvents)
+            {
+                var part = e.Split(new[] { ' ' }, 3);
+                if (part[0] == "@" + trigger) StartCoroutine(RaiseAfter(float.Parse(part[1], CultureInfo.InvariantCulture), part[2]));
+            }
+        }
+
+        IEnumerator RaiseAfter(float seconds, string name)
+        {
+            yield return new WaitForSeconds(seconds);
+            SPFXSystem.Raise(name);
         }
         public void SwapTexture(string name, Texture texture) { SwappedTextures[name] = texture; }
 
@@ -53,6 +66,7 @@ namespace SPFX
             while (raised < clipEvents.Length)
             {
                 var e = clipEvents[raised].Split(new[] { ' ' }, 2);
+                if (e[0].StartsWith("@")) { raised++; continue; }
                 if (float.Parse(e[0], CultureInfo.InvariantCulture) > t) break;
                 raised++;
                 SPFXSystem.Raise(e[1]);
