@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Revolve.Utility.Resource;
 using Assets.Revolve.Scripts.Battle.View;

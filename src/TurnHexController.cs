@@ -1,8 +1,9 @@
+using System;
 using System.Collections;
 using Assets;
 using Assets.Revolve.Scripts.Battle.View;
 using Core.Command.Communication;
-using Revolve.Utility.Resource.AssetBundleHelper;
+using static Revolve.Utility.Resource.AssetBundleHelper;
 using UniRx;
 using Core.Data.BaseData;
 using UnityEngine;
@@ -41,6 +42,7 @@ public class TurnHexController : MonoBehaviour
 
     private GameObject mineTurnPrefab;
     private GameObject opTurnPrefab;
+    private bool isMineTurn;
 
     private void Start()
     {
@@ -76,7 +78,8 @@ public class TurnHexController : MonoBehaviour
         var player = GameEngine.Instance.GetControllerType(strplayer);
         bool isMine = player == GameEngine.Instance.GetControllerType("Mine");
 
-        // The prefab is captured now and may still be null; the coroutine waits on that value.
+        // The prefab may still be null; the coroutine waits until the one for this side is loaded.
+        isMineTurn = isMine;
         var prefab = isMine ? mineTurnPrefab : opTurnPrefab;
 
         Texture2D texutre = null;
@@ -117,6 +120,7 @@ public class TurnHexController : MonoBehaviour
         while (prefab == null)
         {
             yield return 0;
+            prefab = isMineTurn ? mineTurnPrefab : opTurnPrefab;
         }
         GameObject gmObj = GameObject.Instantiate(prefab);
 

@@ -82,6 +82,25 @@ namespace UniRx
         {
             return Rx.TakeUntil(source, target.GetOrAdd<ObservableDestroyTrigger>().OnDestroyAsObservable());
         }
+        /// <summary>Subscribes again each time the source completes, until the target dies; a source that
+        /// completes while being subscribed is subscribed again on the next frame.</summary>
+        public static IObservable<T> RepeatUntilDestroy<T>(this IObservable<T> source, GameObject target)
+        {
+            return Rx.Create<T>(o =>
+            {
+                var serial = new System.Reactive.Disposables.SerialDisposable();
+                Action subscribe = null;
+                subscribe = () =>
+                {
+                    bool subscribing = true, completedAtOnce = false;
+                    serial.Disposable = source.Subscribe(o.OnNext, o.OnError, () => { if (subscribing) completedAtOnce = true; else subscribe(); });
+                    subscribing = false;
+                    if (completedAtOnce) serial.Disposable = Observable.NextFrame().Subscribe(_ => subscribe());
+                };
+                subscribe();
+                return serial;
+            }).TakeUntilDestroy(target);
+        }
         public static IObservable<T> TakeUntilDisable<T>(this IObservable<T> source, Component target) { return TakeUntilDisable(source, target.gameObject); }
         public static IObservable<T> TakeUntilDisable<T>(this IObservable<T> source, GameObject target)
         {

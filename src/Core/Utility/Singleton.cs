@@ -18,5 +18,13 @@ namespace Core.Utility
 				return _instance;
 			}
 		}
+
+		/// <summary>
+		/// 捨てる。次のInstanceは新しく作られる
+		/// </summary>
+		public static void Destroy()
+		{
+			_instance = default(T);
+		}
 	}
 }

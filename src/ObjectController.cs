@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using Revolve.Utility.MonoBehaviour;
+using UniRx;
+using UnityEngine;
+
+/// <summary>
+/// 場のカードの見た目をデータの節ごとに持ち、引く・攻撃などの動きを見せる
+/// </summary>
+public class ObjectController : SingletonMonoBehaviour<ObjectController>
+{
+	private const float MoveTime = 0.3f;
+
+	private readonly Dictionary<Core.Data.Object, ObjectControllerBase> objects = new Dictionary<Core.Data.Object, ObjectControllerBase>();
+
+	/// <summary>
+	/// カードの見た目。無ければ作る。カードがnullならnull
+	/// </summary>
+	public ObjectControllerBase GetCardObject(Core.Data.Object card)
+	{
+		if (card == null)
+		{
+			return null;
+		}
+		ObjectControllerBase obj;
+		if (!objects.TryGetValue(card, out obj) || obj == null)
+		{
+			var go = new GameObject("Card" + card.GetValue("DataId"));
+			go.transform.SetParent(transform, false);
+			obj = go.AddComponent<ObjectControllerBase>();
+			obj.Card = card;
+			objects[card] = obj;
+		}
+		return obj;
+	}
+
+	public ObjectControllerBase GetCardObject(string path)
+	{
+		return GetCardObject(Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(path));
+	}
+
+	/// <summary>
+	/// 山札から手札へ count 枚引く動き。終わると完了する
+	/// </summary>
+	public IObservable<Unit> Draw(GameEngine.ControllerType ctrl, int count)
+	{
+		return Observable.Timer(TimeSpan.FromSeconds(MoveTime * count)).Select(_ => Unit.Default);
+	}
+
+	/// <summary>
+	/// 攻撃の動き。終わると一つ流して完了する
+	/// </summary>
+	public IObservable<Unit> AttackAsObservable(ObjectControllerBase attack, ObjectControllerBase damage, bool isMove, bool isBreak, int effectId, int element)
+	{
+		return Observable.Timer(TimeSpan.FromSeconds(MoveTime)).Select(_ => Unit.Default);
+	}
+
+	/// <summary>
+	/// もう何もできない（手札が無い）ならtrue
+	/// </summary>
+	public bool CheckTurnEnd()
+	{
+		var hand = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(GameEngine.Instance.GetControllerType("Mine") + "/Hand");
+		return hand == null || hand.ObjectCount == 0;
+	}
+}

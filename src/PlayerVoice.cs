@@ -1,0 +1,25 @@
+using System;
+using Assets;
+using Revolve.Utility.MonoBehaviour;
+using UniRx;
+
+/// <summary>
+/// バトルのパートナーのボイス。キューシートはプレイヤーの Voice の値
+/// </summary>
+public class PlayerVoice : SingletonMonoBehaviour<PlayerVoice>
+{
+	public string GetCueSheet(GameEngine.ControllerType ctrl)
+	{
+		var voice = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetValue(ctrl + "/Voice");
+		return voice == null ? string.Empty : voice.ValueToString();
+	}
+
+	/// <summary>
+	/// カードを出した者のボイス。終わると一つ流して完了する
+	/// </summary>
+	public IObservable<Unit> PlayCard(Core.Command.Communication.JSONCommunicateObject jco)
+	{
+		var ctrl = GameEngine.Instance.GetControllerType(jco.GetValue("Key").Split('/')[0]);
+		return CRISoundPlayer.Instance.PlayVoiceAsObservable(CRISoundPlayer.VoiceTypeEnum.CommuNormal, GetCueSheet(ctrl));
+	}
+}
