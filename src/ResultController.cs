@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using Assets.Revolve.Scripts.Battle.View;
+using UniRx;
 using Revolve.DataContainer;
 using Revolve.Utility;
 using Revolve.Utility.MonoBehaviour;
@@ -9,6 +12,21 @@ using UnityEngine;
 /// </summary>
 public class ResultController : MonoBehaviour
 {
+	/// <summary>
+	/// 決着の表示から結果へ移るまでの秒数
+	/// </summary>
+	private const float GameSetWait = 2f;
+
+	void Start()
+	{
+		UIController.Instance.StateProcessAsObservable
+			.Where(x => x.Key == "GameSet")
+			.Take(1)
+			.SelectMany(_ => Observable.Timer(TimeSpan.FromSeconds(GameSetWait)))
+			.TakeUntilDestroy(gameObject)
+			.Subscribe(_ => Setup(false));
+	}
+
 	/// <summary>
 	/// isError: 通信の不具合などで打ち切った
 	/// </summary>

@@ -1,12 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Revolve.Scripts.Battle.View;
+using Core.Command.Communication;
 using Core.Data;
 using Core.Utility;
+using LANLEDOR.TransitionSystem;
 using Revolve.DataContainer;
 using Revolve.Models;
-using Revolve.Utility;
 using SQLiteTool;
 using StandIn;
 using UnityEngine;
@@ -21,6 +21,8 @@ namespace Game.Tests
 
         static Manager Data { get { return Singleton<Manager>.Instance; } }
 
+        static int TurnCount { get { return Data.GetValue("Game/TurnCount").ValueToInteger(); } }
+
         static void WaitFor(Func<bool> condition, float seconds = 20)
         {
             Assert.True(Host.RunUntil(condition, seconds), Host.Show());
@@ -28,7 +30,46 @@ namespace Game.Tests
 
         static void WaitMyTurn()
         {
-            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait);
+            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+        }
+
+        /// <summary>A quest battle as the quest screen sets it up: each deck of the first cards, both lives 3000.</summary>
+        static BattleDataContainer StartQuest(int deckSize, int limitTurn = 15)
+        {
+            var deck = Enumerable.Range(1, deckSize).Select(i => CardModel.GetCardModel(string.Format("card_{0:000}", i))).ToList();
+            var data = new GameObject("BattleDataContainer").AddComponent<BattleDataContainer>();
+            data.BattleMode = BattleDataContainer.BattleModeEnum.Quest;
+            data.Controller = GameEngine.ControllerType.PlayerOne;
+            data.SetUserDeckCardList(deck);
+            data.SetEnemyDeckCardList(deck.ToList());
+            data.UserLeaderCardId = deck[0].ModelData.CardId;
+            data.PlayerLifePoint = data.EnemyLifePoint = 3000;
+            data.LimitTurn = limitTurn;
+            data.KeepDestory();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Battle");
+            WaitMyTurn();
+            return data;
+        }
+
+        /// <summary>Taps OK on the battle's confirmation popup.</summary>
+        static void AnswerPopup()
+        {
+            BattlePopWindow popup = null;
+            WaitFor(() => (popup = UnityEngine.Object.FindObjectOfType<BattlePopWindow>()) != null && !Host.InputBlocked);
+            popup.okButton.onClick.Invoke();
+        }
+
+        /// <summary>Ends the turn with cards still in hand: the button asks first.</summary>
+        static void EndMyTurn()
+        {
+            Assert.True(Host.Tap("Canvas/TurnEndButton"));
+            AnswerPopup();
+        }
+
+        static ResultDataContainer WaitResult()
+        {
+            WaitFor(() => ResultDataContainer.Instance != null);
+            return ResultDataContainer.Instance;
         }
 
         [Fact]
@@ -42,7 +83,77 @@ namespace Game.Tests
             Assert.Equal(20, Data.GetObject("PlayerTwo/Library").ObjectCount);
             Assert.Equal(8000, Data.GetValue("PlayerOne/Life").ValueToInteger());
             Assert.Equal(40, Data.GetObject("Game/Card").ObjectCount);
+            Assert.Null(Host.Find("Canvas/LoadingCover"));
+        }
+
+        [Fact]
+        public void AQuestTurnDrawsPlaysACardEndsAndTheCpuAnswers()
+        {
+            StartQuest(5);
+            Assert.Equal(1, TurnCount);
             Assert.Contains("1", Host.Show("Canvas/Turn/TurnCount"));
+            Assert.Contains("\"1\"", Host.Show("Canvas/MineState/MineHand"));
+            Assert.Contains("\"4\"", Host.Show("Canvas/MineLibrary/MineLibraryCount"));
+            var key = "PlayerOne/Hand/" + Data.GetObject("PlayerOne/Hand").GetObjectKeys().Single();
+            var card = Data.GetObject(key);
+            UIController.Instance.PlayCard(key);
+            WaitMyTurn();
+            Assert.Same(card, Data.GetObject("PlayerOne/Anima/1"));
+            Assert.Equal("Field", card.GetValue("State").ValueToString());
+            Assert.Equal(0, Data.GetObject("PlayerOne/Hand").ObjectCount);
+
+            Assert.True(Host.Tap("Canvas/TurnEndButton"));
+            WaitFor(() => TurnCount == 3 && UIController.Instance.IsTurnWait);
+            Assert.NotNull(Data.GetObject("PlayerTwo/Anima/1"));
+            Assert.Equal(0, Data.GetObject("PlayerTwo/Hand").ObjectCount);
+            Assert.Equal(1, Data.GetObject("PlayerOne/Hand").ObjectCount);
+            Assert.Equal(GameEngine.GameResultEnum.None, GameEngine.Instance.GameResult);
+        }
+
+        [Fact]
+        public void GivingUpFromTheBattleMenuLosesAndLeavesTheResult()
+        {
+            StartQuest(5);
+            Assert.True(Host.Tap("Canvas/MenuButton"));
+            Assert.True(Host.Tap("Canvas/Menu/GiveupButton"));
+            AnswerPopup();
+            var result = WaitResult();
+            Assert.Equal(GameEngine.GameResultEnum.Lose, result.BattleResult);
+            Assert.Equal(GameEngine.ButtleEndTypeEnum.Giveup, result.BattlEndType);
+            Assert.Equal(BattleDataContainer.BattleModeEnum.Quest, result.BattleMode);
+            Assert.Equal(1, result.BattleTurn);
+            var first = new JSONCommunicateObject();
+            first.ConvertFromJson(result.GameEngineLog.First());
+            Assert.Equal("Setup", first.GetValue("Name"));
+            Assert.Contains(result.GameEngineLog, x => x.Contains("GameSet") && x.Contains("Lose"));
+        }
+
+        [Theory]
+        [InlineData(GameEngine.ButtleEndTypeEnum.LibraryEmpty, GameEngine.GameResultEnum.Lose)]
+        [InlineData(GameEngine.ButtleEndTypeEnum.LifeBeat, GameEngine.GameResultEnum.Win)]
+        [InlineData(GameEngine.ButtleEndTypeEnum.TurnLimit, GameEngine.GameResultEnum.Draw)]
+        public void TheBattleEndsWhenALibraryRunsOutALifeFallsOrTheTurnLimitComes(GameEngine.ButtleEndTypeEnum cause, GameEngine.GameResultEnum result)
+        {
+            StartQuest(cause == GameEngine.ButtleEndTypeEnum.LibraryEmpty ? 1 : 5, cause == GameEngine.ButtleEndTypeEnum.TurnLimit ? 2 : 15);
+            if (cause == GameEngine.ButtleEndTypeEnum.LifeBeat) Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => GameEngine.Instance.GameResult != GameEngine.GameResultEnum.None);
+            Assert.Equal(result, GameEngine.Instance.GameResult);
+            Assert.Equal(cause, GameEngine.Instance.ButtleEndType);
+            Assert.Equal(cause == GameEngine.ButtleEndTypeEnum.LibraryEmpty ? 3 : cause == GameEngine.ButtleEndTypeEnum.TurnLimit ? 2 : 1, TurnCount);
+        }
+
+        [Fact]
+        public void AFaultInTheEngineEndsTheBattleAsADisconnectedLoss()
+        {
+            StartQuest(5);
+            Data.RemoveObject("PlayerTwo/Library");
+            EndMyTurn();
+            WaitFor(() => TransitionSystem.GetDialogObject() != null);
+            Assert.Equal(GameEngine.GameResultEnum.Lose, GameEngine.Instance.GameResult);
+            Assert.Equal(GameEngine.ButtleEndTypeEnum.Disconnect, GameEngine.Instance.ButtleEndType);
+            Assert.True(Host.Tap("SingleButtonDialog/PositiveButton"));
+            Assert.Equal(GameEngine.ButtleEndTypeEnum.Disconnect, WaitResult().BattlEndType);
         }
     }
 }

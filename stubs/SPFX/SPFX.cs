@@ -26,6 +26,8 @@ namespace SPFX
     public class SPFXInstance : MonoBehaviour
     {
         public float Length = 1f;
+        /// <summary>Plays by itself once it is in the scene, unless Play was called first.</summary>
+        public bool PlayOnAwake = true;
         public bool IsAutoRelease { get; set; }
         public bool IsLoop { get; set; }
         public bool IsLoaded { get; private set; }
@@ -36,6 +38,8 @@ namespace SPFX
         public void SwapTexture(string slot, Texture texture) { SwappedTextures[slot] = texture; }
         public void Load() { IsLoaded = true; }
         public void KickTrigger(int index) { KickedTriggers.Add(index); }
+
+        void Start() { if (PlayOnAwake && !IsPlaying) Play(); }
 
         public void Play()
         {
