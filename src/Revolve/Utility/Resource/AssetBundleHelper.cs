@@ -43,7 +43,17 @@ namespace Revolve.Utility.Resource
 			/// </summary>
 			public static IEnumerator LoadThumbSmall(CardModel card, Action<Sprite> onLoad)
 			{
-				return Load("Card/ThumbSmall/" + card.ModelData.CardImageId, onLoad);
+				return LoadThumbSmall(card.ModelData.CardImageId, onLoad);
+			}
+
+			public static IEnumerator LoadThumbSmall(string imageId, Action<Sprite> onLoaded)
+			{
+				return Load("Card/ThumbSmall/" + imageId, onLoaded);
+			}
+
+			public static IEnumerator LoadAnima(string imageId, Action<Sprite> onLoaded)
+			{
+				return Load("Card/Anima/" + imageId, onLoaded);
 			}
 		}
 
@@ -58,6 +68,21 @@ namespace Revolve.Utility.Resource
 			public static IEnumerator LoadFullImage(string partnerId, string costumeId, Action<Texture2D> callback)
 			{
 				return Load(string.Format("Partner/FullImage/{0}_{1}", partnerId, costumeId), callback);
+			}
+
+			public static IEnumerator LoadIngameBustshot(string partnerId, string costumeId, int face, Action<Sprite> onLoaded)
+			{
+				return Load(string.Format("Partner/{0}/{1}/bustshot_{2:000}", partnerId, costumeId, face), onLoaded);
+			}
+
+			public static IEnumerator LoadCutin(string partnerId, string costumeId, Action<Sprite> onLoaded)
+			{
+				return Load(string.Format("Partner/{0}/{1}/cutin", partnerId, costumeId), onLoaded);
+			}
+
+			public static IEnumerator LoadThumbnail(string partnerId, string costumeId, Action<Sprite> onLoaded)
+			{
+				return Load(string.Format("Partner/{0}/{1}/thumbnail", partnerId, costumeId), onLoaded);
 			}
 
 			/// <summary>
@@ -77,6 +102,17 @@ namespace Revolve.Utility.Resource
 			public static IEnumerator LoadBg(string bgName, Action<Texture2D> callback)
 			{
 				return Load("Adv/Bg/" + bgName, callback);
+			}
+		}
+
+		public static class Effect
+		{
+			/// <summary>
+			/// SPFXのプレハブ（Spfx/名前）
+			/// </summary>
+			public static IEnumerator LoadSpfxEffect(string name, Action<GameObject> onLoaded)
+			{
+				return Load("Spfx/" + name, onLoaded);
 			}
 		}
 
