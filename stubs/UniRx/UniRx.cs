@@ -76,6 +76,13 @@ namespace UniRx
             World.Resetting += () => { lock (queue) queue.Clear(); };
         }
         public override DateTimeOffset Now { get { return new DateTimeOffset(2000, 1, 1, 0, 0, 0, TimeSpan.Zero).AddSeconds(Time.time); } }
+        /// <summary>Elapsed game time, so Delay and Throttle measure frames and not the wall clock.</summary>
+        public override IStopwatch StartStopwatch() { return new GameStopwatch(); }
+        class GameStopwatch : IStopwatch
+        {
+            readonly float start = Time.time;
+            public TimeSpan Elapsed { get { return TimeSpan.FromSeconds(Time.time - start); } }
+        }
         public override IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<IScheduler, TState, IDisposable> action)
         {
             var cancel = new SingleAssignmentDisposable();
