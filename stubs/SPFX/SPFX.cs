@@ -2,7 +2,7 @@
 // the clip events its prefab lists ("seconds name") at their times after Play, and those of a
 // trigger's clip ("@trigger seconds name") at their times after that trigger is kicked; it records
 // the triggers kicked and the textures swapped. A trigger the prefab lists in endTriggers ends it at
-// once. Nothing is drawn.
+// once; a looping effect starts over, an auto-released one is destroyed at its end. Nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +29,8 @@ namespace SPFX
         public string[] clipEvents = new string[0];
         public int[] endTriggers = new int[0];
         public bool playOnAwake = true;
+        public bool IsAutoRelease { get; set; }
+        public bool IsLoop { get; set; }
         public readonly List<int> KickedTriggers = new List<int>();
         public readonly Dictionary<string, Texture> SwappedTextures = new Dictionary<string, Texture>();
         float startedAt = -1f;
@@ -71,7 +73,10 @@ namespace SPFX
                 raised++;
                 SPFXSystem.Raise(e[1]);
             }
-            if (t >= length) ended = true;
+            if (t < length) return;
+            if (IsLoop) { Play(); return; }
+            ended = true;
+            if (IsAutoRelease) Destroy(gameObject);
         }
     }
 }
