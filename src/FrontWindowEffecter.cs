@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 public static class FrontWindowEffecter
 {
 	/// <summary>
-	/// 動いているEventSystemを止め、done が true を返すまで owner の上で毎フレーム問い、止めたものを戻す
+	/// 動いているEventSystemを止め、done が true を返すまで owner の上で毎フレーム問い、止めたものを戻す (上段のダイアログの間は除く)
 	/// </summary>
 	public static void BlockingUi(MonoBehaviour owner, Func<bool> done)
 	{
@@ -18,9 +18,20 @@ public static class FrontWindowEffecter
 		owner.StartCoroutine(Wait(stopped, done));
 	}
 
+	/// <summary>
+	/// 止めるのは画面の手前まで: 上段のダイアログが開いている間は、その下をダイアログが止めるので、ダイアログには触れる
+	/// </summary>
 	static IEnumerator Wait(EventSystem[] stopped, Func<bool> done)
 	{
-		while (!done()) yield return null;
+		while (!done())
+		{
+			bool upperDialog = LANLEDOR.TransitionSystem.TransitionSystem.GetDialogObject(true) != null;
+			foreach (var eventSystem in stopped)
+			{
+				if (eventSystem != null) eventSystem.enabled = upperDialog;
+			}
+			yield return null;
+		}
 		foreach (var eventSystem in stopped)
 		{
 			if (eventSystem != null) eventSystem.enabled = true;

@@ -1,4 +1,5 @@
 using LANLEDOR.TransitionSystem;
+using Revolve.Models;
 using UnityEngine;
 
 public class MatchQuestWindowController : WindowControllerAbstract

@@ -1,5 +1,5 @@
 using Assets.Revolve.Scripts.Utility.Prefab;
-using GameEngine;
+using static GameEngine;
 using Newtonsoft.Json;
 using Revolve.DataContainer;
 using System;
@@ -73,8 +73,8 @@ public class MatchRankingDataController : MatchRoom
         // The reward list is wrapped so its lookup runs only when read. The header shows the
         // "RP報酬" button only when a schedule and a reward list both exist. Otherwise it shows the
         // back button alone.
-        Lazy<List<Revolve.Models.MasterBattlePointRewardModel>> masterBattlePointRewardModel =
-            new Lazy<List<Revolve.Models.MasterBattlePointRewardModel>>(() =>
+        Assets.Revolve.Scripts.Utility.Lazy<List<Revolve.Models.MasterBattlePointRewardModel>> masterBattlePointRewardModel =
+            new Assets.Revolve.Scripts.Utility.Lazy<List<Revolve.Models.MasterBattlePointRewardModel>>(() =>
                 Revolve.Models.MasterBattlePointRewardModel.GetAll(defaultModel.ModelData.RewardGroupId));
 
         // RP報酬があるとき
@@ -130,15 +130,14 @@ public class MatchRankingDataController : MatchRoom
                 .Multi
                 .GetMasterBattleRankModel(rankMatchId);
 
-        // This is the rank one step above the current one, used both for the top-rank check and
-        // for the threshold.
+        // This is the rank one step above the current one, used for the threshold.
         var nextRank = nowRank.GetNextRankModel(1, 0);
 
         RankName.text = nowRank.ModelData.RankName;
 
         // At the top rank there is no next threshold to divide by. The bar is shown full and "MAX"
         // replaces the remaining points.
-        if (Revolve.Models.MasterBattleRankModel.GetMaxRank(0) <= nextRank.ModelData.Rank)
+        if (Revolve.Models.MasterBattleRankModel.GetMaxRank(0) <= nowRank.ModelData.Rank)
         {
             NextRpText.text = "MAX";
             RpBar.Value = 100;

@@ -220,8 +220,8 @@ public class MatchRoomGuestDataController : MatchRoom
         outGameData.ClearNextSceneAndWindow();
         // After the battle, the game returns to my page and opens the rematch window; the lose
         // action instead redirects to the multi top window.
-        outGameData.PushNextSceneNameEnum(SceneNameEnum.Mypage);
         outGameData.SetOpenWindowName("MatchRoomRematchWindow");
+        outGameData.PushNextSceneNameEnum(SceneNameEnum.Mypage);
         DeckModel deckModel = outGameData.DeckList.FirstOrDefault(x => x.ModelData.DeckId == outGameData.CurrentDeckId);
         outGameData.SetLastRoomData(new RoomMatchData(roomId, matchMode));
 

@@ -22,14 +22,17 @@ namespace Game.Tests
             return server.Accounts.Single(a => a.PlayerId == (string)res["player_id"]);
         }
 
-        /// <summary>Signs up on this device and logs in until My Page is open (its tutorial seen).</summary>
-        protected GameServer.Account LogIn(string name = "ミナト")
+        /// <summary>Signs up on this device, lets prepare change the new account, and logs in until My Page is open (its tutorial seen).</summary>
+        protected GameServer.Account LogIn(string name = "ミナト", System.Action<GameServer.Account> prepare = null)
         {
             var playerId = CreateAccount(name);
+            var account = server.Accounts.Single(a => a.PlayerId == playerId);
+            prepare?.Invoke(account);
             PlayerPrefsManager.FirstMypageTransition = 1;
             ChangeToLogin();
             WaitOpen("MypageTopWindow");
-            return server.Accounts.Single(a => a.PlayerId == playerId);
+            Assert.True(Host.RunUntil(() => !FadeSceneTransition.Instance.IsFading.Value, 10));
+            return account;
         }
 
         /// <summary>Taps that footer tab, which leaves only its window open.</summary>
@@ -48,7 +51,8 @@ namespace Game.Tests
         /// <summary>Waits until the window is open on top (its data loaded) and drawn.</summary>
         protected static void WaitOpen(string window)
         {
-            Assert.True(Host.RunUntil(() => TransitionSystem.getInstance("MainTransition").overlapped(window), 20), "not opened: " + window);
+            Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<TransitionSystem>().Any(t => t.name == "MainTransition" && t.overlapped(window)), 20),
+                "not opened: " + window + "\n" + Host.Show());
             Host.RunFrames(2);
         }
 

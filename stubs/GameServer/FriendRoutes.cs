@@ -1,5 +1,6 @@
-// Friend routes of the game server stand-in: each account follows other players by player id;
-// lists, search and follow/unfollow are answered from those follows.
+// Friend and room routes of the game server stand-in: each account follows other players by player
+// id, and lists, search and follow/unfollow are answered from those follows; room match ids, rank
+// match point rewards and the partner shown to others.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,6 +83,47 @@ namespace GameServer
             a.Follows.Remove(id);
             a.User["follow_count"] = a.Follows.Count;
             return new { success = true, follow_count = a.Follows.Count };
+        }
+
+        /// <summary>The rank match point rewards: reward id → points needed, item and amount.</summary>
+        public Dictionary<string, (int point, string item, int num)> RankMatchRewards = new Dictionary<string, (int, string, int)>
+        {
+            { "rp_001", (100, "gold", 1000) }, { "rp_002", (300, "gem_free", 50) }, { "rp_003", (600, "item_003", 1) },
+            { "rp_101", (100, "gold", 500) }, { "rp_102", (300, "gem_free", 30) },
+        };
+        readonly HashSet<string> roomIds = new HashSet<string>();
+
+        /// <summary>A new five-digit room id for a room match.</summary>
+        [Route("room/create_room")]
+        object CreateRoom(Account a, Dictionary<string, string> form)
+        {
+            string id;
+            do id = random.Next(100000).ToString("00000"); while (!roomIds.Add(id));
+            return new { success = true, room_id = id };
+        }
+
+        /// <summary>A reward the player's gained points reach, not taken before.</summary>
+        [Route("room/reward_receive")]
+        object RewardReceive(Account a, Dictionary<string, string> form)
+        {
+            form.TryGetValue("reward_ids", out var rewardId);
+            form.TryGetValue("rank_match_id", out var rankMatchId);
+            var entry = a.RankMatches.OfType<JObject>().FirstOrDefault(m => (string)m["rank_match_id"] == rankMatchId);
+            if (rewardId == null || entry == null || !RankMatchRewards.TryGetValue(rewardId, out var reward) || (int)entry["gain_point"] < reward.point
+                || entry["receive_reward_ids"].Any(r => (string)r == rewardId))
+                throw new ArgumentException("reward");
+            ((JArray)entry["receive_reward_ids"]).Add(rewardId);
+            Give(a, reward.item, reward.num);
+            return new { success = true };
+        }
+
+        [Route("user/partner_change")]
+        object PartnerChange(Account a, Dictionary<string, string> form)
+        {
+            form.TryGetValue("partner_id", out var id);
+            if (!a.Partners.Any(p => (string)p["partner_id"] == id)) return new { success = false };
+            a.User["partner_id"] = id;
+            return new { success = true };
         }
     }
 }

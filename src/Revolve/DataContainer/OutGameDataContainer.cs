@@ -79,6 +79,11 @@ namespace Revolve.DataContainer
 		public Func<IObservable<Unit>> CreateOnRoomActionAsObservable { get; private set; }
 
 		/// <summary>
+		/// 最後に対戦したルームマッチ
+		/// </summary>
+		public RoomMatchData LastRoomData { get; private set; }
+
+		/// <summary>
 		/// 次のマイページでグローバルナビを出すか
 		/// </summary>
 		public bool IsCreateGlobalNavi { get; set; } = true;
@@ -247,6 +252,11 @@ namespace Revolve.DataContainer
 		public void SetLoseAction(Action action)
 		{
 			loseAction = action;
+		}
+
+		public void SetLastRoomData(RoomMatchData roomData)
+		{
+			LastRoomData = roomData;
 		}
 
 		public void SetCreateOnRoomActionAsObservable(Func<IObservable<Unit>> create)

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ポップアップダウンの表示
+/// </summary>
+public class PopDownController : MonoBehaviour
+{
+}

@@ -1,0 +1,265 @@
+using System.Linq;
+using LANLEDOR.TransitionSystem;
+using Newtonsoft.Json.Linq;
+using Revolve.DataContainer;
+using StandIn;
+using UnityEngine.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MatchTest : OutGameTest
+    {
+        GameServer.Account account;
+
+        /// <summary>Logs in with that many rank match points (gained as many) in the current rank match.</summary>
+        void Enter(int point, System.Action<GameServer.Account> prepare = null)
+        {
+            account = LogIn("ミナト", a =>
+            {
+                a.RankMatches.Add(new JObject { ["rank_match_id"] = "rank_002", ["point"] = point, ["gain_point"] = point, ["receive_reward_ids"] = new JArray() });
+                prepare?.Invoke(a);
+            });
+        }
+
+        /// <summary>Opens a match screen from the match tab.</summary>
+        static void Menu(string button, string window)
+        {
+            if (Host.Find("MultiTopWindow") == null) Tab("MultiIcon", "MultiTopWindow");
+            WaitOpen("MultiTopWindow");
+            Tap("MultiTopWindow/" + button);
+            WaitOpen(window);
+        }
+
+        /// <summary>Another player's Photon client, on this machine.</summary>
+        static PhotonServer.Peer Opponent() { return new PhotonServer.Peer("99"); }
+
+        static void Send(PhotonServer.Peer peer, params string[] command) { peer.RaiseEvent(1, command); }
+
+        static bool Got(PhotonServer.Peer peer, string command) { return peer.Received.Any(e => ((string[])e.Value)[0] == command); }
+
+        static void WaitBattle()
+        {
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Battle", 20), Host.Show());
+            Assert.Null(Host.Find("MatchRankingWindow"));
+        }
+
+        [Fact]
+        public void TheQuestWindowShowsTheQuestItsArgumentsName()
+        {
+            Enter(0);
+            foreach (var (type, id, shown) in new[] { ("event", "event_q_002", "収穫祭の王"), ("scenario", "scenario_002", "約束") })
+            {
+                TransitionSystem.SetArgument("quest_type", type);
+                TransitionSystem.SetArgument("quest_id", id);
+                Open("MatchQuestWindow");
+                Assert.Contains(shown, Host.Show("MatchQuestWindow"));
+                Assert.Contains("初回クリア報酬", Host.Show("MatchQuestWindow/Reward"));
+                Tap("MatchQuestWindow/Header/WindowHeader/BackButton");
+                WaitOpen("MypageTopWindow");
+            }
+        }
+
+        [Fact]
+        public void TheRankMatchScreenShowsTheRankThePointsToTheNextAndTheRecord()
+        {
+            Enter(160, a => a.Partners.Add(new JObject { ["partner_id"] = "partner_002", ["costume_id"] = "001", ["medal"] = 0 }));
+            Menu("RankMatchButton", "MatchRankingWindow");
+            var shown = Host.Show("MatchRankingWindow");
+            Assert.Contains("Name \"ブロンズ\"", shown);
+            Assert.Contains("NextRp \"140\"", shown);
+            Assert.Equal(0.3f, Host.Find("MatchRankingWindow/Rank/Bar/fillImage").GetComponent<Image>().fillAmount, 3);
+            Assert.Contains("Win \"0勝\"", shown);
+            Assert.Contains("\"RP報酬\"", Host.Show("MatchRankingWindow/Header"));
+            Assert.Contains("Partner \"ミナト\"", shown);
+
+            // the partner change shows at once on the profile
+            Tap("MatchRankingWindow/PartnerButton");
+            Wait("相方を選んでください");
+            Host.Find("PartnerChangeDialog/List").transform.GetChild(1).GetComponent<Button>().onClick.Invoke();
+            Wait("Partner \"ヒカリ\"");
+            Assert.Equal("partner_002", (string)account.User["partner_id"]);
+
+            // one rank below the top still counts the points left; the top shows MAX
+            foreach (var (point, next) in new[] { (1200, "NextRp \"300\""), (1600, "NextRp \"MAX\"") })
+            {
+                account.RankMatches[0]["point"] = point;
+                ChangeToLogin();
+                WaitOpen("MypageTopWindow");
+                Assert.True(Host.RunUntil(() => !Revolve.Utility.FadeSceneTransition.Instance.IsFading.Value, 10));
+                Menu("RankMatchButton", "MatchRankingWindow");
+                Assert.Contains(next, Host.Show("MatchRankingWindow"));
+            }
+        }
+
+        static ExitGames.Client.Photon.Hashtable Rank(string group)
+        {
+            return new ExitGames.Client.Photon.Hashtable { { "rank_match_id", "rank_002" }, { "rank_group", group } };
+        }
+
+        [Fact]
+        public void ARankMatchJoinsAWaitingPlayerOfTheSameGroupAndGoesToBattleAsTheGuest()
+        {
+            Enter(0);
+            var opponent = Opponent();
+            opponent.CreateRoom(null, new RoomOptions { MaxPlayers = 2, CustomRoomProperties = Rank("1") });
+            Menu("RankMatchButton", "MatchRankingWindow");
+            Tap("MatchRankingWindow/MatchButton");
+            Wait("対戦相手を探しています…");
+            Assert.Contains("\"キャンセル\"", Host.Show("SearchDialog"));
+            Assert.True(Host.RunUntil(() => Got(opponent, "GuestReady"), 5));
+            Assert.False(Host.Find("SearchDialog/PositiveButton").GetComponent<Button>().interactable);
+
+            Send(opponent, "ChangeButtle", "key-1", "2");
+            WaitBattle();
+            var battle = BattleDataContainer.Instance;
+            Assert.Equal(BattleDataContainer.BattleModeEnum.RankMatch, battle.BattleMode);
+            Assert.Equal(GameEngine.ControllerType.PlayerTwo, battle.Controller);
+            Assert.Equal("rank_002", OutGameDataContainer.Instance.LastBattleRankMatchId);
+            Assert.Equal(Revolve.Utility.SceneNameEnum.Mypage, OutGameDataContainer.Instance.GetNextSceneNameEnum());
+        }
+
+        [Fact]
+        public void WithNoRoomToJoinTheRankMatchOpensOneAndTheFirstToComeIsTheGuest()
+        {
+            Enter(0);
+            Menu("RankMatchButton", "MatchRankingWindow");
+            Tap("MatchRankingWindow/MatchButton");
+            Assert.True(Host.RunUntil(() => PhotonServer.Rooms.Count == 1, 5));
+            var opponent = Opponent();
+            Assert.False(opponent.JoinRandomRoom(Rank("2"), 2));
+            Assert.True(opponent.JoinRandomRoom(Rank("1"), 2));
+            Send(opponent, "GuestReady");
+            Assert.True(Host.RunUntil(() => Got(opponent, "ChangeButtle"), 5));
+            var command = (string[])opponent.Received.Last().Value;
+            WaitBattle();
+            Assert.Equal(3 - int.Parse(command[2]), BattleDataContainer.Instance.Controller == GameEngine.ControllerType.PlayerOne ? 1 : 2);
+        }
+
+        [Fact]
+        public void ASearchEndsWithAMessageWhenNobodyComesOrWhenCancelled()
+        {
+            Enter(0);
+            Menu("RankMatchButton", "MatchRankingWindow");
+            Tap("MatchRankingWindow/MatchButton");
+            Wait("対戦相手を探しています…");
+            Host.RunSeconds(15);
+            Wait("対戦相手が見つかりませんでした。");
+            Assert.Empty(PhotonServer.Rooms);
+            Assert.False(PhotonNetwork.connected);
+            Tap("SingleButtonDialog/PositiveButton");
+
+            Tap("MatchRankingWindow/MatchButton");
+            Wait("対戦相手を探しています…");
+            Tap("SearchDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Assert.Empty(PhotonServer.Rooms);
+            Assert.Null(TransitionSystem.GetDialogObject());
+        }
+
+        [Fact]
+        public void ADeckWithACardUnderMaintenanceCannotBeTakenToAMatch()
+        {
+            Enter(0, a => a.Decks[0]["cards"] = "card_023," + a.Decks[0]["cards"]);
+            Menu("RankMatchButton", "MatchRankingWindow");
+            Tap("MatchRankingWindow/MatchButton");
+            Wait("整備中のカードがデッキに入っているため対戦できません。");
+            Host.RunFrames(2);
+            Assert.False(PhotonNetwork.connected);
+        }
+
+        [Fact]
+        public void PointRewardsAreClaimedOnceReachedAndThePreviousPeriodCanBeShown()
+        {
+            Enter(350);
+            Menu("RewardButton", "MatchRankingRewardWindow");
+            var shown = Host.Show("MatchRankingRewardWindow");
+            Assert.Contains("NowRp \"350 ポイント\"", shown);
+            Assert.Contains("NextRp \"あと 250 ポイント\"", shown);
+            Assert.Contains("受取期間中", shown);
+            var rows = Host.Find("MatchRankingRewardWindow/List/Items").transform;
+            Assert.Equal(3, rows.childCount);
+            Assert.False(rows.GetChild(2).Find("RecieveButton").gameObject.activeSelf);
+
+            Tap("MatchRankingRewardWindow/List/Items/MatchRankingRewardItem(Clone)/RecieveButton");
+            Wait("報酬を受け取りました。");
+            Assert.Equal(2000, (int)account.User["gold"]);
+            Assert.Equal(2000, OutGameDataContainer.Instance.UserModel.ModelData.Gold);
+            Tap("ReceivedItemDialog/PositiveButton");
+            Host.RunFrames(2);
+            Assert.Contains("ゴールド1000×1000", Host.Show("MatchRankingRewardWindow/List/Items").Split('\n').Last(l => l.Contains("Item")));
+            Assert.Equal(0.5f, rows.GetChild(2).GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(new[] { "rp_001" }, account.RankMatches[0]["receive_reward_ids"].Select(x => (string)x));
+
+            // the previous period: its own rewards, ended; back returns to the current one
+            Tap("MatchRankingRewardWindow/Header/WindowHeader/RightButton");
+            Assert.True(Host.RunUntil(() => Host.Show("MatchRankingRewardWindow").Contains("期間終了"), 5));
+            Assert.Contains("ゴールド500", Host.Show("MatchRankingRewardWindow"));
+            Assert.Null(Host.Find("MatchRankingRewardDataContainer"));
+            Tap("MatchRankingRewardWindow/Header/WindowHeader/BackButton");
+            Assert.True(Host.RunUntil(() => Host.Show("MatchRankingRewardWindow").Contains("受取期間中"), 5));
+        }
+
+        [Fact]
+        public void ARoomHostWaitsWithTheServersRoomIdAndStartsWhenTheGuestComes()
+        {
+            Enter(0);
+            Menu("RoomHostButton", "MatchRoomHostWindow");
+            var roomId = Host.Find("MatchRoomHostWindow/RoomId/Value").GetComponent<Text>().text;
+            Assert.Equal(5, roomId.Length);
+            Assert.True(Host.RunUntil(() => PhotonServer.Rooms.Any(r => r.Name == roomId), 5));
+            var guest = Opponent();
+            Assert.Null(guest.JoinRoom(roomId));
+            Send(guest, "GuestReady");
+            Assert.True(Host.RunUntil(() => Got(guest, "ChangeButtle"), 5));
+            WaitBattle();
+            Assert.Equal(BattleDataContainer.BattleModeEnum.Room, BattleDataContainer.Instance.BattleMode);
+            Assert.Equal(roomId, OutGameDataContainer.Instance.LastRoomData.RoomId);
+        }
+
+        [Fact]
+        public void ARoomGuestEntersAFiveCharacterIdAndAfterTheBattleReturnsToTheRoom()
+        {
+            Enter(0);
+            Menu("RoomGuestButton", "MatchRoomGuestWindow");
+            Assert.Contains("ルームIDを入力してください。", Host.Show("MatchRoomGuestWindow"));
+            Host.Type("MatchRoomGuestWindow/Input", "123");
+            Assert.False(Host.Find("MatchRoomGuestWindow/MatchButton").GetComponent<Button>().interactable);
+            Host.Type("MatchRoomGuestWindow/Input", "54321");
+            Tap("MatchRoomGuestWindow/MatchButton");
+            Wait("対戦相手が見つかりませんでした。");
+            Tap("SingleButtonDialog/PositiveButton");
+
+            // a full room: the search goes on until cancelled
+            var host = Opponent();
+            host.CreateRoom("54321", new RoomOptions { MaxPlayers = 2, IsVisible = false });
+            var other = Opponent();
+            Assert.Null(other.JoinRoom("54321"));
+            Tap("MatchRoomGuestWindow/MatchButton");
+            Host.RunSeconds(1);
+            Assert.Contains("対戦相手を探しています…", Host.Show("SearchDialog"));
+            Tap("SearchDialog/PositiveButton");
+            other.Leave();
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Tap("MatchRoomGuestWindow/MatchButton");
+            Assert.True(Host.RunUntil(() => Got(host, "GuestReady"), 5));
+            Send(host, "ChangeButtle", "key-7", "1");
+            WaitBattle();
+            Assert.Equal(GameEngine.ControllerType.PlayerOne, BattleDataContainer.Instance.Controller);
+            Assert.Equal(MatchRoom.MatchRoomMode.eGuest, OutGameDataContainer.Instance.LastRoomData.MatchMode);
+
+            // after the battle the rematch window takes the two players back to a room of their own
+            host.Leave();
+            var data = OutGameDataContainer.Instance;
+            Assert.Equal(Revolve.Utility.SceneNameEnum.Mypage, data.GetNextSceneNameEnum());
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Mypage");
+            WaitOpen("MypageTopWindow");
+            Open("MatchRoomRematchWindow");
+            Assert.Null(data.CreateOnRoomActionAsObservable);
+            Assert.True(PhotonNetwork.inRoom);
+            Assert.Equal("key-7", PhotonNetwork.room.Name);
+            Assert.Null(host.JoinRoom("key-7"));
+        }
+    }
+}
