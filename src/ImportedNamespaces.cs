@@ -17,3 +17,4 @@ namespace Revolve.Utility.Touch { }
 namespace Revolve.Utility.DataType { }
 namespace Revolve.Scripts.GUI.Menu.Deck { }
 namespace Utility { }
+namespace Revolve.Utility.Extension { }

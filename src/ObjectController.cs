@@ -56,6 +56,26 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 	}
 
 	/// <summary>
+	/// 場の背景に重ねるレジェンドの絵
+	/// </summary>
+	[SerializeField]
+	private UnityEngine.UI.Image legendBg;
+
+	/// <summary>
+	/// 場の背景をレジェンドの属性（1〜6）の絵へフェードで切り替える。-1で消す
+	/// </summary>
+	public void ChangeLegendFade(int element)
+	{
+		if (element < 0)
+		{
+			legendBg.CrossFadeAlpha(0f, MoveTime, false);
+			return;
+		}
+		legendBg.sprite = Resources.Load<Sprite>("Battle/Legend/bg_legend_" + element.ToString("00"));
+		legendBg.CrossFadeAlpha(1f, MoveTime, false);
+	}
+
+	/// <summary>
 	/// もう何もできない（手札が無い）ならtrue
 	/// </summary>
 	public bool CheckTurnEnd()

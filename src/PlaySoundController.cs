@@ -47,9 +47,10 @@ public class PlaySoundController : MonoBehaviour {
 
 				break;
 			case "Voice":
-				// Name and Player must match enum names exactly; Enum.Parse throws otherwise.
-				var voiceType = (CRISoundPlayer.VoiceTypeEnum)System.Enum.Parse(typeof(CRISoundPlayer.VoiceTypeEnum), jco.GetValue("Name"));
-				var player = (GameEngine.ControllerType)System.Enum.Parse(typeof(GameEngine.ControllerType), jco.GetValue("Player"));
+				// An unknown Name or Player plays nothing and lets the flow go on.
+				CRISoundPlayer.VoiceTypeEnum voiceType;
+				GameEngine.ControllerType player;
+				if (!System.Enum.TryParse(jco.GetValue("Name"), out voiceType) || !System.Enum.TryParse(jco.GetValue("Player"), out player)) { UIController.Instance.SendContinue(); break; }
 
 				var wait = jco.GetValue("Wait");
 				// If Wait is missing, continue is sent only when the voice finishes.
@@ -71,6 +72,9 @@ public class PlaySoundController : MonoBehaviour {
 				}
 
 				break;			
+			default:
+				UIController.Instance.SendContinue();
+				break;
 		}
 	}
 	

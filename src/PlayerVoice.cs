@@ -15,6 +15,29 @@ public class PlayerVoice : SingletonMonoBehaviour<PlayerVoice>
 	}
 
 	/// <summary>
+	/// 両プレイヤーのボイスのキューシートを読み込む（読み込み済みなら何もしない）
+	/// </summary>
+	public void SetUp()
+	{
+		foreach (var ctrl in new[] { GameEngine.ControllerType.PlayerOne, GameEngine.ControllerType.PlayerTwo })
+		{
+			var sheet = GetCueSheet(ctrl);
+			if (!string.IsNullOrEmpty(sheet) && CriAtom.GetCueSheet(sheet) == null)
+			{
+				CRISoundPlayer.Instance.LoadCueSeet(sheet, System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, sheet));
+			}
+		}
+	}
+
+	/// <summary>
+	/// エモーションのボイス（キュー名）をそのプレイヤーのキューシートで鳴らす
+	/// </summary>
+	public void PlayEmotionVoice(GameEngine.ControllerType ctrl, string cueName)
+	{
+		CRISoundPlayer.Instance.PlayVoice(cueName, GetCueSheet(ctrl));
+	}
+
+	/// <summary>
 	/// カードを出した者のボイス。終わると一つ流して完了する
 	/// </summary>
 	public IObservable<Unit> PlayCard(Core.Command.Communication.JSONCommunicateObject jco)

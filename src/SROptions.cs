@@ -256,6 +256,7 @@ public class SROptions
         TransitionSystem.openDialog("Dialog/TwoButtonDialog", "バグレポートを送信しますか？");
         TransitionSystem.bindDialogPositiveButton(() =>
         {
+            sendFlag = true;
             TransitionSystem.closeDialog(false);
             TransitionSystem.openDialog("Dialog/NoButtonDialog", "送信中");
 
@@ -281,9 +282,8 @@ public class SROptions
         // The tick count makes each report's title and filename differ between sends.
         var dataName = DateTime.Now.Ticks;
         var d = SingletonMonoBehaviour<DebugLogger>.Instance;
-        // When logging is off the coroutine ends without calling OnNext, so the subscriber in
-        // BugReport never runs and the "sending" dialog is not replaced.
-        if (SingletonMonoBehaviour<DebugLogger>.Instance.IsLog == false) yield break;
+        // When logging is off nothing is sent, and the "sending" dialog is replaced at once.
+        if (SingletonMonoBehaviour<DebugLogger>.Instance.IsLog == false) { observer.OnNext(Unit.Default); observer.OnCompleted(); yield break; }
         var logs = d.GetLogMessages();
         var bytesToEncode = Encoding.UTF8.GetBytes(logs);
         SendSlackFileData sendResult = null;

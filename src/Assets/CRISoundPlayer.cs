@@ -108,7 +108,15 @@ namespace Assets
 
 		public CriAtomExPlayback PlayVoice(VoiceTypeEnum voice, string cueSheet)
 		{
-			voicePlayer.SetCue(cueSheet, voice.ToString());
+			return PlayVoice(voice.ToString(), cueSheet);
+		}
+
+		/// <summary>
+		/// キュー名でボイスを再生する
+		/// </summary>
+		public CriAtomExPlayback PlayVoice(string cueName, string cueSheet)
+		{
+			voicePlayer.SetCue(cueSheet, cueName);
 			return voicePlayer.Start();
 		}
 

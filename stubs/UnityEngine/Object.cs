@@ -91,8 +91,12 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var m = World.FindMessage(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+            var c = StartCoroutine((IEnumerator)m.Invoke(this, null));
+            c.methodName = methodName;
+            return c;
         }
+        /// <summary>Stops the coroutines this behaviour started by this method name.</summary>
+        public void StopCoroutine(string methodName) { World.StopCoroutine(this, methodName); }
         public void StopCoroutine(Coroutine routine) { World.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { World.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { World.StopAllCoroutines(this); }

@@ -52,7 +52,28 @@ namespace UnityEngine
             return new AnimatorStateInfo { hash = state, normalizedTime = (Time.time - startedAt) * speed / StateLength };
         }
         public bool IsInTransition(int layer) { return false; }
-        public void SetTrigger(string name) { parameters[name] = true; }
+        /// <summary>
+        /// Stands in for the controller asset's trigger transitions and clip events: "Trigger=Method;...". Such a
+        /// trigger plays the state of its name, and at the state's end the method is sent to the GameObject.
+        /// </summary>
+        public string triggerEvents;
+        string pendingEvent;
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            foreach (var e in (triggerEvents ?? "").Split(';'))
+            {
+                var kv = e.Split('=');
+                if (kv.Length == 2 && kv[0].Trim() == name) { Play(name); pendingEvent = kv[1].Trim(); }
+            }
+        }
+        void Update()
+        {
+            if (pendingEvent == null || (Time.time - startedAt) * speed < StateLength) return;
+            var method = pendingEvent;
+            pendingEvent = null;
+            gameObject.SendMessage(method);
+        }
         public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool v) { parameters[name] = v; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }

@@ -356,6 +356,10 @@ namespace StandIn
         {
             foreach (var c in coroutines.Where(c => c.owner == (object)owner && c.routine == routine).ToList()) StopCoroutine(c);
         }
+        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
+        {
+            foreach (var c in coroutines.Where(c => c.owner == (object)owner && c.methodName == methodName).ToList()) StopCoroutine(c);
+        }
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var c in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToList()) StopCoroutine(c);

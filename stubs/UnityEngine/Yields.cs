@@ -14,6 +14,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int readyFrame;
@@ -119,6 +120,7 @@ namespace UnityEngine
         {
             var text = message == null ? "Null" : message.ToString();
             Logged?.Invoke(type, text);
+            Application.RaiseLog(text, type);
             if (logger.logEnabled && type != LogType.Log) Console.Error.WriteLine(type + ": " + text);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
@@ -143,6 +145,10 @@ namespace UnityEngine
 
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        /// <summary>Each message logged through Debug.</summary>
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string text, LogType type) { logMessageReceived?.Invoke(text, string.Empty, type); }
         /// <summary>The folder in GAME_DATA_DIR, else ./gamedata.</summary>
         public static string persistentDataPath
         {

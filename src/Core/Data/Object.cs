@@ -26,6 +26,14 @@ namespace Core.Data
 		}
 
 		/// <summary>
+		/// 子の節（加えた順）
+		/// </summary>
+		public IEnumerable<Object> GetObjects()
+		{
+			return objectKeys.ConvertAll(k => objects[k]);
+		}
+
+		/// <summary>
 		/// 値の名前
 		/// </summary>
 		public IEnumerable<string> GetValueKeys()

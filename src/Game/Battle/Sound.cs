@@ -1,0 +1,32 @@
+using Core.DependencyInjection;
+using Core.Process;
+
+namespace Game.Battle
+{
+	/// <summary>
+	/// 音の段：引数（Type=BGM|Voice, Name, Player, Wait）をそのまま "Sound" の再生命令にして送り、続行を待つ
+	/// </summary>
+	public class Sound : TurnBehavior
+	{
+		private Arguments args;
+
+		public override void ArgumentsInjection(Arguments args)
+		{
+			this.args = args;
+		}
+
+		protected internal override ProcessResult Processing(ProcessingParam param)
+		{
+			return SendAndWait(param, () =>
+			{
+				var keyValues = new System.Collections.Generic.List<string> { "Prefab", "Sound" };
+				foreach (var key in args.Keys)
+				{
+					keyValues.Add(key);
+					keyValues.Add(args.GetValue(key).ValueToString());
+				}
+				Send(param, "Play", keyValues.ToArray());
+			});
+		}
+	}
+}
