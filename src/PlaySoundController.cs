@@ -47,10 +47,9 @@ public class PlaySoundController : MonoBehaviour {
 
 				break;
 			case "Voice":
-				// An unknown Name or Player plays nothing and lets the flow go on.
-				CRISoundPlayer.VoiceTypeEnum voiceType;
-				GameEngine.ControllerType player;
-				if (!System.Enum.TryParse(jco.GetValue("Name"), out voiceType) || !System.Enum.TryParse(jco.GetValue("Player"), out player)) { UIController.Instance.SendContinue(); break; }
+				// Name and Player must match enum names exactly; Enum.Parse throws otherwise.
+				var voiceType = (CRISoundPlayer.VoiceTypeEnum)System.Enum.Parse(typeof(CRISoundPlayer.VoiceTypeEnum), jco.GetValue("Name"));
+				var player = (GameEngine.ControllerType)System.Enum.Parse(typeof(GameEngine.ControllerType), jco.GetValue("Player"));
 
 				var wait = jco.GetValue("Wait");
 				// If Wait is missing, continue is sent only when the voice finishes.
@@ -72,9 +71,6 @@ public class PlaySoundController : MonoBehaviour {
 				}
 
 				break;			
-			default:
-				UIController.Instance.SendContinue();
-				break;
 		}
 	}
 	

@@ -89,18 +89,6 @@ namespace Game.Tests
             WaitFor(() => GotContinue(line), 3);
         }
 
-        [Theory]
-        [InlineData("Voice", "NoSuchVoice")]
-        [InlineData("Jingle", "CommuNormal")]
-        public void AnUnknownSoundOrVoiceContinuesAtOnce(string type, string name)
-        {
-            Battle();
-            var line = EngineLine();
-            Send(line, "Play", "Prefab", "Sound", "Type", type, "Name", name, "Player", "PlayerOne");
-            Host.RunFrames(2);
-            Assert.True(GotContinue(line));
-        }
-
         [Fact]
         public void AnEmoteChosenOnThePaletteShowsAndPlaysItsVoice()
         {
