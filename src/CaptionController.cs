@@ -34,9 +34,8 @@ public class CaptionController : MonoBehaviour
         var text = captionText.GetValue("Text");
 
         string title = string.Empty;
-        // The check compares each entry of values with the literal "Card". With no match the
-        // caption is skipped, but the flow is still continued.
-        if (captionText.values.FirstOrDefault(x => x == "Card") != null)
+        // With no Card key the caption is skipped, but the flow is still continued.
+        if (captionText.keys.FirstOrDefault(x => x == "Card") != null)
         {
             var path = captionText.GetValue("Card");
             var card = Singleton<Manager>.Instance.GetObject(path);

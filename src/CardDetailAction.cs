@@ -1,5 +1,6 @@
 using System;
 using LANLEDOR.TransitionSystem;
+using Revolve.Card.Controller;
 using Revolve.Models;
 
 /// <summary>
@@ -15,5 +16,15 @@ public static class CardDetailAction
 		TransitionSystem.openDialog("Dialog/CardDetailDialog", null, isSystem);
 		TransitionSystem.GetDialogObject(isSystem).GetComponent<CardDetailDialog>().SetCardModel(card);
 		TransitionSystem.bindDialogPositiveButton(onClose, isSystem);
+	}
+
+	/// <summary>
+	/// カード詳細を最初の面から開き、その詳細を返す
+	/// </summary>
+	public static CardDetailController OpenCardDetailFirst(CardModel card, Action onClose, bool isSystem)
+	{
+		OpenCardDetail(card, onClose, isSystem);
+		var go = TransitionSystem.GetDialogObject(isSystem);
+		return go.GetComponent<CardDetailController>() ?? go.AddComponent<CardDetailController>();
 	}
 }

@@ -11,6 +11,11 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 {
 	private const float MoveTime = 0.3f;
 
+	[SerializeField]
+	private UnityEngine.UI.Text mineLife;
+	[SerializeField]
+	private UnityEngine.UI.Text opLife;
+
 	private readonly Dictionary<Core.Data.Object, ObjectControllerBase> objects = new Dictionary<Core.Data.Object, ObjectControllerBase>();
 
 	/// <summary>
@@ -27,7 +32,10 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		{
 			var go = new GameObject("Card" + card.GetValue("DataId"));
 			go.transform.SetParent(transform, false);
-			obj = go.AddComponent<ObjectControllerBase>();
+			string state = card.GetValue("State") == null ? null : card.GetValue("State").ValueToString();
+			obj = state == "Gimmick" ? go.AddComponent<GimmickObjectController>()
+				: state == "Field" || state == "BattleAnima" ? go.AddComponent<AnimaObjectController>()
+				: go.AddComponent<ObjectControllerBase>();
 			obj.Card = card;
 			objects[card] = obj;
 		}
@@ -53,6 +61,41 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 	public IObservable<Unit> AttackAsObservable(ObjectControllerBase attack, ObjectControllerBase damage, bool isMove, bool isBreak, int effectId, int element)
 	{
 		return Observable.Timer(TimeSpan.FromSeconds(MoveTime)).Select(_ => Unit.Default);
+	}
+
+	/// <summary>
+	/// 壊れたカードを controllerName の墓地へ運ぶ動き。運び終えると一つ流して完了する
+	/// </summary>
+	public IObservable<Unit> BreakMoveMaterial(GameObject card, string controllerName)
+	{
+		return Observable.Timer(TimeSpan.FromSeconds(MoveTime)).Select(_ => Unit.Default);
+	}
+
+	/// <summary>
+	/// 手札のカードをチャージへ運ぶ動き。運び終えると一つ流して完了する
+	/// </summary>
+	public IObservable<Unit> Chage(string[] cardPaths, GameEngine.ControllerType ctrl)
+	{
+		return Observable.Timer(TimeSpan.FromSeconds(MoveTime * cardPaths.Length)).Select(_ => Unit.Default);
+	}
+
+	/// <summary>
+	/// 両者のライフの表示をデータに合わせる
+	/// </summary>
+	public void UpdateLife()
+	{
+		var data = Core.Utility.Singleton<Core.Data.Manager>.Instance;
+		mineLife.text = data.GetValue(GameEngine.Instance.GetControllerType("Mine") + "/Life").ValueToInteger().ToString();
+		opLife.text = data.GetValue(GameEngine.Instance.GetControllerType("Op") + "/Life").ValueToInteger().ToString();
+	}
+
+	/// <summary>
+	/// カードの見た目を捨てる
+	/// </summary>
+	public void RemoveCardObject(ObjectControllerBase obj)
+	{
+		objects.Remove(obj.Card);
+		Destroy(obj.gameObject);
 	}
 
 	/// <summary>

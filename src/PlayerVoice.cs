@@ -22,4 +22,13 @@ public class PlayerVoice : SingletonMonoBehaviour<PlayerVoice>
 		var ctrl = GameEngine.Instance.GetControllerType(jco.GetValue("Key").Split('/')[0]);
 		return CRISoundPlayer.Instance.PlayVoiceAsObservable(CRISoundPlayer.VoiceTypeEnum.CommuNormal, GetCueSheet(ctrl));
 	}
+
+	/// <summary>
+	/// 攻撃する者のボイス。終わると一つ流して完了する
+	/// </summary>
+	public IObservable<Unit> Attack(Core.Command.Communication.JSONCommunicateObject jco)
+	{
+		var ctrl = GameEngine.Instance.GetControllerType(jco.GetValue("From").Split('/')[0]);
+		return CRISoundPlayer.Instance.PlayVoiceAsObservable(CRISoundPlayer.VoiceTypeEnum.Attack, GetCueSheet(ctrl));
+	}
 }

@@ -94,7 +94,7 @@ public class ScreenFlashImageController : MonoBehaviour
 	void InitShaderParams()
 	{
 		loseEffectImage.material.SetFloat ("_BottomOffset", 1);
-		loseEffectImage.material.SetFloat ("_BottonStart", 1);
+		loseEffectImage.material.SetFloat ("_BottomStart", 1);
 		loseEffectImage.material.SetFloat ("_TopOffset", 1);
 		loseEffectImage.material.SetFloat ("_TopStart", 1);
 	}

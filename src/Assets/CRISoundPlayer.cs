@@ -26,6 +26,7 @@ namespace Assets
 		public enum VoiceTypeEnum
 		{
 			CommuNormal,
+			Attack,
 		}
 
 		const string SeCueSheet = "se";

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 using UniRx;

@@ -147,7 +147,22 @@ namespace UnityEngine
         public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
         public void Translate(Vector3 v) { localPosition += v; }
         public void Rotate(Vector3 eulers) { localEulerAngles += eulers; }
-        public void LookAt(Transform target) { }
+        public void LookAt(Transform target) { LookAt(target.position); }
+        /// <summary>Turns so that forward points at the point (yaw about y, then pitch about x).</summary>
+        public void LookAt(Vector3 point)
+        {
+            var d = point - position;
+            if (d.magnitude == 0) return;
+            eulerAngles = new Vector3(-Mathf.Atan2(d.y, Mathf.Sqrt(d.x * d.x + d.z * d.z)) * Mathf.Rad2Deg, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, eulerAngles.z);
+        }
+        public Vector3 forward
+        {
+            get
+            {
+                var e = eulerAngles * Mathf.Deg2Rad;
+                return new Vector3(Mathf.Sin(e.y) * Mathf.Cos(e.x), -Mathf.Sin(e.x), Mathf.Cos(e.y) * Mathf.Cos(e.x));
+            }
+        }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 

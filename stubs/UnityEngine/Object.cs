@@ -91,8 +91,22 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var m = World.FindMessage(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+            var c = StartCoroutine((IEnumerator)m.Invoke(this, null));
+            c.methodName = methodName;
+            return c;
         }
+        /// <summary>Starts the named coroutine with one argument; StopCoroutine(name) stops it.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            System.Reflection.MethodInfo m = null;
+            for (var t = GetType(); t != null && m == null; t = t.BaseType)
+                m = t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == 1);
+            var c = StartCoroutine((IEnumerator)m.Invoke(this, new[] { value }));
+            c.methodName = methodName;
+            return c;
+        }
+        public void StopCoroutine(string methodName) { World.StopCoroutine(this, methodName); }
         public void StopCoroutine(Coroutine routine) { World.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { World.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { World.StopAllCoroutines(this); }

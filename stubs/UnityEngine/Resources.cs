@@ -7,6 +7,7 @@ using StandIn;
 
 namespace UnityEngine
 {
+    public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
@@ -25,9 +26,26 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D() { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        /// <summary>Nothing is drawn, so reading the screen gives a blank texture.</summary>
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
+        public void Apply() { }
         public bool LoadImage(byte[] data) { return data != null; }
     }
-    public class Material : Object { public Color color { get; set; } = Color.white; }
+    public class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
+        public Color color { get; set; } = Color.white;
+        public Shader shader { get; set; } = new Shader();
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        public void SetColor(string name, Color value) { props[name] = value; }
+        public void SetTexture(string name, Texture value) { props[name] = value; }
+        public void SetFloat(string name, float value) { props[name] = value; }
+        public Texture GetTexture(string name) { object v; return props.TryGetValue(name, out v) ? v as Texture : null; }
+        public float GetFloat(string name) { object v; return props.TryGetValue(name, out v) && v is float f ? f : 0f; }
+    }
+    /// <summary>A shader: nothing is drawn, so it is only a handle a material carries.</summary>
+    public class Shader : Object { }
     public class Font : Object { }
     public class AudioClip : Object { }
     public class TextAsset : Object

@@ -21,6 +21,7 @@ namespace UnityEngine
         public Color backgroundColor;
         public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+        public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, p - transform.position); }
     }
     public class Renderer : Component { public Material material; public bool enabled = true; public int sortingOrder; }
     public sealed class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
@@ -34,18 +35,29 @@ namespace UnityEngine
         public bool IsName(string name) { return hash == Animator.StringToHash(name); }
     }
 
-    /// <summary>Plays named states, each lasting StateLength seconds of game time; parameters are kept.</summary>
+    /// <summary>Plays named states, each lasting StateLength seconds of game time; parameters are kept.
+    /// The clips' animation events are listed in clipEvents: the i-th of n is sent to the object's
+    /// components at (i+1)/n of each played state.</summary>
     public class Animator : Behaviour
     {
         public const float StateLength = 1f;
         public float speed = 1f;
+        public string[] clipEvents;
         int state;
         float startedAt;
+        int eventsSent = -1;
+        void Update()
+        {
+            if (clipEvents == null || eventsSent < 0) return;
+            float t = GetCurrentAnimatorStateInfo(0).normalizedTime;
+            while (eventsSent < clipEvents.Length && t >= (eventsSent + 1f) / clipEvents.Length)
+                gameObject.SendMessage(clipEvents[eventsSent++]);
+        }
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
         public void Play(string stateName) { Play(StringToHash(stateName)); }
         public void Play(string stateName, int layer) { Play(StringToHash(stateName)); }
-        public void Play(int stateNameHash) { state = stateNameHash; startedAt = Time.time; }
+        public void Play(int stateNameHash) { state = stateNameHash; startedAt = Time.time; eventsSent = 0; }
         public void Play(int stateNameHash, int layer, float normalizedTime) { Play(stateNameHash); startedAt -= normalizedTime * StateLength; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
@@ -93,6 +105,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get { return Object.FindObjectOfType<EventSystem>(); } }
         public bool IsPointerOverGameObject() { return false; }
+        public bool IsPointerOverGameObject(int pointerId) { return false; }
         public GameObject currentSelectedGameObject;
         public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
     }

@@ -351,6 +351,10 @@ namespace StandIn
             Step(c);
             return c;
         }
+        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
+        {
+            foreach (var c in coroutines.Where(c => ReferenceEquals(c.owner, owner) && c.methodName == methodName).ToList()) StopCoroutine(c);
+        }
         internal static void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
         internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -411,7 +415,7 @@ namespace StandIn
                 .Where(b => b.enabled && !b.destroyed).ToList();
         }
 
-        /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, then deferred destruction.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate (one fixed step a frame), Update, coroutines, LateUpdate, then deferred destruction.</summary>
         public static void Frame()
         {
             List<System.Threading.Tasks.Task> waiting;
@@ -420,6 +424,8 @@ namespace StandIn
             Time.Advance();
             foreach (var b in LiveBehaviours())
                 if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
+            foreach (var b in LiveBehaviours())
+                if (b.started && b.isActiveAndEnabled) Send(b, "FixedUpdate");
             foreach (var b in LiveBehaviours())
                 if (b.started && b.isActiveAndEnabled) Send(b, "Update");
             foreach (var c in coroutines.ToList())

@@ -13,6 +13,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
+        internal string methodName;
         internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
@@ -214,7 +215,11 @@ namespace UnityEngine
         public static string graphicsDeviceName { get { return "StandIn GPU"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return 4096; } }
+        /// <summary>A mains-powered machine: the battery reads full and charging.</summary>
+        public static float batteryLevel { get { return 1f; } }
+        public static BatteryStatus batteryStatus { get { return BatteryStatus.Charging; } }
     }
+    public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
 
     public static class QualitySettings
     {

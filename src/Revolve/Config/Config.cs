@@ -8,6 +8,11 @@ namespace Revolve.Config
 	public static class Config
 	{
 		/// <summary>
+		/// 画面の基準の大きさ（縦長）。縦横比をこれに合わせる
+		/// </summary>
+		public static UnityEngine.Vector2 TargetAspect = new UnityEngine.Vector2(640, 1136);
+
+		/// <summary>
 		/// お知らせのカテゴリ名。知らないカテゴリは空
 		/// </summary>
 		public static string GetInfoCategoryName(int category)

@@ -6,6 +6,7 @@ using DG.Tweening;
 using UniRx;
 
 namespace Revolve.Scripts.Battle.View.Controller {
+    using UIController = Assets.Revolve.Scripts.Battle.View.UIController;
     /// <summary>
     /// Swaps battle music and both player portraits between normal, winning and losing looks as
     /// life totals cross the thresholds in the battle data.

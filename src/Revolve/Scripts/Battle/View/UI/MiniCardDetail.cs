@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 namespace Revolve.Scripts.Battle.View.UI
 {
+    using UIController = Assets.Revolve.Scripts.Battle.View.UIController;
     /// <summary>
     /// Popup with a card's details; it is scaled in and out and anchored toward the card owner's
     /// side of the screen.

@@ -1,0 +1,236 @@
+using System;
+using System.Linq;
+using Assets.Revolve.Scripts.Battle.View;
+using Core.Command.Communication;
+using Core.Data;
+using Core.Utility;
+using Revolve.DataContainer;
+using Revolve.Models;
+using SQLiteTool;
+using StandIn;
+using UnityEngine;
+using UniRx;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The battle scene's view parts, driven by the engine's commands in a running quest battle.</summary>
+    public class BattleViewTest : GameTest
+    {
+        public BattleViewTest() { SQLiteStartUp.SetUpDb(); }
+
+        static Manager Data { get { return Singleton<Manager>.Instance; } }
+
+        /// <summary>Speaks on the engine's line to the view, as the engine's steps do.</summary>
+        Communicator engine;
+
+        static void WaitFor(Func<bool> condition, float seconds = 20)
+        {
+            Assert.True(Host.RunUntil(condition, seconds), string.Join("\n", World.Errors) + Host.Show());
+        }
+
+        void StartQuest()
+        {
+            var deck = Enumerable.Range(1, 5).Select(i => CardModel.GetCardModel(string.Format("card_{0:000}", i))).ToList();
+            var data = new GameObject("BattleDataContainer").AddComponent<BattleDataContainer>();
+            data.BattleMode = BattleDataContainer.BattleModeEnum.Quest;
+            data.Controller = GameEngine.ControllerType.PlayerOne;
+            data.SetUserDeckCardList(deck);
+            data.SetEnemyDeckCardList(deck.ToList());
+            data.UserLeaderCardId = deck[0].ModelData.CardId;
+            data.PlayerLifePoint = data.EnemyLifePoint = 3000;
+            data.LimitTurn = 15;
+            data.KeepDestory();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Battle");
+            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            engine = Communicator.CreateLocalCommunicator();
+            engine.Connect("UI-Engine");
+        }
+
+        void Say(string name, params string[] keyValues)
+        {
+            while (engine.HasCommand) engine.GetCommand();
+            var jco = new JSONCommunicateObject();
+            jco.SetName(name);
+            for (int i = 0; i + 1 < keyValues.Length; i += 2) jco.SetValue(keyValues[i], keyValues[i + 1]);
+            engine.Send(jco.ConvertToJson());
+        }
+
+        /// <summary>Waits for the view's "Continue" on the engine's line.</summary>
+        void WaitContinue(float seconds = 20)
+        {
+            WaitFor(() =>
+            {
+                while (engine.HasCommand)
+                {
+                    var jco = new JSONCommunicateObject();
+                    jco.ConvertFromJson(engine.GetCommand());
+                    if (jco.name == "Continue") return true;
+                }
+                return false;
+            }, seconds);
+        }
+
+        static bool Shown(string path)
+        {
+            var go = Host.Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        static string HandCard(string player)
+        {
+            return player + "/Hand/" + Data.GetObject(player + "/Hand").GetObjectKeys().First();
+        }
+
+        /// <summary>Plays the first hand card; gives its path under Game/Card (the last segment is what views look up).</summary>
+        static string PlayMyCard()
+        {
+            var key = HandCard("PlayerOne");
+            var card = Data.GetObject(key);
+            UIController.Instance.PlayCard(key);
+            WaitFor(() => UIController.Instance.IsTurnWait);
+            Assert.Same(card, Data.GetObject("PlayerOne/Anima/1"));
+            var path = "Game/Card/" + key.Split('/')[2];
+            Assert.Same(card, Data.GetObject(path));
+            return path;
+        }
+
+        [Fact]
+        public void ACaptionWithACardShowsItsNameAndTextInTheBattleLog()
+        {
+            StartQuest();
+            var key = HandCard("PlayerOne");
+            Say("Play", "Prefab", "Caption", "Text", "ドローした", "Card", key);
+            WaitContinue();
+            Assert.Contains("\"ドローした\"", Host.Show("Canvas/BattleInfo/_battleLogView/logText"));
+            Assert.Contains(Data.GetObject(key).GetValue("Name").ValueToString(), Host.Show("Canvas/BattleInfo/_battleLogView/titleText"));
+            Host.RunSeconds(5.5f);
+            Assert.False(Shown("Canvas/BattleInfo/_battleLogView"));
+        }
+
+        [Fact]
+        public void ACaptionWithoutACardOnlyContinues()
+        {
+            StartQuest();
+            Say("Play", "Prefab", "Caption", "Text", "なにか");
+            WaitContinue();
+            Assert.False(Shown("Canvas/BattleInfo/_battleLogView"));
+        }
+
+        [Theory]
+        [InlineData(GameEngine.ButtleEndTypeEnum.Giveup, "あなたがギブアップしました。")]
+        [InlineData(GameEngine.ButtleEndTypeEnum.TurnLimit, "リミットターンに到達しました。")]
+        public void TheGameEndCaptionNamesTheCause(GameEngine.ButtleEndTypeEnum cause, string text)
+        {
+            StartQuest();
+            GameEngine.Instance.ButtleEndType = cause;
+            Say("Play", "Prefab", "GameEndCaption", "Text", "あなた");
+            WaitContinue();
+            Assert.Contains("GAME SET！！", Host.Show("Canvas/BattleInfo/_battleLogView/titleText"));
+            Assert.Contains(text, Host.Show("Canvas/BattleInfo/_battleLogView/logText"));
+        }
+
+        [Fact]
+        public void DamageToThePlayerShowsTheNumberAndUpdatesTheLife()
+        {
+            StartQuest();
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(2500));
+            Say("State", "Name", "Damage", "DamagePlayer", "PlayerTwo", "DamageValue", "500", "Invincible", "False");
+            WaitFor(() => Shown("Canvas/OpDamageText"));
+            Assert.Contains("\"-500\"", Host.Show("Canvas/OpDamageText"));
+            WaitContinue();
+            Assert.Contains("\"2500\"", Host.Show("ObjectController/opLife"));
+            Assert.False(Shown("Canvas/OpDamageText"));
+        }
+
+        [Fact]
+        public void AnInvincibleHitShowsNothingAndContinues()
+        {
+            StartQuest();
+            Say("State", "Name", "Damage", "DamagePlayer", "PlayerOne", "DamageValue", "500", "Invincible", "True");
+            WaitContinue();
+            Assert.False(Shown("Canvas/MineDamageText"));
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheLastBlowLosesSlowsTimeAndRampsItBack()
+        {
+            StartQuest();
+            Data.GetValue("PlayerOne/Life").Overwrite(new Core.Data.Value.Integer(0));
+            Say("State", "Name", "Damage", "DamagePlayer", "PlayerOne", "DamageValue", "3000", "Invincible", "False");
+            WaitFor(() => Time.timeScale < 0.2f);
+            WaitContinue(60);
+            Assert.Contains("\"0\"", Host.Show("ObjectController/mineLife"));
+            WaitFor(() => Time.timeScale == 1f, 60);
+        }
+
+        [Fact]
+        public void AnAttackDeclarationDrawsTheCursorFromTheAttackerAndContinuesAfterTheVoice()
+        {
+            StartQuest();
+            var from = PlayMyCard();
+            Say("State", "Name", "Battle", "From", "PlayerOne/Anima/1");
+            WaitFor(() => AttackCursor.Instance.IsUse.Value);
+            Assert.Equal(ObjectController.Instance.GetCardObject(from).transform.position, AttackCursor.Instance.PosStart);
+            WaitContinue();
+            Assert.False(Shown("PlayerVoice/AttackAnim"));
+            WaitFor(() => !AttackCursor.Instance.IsUse.Value);
+        }
+
+        [Fact]
+        public void ABrokenCardIsCarriedToTheGraveAndItsViewRemoved()
+        {
+            StartQuest();
+            var pos = PlayMyCard();
+            var view = ObjectController.Instance.GetCardObject(pos);
+            Assert.IsType<AnimaObjectController>(view);
+            Say("Play", "Prefab", "Break", "FromPos", "PlayerOne/Anima/" + pos.Split('/')[2], "ToPos", "PlayerOne/Grave");
+            WaitContinue();
+            Host.RunFrames(1);
+            Assert.True(view == null);
+        }
+
+        [Fact]
+        public void ACardCheckShowsTheCardDetailThenClosesIt()
+        {
+            StartQuest();
+            var pos = PlayMyCard();
+            Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "All");
+            WaitFor(() => Shown("Canvas/MiniCardDetail"));
+            Assert.True(ObjectController.Instance.GetCardObject(pos).IsEffectSelect);
+            Assert.Contains(Data.GetObject(pos).GetValue("Power").ValueToInteger().ToString(), Host.Show("Canvas/MiniCardDetail"));
+            WaitContinue();
+            Assert.False(Shown("Canvas/MiniCardDetail"));
+            Assert.False(ObjectController.Instance.GetCardObject(pos).IsEffectSelect);
+        }
+
+        [Fact]
+        public void ACardCheckForTheOtherSideOnlyContinues()
+        {
+            StartQuest();
+            var pos = PlayMyCard();
+            Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "PlayerTwo");
+            WaitContinue(2);
+            Assert.False(Shown("Canvas/MiniCardDetail"));
+        }
+
+        [Fact]
+        public void AChargeTellsTheViewItFinished()
+        {
+            StartQuest();
+            string host = null;
+            UIController.Instance.ChargeFinishAsObservable.Subscribe(x => host = x);
+            Say("Play", "Prefab", "Charge", "Host", "PlayerOne", "Card", HandCard("PlayerOne"));
+            WaitContinue();
+            Assert.Equal("PlayerOne", host);
+        }
+
+        [Fact]
+        public void TheBatteryLabelShowsTheDeviceBattery()
+        {
+            StartQuest();
+            WaitFor(() => Host.Show("Canvas/Battery").Contains("State:Charging Level:100%"));
+        }
+    }
+}
