@@ -13,6 +13,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
+        internal string methodName;
         internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
@@ -119,6 +120,7 @@ namespace UnityEngine
         {
             var text = message == null ? "Null" : message.ToString();
             Logged?.Invoke(type, text);
+            Application.RaiseLog(text, type);
             if (logger.logEnabled && type != LogType.Log) Console.Error.WriteLine(type + ": " + text);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
@@ -143,6 +145,10 @@ namespace UnityEngine
 
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        /// <summary>Each message logged through Debug.</summary>
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string text, LogType type) { logMessageReceived?.Invoke(text, string.Empty, type); }
         /// <summary>The folder in GAME_DATA_DIR, else ./gamedata.</summary>
         public static string persistentDataPath
         {
@@ -214,7 +220,11 @@ namespace UnityEngine
         public static string graphicsDeviceName { get { return "StandIn GPU"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return 4096; } }
+        /// <summary>A mains-powered machine: the battery reads full and charging.</summary>
+        public static float batteryLevel { get { return 1f; } }
+        public static BatteryStatus batteryStatus { get { return BatteryStatus.Charging; } }
     }
+    public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
 
     public static class QualitySettings
     {
