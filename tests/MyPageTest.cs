@@ -93,6 +93,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWindowQueuedWithTheNextSceneOpensOverTheMyPageOnce()
+        {
+            Enter();
+            Data.SetOpenWindowName("OtherMenuWindow");
+            Data.PushNextSceneNameEnum(SceneNameEnum.Mypage);
+            FadeSceneTransition.Instance.FadeChangeScene(Data.GetNextSceneNameEnum());
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && MainShows("OtherMenuWindow"), 10));
+            Reopen();
+            Assert.True(MainShows("MypageTopWindow"));
+        }
+
+        [Fact]
         public void ButtonsSlideOutAndBackAndDuelModeOpensThePartnerPanel()
         {
             Enter();

@@ -296,6 +296,16 @@ namespace Revolve.DataContainer
 			return next.Key;
 		}
 
+		/// <summary>
+		/// 今のシーンで開くウィンドウを取り出す。無ければnull
+		/// </summary>
+		public string TakeOpenWindowName()
+		{
+			var windowName = openWindowName;
+			openWindowName = null;
+			return windowName;
+		}
+
 		public void ClearNextSceneAndWindow()
 		{
 			nextScenes.Clear();
