@@ -24,4 +24,23 @@ namespace Game.Tests
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
     }
+
+    /// <summary>A test with a game server stand-in of its own on a free port, which the game's start-up files point at.</summary>
+    public abstract class ServerTest : GameTest
+    {
+        protected readonly GameServer.Server server = new GameServer.Server();
+
+        protected ServerTest()
+        {
+            server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            server.Stop();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        }
+    }
 }

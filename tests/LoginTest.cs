@@ -11,24 +11,15 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Past the title: a game server stand-in of the test's own, the API address, the sound player and the master database.</summary>
-    public abstract class LoggedOutTest : GameTest
+    public abstract class LoggedOutTest : ServerTest
     {
-        protected readonly GameServer.Server server = new GameServer.Server();
-
         protected LoggedOutTest()
         {
-            server.Start();
             var init = new GameObject("InitializeDataContainer").AddComponent<InitializeDataContainer>();
             init.urlApi = server.BaseUrl + "api/";
             init.KeepDestory();
             new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
             SQLiteStartUp.SetUpDb();
-        }
-
-        public override void Dispose()
-        {
-            server.Stop();
-            base.Dispose();
         }
 
         /// <summary>Creates an account as a first launch does and stores its login id.</summary>

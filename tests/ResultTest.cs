@@ -15,23 +15,8 @@ using Result = GameEngine.GameResultEnum;
 namespace Game.Tests
 {
     /// <summary>The result window after a battle, as the battle leaves its outcome in ResultDataContainer, and the debug rank-up preview.</summary>
-    public class ResultTest : GameTest
+    public class ResultTest : ServerTest
     {
-        readonly GameServer.Server server = new GameServer.Server();
-
-        public ResultTest()
-        {
-            server.Start();
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            server.Stop();
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        }
-
         static void Wait(string text, string path = null)
         {
             Assert.True(Host.RunUntil(() => Host.Show(path).Contains(text), 10), "never shown: " + text + "\n" + Host.Show(path) + string.Join("\n", World.Errors));

@@ -10,23 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The title screens against a game server stand-in of the test's own, as a player goes through them.</summary>
-    public class TitleTest : GameTest
+    public class TitleTest : ServerTest
     {
-        readonly GameServer.Server server = new GameServer.Server();
-
-        public TitleTest()
-        {
-            server.Start();
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            server.Stop();
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-        }
-
         static bool Shown(string text) { return Host.Show().Contains(text); }
 
         static void Launch()
