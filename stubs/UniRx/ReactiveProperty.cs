@@ -195,6 +195,24 @@ namespace UniRx.Triggers
             return dead || this == null ? Rx.Return(Unit.Default) : destroy;
         }
     }
+    public class ObservableBeginDragTrigger : MonoBehaviour, UnityEngine.EventSystems.IBeginDragHandler
+    {
+        readonly Subject<UnityEngine.EventSystems.PointerEventData> beginDrag = new Subject<UnityEngine.EventSystems.PointerEventData>();
+        public void OnBeginDrag(UnityEngine.EventSystems.PointerEventData eventData) { beginDrag.OnNext(eventData); }
+        public IObservable<UnityEngine.EventSystems.PointerEventData> OnBeginDragAsObservable() { return beginDrag; }
+    }
+    public class ObservableDragTrigger : MonoBehaviour, UnityEngine.EventSystems.IDragHandler
+    {
+        readonly Subject<UnityEngine.EventSystems.PointerEventData> drag = new Subject<UnityEngine.EventSystems.PointerEventData>();
+        public void OnDrag(UnityEngine.EventSystems.PointerEventData eventData) { drag.OnNext(eventData); }
+        public IObservable<UnityEngine.EventSystems.PointerEventData> OnDragAsObservable() { return drag; }
+    }
+    public class ObservableEndDragTrigger : MonoBehaviour, UnityEngine.EventSystems.IEndDragHandler
+    {
+        readonly Subject<UnityEngine.EventSystems.PointerEventData> endDrag = new Subject<UnityEngine.EventSystems.PointerEventData>();
+        public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData) { endDrag.OnNext(eventData); }
+        public IObservable<UnityEngine.EventSystems.PointerEventData> OnEndDragAsObservable() { return endDrag; }
+    }
     public class ObservableEnableTrigger : MonoBehaviour
     {
         readonly Subject<Unit> enable = new Subject<Unit>();
