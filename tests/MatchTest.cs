@@ -1,4 +1,6 @@
 using System.Linq;
+using Assets.Revolve.Scripts.Battle.View;
+using Core.Command.Communication;
 using LANLEDOR.TransitionSystem;
 using Newtonsoft.Json.Linq;
 using Revolve.DataContainer;
@@ -199,6 +201,76 @@ namespace Game.Tests
             Assert.Null(Host.Find("MatchRankingRewardDataContainer"));
             Tap("MatchRankingRewardWindow/Header/WindowHeader/BackButton");
             Assert.True(Host.RunUntil(() => Host.Show("MatchRankingRewardWindow").Contains("受取期間中"), 5));
+        }
+
+        /// <summary>The opponent's command in the battle room.</summary>
+        static void Battle(PhotonServer.Peer peer, params string[] command) { peer.RaiseEvent(2, command); }
+
+        static string Engine(string name, string key, string value)
+        {
+            var jco = new JSONCommunicateObject();
+            jco.SetName(name);
+            jco.SetValue(key, value);
+            return jco.ConvertToJson();
+        }
+
+        static void WaitMyTurn()
+        {
+            Assert.True(Host.RunUntil(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked, 20), Host.Show());
+        }
+
+        [Fact]
+        public void ARankBattleTakesTheOpponentsDeckFromTheRoomPassesTurnsBothWaysAndEndsOnAGiveUp()
+        {
+            Enter(0);
+            var opponent = Opponent();
+            opponent.CreateRoom(null, new RoomOptions { MaxPlayers = 2, CustomRoomProperties = Rank("1") });
+            Menu("RankMatchButton", "MatchRankingWindow");
+            Tap("MatchRankingWindow/MatchButton");
+            Assert.True(Host.RunUntil(() => Got(opponent, "GuestReady"), 5));
+            Send(opponent, "ChangeButtle", "key-1", "1");
+            WaitBattle();
+            opponent.Leave();
+            if (opponent.JoinRoom("key-1") != null) opponent.CreateRoom("key-1", new RoomOptions { MaxPlayers = 2, IsVisible = false });
+            Assert.True(Host.RunUntil(() => opponent.Room.PlayerCount == 2, 10), string.Join("\n", World.Errors));
+            var deck = new[] { "card_005", "card_004", "card_003", "card_002", "card_001" };
+            Battle(opponent, "BattleData", Newtonsoft.Json.JsonConvert.SerializeObject(new { UserName = "ヒカリ", PartnerId = "partner_002", CostumeId = "001", LeaderCardId = "card_005", Deck = deck }));
+            WaitMyTurn();
+            Assert.Equal(deck, BattleDataContainer.Instance.EnemyDeckCardList.Select(x => x.ModelData.CardId));
+            var data = Core.Utility.Singleton<Core.Data.Manager>.Instance;
+            Assert.Equal("ヒカリ", data.GetValue("PlayerTwo/UserName").ValueToString());
+            Assert.Equal(5, data.GetObject("PlayerTwo/Library").ObjectCount);
+            Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value)[0] == "BattleData");
+
+            // my card and my turn end go to the room; the opponent's come from it
+            UIController.Instance.PlayCard("PlayerOne/Hand/" + data.GetObject("PlayerOne/Hand").GetObjectKeys().Single());
+            WaitMyTurn();
+            Tap("Canvas/TurnEndButton");
+            Assert.True(Host.RunUntil(() => data.GetObject("PlayerTwo/Hand").ObjectCount == 1, 10), Host.Show());
+            var sent = opponent.Received.Where(e => e.Key == 2 && ((string[])e.Value)[0] == "Command").Select(e => ((string[])e.Value)[1]).ToList();
+            Assert.Equal(2, sent.Count);
+            Assert.Contains("TurnEnd", sent[1]);
+            var key = "PlayerTwo/Hand/" + data.GetObject("PlayerTwo/Hand").GetObjectKeys().Single();
+            var card = data.GetObject(key);
+            Battle(opponent, "Command", Engine("PlayCard", "Key", key));
+            Battle(opponent, "Command", Engine("TurnEnd", "Player", "PlayerTwo"));
+            WaitMyTurn();
+            Assert.Equal(3, data.GetValue("Game/TurnCount").ValueToInteger());
+            Assert.Same(card, data.GetObject("PlayerTwo/Anima/1"));
+
+            // a give-up tells the room, records the result and goes on to the result window
+            Tap("Canvas/MenuButton");
+            Tap("Canvas/Menu/GiveupButton");
+            BattlePopWindow popup = null;
+            Assert.True(Host.RunUntil(() => (popup = Object.FindObjectOfType<BattlePopWindow>()) != null && !Host.InputBlocked, 5));
+            popup.okButton.onClick.Invoke();
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20), string.Join("\n", World.Errors));
+            WaitOpen("ResultWindow");
+            Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value).SequenceEqual(new[] { "Giveup", "PlayerOne" }));
+            var result = ResultDataContainer.Instance;
+            Assert.Equal(GameEngine.GameResultEnum.Lose, result.BattleResult);
+            Assert.Equal(GameEngine.ButtleEndTypeEnum.Giveup, result.BattlEndType);
+            Assert.Equal("ヒカリ", result.EnemyData.UserName);
         }
 
         [Fact]

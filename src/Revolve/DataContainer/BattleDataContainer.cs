@@ -42,6 +42,8 @@ namespace Revolve.DataContainer
 
 		public string UserLeaderCardId { get; set; }
 
+		public string EnemyLeaderCardId { get; set; }
+
 		public int PlayerLifePoint { get; set; }
 
 		public int EnemyLifePoint { get; set; }

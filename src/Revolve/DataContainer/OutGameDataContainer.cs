@@ -241,6 +241,14 @@ namespace Revolve.DataContainer
 			return totalPurchase;
 		}
 
+		/// <summary>
+		/// 最後の対戦のキー (対戦の部屋の名前)
+		/// </summary>
+		public string LastBattleKey
+		{
+			get { return lastBattleKey; }
+		}
+
 		public void SetLastBattleKey(string battleKey)
 		{
 			lastBattleKey = battleKey;

@@ -119,6 +119,12 @@ namespace Assets.Revolve.Scripts.Battle.View
 				case "Setup":
 					// 画面の準備ができたことを知らせ、エンジンを先へ進める
 					setupComplete.OnNext(Unit.Default);
+					// バトルへ移るときの読み込み待ちの画面を終える
+					var fade = FindObjectOfType<global::Revolve.Utility.FadeSceneTransition>();
+					if (fade != null)
+					{
+						fade.EndSceneLoading();
+					}
 					SendContinue();
 					break;
 				case "StartTurn":
