@@ -214,13 +214,18 @@ namespace Game.Tests
             return jco.ConvertToJson();
         }
 
+        /// <summary>The battle's data tree (a new one for each battle).</summary>
+        static Core.Data.Manager Data { get { return Core.Utility.Singleton<Core.Data.Manager>.Instance; } }
+
         static void WaitMyTurn()
         {
             Assert.True(Host.RunUntil(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked, 20), Host.Show());
         }
 
-        [Fact]
-        public void ARankBattleTakesTheOpponentsDeckFromTheRoomPassesTurnsBothWaysAndEndsOnAGiveUp()
+        static readonly string[] OpponentDeck = { "card_005", "card_004", "card_003", "card_002", "card_001" };
+
+        /// <summary>A rank battle as that player number against the opponent, who joins the battle key's room and sends its data.</summary>
+        PhotonServer.Peer StartRankBattle(string player)
         {
             Enter(0);
             var opponent = Opponent();
@@ -228,35 +233,40 @@ namespace Game.Tests
             Menu("RankMatchButton", "MatchRankingWindow");
             Tap("MatchRankingWindow/MatchButton");
             Assert.True(Host.RunUntil(() => Got(opponent, "GuestReady"), 5));
-            Send(opponent, "ChangeButtle", "key-1", "1");
+            Send(opponent, "ChangeButtle", "key-1", player);
             WaitBattle();
             opponent.Leave();
             if (opponent.JoinRoom("key-1") != null) opponent.CreateRoom("key-1", new RoomOptions { MaxPlayers = 2, IsVisible = false });
-            Assert.True(Host.RunUntil(() => opponent.Room.PlayerCount == 2, 10), string.Join("\n", World.Errors));
-            var deck = new[] { "card_005", "card_004", "card_003", "card_002", "card_001" };
-            Battle(opponent, "BattleData", Newtonsoft.Json.JsonConvert.SerializeObject(new { UserName = "ヒカリ", PartnerId = "partner_002", CostumeId = "001", LeaderCardId = "card_005", Deck = deck }));
+            Assert.True(Host.RunUntil(() => opponent.Room.PlayerCount == 2, 10));
+            Battle(opponent, "BattleData", Newtonsoft.Json.JsonConvert.SerializeObject(new { UserName = "ヒカリ", PartnerId = "partner_002", CostumeId = "001", LeaderCardId = "card_005", Deck = OpponentDeck }));
+            return opponent;
+        }
+
+        [Fact]
+        public void ARankBattleTakesTheOpponentsDeckFromTheRoomPassesTurnsBothWaysAndEndsOnAGiveUp()
+        {
+            var opponent = StartRankBattle("1");
             WaitMyTurn();
-            Assert.Equal(deck, BattleDataContainer.Instance.EnemyDeckCardList.Select(x => x.ModelData.CardId));
-            var data = Core.Utility.Singleton<Core.Data.Manager>.Instance;
-            Assert.Equal("ヒカリ", data.GetValue("PlayerTwo/UserName").ValueToString());
-            Assert.Equal(5, data.GetObject("PlayerTwo/Library").ObjectCount);
+            Assert.Equal(OpponentDeck, BattleDataContainer.Instance.EnemyDeckCardList.Select(x => x.ModelData.CardId));
+            Assert.Equal("ヒカリ", Data.GetValue("PlayerTwo/UserName").ValueToString());
+            Assert.Equal(5, Data.GetObject("PlayerTwo/Library").ObjectCount);
             Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value)[0] == "BattleData");
 
             // my card and my turn end go to the room; the opponent's come from it
-            UIController.Instance.PlayCard("PlayerOne/Hand/" + data.GetObject("PlayerOne/Hand").GetObjectKeys().Single());
+            UIController.Instance.PlayCard("PlayerOne/Hand/" + Data.GetObject("PlayerOne/Hand").GetObjectKeys().Single());
             WaitMyTurn();
             Tap("Canvas/TurnEndButton");
-            Assert.True(Host.RunUntil(() => data.GetObject("PlayerTwo/Hand").ObjectCount == 1, 10), Host.Show());
+            Assert.True(Host.RunUntil(() => Data.GetObject("PlayerTwo/Hand").ObjectCount == 1, 10), Host.Show());
             var sent = opponent.Received.Where(e => e.Key == 2 && ((string[])e.Value)[0] == "Command").Select(e => ((string[])e.Value)[1]).ToList();
             Assert.Equal(2, sent.Count);
             Assert.Contains("TurnEnd", sent[1]);
-            var key = "PlayerTwo/Hand/" + data.GetObject("PlayerTwo/Hand").GetObjectKeys().Single();
-            var card = data.GetObject(key);
+            var key = "PlayerTwo/Hand/" + Data.GetObject("PlayerTwo/Hand").GetObjectKeys().Single();
+            var card = Data.GetObject(key);
             Battle(opponent, "Command", Engine("PlayCard", "Key", key));
             Battle(opponent, "Command", Engine("TurnEnd", "Player", "PlayerTwo"));
             WaitMyTurn();
-            Assert.Equal(3, data.GetValue("Game/TurnCount").ValueToInteger());
-            Assert.Same(card, data.GetObject("PlayerTwo/Anima/1"));
+            Assert.Equal(3, Data.GetValue("Game/TurnCount").ValueToInteger());
+            Assert.Same(card, Data.GetObject("PlayerTwo/Anima/1"));
 
             // a give-up tells the room, records the result and goes on to the result window
             Tap("Canvas/MenuButton");
@@ -271,6 +281,20 @@ namespace Game.Tests
             Assert.Equal(GameEngine.GameResultEnum.Lose, result.BattleResult);
             Assert.Equal(GameEngine.ButtleEndTypeEnum.Giveup, result.BattlEndType);
             Assert.Equal("ヒカリ", result.EnemyData.UserName);
+        }
+
+        [Fact]
+        public void AsPlayerTwoTheOpponentsSideIsPlayerOneAndMovesFirst()
+        {
+            var opponent = StartRankBattle("2");
+            Assert.True(Host.RunUntil(() => Data.GetValue("PlayerOne/UserName")?.ValueToString() == "ヒカリ" && Data.GetObject("PlayerOne/Hand").ObjectCount == 1, 20), Host.Show());
+            Assert.Equal("card_005", Data.GetValue("PlayerOne/LeaderCard").ValueToString());
+            Assert.Equal(OpponentDeck.Length, Data.GetObject("PlayerOne/Library").ObjectCount + 1);
+            Assert.Equal(GameEngine.ControllerType.PlayerTwo, GameEngine.Instance.GetControllerType("Mine"));
+            Battle(opponent, "Command", Engine("TurnEnd", "Player", "PlayerOne"));
+            WaitMyTurn();
+            Assert.Equal(2, Data.GetValue("Game/TurnCount").ValueToInteger());
+            Assert.Equal(1, Data.GetObject("PlayerTwo/Hand").ObjectCount);
         }
 
         [Fact]

@@ -244,8 +244,7 @@ namespace Game.Battle {
             mine.GetValue("Image").Overwrite(new Core.Data.Value.String(PartnerId));
             mine.GetValue("LeaderCard").Overwrite(new Core.Data.Value.String(LeaderCard));
             mine.GetValue("UserName").Overwrite(new Core.Data.Value.String(userName));
-            // Passes LeaderCard through as given; both calls in LoadingData supply the user's
-            // leader card id.
+            // Passes LeaderCard through as given.
             mine.GetObject("System").GetValue("RestrictAttackAnima").Overwrite(new Core.Data.Value.Integer(1));
             yield return SingletonMonoBehaviour<GameEngine>.Instance.StartCoroutine(LoadPartnerImage(
                 id,
@@ -369,8 +368,9 @@ namespace Game.Battle {
             UnityEngine.Debug.Log("MineDeck:" + Newtonsoft.Json.JsonConvert.SerializeObject(battleData.UserDeckCardList.Select(x => x.ModelData.CardId).ToArray()));
             UnityEngine.Debug.Log("OpDeck:" + Newtonsoft.Json.JsonConvert.SerializeObject(battleData.EnemyDeckCardList.Select(x => x.ModelData.CardId).ToArray()));
             manager.Set("Game", "Game", 0);
-            yield return SingletonMonoBehaviour<GameEngine>.Instance.StartCoroutine(AddPlayer(manager, GameEngine.ControllerType.PlayerOne, battleData.PartnerData, battleData.UserData, battleData.UserLeaderCardId, battleData.UserDeckCardList.ToArray()));
-            yield return SingletonMonoBehaviour<GameEngine>.Instance.StartCoroutine(AddPlayer(manager, GameEngine.ControllerType.PlayerTwo, battleData.EnemyPartnerData, battleData.EnemyData, battleData.UserLeaderCardId, battleData.EnemyDeckCardList.ToArray()));
+            bool one = battleData.Controller != GameEngine.ControllerType.PlayerTwo;
+            yield return SingletonMonoBehaviour<GameEngine>.Instance.StartCoroutine(AddPlayer(manager, GameEngine.ControllerType.PlayerOne, one ? battleData.PartnerData : battleData.EnemyPartnerData, one ? battleData.UserData : battleData.EnemyData, one ? battleData.UserLeaderCardId : battleData.EnemyLeaderCardId, (one ? battleData.UserDeckCardList : battleData.EnemyDeckCardList).ToArray()));
+            yield return SingletonMonoBehaviour<GameEngine>.Instance.StartCoroutine(AddPlayer(manager, GameEngine.ControllerType.PlayerTwo, one ? battleData.EnemyPartnerData : battleData.PartnerData, one ? battleData.EnemyData : battleData.UserData, one ? battleData.EnemyLeaderCardId : battleData.UserLeaderCardId, (one ? battleData.EnemyDeckCardList : battleData.UserDeckCardList).ToArray()));
             // Skill and gimmick maps load together; the enchant map loads only after both finish.
             yield return Observable.WhenAll(
                 SkillProcess.Setup("10_AnimaMap"),

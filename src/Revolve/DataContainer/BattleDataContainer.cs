@@ -42,7 +42,16 @@ namespace Revolve.DataContainer
 
 		public string UserLeaderCardId { get; set; }
 
-		public string EnemyLeaderCardId { get; set; }
+		string enemyLeaderCardId;
+
+		/// <summary>
+		/// 相手のリーダーカード。無ければ (CPU戦) 自分のと同じ
+		/// </summary>
+		public string EnemyLeaderCardId
+		{
+			get { return enemyLeaderCardId ?? UserLeaderCardId; }
+			set { enemyLeaderCardId = value; }
+		}
 
 		public int PlayerLifePoint { get; set; }
 
