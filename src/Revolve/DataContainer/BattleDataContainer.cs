@@ -42,6 +42,17 @@ namespace Revolve.DataContainer
 
 		public string UserLeaderCardId { get; set; }
 
+		string enemyLeaderCardId;
+
+		/// <summary>
+		/// 相手のリーダーカード。無ければ (CPU戦) 自分のと同じ
+		/// </summary>
+		public string EnemyLeaderCardId
+		{
+			get { return enemyLeaderCardId ?? UserLeaderCardId; }
+			set { enemyLeaderCardId = value; }
+		}
+
 		public int PlayerLifePoint { get; set; }
 
 		public int EnemyLifePoint { get; set; }
