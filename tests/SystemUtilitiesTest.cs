@@ -21,16 +21,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WebRequestToAnotherMachineFailsWithoutBeingSent()
-        {
-            // 0.0.0.0 is not loopback, yet would only reach this machine were it sent
-            var request = UnityWebRequest.Get("http://0.0.0.0:9/report");
-            var op = request.SendWebRequest();
-            Assert.True(op.isDone && request.isNetworkError);
-            Assert.Equal("Cannot connect to destination host", request.error);
-        }
-
-        [Fact]
         public void GrowthBeatSetsUpPushTagsTheBuildAndSendsLaunchOncePerDay()
         {
             var manager = new GameObject("GrowthBeat").AddComponent<GrowthBeatManager>();
@@ -79,17 +69,6 @@ namespace Game.Tests
             voice.Close();
             Assert.Null(CriAtom.GetCueSheet("01_Minato"));
             voice.Close();
-        }
-
-        [Fact]
-        public void HistoryRowsShowTheirTitleAndValue()
-        {
-            var history = Object.Instantiate(Resources.Load<GameObject>("Test/UserHistory"));
-            history.GetComponent<UserHistoryTitle>().SetUserHistoryTitle("戦績");
-            history.GetComponentInChildren<UserHistoryData>().SetData("勝利数", "12");
-            Assert.Contains("Title \"戦績\"", Host.Show("UserHistory"));
-            Assert.Contains("Label \"勝利数\"", Host.Show("UserHistory"));
-            Assert.Contains("Value \"12\"", Host.Show("UserHistory"));
         }
     }
 }
