@@ -43,13 +43,13 @@ namespace Revolve.Utility
 	}
 
 	/// <summary>
-	/// バージョン番号に付けるビルド番号
+	/// バージョン番号に付けるビルド番号（Resources/Settings/bundle_version）
 	/// </summary>
 	public static class BundleVersion
 	{
 		public static string GetBundleVersion()
 		{
-			return "";
+			return UnityEngine.Resources.Load<UnityEngine.TextAsset>("Settings/bundle_version").text.Trim();
 		}
 	}
 }
