@@ -149,7 +149,7 @@ public class NetworkEngine : PhotonSingleton<NetworkEngine>
 	}
 
 	/// <summary>
-	/// 自分の操作 (ターンエンド・カードを出す) を部屋へ送り、相手の操作は相手のターン待ちになってからエンジンへ渡す
+	/// 自分の操作 (ターンエンド・カードを出す・攻撃) を部屋へ送り、相手の操作は相手のターン待ちになってからエンジンへ渡す
 	/// </summary>
 	void Update()
 	{
@@ -166,7 +166,7 @@ public class NetworkEngine : PhotonSingleton<NetworkEngine>
 			{
 				turnWaitPlayer = jco.GetValue("Name") == "Turn" ? jco.GetValue("Player") : null;
 			}
-			else if ((jco.name == "TurnEnd" || jco.name == "PlayCard") && GameEngine.Instance.CheckMyObject(jco.GetValue("Player") ?? jco.GetValue("Key")))
+			else if ((jco.name == "TurnEnd" || jco.name == "PlayCard" || jco.name == "Attack") && GameEngine.Instance.CheckMyObject(jco.GetValue("Player") ?? jco.GetValue("Key") ?? jco.GetValue("From")))
 			{
 				Raise("Command", json);
 			}

@@ -16,7 +16,97 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 	[SerializeField]
 	private UnityEngine.UI.Text opLife;
 
+	/// <summary>
+	/// カード一枚の見た目（名前・パワー・レベル）
+	/// </summary>
+	[SerializeField]
+	private GameObject cardPrefab;
+	/// <summary>
+	/// 自分の手札を並べる所
+	/// </summary>
+	[SerializeField]
+	private Transform mineHand;
+	/// <summary>
+	/// 見せないカード（山札・墓地・相手の手札）を置く所
+	/// </summary>
+	[SerializeField]
+	private Transform hiddenCards;
+
 	private readonly Dictionary<Core.Data.Object, ObjectControllerBase> objects = new Dictionary<Core.Data.Object, ObjectControllerBase>();
+	private readonly Dictionary<Core.Data.Object, string> paths = new Dictionary<Core.Data.Object, string>();
+	private CardPlaceController[] places = new CardPlaceController[0];
+	private bool isSetup;
+	/// <summary>
+	/// 選んだ自分の手札か、攻撃させる場のカード
+	/// </summary>
+	private ObjectControllerBase selected;
+
+	protected override void OnStart()
+	{
+		places = GetComponentsInChildren<CardPlaceController>(true);
+		foreach (var place in places)
+		{
+			place.OnPlaceButton = OnPlace;
+		}
+		Assets.Revolve.Scripts.Battle.View.UIController.Instance.SetupCompleteAsObservable.TakeUntilDestroy(gameObject).Subscribe(_ =>
+		{
+			isSetup = true;
+			UpdateLife();
+		});
+	}
+
+	/// <summary>
+	/// 毎フレーム、カードの見た目をデータの居場所（山札・手札・場の枠・墓地）へ動かす
+	/// </summary>
+	private void LateUpdate()
+	{
+		if (!isSetup)
+		{
+			return;
+		}
+		var data = Core.Utility.Singleton<Core.Data.Manager>.Instance;
+		string mine = GameEngine.Instance.GetControllerType("Mine").ToString();
+		bool moved = false;
+		foreach (var player in new[] { GameEngine.ControllerType.PlayerOne.ToString(), GameEngine.ControllerType.PlayerTwo.ToString() })
+		{
+			foreach (var zone in new[] { "Library", "Hand", "Anima", "Gimmick", "Grave" })
+			{
+				var zoneObject = data.GetObject(player + "/" + zone);
+				if (zoneObject == null)
+				{
+					continue;
+				}
+				foreach (var key in zoneObject.GetObjectKeys())
+				{
+					string path = player + "/" + zone + "/" + key;
+					var card = zoneObject.GetObject(key);
+					var obj = GetCardObject(card);
+					if (zone == "Anima" && !(obj is AnimaObjectController) || zone == "Gimmick" && !(obj is GimmickObjectController))
+					{
+						// 場へ出たカードは場の見た目に作り直す
+						RemoveCardObject(obj);
+						obj = GetCardObject(card);
+					}
+					paths[card] = path;
+					// 場のカードは "<Player>Field/<枠>" の枠の Card の下へ
+					var slot = zone == "Anima" ? transform.Find(player + "Field/" + key + "/Card") : null;
+					var parent = slot != null ? slot : zone == "Hand" && player == mine ? mineHand : hiddenCards;
+					if (obj.transform.parent != parent)
+					{
+						obj.transform.SetParent(parent, false);
+						moved = true;
+					}
+				}
+			}
+		}
+		if (moved)
+		{
+			foreach (var place in places)
+			{
+				place.UpdateCardPlace();
+			}
+		}
+	}
 
 	/// <summary>
 	/// カードの見た目。無ければ作る。カードがnullならnull
@@ -30,16 +120,85 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		ObjectControllerBase obj;
 		if (!objects.TryGetValue(card, out obj) || obj == null)
 		{
-			var go = new GameObject("Card" + card.GetValue("DataId"));
-			go.transform.SetParent(transform, false);
+			var go = Instantiate(cardPrefab);
+			go.name = "Card" + card.GetValue("DataId");
+			go.transform.SetParent(hiddenCards, false);
 			string state = card.GetValue("State") == null ? null : card.GetValue("State").ValueToString();
 			obj = state == "Gimmick" ? go.AddComponent<GimmickObjectController>()
 				: state == "Field" || state == "BattleAnima" ? go.AddComponent<AnimaObjectController>()
 				: go.AddComponent<ObjectControllerBase>();
 			obj.Card = card;
+			go.GetComponent<BattleUiCardController>().Setup(card);
 			objects[card] = obj;
 		}
 		return obj;
+	}
+
+	/// <summary>
+	/// カードのデータの道筋（"PlayerOne/Hand/3" など）
+	/// </summary>
+	public string GetCardPath(ObjectControllerBase obj)
+	{
+		string path;
+		return paths.TryGetValue(obj.Card, out path) ? path : null;
+	}
+
+	/// <summary>
+	/// カードを押した：自分の手札か、まだ攻撃できる自分の場のカードなら選ぶ。
+	/// 自分の場のカードを選んでいて相手の場のカードなら、それを攻撃する
+	/// </summary>
+	public void OnCardTap(ObjectControllerBase obj)
+	{
+		var ui = Assets.Revolve.Scripts.Battle.View.UIController.Instance;
+		string path = GetCardPath(obj);
+		if (!ui.IsTurnWait || path == null)
+		{
+			return;
+		}
+		var segments = path.Split('/');
+		bool mine = GameEngine.Instance.CheckMyObject(path);
+		if (mine && (segments[1] == "Hand" || segments[1] == "Anima" && obj.Card.GetValue("CurAtkCount").ValueToInteger() > 0))
+		{
+			selected = obj;
+		}
+		else if (!mine && segments[1] == "Anima" && IsAttacker(selected))
+		{
+			ui.Attack(GetCardPath(selected), path);
+			selected = null;
+		}
+	}
+
+	/// <summary>
+	/// 相手を押した：自分の場のカードを選んでいれば相手へ直接攻撃する
+	/// </summary>
+	public void OnOpponentTap()
+	{
+		var ui = Assets.Revolve.Scripts.Battle.View.UIController.Instance;
+		if (ui.IsTurnWait && IsAttacker(selected))
+		{
+			ui.Attack(GetCardPath(selected), null);
+			selected = null;
+		}
+	}
+
+	/// <summary>
+	/// 空いた枠を押した：自分の手札を選んでいて自分の枠なら、そこへ出す
+	/// </summary>
+	private void OnPlace(string dataPath)
+	{
+		var ui = Assets.Revolve.Scripts.Battle.View.UIController.Instance;
+		string path = selected == null ? null : GetCardPath(selected);
+		if (ui.IsTurnWait && path != null && path.Split('/')[1] == "Hand" && GameEngine.Instance.CheckMyObject(dataPath))
+		{
+			ui.PlayCard(path, dataPath.Split('/')[2]);
+			selected = null;
+		}
+	}
+
+	private bool IsAttacker(ObjectControllerBase obj)
+	{
+		string path = obj == null ? null : GetCardPath(obj);
+		return path != null && path.Split('/')[1] == "Anima" && GameEngine.Instance.CheckMyObject(path);
 	}
 
 	public ObjectControllerBase GetCardObject(string path)
@@ -115,6 +274,7 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 	public void RemoveCardObject(ObjectControllerBase obj)
 	{
 		objects.Remove(obj.Card);
+		obj.transform.SetParent(hiddenCards, false);
 		Destroy(obj.gameObject);
 	}
 

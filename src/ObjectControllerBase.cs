@@ -1,9 +1,9 @@
-using UnityEngine;
+using Revolve.Utility.MonoBehaviour;
 
 /// <summary>
-/// バトルの場に置かれたカード一枚の見た目
+/// バトルの場に置かれたカード一枚の見た目。押すと選ぶ・攻撃する、長押しでカードの詳細
 /// </summary>
-public class ObjectControllerBase : MonoBehaviour
+public class ObjectControllerBase : SelectableObject
 {
 	/// <summary>
 	/// このカードのデータ
@@ -15,5 +15,19 @@ public class ObjectControllerBase : MonoBehaviour
 	public void SetEffectSelect(bool select)
 	{
 		IsEffectSelect = select;
+	}
+
+	public override void OnTap()
+	{
+		SingletonMonoBehaviour<ObjectController>.Instance.OnCardTap(this);
+	}
+
+	public override void OnLongTap()
+	{
+		string path = SingletonMonoBehaviour<ObjectController>.Instance.GetCardPath(this);
+		if (path != null)
+		{
+			Assets.Revolve.Scripts.Battle.View.UIController.Instance.CardPreview(path, false);
+		}
 	}
 }

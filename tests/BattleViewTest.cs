@@ -139,7 +139,7 @@ namespace Game.Tests
             WaitFor(() => Shown("Canvas/OpDamageText"));
             Assert.Contains("\"-500\"", Host.Show("Canvas/OpDamageText"));
             WaitContinue();
-            Assert.Contains("\"2500\"", Host.Show("ObjectController/opLife"));
+            Assert.Contains("\"2500\"", Host.Show("ObjectController/OpLife"));
             Assert.False(Shown("Canvas/OpDamageText"));
         }
 
@@ -161,7 +161,7 @@ namespace Game.Tests
             Say("State", "Name", "Damage", "DamagePlayer", "PlayerOne", "DamageValue", "3000", "Invincible", "False");
             WaitFor(() => Time.timeScale < 0.2f);
             WaitContinue(60);
-            Assert.Contains("\"0\"", Host.Show("ObjectController/mineLife"));
+            Assert.Contains("\"0\"", Host.Show("ObjectController/MineLife"));
             WaitFor(() => Time.timeScale == 1f, 60);
         }
 

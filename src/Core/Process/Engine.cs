@@ -89,13 +89,18 @@ namespace Core.Process
 			{
 				foreach (var step in current.steps)
 				{
+					if (param.arguments != null)
+					{
+						step.ArgumentsInjection(param.arguments);
+					}
 					step.Setup();
 				}
 			}
 		}
 
 		/// <summary>
-		/// 止まっていなければ段を進める。止まった段は命令が届いてから呼び直す
+		/// 止まっていなければ段を進める。止まった段は命令が届いてから呼び直す。
+		/// 段が次の処理と引数を決めて終えたら、その処理の段へ引数を渡して始める
 		/// </summary>
 		public void Processing()
 		{
@@ -116,6 +121,7 @@ namespace Core.Process
 						string next = param.nextProcess;
 						param.nextProcess = null;
 						Start(next);
+						param.arguments = null;
 						return;
 					default:
 						if (++index >= current.steps.Count)

@@ -4,9 +4,9 @@ using Core.Process;
 namespace Game.Battle
 {
 	/// <summary>
-	/// 音の段：引数（Type=BGM|Voice, Name, Player, Wait）をそのまま "Sound" の再生命令にして送り、続行を待つ
+	/// 見せる段：引数（Prefab と、その命令の値）をそのまま "Play" 命令にして送り、続行を待つ
 	/// </summary>
-	public class Sound : TurnBehavior
+	public class Play : TurnBehavior
 	{
 		private Arguments args;
 
@@ -15,11 +15,21 @@ namespace Game.Battle
 			this.args = args;
 		}
 
+		protected virtual string Prefab
+		{
+			get { return null; }
+		}
+
 		protected internal override ProcessResult Processing(ProcessingParam param)
 		{
 			return SendAndWait(param, () =>
 			{
-				var keyValues = new System.Collections.Generic.List<string> { "Prefab", "Sound" };
+				var keyValues = new System.Collections.Generic.List<string>();
+				if (Prefab != null)
+				{
+					keyValues.Add("Prefab");
+					keyValues.Add(Prefab);
+				}
 				foreach (var key in args.Keys)
 				{
 					keyValues.Add(key);
@@ -27,6 +37,17 @@ namespace Game.Battle
 				}
 				Send(param, "Play", keyValues.ToArray());
 			});
+		}
+	}
+
+	/// <summary>
+	/// 音の段：引数（Type=BGM|Voice, Name, Player, Wait）をそのまま "Sound" の再生命令にして送り、続行を待つ
+	/// </summary>
+	public class Sound : Play
+	{
+		protected override string Prefab
+		{
+			get { return "Sound"; }
 		}
 	}
 }

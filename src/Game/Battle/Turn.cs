@@ -30,6 +30,7 @@ namespace Game.Battle
 		{
 			base.Setup();
 			wait = false;
+			sends = null;
 		}
 
 		protected static void Send(ProcessingParam param, string name, params string[] keyValues)
@@ -69,6 +70,37 @@ namespace Game.Battle
 		}
 
 		/// <summary>
+		/// ギブアップかライフ0で勝敗が決まっていれば、その処理名を次にしてtrue
+		/// </summary>
+		protected static bool CheckEnd(ProcessingParam param)
+		{
+			if (!string.IsNullOrEmpty(Engine.GiveupControllerType))
+			{
+				Engine.ButtleEndType = GameEngine.ButtleEndTypeEnum.Giveup;
+				param.nextProcess = ResultProcess(Engine.GiveupControllerType);
+				return true;
+			}
+			foreach (GameEngine.ControllerType c in new[] { Engine.ControllerName, Engine.GetControllerType("Op") })
+			{
+				if (Data.GetValue(c + "/Life").ValueToInteger() <= 0)
+				{
+					Engine.ButtleEndType = GameEngine.ButtleEndTypeEnum.LifeBeat;
+					param.nextProcess = ResultProcess(c.ToString());
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// 相手の名前（PlayerOne なら PlayerTwo）
+		/// </summary>
+		protected static string Opponent(string player)
+		{
+			return Engine.GetControllerType(player) == GameEngine.ControllerType.PlayerOne ? GameEngine.ControllerType.PlayerTwo.ToString() : GameEngine.ControllerType.PlayerOne.ToString();
+		}
+
+		/// <summary>
 		/// 続行を待つ段：最初に命令を送り、"Continue" が届いたら次へ
 		/// </summary>
 		protected ProcessResult SendAndWait(ProcessingParam param, System.Action send)
@@ -84,6 +116,31 @@ namespace Game.Battle
 				wait = false;
 				return ProcessResult.Running;
 			}
+			return ProcessResult.Break;
+		}
+
+		private System.Collections.Generic.Queue<System.Action> sends;
+
+		/// <summary>
+		/// 続行を待ちながら順に送る段：送るものを最初に作り、一つ送るごとに "Continue" を待つ
+		/// </summary>
+		protected ProcessResult SendEachAndWait(ProcessingParam param, System.Func<System.Collections.Generic.IEnumerable<System.Action>> build)
+		{
+			if (sends == null)
+			{
+				sends = new System.Collections.Generic.Queue<System.Action>(build());
+			}
+			if (wait && !ReadContinue(param))
+			{
+				return ProcessResult.Break;
+			}
+			wait = sends.Count > 0;
+			if (!wait)
+			{
+				sends = null;
+				return ProcessResult.Running;
+			}
+			sends.Dequeue()();
 			return ProcessResult.Break;
 		}
 	}
@@ -143,11 +200,16 @@ namespace Game.Battle
 	}
 
 	/// <summary>
-	/// 手番の操作を待つ。"PlayCard" で手札を場の空いた枠へ出し、"TurnEnd" で次へ。
-	/// 待っている間に続行が届き、ギブアップが記録されていればその者の負けで終える
+	/// 手番の操作を待つ。"PlayCard" で手札を場の空いた枠へ出し、"Attack" で攻撃の処理へ、"TurnEnd" で次へ。
+	/// 始めと続行が届いたときに、ギブアップかライフ0で勝敗が決まっていればその処理で終える
 	/// </summary>
 	public class TurnMain : TurnBehavior
 	{
+		/// <summary>
+		/// 場のアニマの枠の数（1〜5。3が真ん中）
+		/// </summary>
+		public const int AnimaSlots = 5;
+
 		private bool playing;
 
 		protected internal override void Setup()
@@ -161,6 +223,10 @@ namespace Game.Battle
 			string turn = TurnPlayer;
 			if (!wait)
 			{
+				if (CheckEnd(param))
+				{
+					return ProcessResult.Finish;
+				}
 				Send(param, "State", "Name", "Turn", "Player", turn);
 				wait = true;
 				return ProcessResult.Break;
@@ -179,17 +245,22 @@ namespace Game.Battle
 						}
 						break;
 					case "PlayCard":
-						if (!playing && PlayCard(param, turn, jco.GetValue("Key")))
+					case "Attack":
+						if (playing)
 						{
-							playing = true;
-							return ProcessResult.Break;
+							break;
 						}
+						if (jco.name == "Attack" ? Attack(param, turn, jco.GetValue("From"), jco.GetValue("To")) : PlayCard(param, turn, jco.GetValue("Key"), jco.GetValue("Slot")))
+						{
+							playing = jco.name == "PlayCard";
+							return playing ? ProcessResult.Break : ProcessResult.Finish;
+						}
+						// できない操作なら、また操作を待つ
+						Send(param, "State", "Name", "Turn", "Player", turn);
 						break;
 					case "Continue":
-						if (!string.IsNullOrEmpty(Engine.GiveupControllerType))
+						if (CheckEnd(param))
 						{
-							Engine.ButtleEndType = GameEngine.ButtleEndTypeEnum.Giveup;
-							param.nextProcess = ResultProcess(Engine.GiveupControllerType);
 							return ProcessResult.Finish;
 						}
 						if (playing)
@@ -205,9 +276,9 @@ namespace Game.Battle
 		}
 
 		/// <summary>
-		/// 手番の手札のカードを、場の空いた最小の番号の枠へ出す
+		/// 手番の手札のカードを、場の空いた枠（指定が無ければ最小の番号の枠）へ出す
 		/// </summary>
-		private bool PlayCard(ProcessingParam param, string turn, string key)
+		private bool PlayCard(ProcessingParam param, string turn, string key, string slot)
 		{
 			var card = key == null ? null : Data.GetObject(key);
 			var segments = key == null ? null : key.Split('/');
@@ -216,17 +287,147 @@ namespace Game.Battle
 				return false;
 			}
 			var anima = Data.GetObject(turn + "/Anima");
-			int slot = 1;
-			while (anima.GetObject(slot.ToString()) != null)
+			int n = 1;
+			if (slot != null && (!int.TryParse(slot, out n) || n < 1 || anima.GetObject(slot) != null))
 			{
-				slot++;
+				return false;
+			}
+			while (anima.GetObject(n.ToString()) != null)
+			{
+				n++;
+			}
+			if (n > AnimaSlots)
+			{
+				return false;
 			}
 			Data.GetObject(turn + "/Hand").RemoveObject(segments[2]);
-			anima.AddObject(slot.ToString(), card);
+			anima.AddObject(n.ToString(), card);
 			card.GetValue("State").Overwrite(new Core.Data.Value.String("Field"));
 			card.GetValue("CurAtkCount").Overwrite(new Core.Data.Value.Integer(0));
-			Send(param, "Play", "Prefab", "PlayCard", "Key", turn + "/Anima/" + slot);
+			Send(param, "Play", "Prefab", "PlayCard", "Key", turn + "/Anima/" + n);
 			return true;
+		}
+
+		/// <summary>
+		/// 手番の場のカードで、まだ攻撃でき、このターンの攻撃の数が上限に届いていなければ、
+		/// 相手の場のカード（To が空なら相手へ直接）への攻撃の処理を引数つきで次にする
+		/// </summary>
+		private static bool Attack(ProcessingParam param, string turn, string from, string to)
+		{
+			var attacker = from == null ? null : Data.GetObject(from);
+			var system = Data.GetObject(turn + "/System");
+			if (attacker == null || !from.StartsWith(turn + "/Anima/") || attacker.GetValue("CurAtkCount").ValueToInteger() <= 0
+				|| system.GetValue("TurnAttackCount").ValueToInteger() >= system.GetValue("RestrictAttackAnima").ValueToInteger())
+			{
+				return false;
+			}
+			if (!string.IsNullOrEmpty(to) && (!to.StartsWith(Opponent(turn) + "/Anima/") || Data.GetObject(to) == null))
+			{
+				return false;
+			}
+			var args = new Core.DependencyInjection.Arguments();
+			args.SetValue("From", new Core.Data.Value.String(from));
+			args.SetValue("To", new Core.Data.Value.String(to ?? string.Empty));
+			param.arguments = args;
+			param.nextProcess = "Attack";
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// 攻撃の決着。直接攻撃なら相手のライフを攻撃するカードのパワーだけ下げる。
+	/// カード同士ならパワーの高い方が勝ち、負けたカードは持ち主の墓地へ（同じなら両方）。
+	/// 決着を見せ（"Battle"）、ダメージ（"Damage"）か破壊（"Break"）を見せてから、攻撃の一時データを捨てる
+	/// </summary>
+	public class Clash : TurnBehavior
+	{
+		protected internal override ProcessResult Processing(ProcessingParam param)
+		{
+			var result = SendEachAndWait(param, () => Build(param));
+			if (result == ProcessResult.Running)
+			{
+				// 場に残ったカードの State を戻す
+				foreach (var key in new[] { "BattleTemp/AttackAnima", "BattleTemp/DamageAnima" })
+				{
+					var card = Data.GetObject(key);
+					if (card != null && card.GetValue("State").ValueToString() == "BattleAnima")
+					{
+						card.GetValue("State").Overwrite(new Core.Data.Value.String("Field"));
+					}
+				}
+				AttackEndProc.End();
+			}
+			return result;
+		}
+
+		private static System.Collections.Generic.IEnumerable<System.Action> Build(ProcessingParam param)
+		{
+			string from = Data.GetValue("BattleTemp/AttackAnimaPos").ValueToString();
+			var attacker = Data.GetObject(from);
+			int power = attacker.GetValue("Power").ValueToInteger();
+			var sends = new System.Collections.Generic.List<System.Action>();
+			sends.Add(() => Send(param, "Play", "Prefab", "Caption", "Text", "攻撃！", "Card", from));
+			if (Data.GetValue("BattleTemp/AttackType").ValueToString() == "Direct")
+			{
+				string op = Opponent(from.Split('/')[0]);
+				sends.Add(() => Send(param, "Play", "Prefab", "Battle", "AttackWin", "True", "DamageWin", "False", "AttackAnima", from, "DamageAnima", op));
+				sends.Add(() =>
+				{
+					var life = Data.GetValue(op + "/Life");
+					life.Overwrite(new Core.Data.Value.Integer(System.Math.Max(0, life.ValueToInteger() - power)));
+					Send(param, "State", "Name", "Damage", "DamagePlayer", op, "DamageValue", power.ToString(), "Invincible", "False");
+				});
+				return sends;
+			}
+			string to = Data.GetValue("BattleTemp/DamageAnimaPos").ValueToString();
+			var defender = Data.GetObject(to);
+			int defence = defender.GetValue("Power").ValueToInteger();
+			sends.Add(() => Send(param, "Play", "Prefab", "Battle", "AttackWin", (power > defence).ToString(), "DamageWin", (defence > power).ToString(), "AttackAnima", from, "DamageAnima", to));
+			foreach (var loser in new[] { defence >= power ? from : null, power >= defence ? to : null })
+			{
+				if (loser != null)
+				{
+					sends.Add(() => Break(param, loser));
+				}
+			}
+			return sends;
+		}
+
+		/// <summary>
+		/// 場のカードを持ち主の墓地へ移し、"Break" を送る
+		/// </summary>
+		private static void Break(ProcessingParam param, string path)
+		{
+			var card = Data.GetObject(path);
+			string owner = path.Split('/')[0];
+			string id = card.GetValue("DataId").ValueToString();
+			Data.RemoveObject(path);
+			Data.GetObject(owner + "/Grave").AddObject(id, card);
+			card.GetValue("State").Overwrite(new Core.Data.Value.String("Grave"));
+			Send(param, "Play", "Prefab", "Break", "FromPos", "Game/Card/" + id, "ToPos", owner + "/Grave");
+		}
+	}
+
+	/// <summary>
+	/// 勝敗の文字を見せる。Loser（Mine / Op）の名前を添える
+	/// </summary>
+	public class GameEndCaption : TurnBehavior
+	{
+		private string loser;
+
+		public override void ArgumentsInjection(Core.DependencyInjection.Arguments args)
+		{
+			var v = args.GetValue("Loser");
+			loser = v == null ? null : v.ValueToString();
+		}
+
+		protected internal override ProcessResult Processing(ProcessingParam param)
+		{
+			return SendAndWait(param, () =>
+			{
+				string name = loser == null ? string.Empty : Data.GetValue(Engine.GetControllerType(loser) + "/Name").ValueToString();
+				Send(param, "Play", "Prefab", "GameEndCaption", "Text", name);
+			});
 		}
 	}
 
@@ -237,20 +438,9 @@ namespace Game.Battle
 	{
 		protected internal override ProcessResult Processing(ProcessingParam param)
 		{
-			if (!string.IsNullOrEmpty(Engine.GiveupControllerType))
+			if (CheckEnd(param))
 			{
-				Engine.ButtleEndType = GameEngine.ButtleEndTypeEnum.Giveup;
-				param.nextProcess = ResultProcess(Engine.GiveupControllerType);
 				return ProcessResult.Finish;
-			}
-			foreach (GameEngine.ControllerType c in new[] { Engine.ControllerName, Engine.GetControllerType("Op") })
-			{
-				if (Data.GetValue(c + "/Life").ValueToInteger() <= 0)
-				{
-					Engine.ButtleEndType = GameEngine.ButtleEndTypeEnum.LifeBeat;
-					param.nextProcess = ResultProcess(c.ToString());
-					return ProcessResult.Finish;
-				}
 			}
 			int limit = Engine.BattleData.LimitTurn;
 			if (limit > 0 && Data.GetValue("Game/TurnCount").ValueToInteger() >= limit)
@@ -259,7 +449,7 @@ namespace Game.Battle
 				param.nextProcess = "DrawGame";
 				return ProcessResult.Finish;
 			}
-			string next = Engine.GetControllerType(TurnPlayer) == GameEngine.ControllerType.PlayerOne ? GameEngine.ControllerType.PlayerTwo.ToString() : GameEngine.ControllerType.PlayerOne.ToString();
+			string next = Opponent(TurnPlayer);
 			Data.RemoveObject("Game/Turn");
 			Data.GetObject("Game").AddObject("Turn", Data.GetObject(next));
 			Data.GetValue("Game/TurnPlayer").Overwrite(new Core.Data.Value.String(next));

@@ -1,10 +1,16 @@
+using System;
+using System.Linq;
 using Core.Command.Communication;
+using Game.Battle;
+using UniRx;
 using UnityEngine;
 
 namespace Assets.Revolve.Scripts.Battle.AI
 {
 	/// <summary>
-	/// 相手（CPU）の操作。相手のターンになると手札の先頭を一枚出し、ターンを終える
+	/// 相手（CPU）の操作。相手のターンで操作を待たれるたびに、SROptions の思考時間だけ考えてから一つ動く：
+	/// 手札の先頭を空いた枠へ出す（ターンに一枚）、攻撃できる一番強いカードで攻撃する（攻撃するかは SROptions）、
+	/// どちらもできなければターンを終える
 	/// </summary>
 	public class SampleAI : MonoBehaviour
 	{
@@ -27,33 +33,49 @@ namespace Assets.Revolve.Scripts.Battle.AI
 				jco.ConvertFromJson(communicator.GetCommand());
 				if (UseAi && jco.name == "State" && jco.GetValue("Name") == "Turn" && !GameEngine.Instance.CheckMyObject(jco.GetValue("Player")))
 				{
-					Think(jco.GetValue("Player"));
+					var command = Think(jco.GetValue("Player"));
+					var options = SROptions.Current;
+					float wait = UnityEngine.Random.Range(options.AI最低思考時間, Mathf.Max(options.AI最低思考時間, options.AI最大思考時間));
+					Observable.Timer(TimeSpan.FromSeconds(wait)).TakeUntilDestroy(gameObject).Subscribe(_ => communicator.Send(command.ConvertToJson()));
 				}
 			}
 		}
 
-		private void Think(string player)
+		private JSONCommunicateObject Think(string player)
 		{
 			var manager = Core.Utility.Singleton<Core.Data.Manager>.Instance;
 			int turn = manager.GetValue("Game/TurnCount").ValueToInteger();
 			var command = new JSONCommunicateObject();
 			var hand = manager.GetObject(player + "/Hand");
-			if (playedTurn != turn && hand != null && hand.ObjectCount > 0)
+			var anima = manager.GetObject(player + "/Anima");
+			var system = manager.GetObject(player + "/System");
+			var attacker = anima.GetObjectKeys().Where(x => anima.GetObject(x).GetValue("CurAtkCount").ValueToInteger() > 0)
+				.OrderByDescending(x => anima.GetObject(x).GetValue("Power").ValueToInteger()).FirstOrDefault();
+			if (playedTurn != turn && hand.ObjectCount > 0 && anima.ObjectCount < TurnMain.AnimaSlots)
 			{
 				playedTurn = turn;
 				command.SetName("PlayCard");
-				foreach (var key in hand.GetObjectKeys())
-				{
-					command.SetValue("Key", player + "/Hand/" + key);
-					break;
-				}
+				command.SetValue("Key", player + "/Hand/" + hand.GetObjectKeys().First());
+			}
+			else if (SROptions.Current.AIが攻撃を行うか && attacker != null
+				&& system.GetValue("TurnAttackCount").ValueToInteger() < system.GetValue("RestrictAttackAnima").ValueToInteger())
+			{
+				// 相手の場にこのカードより弱いカードがあれば一番弱いものを、無ければ相手を直接狙う
+				int power = anima.GetObject(attacker).GetValue("Power").ValueToInteger();
+				string op = GameEngine.Instance.GetControllerType(player) == GameEngine.ControllerType.PlayerOne ? "PlayerTwo" : "PlayerOne";
+				var opAnima = manager.GetObject(op + "/Anima");
+				var target = opAnima.GetObjectKeys().Where(x => opAnima.GetObject(x).GetValue("Power").ValueToInteger() < power)
+					.OrderBy(x => opAnima.GetObject(x).GetValue("Power").ValueToInteger()).FirstOrDefault();
+				command.SetName("Attack");
+				command.SetValue("From", player + "/Anima/" + attacker);
+				command.SetValue("To", target == null ? string.Empty : op + "/Anima/" + target);
 			}
 			else
 			{
 				command.SetName("TurnEnd");
 				command.SetValue("Player", player);
 			}
-			communicator.Send(command.ConvertToJson());
+			return command;
 		}
 	}
 }

@@ -40,6 +40,15 @@ namespace Assets.Revolve.Scripts.Battle.View
 		public Texture[] TurnTelopTextures;
 		[SerializeField]
 		private GameObject battlePopWindowPrefab;
+		private TurnTimerController turnTimer;
+
+		/// <summary>
+		/// 画面のターンの持ち時間
+		/// </summary>
+		private TurnTimerController TurnTimer
+		{
+			get { return turnTimer ?? (turnTimer = FindObjectOfType<TurnTimerController>()); }
+		}
 
 		private Communicator communicator;
 		private readonly Subject<ProcessData> stateSubject = new Subject<ProcessData>();
@@ -129,6 +138,9 @@ namespace Assets.Revolve.Scripts.Battle.View
 					break;
 				case "StartTurn":
 					isTurnEnd = false;
+					// 自分のターンの間だけ持ち時間を数える
+					TurnTimer.Reset();
+					TurnTimer.IsUse = GameEngine.Instance.CheckMyObject(jco.GetValue("Player"));
 					break;
 				case "Turn":
 					IsTurnWait = GameEngine.Instance.CheckMyObject(jco.GetValue("Player"));
@@ -168,21 +180,35 @@ namespace Assets.Revolve.Scripts.Battle.View
 			}
 			isTurnEnd = true;
 			IsTurnWait = false;
+			TurnTimer.IsUse = false;
 			Send("TurnEnd", "Player", GameEngine.Instance.GetControllerType("Mine").ToString());
 			turnEndSend.OnNext(Unit.Default);
 		}
 
 		/// <summary>
-		/// 手札のカードを場に出す
+		/// 手札のカードを場の枠（番号。nullなら空いた最小の枠）に出す
 		/// </summary>
-		public void PlayCard(string key)
+		public void PlayCard(string key, string slot = null)
 		{
 			if (!IsTurnWait)
 			{
 				return;
 			}
 			IsTurnWait = false;
-			Send("PlayCard", "Key", key);
+			Send("PlayCard", "Key", key, "Slot", slot);
+		}
+
+		/// <summary>
+		/// 場のカードで、相手の場のカード（nullなら相手）を攻撃する
+		/// </summary>
+		public void Attack(string from, string to)
+		{
+			if (!IsTurnWait)
+			{
+				return;
+			}
+			IsTurnWait = false;
+			Send("Attack", "From", from, "To", to ?? string.Empty);
 		}
 
 		public void BattleSceneFinish()

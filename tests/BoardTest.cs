@@ -1,0 +1,174 @@
+using System;
+using System.Linq;
+using Assets.Revolve.Scripts.Battle.View;
+using Core.Data;
+using Core.Utility;
+using SQLiteTool;
+using StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The test battle against the CPU played from the board: cards, moves, attacks.</summary>
+    public class BoardTest : GameTest
+    {
+        public BoardTest() { SQLiteStartUp.SetUpDb(); }
+
+        public override void Dispose()
+        {
+            SROptions.Current.AIが攻撃を行うか = true;
+            base.Dispose();
+        }
+
+        static Manager Data { get { return Singleton<Manager>.Instance; } }
+
+        static void WaitFor(Func<bool> condition, float seconds = 30)
+        {
+            Assert.True(Host.RunUntil(condition, seconds), Host.Show());
+        }
+
+        static void WaitMyTurn()
+        {
+            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+        }
+
+        static string HandCard()
+        {
+            return "Card" + Data.GetObject("PlayerOne/Hand").GetObjects().First().GetValue("DataId").ValueToString();
+        }
+
+        [Fact]
+        public void APlayerPlaysAHandCardIntoTheTappedSlot()
+        {
+            Host.Start("Battle");
+            WaitMyTurn();
+            var card = HandCard();
+            Assert.Contains(card, Host.Show("ObjectController/MineHandCards"));
+            Assert.True(Host.Tap(card));
+            Assert.True(Host.Tap("PlayerOneField/3/holder"));
+            WaitMyTurn();
+            Assert.NotNull(Data.GetObject("PlayerOne/Anima/3"));
+            Assert.Contains(card, Host.Show("PlayerOneField/3"));
+        }
+
+        /// <summary>Plays the first hand card into that slot by tapping, then ends the turn and waits for the next own turn.</summary>
+        static string PlayAndEndTurn(int slot)
+        {
+            var card = HandCard();
+            Assert.True(Host.Tap(card));
+            Assert.True(Host.Tap("PlayerOneField/" + slot + "/holder"));
+            WaitMyTurn();
+            int turn = Data.GetValue("Game/TurnCount").ValueToInteger();
+            Assert.True(Host.Tap("Canvas/TurnEndButton"));
+            WaitFor(() => Data.GetValue("Game/TurnCount").ValueToInteger() == turn + 2 && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            return "PlayerOne/Anima/" + slot;
+        }
+
+        static int Power(string path) { return Data.GetValue(path + "/Power").ValueToInteger(); }
+
+        [Fact]
+        public void AFieldCardAttacksAnOpponentCardAndTheLowerPowerBreaks()
+        {
+            Host.Start("Battle");
+            WaitMyTurn();
+            var mine = PlayAndEndTurn(1);
+            var attacker = Data.GetObject(mine);
+            var defender = Data.GetObject("PlayerTwo/Anima/1");
+            Assert.NotNull(defender);
+            int a = Power(mine), d = Power("PlayerTwo/Anima/1");
+            var attackerName = "Card" + attacker.GetValue("DataId").ValueToString();
+            var defenderName = "Card" + defender.GetValue("DataId").ValueToString();
+            Assert.True(Host.Tap(attackerName));
+            Assert.True(Host.Tap(defenderName));
+            WaitMyTurn();
+            Assert.Equal(a <= d, Data.GetObject("PlayerOne/Grave").GetObjects().Contains(attacker));
+            Assert.Equal(d <= a, Data.GetObject("PlayerTwo/Grave").GetObjects().Contains(defender));
+            Assert.Equal(a > d, Host.Show("PlayerOneField/1").Contains(attackerName));
+            Assert.Equal(d > a, Host.Show("PlayerTwoField/1").Contains(defenderName));
+            Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+            Assert.Null(Data.GetObject("BattleTemp"));
+            Assert.True(Host.Tap("Canvas/LogButton"));
+            Assert.Contains("攻撃！", Host.Show("BattleLogUI/LogPanel"));
+        }
+
+        [Fact]
+        public void ADirectAttackLowersTheOpponentsLifeByThePowerAndZeroLifeWins()
+        {
+            // The CPU does not attack, as the debug option says, so the attacker stays on the field.
+            SROptions.Current.AIが攻撃を行うか = false;
+            Host.Start("Battle");
+            WaitMyTurn();
+            var mine = PlayAndEndTurn(2);
+            int power = Power(mine);
+            Assert.True(Host.Tap("Card" + Data.GetValue(mine + "/DataId").ValueToString()));
+            Assert.True(Host.Tap("Canvas/OpFace"));
+            WaitFor(() => Host.Show("OpDamageText").Contains("-" + power));
+            WaitMyTurn();
+            Assert.Equal(8000 - power, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+            Assert.Contains((8000 - power).ToString(), Host.Show("ObjectController/OpLife"));
+
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(power));
+            Assert.True(Host.Tap("Canvas/TurnEndButton"));
+            Assert.True(Host.Tap("BattlePopWindow/okButton"));
+            WaitMyTurn();
+            Assert.True(Host.Tap("Card" + Data.GetValue(mine + "/DataId").ValueToString()));
+            Assert.True(Host.Tap("Canvas/OpFace"));
+            WaitFor(() => GameEngine.Instance.GameResult != GameEngine.GameResultEnum.None);
+            Assert.Equal(GameEngine.GameResultEnum.Win, GameEngine.Instance.GameResult);
+            Assert.Equal(GameEngine.ButtleEndTypeEnum.LifeBeat, GameEngine.Instance.ButtleEndType);
+            Assert.True(Host.Tap("Canvas/LogButton"));
+            Assert.Contains("GAME SET", Host.Show("BattleLogUI/LogPanel"));
+            Assert.Null(Data.GetObject("PlayerOne/Grave").GetObjects().FirstOrDefault());
+        }
+
+        [Fact]
+        public void TheCpuPlaysACardAndAttacksWithItWhenItIsReady()
+        {
+            Host.Start("Battle");
+            WaitMyTurn();
+            Assert.True(Host.Tap("Canvas/TurnEndButton"));
+            Assert.True(Host.Tap("BattlePopWindow/okButton"));
+            WaitMyTurn();
+            var cpuCard = Data.GetObject("PlayerTwo/Anima/1");
+            Assert.NotNull(cpuCard);
+            Assert.Equal(8000, Data.GetValue("PlayerOne/Life").ValueToInteger());
+            Assert.True(Host.Tap("Canvas/TurnEndButton"));
+            Assert.True(Host.Tap("BattlePopWindow/okButton"));
+            WaitMyTurn();
+            Assert.Equal(8000 - cpuCard.GetValue("Power").ValueToInteger(), Data.GetValue("PlayerOne/Life").ValueToInteger());
+            Assert.Equal(1, Data.GetValue("PlayerTwo/System/TurnAttackCount").ValueToInteger());
+        }
+    
+        [Fact]
+        public void TheEngineRefusesMovesTheRulesDoNotAllowAndEqualPowersBreakBoth()
+        {
+            Host.Start("Battle");
+            WaitMyTurn();
+            var ui = UIController.Instance;
+            var mine = PlayAndEndTurn(1);
+            var hand = "PlayerOne/Hand/" + Data.GetObject("PlayerOne/Hand").GetObjectKeys().First();
+            ui.PlayCard(hand, "1");
+            WaitMyTurn();
+            Assert.NotNull(Data.GetObject(hand));
+
+            ui.PlayCard(hand, "2");
+            WaitMyTurn();
+            ui.Attack("PlayerOne/Anima/2", null);
+            WaitMyTurn();
+            Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+
+            var attacker = Data.GetObject(mine);
+            var defender = Data.GetObject("PlayerTwo/Anima/1");
+            defender.GetValue("Power").Overwrite(new Core.Data.Value.Integer(Power(mine)));
+            ui.Attack(mine, "PlayerTwo/Anima/1");
+            WaitMyTurn();
+            Assert.Contains(attacker, Data.GetObject("PlayerOne/Grave").GetObjects());
+            Assert.Contains(defender, Data.GetObject("PlayerTwo/Grave").GetObjects());
+
+            Data.GetValue("PlayerOne/Anima/2/CurAtkCount").Overwrite(new Core.Data.Value.Integer(1));
+            ui.Attack("PlayerOne/Anima/2", null);
+            WaitMyTurn();
+            Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+        }
+    }
+}
