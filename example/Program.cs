@@ -1,9 +1,10 @@
 // The host: plays Unity's part and no more. It starts the game server stand-in on this machine,
 // loads scene Init as a Unity player loads its first scene, and runs frames. Commands on standard
 // input, one a line, stand in for the finger on the screen:
-//   frames N | wait S | tap PATH | type PATH TEXT | show [PATH] | scene NAME | quit
+//   frames N | wait S | tap PATH | longpress PATH [S] | drag PATH DX DY | type PATH TEXT | show [PATH] | scene NAME | quit
 using System;
 using System.Globalization;
+using System.Linq;
 using StandIn;
 
 public static class Program
@@ -29,6 +30,13 @@ public static class Program
                     case "frames": Host.RunFrames(int.Parse(rest)); break;
                     case "wait": Host.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                     case "tap": if (!Host.Tap(rest)) Console.WriteLine("(input blocked: " + rest + ")"); break;
+                    case "longpress":
+                    case "drag":
+                        var a = rest.Split(' ');
+                        var n = a.Skip(1).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                        var done = parts[0] == "drag" ? Host.Drag(a[0], n[0], n[1]) : Host.LongPress(a[0], n.Length > 0 ? n[0] : 1f);
+                        if (!done) Console.WriteLine("(input blocked: " + a[0] + ")");
+                        break;
                     case "type":
                         var p = rest.Split(new[] { ' ' }, 2);
                         Host.Type(p[0], p.Length > 1 ? p[1] : "");

@@ -135,12 +135,8 @@ namespace Game.Tests
             var last = list.GetChild(list.childCount - 1).GetComponent<DebugCardContent>();
             Assert.Equal(library.GetObjects().Last().GetValue("Name").ValueToString(), last.GetComponentInChildren<UnityEngine.UI.Text>().text);
             var handle = last.transform.Find("Handle").gameObject;
-            var drag = new UnityEngine.EventSystems.PointerEventData(null) { position = new Vector2(0, last.transform.parent.position.y - last.rectTransform.sizeDelta.y / 4) };
-            handle.GetComponent<UniRx.Triggers.ObservableBeginDragTrigger>().OnBeginDrag(drag);
-            Assert.True(last.IsDrag);
-            handle.GetComponent<UniRx.Triggers.ObservableDragTrigger>().OnDrag(drag);
+            Assert.True(Host.Drag(handle, 0, list.position.y - handle.transform.position.y));
             Assert.Equal(0, last.transform.GetSiblingIndex());
-            handle.GetComponent<UniRx.Triggers.ObservableEndDragTrigger>().OnEndDrag(drag);
             Assert.Same(last.Card, library.GetObjects().First());
             Host.RunSeconds(2);
             Assert.Equal(0f, last.rectTransform.anchoredPosition.y, 1);

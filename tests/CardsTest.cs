@@ -255,11 +255,7 @@ namespace Game.Tests
             Assert.Contains("Value \"10\"", Host.Show("CardSellWindow/Subtotal"));
 
             // holding a tile shows the card and does not move it
-            var finger = new UnityEngine.EventSystems.PointerEventData(null);
-            salamander.OnPointerDown(finger);
-            Host.RunSeconds(0.6f);
-            salamander.OnPointerUp(finger);
-            salamander.OnPointerClick(finger);
+            Assert.True(Host.LongPress(salamander.gameObject, 0.6f));
             Shows("Name \"サラマンダー\"", "CardDetailDialog");
             Tap("CardDetailDialog/PositiveButton");
             Assert.Equal(4, salamander.CardCount);

@@ -1,9 +1,11 @@
-// The host API of the engine stand-in (not Unity's): start a scene, run frames or seconds, tap an
-// object by path as a finger would, type into an InputField, and print the active hierarchy with
+// The host API of the engine stand-in (not Unity's): start a scene, run frames or seconds, tap, long-press
+// or drag an object by path as a finger would, type into an InputField, and print the active hierarchy with
 // every Text's text. The example host and the tests both drive the game through it.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -36,24 +38,24 @@ namespace StandIn
         }
 
         /// <summary>An active object by a path of names ("(Clone)" may be left off) from a root, else from any object named
-        /// like its first part.</summary>
+        /// like its first part. A part "Name[N]" takes only the N-th (from 1) of the active objects of that name: among its
+        /// parent's children, or for the first part among all objects in hierarchy order.</summary>
         public static GameObject Find(string path)
         {
             var parts = path.Trim('/').Split('/');
-            return World.Roots.Concat(World.AllObjects()).Where(g => g.activeInHierarchy)
-                .Select(g => Descend(g, parts, 0)).FirstOrDefault(g => g != null);
+            return Pick(World.Roots.Concat(World.AllObjects()).Distinct(), parts[0]).SelectMany(g => Descend(g, parts, 1)).FirstOrDefault();
         }
-        static bool Matches(GameObject g, string part) { return g.name == part || g.name == part + "(Clone)"; }
-        static GameObject Descend(GameObject g, string[] parts, int i)
+        static IEnumerable<GameObject> Pick(IEnumerable<GameObject> objects, string part)
         {
-            if (!g.activeInHierarchy || !Matches(g, parts[i])) return null;
-            if (i == parts.Length - 1) return g;
-            foreach (Transform c in g.transform)
-            {
-                var r = Descend(c.gameObject, parts, i + 1);
-                if (r != null) return r;
-            }
-            return null;
+            var m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
+            var name = m.Success ? m.Groups[1].Value : part;
+            var found = objects.Where(g => g.activeInHierarchy && (g.name == name || g.name == name + "(Clone)"));
+            return m.Success ? found.Skip(int.Parse(m.Groups[2].Value) - 1).Take(1) : found;
+        }
+        static IEnumerable<GameObject> Descend(GameObject g, string[] parts, int i)
+        {
+            if (i == parts.Length) return new[] { g };
+            return Pick(g.transform.Cast<Transform>().Select(t => t.gameObject), parts[i]).SelectMany(c => Descend(c, parts, i + 1));
         }
 
         /// <summary>Input reaches the UI unless every EventSystem in the world is disabled.</summary>
@@ -67,23 +69,73 @@ namespace StandIn
         }
 
         /// <summary>Taps the object: pointer down, up and click reach the first object up the hierarchy that handles each.</summary>
-        public static bool Tap(string path)
-        {
-            var go = Find(path);
-            if (go == null) throw new InvalidOperationException("Nothing active at " + path);
-            return Tap(go);
-        }
+        public static bool Tap(string path) { return Tap(Found(path)); }
 
         /// <summary>Taps that object (one of several with the same path, such as the items of a list).</summary>
         public static bool Tap(GameObject go)
         {
-            if (InputBlocked || go.GetComponentsInParent<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
-            var data = new PointerEventData(EventSystem.current) { pointerPress = go, pointerEnter = go };
+            if (!Reachable(go)) return false;
+            var data = Pointer(go);
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
             World.Frame();
             return true;
+        }
+
+        /// <summary>Presses the object for that many seconds, then lets go: pointer down, frames while held, pointer up and click.</summary>
+        public static bool LongPress(string path, float seconds = 1f) { return LongPress(Found(path), seconds); }
+
+        public static bool LongPress(GameObject go, float seconds = 1f)
+        {
+            if (!Reachable(go)) return false;
+            var data = Pointer(go);
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            RunSeconds(seconds);
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+            Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+            World.Frame();
+            return true;
+        }
+
+        /// <summary>Drags the object by (dx, dy) screen units over that many frames: pointer down, begin drag, a drag each
+        /// frame, pointer up and end drag (a drag is no click).</summary>
+        public static bool Drag(string path, float dx, float dy, int frames = 10) { return Drag(Found(path), dx, dy, frames); }
+
+        public static bool Drag(GameObject go, float dx, float dy, int frames = 10)
+        {
+            if (!Reachable(go)) return false;
+            var data = Pointer(go);
+            var step = new Vector2(dx / frames, dy / frames);
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            World.Frame();
+            data.dragging = true;
+            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            for (int i = 0; i < frames; i++)
+            {
+                data.delta = step;
+                data.position += step;
+                Send<IDragHandler>(go, h => h.OnDrag(data));
+                World.Frame();
+            }
+            data.dragging = false;
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+            Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
+            World.Frame();
+            return true;
+        }
+
+        static GameObject Found(string path)
+        {
+            var go = Find(path);
+            if (go == null) throw new InvalidOperationException("Nothing active at " + path);
+            return go;
+        }
+        static bool Reachable(GameObject go) { return !InputBlocked && !go.GetComponentsInParent<CanvasGroup>().Any(g => !g.blocksRaycasts); }
+        static PointerEventData Pointer(GameObject go)
+        {
+            var at = new Vector2(go.transform.position.x, go.transform.position.y);
+            return new PointerEventData(EventSystem.current) { pointerPress = go, pointerEnter = go, position = at, pressPosition = at };
         }
 
         static void Send<T>(GameObject go, Action<T> call)
