@@ -119,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void CardBoxListsTheCardsGreysTheUnownedShowsDetailsAndSorts()
         {
-            OpenCardMenu();
+            OpenCardMenu(a => SetNum(a, "card_010", 5));
             Open("CardBoxButton", "CardBoxWindow");
             var tiles = Host.Find("CardBoxWindow/List").GetComponentsInChildren<CardBoxUserCard>();
             Assert.Equal(23, tiles.Length);
@@ -137,6 +137,11 @@ namespace Game.Tests
             tiles = Host.Find("CardBoxWindow/List").GetComponentsInChildren<CardBoxUserCard>();
             Assert.Equal(new[] { "影の魔王", "大地の巨人" }, tiles.Take(2).Select(x => x.CardModel.ModelData.Name));
             Assert.Contains("valueText \"1400\"", Host.Show("CardBoxWindow/List/BoxUserCard"));
+            Tap("CardBoxWindow/Header/WindowHeader/SortButton");
+            Tap("CardSortDialog/HavingNum");
+            Tap("CardSortDialog/PositiveButton");
+            var nums = Host.Find("CardBoxWindow/List").GetComponentsInChildren<CardBoxUserCard>().Select(x => Num(account, x.CardModel.ModelData.CardId)).ToList();
+            Assert.Equal(nums.OrderByDescending(x => x), nums);
             Assert.Empty(World.Errors);
         }
 

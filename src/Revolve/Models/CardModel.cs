@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Revolve.Card;
+using Revolve.DataContainer;
 using Revolve.ModelData;
 using Revolve.Models.Abstract;
+using Revolve.Utility.MonoBehaviour;
 
 namespace Revolve.Models
 {
@@ -98,7 +100,17 @@ namespace Revolve.Models
 		/// </summary>
 		public static List<CardModel> Sort(List<CardModel> list, SortOption sort)
 		{
-			return SortBy(list, x => x.ModelData, x => 0, sort);
+			return SortBy(list, x => x.ModelData, HavingNum, sort);
+		}
+
+		/// <summary>
+		/// ユーザーの所持数 (ユーザーデータが無ければ0)
+		/// </summary>
+		static int HavingNum(CardModel card)
+		{
+			var container = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
+			UserCardModel userCard;
+			return container != null && container.UserCardMap.TryGetValue(card.ModelData.CardId, out userCard) ? userCard.ModelData.Num : 0;
 		}
 
 		/// <summary>
