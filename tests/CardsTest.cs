@@ -316,7 +316,8 @@ namespace Game.Tests
         [Fact]
         public void DeckListShowsEachDeckFromTheCurrentOneAndChoosesTheDeckForBattle()
         {
-            OpenCardMenu(a => a.Decks.Add(new JObject { ["id"] = 2, ["deck_name"] = "速攻", ["cards"] = "card_010,card_010,card_004", ["leader_card_id"] = "card_004" }));
+            // a new player has the first rank's three decks
+            OpenCardMenu(a => ((JObject)a.Decks[1]).Merge(new JObject { ["deck_name"] = "速攻", ["cards"] = "card_010,card_010,card_004", ["leader_card_id"] = "card_004" }));
             OpenDecks();
             var info = Host.Show("CardDeckMenuWindow/DeckInfo");
             Assert.Contains("deckTilte \"デッキ1\"", info);
@@ -327,11 +328,11 @@ namespace Game.Tests
             var cards = Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>();
             Assert.Equal(30, cards.Length);
             Assert.Equal(new[] { "サラマンダー" }, cards.Where(x => Active(x, "Leader")).Select(x => x.CardModel.ModelData.Name));
-            Assert.Equal(2, Host.Find("CardDeckMenuWindow/Pager").GetComponentsInChildren<CardDeckMenuPagerMarker>().Length);
+            Assert.Equal(3, Host.Find("CardDeckMenuWindow/Pager").GetComponentsInChildren<CardDeckMenuPagerMarker>().Length);
             Assert.True(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "rightArrow"));
             Assert.False(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "leftArrow"));
 
-            Host.Find("CardDeckMenuWindow/Slide").GetComponent<CardDeckMenuSlide>().MoveSlide(1);
+            Assert.True(Host.Drag("CardDeckMenuWindow/Slide", -300, 0));
             Shows("deckTilte \"速攻\"", "CardDeckMenuWindow/DeckInfo");
             Assert.Equal(3, Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>().Length);
             Assert.True(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "leftArrow"));

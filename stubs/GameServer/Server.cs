@@ -230,10 +230,13 @@ namespace GameServer
             };
             foreach (var c in StartingCards) a.Cards.Add(new JObject { ["card_master_id"] = c.Key, ["num"] = c.Value });
             var deck = StartingCards.SelectMany(c => Enumerable.Repeat(c.Key, c.Value)).Take(30).ToList();
-            a.Decks.Add(new JObject
-            {
-                ["id"] = 1, ["deck_name"] = "デッキ1", ["cards"] = string.Join(",", deck), ["leader_card_id"] = deck.FirstOrDefault() ?? "",
-            });
+            // as many decks as the first rank allows, each holding the starting cards
+            var decks = Convert.ToInt32(Master("SELECT max_deck_num FROM user_rank WHERE rank = 1").Single()["max_deck_num"]);
+            for (int d = 1; d <= decks; d++)
+                a.Decks.Add(new JObject
+                {
+                    ["id"] = d, ["deck_name"] = "デッキ" + d, ["cards"] = string.Join(",", deck), ["leader_card_id"] = deck.FirstOrDefault() ?? "",
+                });
             a.CurrentDeckId = 1;
             a.Partners.Add(new JObject { ["partner_id"] = StartingPartnerId, ["costume_id"] = "001", ["medal"] = 0 });
             foreach (var i in StartingItems) a.Items[i.Key] = i.Value;

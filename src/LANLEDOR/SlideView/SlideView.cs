@@ -1,13 +1,20 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace LANLEDOR.SlideView
 {
 	/// <summary>
 	/// 1ページずつ送るビュー。ページは GetViewPrefab(番号) のプレハブから作り(nullならそのページは無い)、SetViewObject で中身を入れる。
+	/// 横に払うと隣のページへ送る
 	/// </summary>
-	public class SlideView : MonoBehaviour
+	public class SlideView : MonoBehaviour, IDragHandler, IEndDragHandler
 	{
+		/// <summary>
+		/// ページを送る払いの長さ
+		/// </summary>
+		const float SwipeLength = 50f;
+
 		public delegate void DelegateOnEvent();
 
 		public Func<int, GameObject> GetViewPrefab;
@@ -46,6 +53,16 @@ namespace LANLEDOR.SlideView
 		{
 			Show(index);
 			OnEndSkip?.Invoke();
+		}
+
+		public void OnDrag(PointerEventData eventData)
+		{
+		}
+
+		public void OnEndDrag(PointerEventData eventData)
+		{
+			var dx = eventData.position.x - eventData.pressPosition.x;
+			if (IsStartEnd && SwipeLength <= Mathf.Abs(dx)) Show(DisplayIndex + (dx < 0 ? 1 : -1));
 		}
 
 		void Show(int index)
