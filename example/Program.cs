@@ -15,6 +15,7 @@ public static class Program
         var server = new GameServer.Server();
         server.Start(url.Port);
         Host.Start("Init");
+        FillStorePrices();
         World.Frame();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -51,5 +52,20 @@ public static class Program
         }
         server.Stop();
         return 0;
+    }
+
+    /// <summary>The store's prices for the shop's products, as the store holds them: the master data's shop table.</summary>
+    static void FillStorePrices()
+    {
+        using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:"))
+        {
+            db.Open();
+            var cmd = db.CreateCommand();
+            cmd.CommandText = System.IO.File.ReadAllText(System.IO.Path.Combine(Prefabs.ResourcesRoot, "Master/master.sql"));
+            cmd.ExecuteNonQuery();
+            cmd.CommandText = "SELECT purchase_id, price FROM shop";
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) Store.Prices[r.GetString(0)] = r.GetDecimal(1);
+        }
     }
 }
