@@ -1,9 +1,10 @@
 // The host: plays Unity's part and no more. It starts the game server stand-in on this machine,
 // loads scene Init as a Unity player loads its first scene, and runs frames. Commands on standard
 // input, one a line, stand in for the finger on the screen:
-//   frames N | wait S | tap PATH | type PATH TEXT | show [PATH] | scene NAME | quit
+//   frames N | wait S | tap PATH | longpress PATH [S] | drag PATH DX DY | type PATH TEXT | show [PATH] | scene NAME | quit
 using System;
 using System.Globalization;
+using System.Linq;
 using StandIn;
 
 public static class Program
@@ -14,6 +15,7 @@ public static class Program
         var server = new GameServer.Server();
         server.Start(url.Port);
         Host.Start("Init");
+        FillStorePrices();
         World.Frame();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -29,6 +31,13 @@ public static class Program
                     case "frames": Host.RunFrames(int.Parse(rest)); break;
                     case "wait": Host.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                     case "tap": if (!Host.Tap(rest)) Console.WriteLine("(input blocked: " + rest + ")"); break;
+                    case "longpress":
+                    case "drag":
+                        var a = rest.Split(' ');
+                        var n = a.Skip(1).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                        var done = parts[0] == "drag" ? Host.Drag(a[0], n[0], n[1]) : Host.LongPress(a[0], n.Length > 0 ? n[0] : 1f);
+                        if (!done) Console.WriteLine("(input blocked: " + a[0] + ")");
+                        break;
                     case "type":
                         var p = rest.Split(new[] { ' ' }, 2);
                         Host.Type(p[0], p.Length > 1 ? p[1] : "");
@@ -43,5 +52,20 @@ public static class Program
         }
         server.Stop();
         return 0;
+    }
+
+    /// <summary>The store's prices for the shop's products, as the store holds them: the master data's shop table.</summary>
+    static void FillStorePrices()
+    {
+        using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=:memory:"))
+        {
+            db.Open();
+            var cmd = db.CreateCommand();
+            cmd.CommandText = System.IO.File.ReadAllText(System.IO.Path.Combine(Prefabs.ResourcesRoot, "Master/master.sql"));
+            cmd.ExecuteNonQuery();
+            cmd.CommandText = "SELECT purchase_id, price FROM shop";
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) Store.Prices[r.GetString(0)] = r.GetDecimal(1);
+        }
     }
 }

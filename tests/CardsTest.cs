@@ -119,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void CardBoxListsTheCardsGreysTheUnownedShowsDetailsAndSorts()
         {
-            OpenCardMenu();
+            OpenCardMenu(a => SetNum(a, "card_010", 5));
             Open("CardBoxButton", "CardBoxWindow");
             var tiles = Host.Find("CardBoxWindow/List").GetComponentsInChildren<CardBoxUserCard>();
             Assert.Equal(23, tiles.Length);
@@ -137,6 +137,11 @@ namespace Game.Tests
             tiles = Host.Find("CardBoxWindow/List").GetComponentsInChildren<CardBoxUserCard>();
             Assert.Equal(new[] { "影の魔王", "大地の巨人" }, tiles.Take(2).Select(x => x.CardModel.ModelData.Name));
             Assert.Contains("valueText \"1400\"", Host.Show("CardBoxWindow/List/BoxUserCard"));
+            Tap("CardBoxWindow/Header/WindowHeader/SortButton");
+            Tap("CardSortDialog/HavingNum");
+            Tap("CardSortDialog/PositiveButton");
+            var nums = Host.Find("CardBoxWindow/List").GetComponentsInChildren<CardBoxUserCard>().Select(x => Num(account, x.CardModel.ModelData.CardId)).ToList();
+            Assert.Equal(nums.OrderByDescending(x => x), nums);
             Assert.Empty(World.Errors);
         }
 
@@ -255,11 +260,7 @@ namespace Game.Tests
             Assert.Contains("Value \"10\"", Host.Show("CardSellWindow/Subtotal"));
 
             // holding a tile shows the card and does not move it
-            var finger = new UnityEngine.EventSystems.PointerEventData(null);
-            salamander.OnPointerDown(finger);
-            Host.RunSeconds(0.6f);
-            salamander.OnPointerUp(finger);
-            salamander.OnPointerClick(finger);
+            Assert.True(Host.LongPress(salamander.gameObject, 0.6f));
             Shows("Name \"サラマンダー\"", "CardDetailDialog");
             Tap("CardDetailDialog/PositiveButton");
             Assert.Equal(4, salamander.CardCount);
@@ -315,7 +316,8 @@ namespace Game.Tests
         [Fact]
         public void DeckListShowsEachDeckFromTheCurrentOneAndChoosesTheDeckForBattle()
         {
-            OpenCardMenu(a => a.Decks.Add(new JObject { ["id"] = 2, ["deck_name"] = "速攻", ["cards"] = "card_010,card_010,card_004", ["leader_card_id"] = "card_004" }));
+            // a new player has the first rank's three decks
+            OpenCardMenu(a => ((JObject)a.Decks[1]).Merge(new JObject { ["deck_name"] = "速攻", ["cards"] = "card_010,card_010,card_004", ["leader_card_id"] = "card_004" }));
             OpenDecks();
             var info = Host.Show("CardDeckMenuWindow/DeckInfo");
             Assert.Contains("deckTilte \"デッキ1\"", info);
@@ -326,11 +328,11 @@ namespace Game.Tests
             var cards = Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>();
             Assert.Equal(30, cards.Length);
             Assert.Equal(new[] { "サラマンダー" }, cards.Where(x => Active(x, "Leader")).Select(x => x.CardModel.ModelData.Name));
-            Assert.Equal(2, Host.Find("CardDeckMenuWindow/Pager").GetComponentsInChildren<CardDeckMenuPagerMarker>().Length);
+            Assert.Equal(3, Host.Find("CardDeckMenuWindow/Pager").GetComponentsInChildren<CardDeckMenuPagerMarker>().Length);
             Assert.True(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "rightArrow"));
             Assert.False(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "leftArrow"));
 
-            Host.Find("CardDeckMenuWindow/Slide").GetComponent<CardDeckMenuSlide>().MoveSlide(1);
+            Assert.True(Host.Drag("CardDeckMenuWindow/Slide", -300, 0));
             Shows("deckTilte \"速攻\"", "CardDeckMenuWindow/DeckInfo");
             Assert.Equal(3, Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>().Length);
             Assert.True(Active(Host.Find("CardDeckMenuWindow/Arrow").transform, "leftArrow"));
