@@ -170,5 +170,27 @@ namespace Game.Tests
             WaitMyTurn();
             Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
         }
+    
+        [Fact]
+        public void ALongTapOnACardShowsItsDetail()
+        {
+            Host.Start("Battle");
+            WaitMyTurn();
+            var name = Data.GetObject("PlayerOne/Hand").GetObjects().First().GetValue("Name").ValueToString();
+            Assert.True(Host.LongPress(HandCard()));
+            Assert.Contains(name, Host.Show("MiniCardDetail"));
+            Assert.Contains(name, Host.Show("CardDetailDialog"));
+        }
+
+        [Fact]
+        public void TheTurnTimerEndsTheOwnTurnAtItsLimit()
+        {
+            Host.Start("Battle");
+            WaitMyTurn();
+            Host.RunSeconds(85);
+            Assert.Equal(1, Data.GetValue("Game/TurnCount").ValueToInteger());
+            Assert.Contains("\"", Host.Show("Canvas/TurnTimer/TurnTimerText"));
+            WaitFor(() => Data.GetValue("Game/TurnCount").ValueToInteger() == 2, 12);
+        }
     }
 }
