@@ -268,6 +268,12 @@ namespace Game.Tests
             Assert.Equal(3, Data.GetValue("Game/TurnCount").ValueToInteger());
             Assert.Same(card, Data.GetObject("PlayerTwo/Anima/1"));
 
+            // my attack goes to the room too
+            UIController.Instance.Attack("PlayerOne/Anima/1", null);
+            WaitMyTurn();
+            Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value)[0] == "Command" && ((string[])e.Value)[1].Contains("Attack"));
+            Assert.True(Data.GetValue("PlayerTwo/Life").ValueToInteger() < Data.GetValue("PlayerTwo/MaxLife").ValueToInteger());
+
             // a give-up tells the room, records the result and goes on to the result window
             Tap("Canvas/MenuButton");
             Tap("Canvas/Menu/GiveupButton");
