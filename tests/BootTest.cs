@@ -22,6 +22,8 @@ namespace Game.Tests
             Assert.True(CRISoundPlayer.Instance.isInit);
             Assert.True(CriManaPlayer.IsInitialized);
             Assert.Equal(60, Application.targetFrameRate);
+            // the push manager set up the push SDK at boot
+            Assert.True(GrowthPush.GetInstance().Tags.ContainsKey("BuildEnv"));
             Assert.Empty(World.Errors);
         }
 
