@@ -146,6 +146,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CardBookListsEveryCardGreysTheUnownedAndShowsAHeldCard()
+        {
+            OpenCardMenu();
+            Open("CardBookButton", "CardBookWindow");
+            var tiles = Host.Find("CardBookWindow/List").GetComponentsInChildren<CardBookUserCard>();
+            Assert.Equal(23, tiles.Length);
+            var grey = tiles.Where(x => x.transform.Find("cardImage").GetComponent<UnityEngine.UI.Image>().color == Color.gray).ToList();
+            Assert.Equal(13, grey.Count);
+            Assert.All(grey, x => Assert.Equal(0, Num(account, x.CardModel.ModelData.CardId)));
+            Assert.True(Host.LongPress("CardBookWindow/List/BookUserCard[12]"));
+            Assert.Contains("Name \"嵐の王\"", Host.Show("CardBookWindow/CardDetail"));
+            Tap("CardBookWindow/CardDetail/CloseButton");
+            Assert.Null(Host.Find("CardBookWindow/CardDetail"));
+            Tap("CardBookWindow/Header/WindowHeader/BackButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardMenuWindow"), 5));
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
         public void EvolutionSpendsSpareMaterialsAndGoldForTheEvolvedCard()
         {
             OpenCardMenu(a => { SetNum(a, "card_002", 5); a.Items["item_001"] = 2; });

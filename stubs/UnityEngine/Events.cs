@@ -31,7 +31,7 @@ namespace UnityEngine.Events
             {
                 var go = p.target as GameObject;
                 if (go == null) continue;
-                foreach (var c in go.GetComponents<Component>())
+                foreach (var c in go.GetComponents<Component>().Cast<object>().Append(go))
                 {
                     var m = c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
                         .FirstOrDefault(x => x.Name == p.method && (p.argument == null ? x.GetParameters().Length <= args.Length : x.GetParameters().Length == 1));

@@ -1,6 +1,6 @@
 // The host API of the engine stand-in (not Unity's): start a scene, run frames or seconds, tap, long-press
 // or drag an object by path as a finger would, type into an InputField, and print the active hierarchy with
-// every Text's text. The example host and the tests both drive the game through it.
+// every Text's text (and each tinted Image's colour). The example host and the tests both drive the game through it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -189,6 +189,7 @@ namespace StandIn
             foreach (var t in go.GetComponents<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)))
                 sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
             foreach (var f in go.GetComponents<InputField>()) sb.Append(" [").Append(f.text).Append(']');
+            foreach (var i in go.GetComponents<Image>().Where(i => i.enabled && i.color != Color.white)) sb.Append(" <").Append(i.color).Append('>');
             sb.AppendLine();
             foreach (Transform c in go.transform)
                 if (c.gameObject.activeSelf) Print(sb, c.gameObject, depth + 1);
