@@ -157,12 +157,26 @@ namespace Game.Tests
 
         static void Wait(string text) { WaitFor(() => Host.Show().Contains(text), 10); }
 
+        /// <summary>Three taps on the debugger's corner trigger, as in a debug build.</summary>
+        static void OpenDebugPanel()
+        {
+            for (int i = 0; i < 3; i++) Tap("SRDebugger/Trigger");
+            Assert.NotNull(Host.Find("SRDebugger/Panel"));
+        }
+
         [Fact]
-        public void TheDebugPanelDeletesDataAfterAskingAndOpensTheRankUpDemo()
+        public void TheDebugPanelSetsOptionsDeletesDataAfterAskingAndOpensTheRankUpDemo()
         {
             Launch();
             PlayerPrefs.SetInt("LoginId", 7);
-            SROptions.Current.DeleteData();
+            OpenDebugPanel();
+            Assert.Contains("DrawType \"DrawType: 3\"", Host.Show("SRDebugger/Panel/Initial Draw"));
+            Host.Type("SRDebugger/Panel/Initial Draw/DrawType", "2");
+            Assert.Equal(2, SROptions.Current.DrawType);
+            Host.RunFrames(1);
+            Assert.Contains("DrawType \"DrawType: 2\"", Host.Show("SRDebugger/Panel/Initial Draw"));
+            Tap("SRDebugger/Panel/Debug/DeleteData");
+            Assert.False(SRDebug.Instance.IsDebugPanelVisible);
             Wait("データを削除しますか？");
             Assert.Equal(7, PlayerPrefs.GetInt("LoginId"));
             Tap("TwoButtonDialog/PositiveButton");
@@ -171,7 +185,8 @@ namespace Game.Tests
 
             Tap("SingleButtonDialog/PositiveButton");
             WaitFor(() => World.ActiveScene == "Title" && Host.Find("TapArea") != null);
-            SROptions.Current.RankUpDemo();
+            OpenDebugPanel();
+            Tap("SRDebugger/Panel/Debug/RankUpDemo");
             WaitFor(() => UnityEngine.Object.FindObjectOfType<DebugRankInputDataController>() != null, 5);
         }
 

@@ -141,26 +141,32 @@ namespace StandIn
             if (types == null)
             {
                 types = new Dictionary<string, Type>();
-                var stubs = typeof(World).Assembly.GetName().Name;
-                foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                foreach (var t in GameTypes().Where(t => typeof(Component).IsAssignableFrom(t)))
                 {
-                    try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
-                }
-                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    if (asm != typeof(World).Assembly && !asm.GetReferencedAssemblies().Any(r => r.Name == stubs)) continue;
-                    Type[] all;
-                    try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
-                    foreach (var t in all.Where(t => typeof(Component).IsAssignableFrom(t)))
-                    {
-                        types[t.FullName] = t;
-                        if (!types.ContainsKey(t.Name) || t.Assembly != typeof(World).Assembly) types[t.Name] = t;
-                    }
+                    types[t.FullName] = t;
+                    if (!types.ContainsKey(t.Name) || t.Assembly != typeof(World).Assembly) types[t.Name] = t;
                 }
             }
             if (types.TryGetValue(name, out var found)) return found;
             types = null;
             throw new InvalidOperationException("Prefab file names an unknown component: " + name);
+        }
+
+        /// <summary>The types of the stand-ins and of every assembly beside the program that uses them.</summary>
+        internal static IEnumerable<Type> GameTypes()
+        {
+            var stubs = typeof(World).Assembly.GetName().Name;
+            foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                try { Assembly.Load(AssemblyName.GetAssemblyName(dll)); } catch (Exception) { }
+            }
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm != typeof(World).Assembly && !asm.GetReferencedAssemblies().Any(r => r.Name == stubs)) continue;
+                Type[] all;
+                try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var t in all) yield return t;
+            }
         }
 
         // ---- field values ----

@@ -463,7 +463,16 @@ namespace StandIn
             foreach (var r in roots.Where(r => r.sceneName != KeptScene).ToList()) DestroyNow(r);
             ActiveScene = name;
             Prefabs.InstantiateScene(name);
+            if (started) return;
+            started = true;
+            if (onLoadMethods == null)
+                onLoadMethods = Prefabs.GameTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false)).ToList();
+            foreach (var m in onLoadMethods) m.Invoke(null, null);
         }
+        /// <summary>Whether the first scene has loaded; the [RuntimeInitializeOnLoadMethod] methods, run after it.</summary>
+        static bool started;
+        static List<MethodInfo> onLoadMethods;
 
         /// <summary>Empties the world for the next test: every object, coroutine and time.</summary>
         public static void Reset()
@@ -475,6 +484,7 @@ namespace StandIn
             lock (endOfFrame) endOfFrame.Clear();
             Errors.Clear();
             ActiveScene = "";
+            started = false;
             Time.ResetClock();
             Resetting?.Invoke();
         }
