@@ -17,7 +17,7 @@ namespace Game.Tests
             Host.Start("Init");
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Title" && !FadeSceneTransition.Instance.IsFading.Value, 10));
             Host.RunFrames(2);
-            Assert.NotNull(Host.Find("Title"));
+            Assert.NotNull(Host.Find("MainTransition/TitleTopWindow"));
             Assert.Null(Host.Find("BlackFade(Clone)"));
             Assert.True(CRISoundPlayer.Instance.isInit);
             Assert.True(CriManaPlayer.IsInitialized);
