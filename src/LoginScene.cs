@@ -42,6 +42,14 @@ public class LoginScene : MonoBehaviour
 				container.KeepDestory();
 				container.SetUserData(session, data);
 
+				// 初めてならチュートリアルのバトルへ（待ちはバトルの準備ができたら終わる）、バトルの後はマイページ
+				if (PlayerPrefsManager.TutorialBattle == 0)
+				{
+					PlayerPrefsManager.TutorialBattle = 1;
+					PreBattleAction.PreBattleTutorial();
+					UnityEngine.SceneManagement.SceneManager.LoadScene(SceneNameEnum.Battle.ToString());
+					return;
+				}
 				// 読み込み待ちの画面に覆われたままマイページを読み込み、待ちを終える
 				UnityEngine.SceneManagement.SceneManager.LoadScene(SceneNameEnum.Mypage.ToString());
 				FadeSceneTransition.Instance.EndSceneLoading();

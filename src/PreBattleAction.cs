@@ -27,6 +27,46 @@ public static class PreBattleAction
 		PreBattle(BattleDataContainer.BattleModeEnum.Room, controller, deck);
 	}
 
+	/// <summary>
+	/// チュートリアル。デッキ（quest_deck）と相手の相方（partner）とライフはチュートリアルの処理マップ（DIBattleTutorial）の battle が名指す
+	/// </summary>
+	public static void PreBattleTutorial()
+	{
+		var battle = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("DIBattleTutorial").text)["battle"];
+		var user = QuestDeck((string)battle["UserDeck"]);
+		PreBattle(BattleDataContainer.BattleModeEnum.Tutorial, GameEngine.ControllerType.PlayerOne, QuestDeckCards(user));
+		var container = BattleDataContainer.Instance;
+		var enemy = QuestDeck((string)battle["EnemyDeck"]);
+		container.SetEnemyDeckCardList(QuestDeckCards(enemy));
+		container.UserLeaderCardId = user.LeaderCardId;
+		container.EnemyLeaderCardId = enemy.LeaderCardId;
+		container.PlayerLifePoint = container.EnemyLifePoint = (int)battle["Life"];
+		container.EnemyPartnerData = PartnerDataModel.GetPartner((string)battle["Enemy"]);
+		container.EnemyData = new BattleUserDataModel { UserName = container.EnemyPartnerData.ModelData.Name, PartnerCostumeId = container.EnemyPartnerData.ModelData.DefaultCostumeId };
+	}
+
+	static Revolve.ModelData.QuestDeckModelData QuestDeck(string deckId)
+	{
+		return Revolve.DbModels.DbModel.SimpleSelect<Revolve.ModelData.QuestDeckModelData>("quest_deck", "deck_id", deckId)[0];
+	}
+
+	/// <summary>
+	/// クエストデッキのカード（card1〜card20 の空でないもの）を順に
+	/// </summary>
+	static List<CardModel> QuestDeckCards(Revolve.ModelData.QuestDeckModelData deck)
+	{
+		var cards = new List<CardModel>();
+		for (int i = 1; i <= 20; i++)
+		{
+			var id = (string)typeof(Revolve.ModelData.QuestDeckModelData).GetField("Card" + i).GetValue(deck);
+			if (!string.IsNullOrEmpty(id))
+			{
+				cards.Add(CardModel.GetCardModel(id));
+			}
+		}
+		return cards;
+	}
+
 	static void PreBattle(BattleDataContainer.BattleModeEnum mode, GameEngine.ControllerType controller, List<CardModel> deck)
 	{
 		var outGame = OutGameDataContainer.Instance;

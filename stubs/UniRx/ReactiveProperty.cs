@@ -213,6 +213,12 @@ namespace UniRx.Triggers
         public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData) { endDrag.OnNext(eventData); }
         public IObservable<UnityEngine.EventSystems.PointerEventData> OnEndDragAsObservable() { return endDrag; }
     }
+    public class ObservablePointerClickTrigger : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
+    {
+        readonly Subject<UnityEngine.EventSystems.PointerEventData> click = new Subject<UnityEngine.EventSystems.PointerEventData>();
+        public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData) { click.OnNext(eventData); }
+        public IObservable<UnityEngine.EventSystems.PointerEventData> OnPointerClickAsObservable() { return click; }
+    }
     public class ObservableEnableTrigger : MonoBehaviour
     {
         readonly Subject<Unit> enable = new Subject<Unit>();
@@ -234,6 +240,7 @@ namespace UniRx.Triggers
         public static IObservable<Unit> LateUpdateAsObservable(this Component component) { return component.gameObject.GetOrAdd<ObservableLateUpdateTrigger>().LateUpdateAsObservable(); }
         public static IObservable<Unit> OnDestroyAsObservable(this Component component) { return component.gameObject.GetOrAdd<ObservableDestroyTrigger>().OnDestroyAsObservable(); }
         public static IObservable<Unit> OnDestroyAsObservable(this GameObject go) { return go.GetOrAdd<ObservableDestroyTrigger>().OnDestroyAsObservable(); }
+        public static IObservable<UnityEngine.EventSystems.PointerEventData> OnPointerClickAsObservable(this Component component) { return component.gameObject.GetOrAdd<ObservablePointerClickTrigger>().OnPointerClickAsObservable(); }
         public static IObservable<Unit> OnEnableAsObservable(this Component component) { return component.gameObject.GetOrAdd<ObservableEnableTrigger>().OnEnableAsObservable(); }
         public static IObservable<Unit> OnDisableAsObservable(this Component component) { return component.gameObject.GetOrAdd<ObservableEnableTrigger>().OnDisableAsObservable(); }
     }

@@ -138,6 +138,7 @@ namespace UniRx
         public static IObservable<T> Amb<T>(params IObservable<T>[] sources) { return Rx.Amb(sources); }
         public static IObservable<T> Merge<T>(params IObservable<T>[] sources) { return Rx.Merge(sources); }
         public static IObservable<TR> Zip<T1, T2, TR>(IObservable<T1> a, IObservable<T2> b, Func<T1, T2, TR> selector) { return Rx.Zip(a, b, selector); }
+        public static IObservable<TR> Zip<T1, T2, T3, TR>(IObservable<T1> a, IObservable<T2> b, IObservable<T3> c, Func<T1, T2, T3, TR> selector) { return Rx.Zip(a, b, c, selector); }
         public static IObservable<TR> CombineLatest<T1, T2, TR>(IObservable<T1> a, IObservable<T2> b, Func<T1, T2, TR> selector) { return Rx.CombineLatest(a, b, selector); }
         public static IObservable<TArgs> FromEvent<TDelegate, TArgs>(Func<Action<TArgs>, TDelegate> conversion, Action<TDelegate> add, Action<TDelegate> remove)
         {

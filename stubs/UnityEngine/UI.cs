@@ -23,6 +23,17 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(transform.position, p - transform.position); }
     }
+    /// <summary>Screen and rect positions through the cameras (world and screen coincide here).</summary>
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) { return cam == null ? worldPoint : cam.WorldToScreenPoint(worldPoint); }
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(screenPoint);
+            localPoint = world - rect.position;
+            return true;
+        }
+    }
     public class Renderer : Component { public Material material; public bool enabled = true; public int sortingOrder; }
     public sealed class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
 

@@ -147,6 +147,8 @@ INSERT INTO quest_deck VALUES (1, 'deck_user_001', 'card_002', 'card_001', 'card
   'card_016', 'card_019', 'card_021'),
   (2, 'deck_enemy_001', 'card_003', 'card_001', 'card_001', 'card_001', 'card_002', 'card_002', 'card_002', 'card_003', 'card_019',
   'card_019', 'card_019', 'card_007', 'card_007', 'card_008', 'card_010', 'card_010', 'card_011', 'card_016', 'card_016', 'card_017', 'card_017');
+INSERT INTO quest_deck (deck_id, leader_card, card1, card2) VALUES ('deck_tutorial_user', 'card_002', 'card_002', 'card_001'),
+  ('deck_tutorial_enemy', 'card_001', 'card_001', 'card_004');
 CREATE TABLE story_quest (quest_id TEXT PRIMARY KEY, chapter_id INTEGER, quest_no TEXT, name TEXT, sort_number INTEGER,
   difficult_id INTEGER, user_deck_id TEXT, enemy_deck_id TEXT, cpu_id TEXT, cpu_costume TEXT, start_adv TEXT, end_adv TEXT,
   open_quest TEXT, battle_bg TEXT, battle_bgm TEXT, first_clear_reward TEXT, first_clear_amount INTEGER, main_reward TEXT,

@@ -117,6 +117,15 @@ namespace Revolve.Utility
 		}
 
 		/// <summary>
+		/// チュートリアルのバトルを始めたら1
+		/// </summary>
+		public static int TutorialBattle
+		{
+			get { return PlayerPrefs.GetInt("TutorialBattle", 0); }
+			set { PlayerPrefs.SetInt("TutorialBattle", value); }
+		}
+
+		/// <summary>
 		/// お知らせを最後に読んだ日時
 		/// </summary>
 		public static DateTime InfoLastReadDate
