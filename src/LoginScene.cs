@@ -43,9 +43,9 @@ public class LoginScene : MonoBehaviour
 				container.SetUserData(session, data);
 
 				// 初めてならチュートリアルのバトルへ（待ちはバトルの準備ができたら終わる）、バトルの後はマイページ
-				if (PlayerPrefsManager.TutorialBattle == 0)
+				if (PlayerPrefsManager.TutorialBattle == 1)
 				{
-					PlayerPrefsManager.TutorialBattle = 1;
+					PlayerPrefsManager.TutorialBattle = 0;
 					PreBattleAction.PreBattleTutorial();
 					UnityEngine.SceneManagement.SceneManager.LoadScene(SceneNameEnum.Battle.ToString());
 					return;

@@ -129,6 +129,7 @@ public class TitleFirstWakeUpDataController : MonoBehaviour
                     Debug.Log("NAME:" + name);
                     PlayerPrefsManager.SetPassCode(res.PassCode);
                     PlayerPrefsManager.SetLoginId(res.Session.LoginId);
+                    PlayerPrefsManager.TutorialBattle = 1;
 
                     SceneTransitionConfig config = new SceneTransitionConfig()
                     {

@@ -39,6 +39,7 @@ namespace Game.Tests
             Wait("ユーザー名を入力してください。");
             Host.Type("InputFieldDialog/InputField", "ミナト");
             Tap("InputFieldDialog/PositiveButton");
+            TitleTest.PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20));
             return server.Accounts.Single();
         }
@@ -46,7 +47,7 @@ namespace Game.Tests
         /// <summary>Leaves a battle's outcome as the battle does, then opens the result window.</summary>
         static void ShowResult(Mode mode, Result result, int turn = 8, int continues = 0)
         {
-            var container = new GameObject("ResultDataContainer").AddComponent<ResultDataContainer>();
+            var container = ResultDataContainer.Instance ?? new GameObject("ResultDataContainer").AddComponent<ResultDataContainer>();
             container.BattleMode = mode;
             container.BattleResult = result;
             container.BattleTurn = turn;

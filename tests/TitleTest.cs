@@ -39,6 +39,24 @@ namespace Game.Tests
             Tap("InputFieldDialog/PositiveButton");
         }
 
+        /// <summary>Plays the tutorial battle a first login starts, tapping where each guide points, until it is won.</summary>
+        internal static void PlayTutorial()
+        {
+            Assert.True(Host.RunUntil(() => Shown("手札のカードをタップ"), 20), Host.Show());
+            foreach (var (path, next) in new[] {
+                ("Canvas/ObjectController/MineHandCards/Card0", "空いている枠をタップ"),
+                ("Canvas/ObjectController/PlayerOneField/3/holder", "ターンエンドしましょう"),
+                ("Canvas/TurnEndButton", "場のカードをタップ"),
+                ("Canvas/ObjectController/PlayerOneField/3/Card/Card0", "相手をタップして攻撃"),
+            })
+            {
+                Tap(path);
+                Assert.True(Host.RunUntil(() => Shown(next), 20), next + "\n" + Host.Show());
+            }
+            Tap("Canvas/OpFace");
+            Assert.True(Host.RunUntil(() => Shown("ライフが0になりました"), 20), Host.Show());
+        }
+
         [Fact]
         public void FirstLaunchAgreesToTheTermsNamesThePlayerAndReachesMyPage()
         {
@@ -53,9 +71,30 @@ namespace Game.Tests
             Tap("SingleButtonDialog/PositiveButton");
             Host.Type("InputFieldDialog/InputField", "テスト");
             Tap("InputFieldDialog/PositiveButton");
+            PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
             Assert.Contains("\"テスト\"", Host.Show());
             Assert.Equal(server.Accounts.Single().PlayerId, PlayerPrefsManager.PlayerId);
+        }
+
+        [Fact]
+        public void FirstLaunchPlaysTheTutorialBattleOnceBeforeMyPage()
+        {
+            Launch();
+            SignUp("ユウキ");
+            Assert.True(Host.RunUntil(() => Shown("手札のカードをタップ"), 20), Host.Show());
+            Assert.Equal("Battle", World.ActiveScene);
+            Assert.False(Host.Find("Canvas/LogButton").GetComponent<UnityEngine.UI.Button>().enabled);
+            Assert.NotNull(Host.Find("Canvas/BattleTutorial/PlaneCollision"));
+            Assert.True(Host.RunUntil(() => Host.Find("focus02") != null, 5));
+            PlayTutorial();
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
+            Assert.Equal(Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Tutorial, Revolve.DataContainer.ResultDataContainer.Instance.BattleMode);
+
+            Launch();
+            Tap("TapArea");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
+            Assert.Empty(World.Errors);
         }
 
         [Fact]
@@ -63,6 +102,7 @@ namespace Game.Tests
         {
             Launch();
             SignUp("ミナト");
+            PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
 
             Launch();
@@ -102,6 +142,7 @@ namespace Game.Tests
             Tap("AccessDialog/Release");
             Assert.Null(Host.Find("AccessDialog"));
             SignUp("ミナト");
+            PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
         }
 
@@ -110,6 +151,7 @@ namespace Game.Tests
         {
             Launch();
             SignUp("ミナト");
+            PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20));
             var main = TransitionSystem.getInstance("MainTransition");
             main.asyncAdvance("TransferCodeViewWindow");
@@ -132,6 +174,7 @@ namespace Game.Tests
         {
             Launch();
             SignUp("ミナト");
+            PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
             var account = server.Accounts.Single();
             account.PassCode = "CODE2345";

@@ -117,7 +117,7 @@ namespace Revolve.Utility
 		}
 
 		/// <summary>
-		/// チュートリアルのバトルを始めたら1
+		/// 1ならアカウントを作ったばかりで、チュートリアルのバトルがまだ
 		/// </summary>
 		public static int TutorialBattle
 		{
