@@ -89,7 +89,7 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 					}
 					paths[card] = path;
 					// 場のカードは "<Player>Field/<枠>" の枠の Card の下へ
-					var slot = zone == "Anima" ? transform.Find(player + "Field/" + key + "/Card") : null;
+					var slot = zone == "Anima" ? transform.Find(player + "Field/" + key + "/Card") : zone == "Gimmick" ? transform.Find(player + "Gimmick") : null;
 					var parent = slot != null ? slot : zone == "Hand" && player == mine ? mineHand : hiddenCards;
 					if (obj.transform.parent != parent)
 					{
@@ -191,6 +191,19 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		if (ui.IsTurnWait && path != null && path.Split('/')[1] == "Hand" && GameEngine.Instance.CheckMyObject(dataPath))
 		{
 			ui.PlayCard(path, dataPath.Split('/')[2]);
+			selected = null;
+		}
+	}
+
+	/// <summary>
+	/// 手札の操作のボタン（"Charge" / "SetGimmick"）：選んだ自分の手札で送る
+	/// </summary>
+	public void OnHandButton(string move)
+	{
+		string path = selected == null ? null : GetCardPath(selected);
+		if (path != null && path.Split('/')[1] == "Hand" && GameEngine.Instance.CheckMyObject(path))
+		{
+			Assets.Revolve.Scripts.Battle.View.UIController.Instance.SendHandCard(move, path);
 			selected = null;
 		}
 	}

@@ -49,7 +49,7 @@ namespace Core.Process
 		/// <summary>
 		/// 型名の物を作り、引数と中に入れる物を注入する
 		/// </summary>
-		private static object Create(JObject def)
+		internal static object Create(JObject def)
 		{
 			string typeName = (string)def["type"];
 			Type type = Type.GetType(typeName) ?? typeof(Engine).Assembly.GetType(typeName);

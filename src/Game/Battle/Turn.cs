@@ -158,6 +158,8 @@ namespace Game.Battle
 				Data.GetValue("Game/TurnCount").Increment();
 				var player = Data.GetObject(turn);
 				player.GetObject("System").SafeGetValue("TurnAttackCount", "Integer", "0").Overwrite(new Core.Data.Value.Integer(0));
+				player.GetValue("CurDiscardSetCnt").Overwrite(player.GetValue("DiscardSetCnt"));
+				player.GetValue("CurGmkSetCnt").Overwrite(new Core.Data.Value.Integer(0));
 				var anima = player.GetObject("Anima");
 				foreach (var key in anima.GetObjectKeys())
 				{
@@ -200,7 +202,8 @@ namespace Game.Battle
 	}
 
 	/// <summary>
-	/// 手番の操作を待つ。"PlayCard" で手札を場の空いた枠へ出し、"Attack" で攻撃の処理へ、"TurnEnd" で次へ。
+	/// 手番の操作を待つ。"PlayCard" で手札を場の空いた枠へ出し（登場時のスキルがあればその処理へ）、
+	/// "Charge" / "SetGimmick" で手札をチャージ・ギミックセットし、"Attack" で攻撃の処理へ、"TurnEnd" で次へ。
 	/// 始めと続行が届いたときに、ギブアップかライフ0で勝敗が決まっていればその処理で終える
 	/// </summary>
 	public class TurnMain : TurnBehavior
@@ -211,6 +214,10 @@ namespace Game.Battle
 		public const int AnimaSlots = 5;
 
 		private bool playing;
+		/// <summary>
+		/// 出したカードの場の道筋（登場時のスキル用）
+		/// </summary>
+		private string played;
 
 		protected internal override void Setup()
 		{
@@ -246,13 +253,17 @@ namespace Game.Battle
 						break;
 					case "PlayCard":
 					case "Attack":
+					case "Charge":
+					case "SetGimmick":
 						if (playing)
 						{
 							break;
 						}
-						if (jco.name == "Attack" ? Attack(param, turn, jco.GetValue("From"), jco.GetValue("To")) : PlayCard(param, turn, jco.GetValue("Key"), jco.GetValue("Slot")))
+						played = null;
+						if (jco.name == "Attack" ? Attack(param, turn, jco.GetValue("From"), jco.GetValue("To"))
+							: jco.name == "PlayCard" ? PlayCard(param, turn, jco.GetValue("Key"), jco.GetValue("Slot")) : HandMove.Move(param, turn, jco.name, jco.GetValue("Key")))
 						{
-							playing = jco.name == "PlayCard";
+							playing = jco.name != "Attack";
 							return playing ? ProcessResult.Break : ProcessResult.Finish;
 						}
 						// できない操作なら、また操作を待つ
@@ -261,6 +272,11 @@ namespace Game.Battle
 					case "Continue":
 						if (CheckEnd(param))
 						{
+							return ProcessResult.Finish;
+						}
+						if (playing && AnimaSkill.OnPlay(param, played))
+						{
+							// 登場時のスキルの処理へ
 							return ProcessResult.Finish;
 						}
 						if (playing)
@@ -304,7 +320,8 @@ namespace Game.Battle
 			anima.AddObject(n.ToString(), card);
 			card.GetValue("State").Overwrite(new Core.Data.Value.String("Field"));
 			card.GetValue("CurAtkCount").Overwrite(new Core.Data.Value.Integer(0));
-			Send(param, "Play", "Prefab", "PlayCard", "Key", turn + "/Anima/" + n);
+			played = turn + "/Anima/" + n;
+			Send(param, "Play", "Prefab", "PlayCard", "Key", played);
 			return true;
 		}
 

@@ -9,6 +9,7 @@ namespace Assets.Revolve.Scripts.Battle.AI
 {
 	/// <summary>
 	/// 相手（CPU）の操作。相手のターンで操作を待たれるたびに、SROptions の思考時間だけ考えてから一つ動く：
+	/// ギミックのスキルを持つ手札をセットする・一番弱い手札をチャージする（それぞれするかは SROptions）、
 	/// 手札の先頭を空いた枠へ出す（ターンに一枚）、攻撃できる一番強いカードで攻撃する（攻撃するかは SROptions）、
 	/// どちらもできなければターンを終える
 	/// </summary>
@@ -51,7 +52,21 @@ namespace Assets.Revolve.Scripts.Battle.AI
 			var system = manager.GetObject(player + "/System");
 			var attacker = anima.GetObjectKeys().Where(x => anima.GetObject(x).GetValue("CurAtkCount").ValueToInteger() > 0)
 				.OrderByDescending(x => anima.GetObject(x).GetValue("Power").ValueToInteger()).FirstOrDefault();
-			if (playedTurn != turn && hand.ObjectCount > 0 && anima.ObjectCount < TurnMain.AnimaSlots)
+			var self = manager.GetObject(player);
+			var gimmick = hand.GetObjectKeys().FirstOrDefault(x => GimmickSkill.Row(hand.GetObject(x)) != null);
+			if (SROptions.Current.AIがギミックセットを行うか && gimmick != null
+				&& self.GetValue("CurGmkSetCnt").ValueToInteger() < self.GetValue("GmkSetCnt").ValueToInteger())
+			{
+				command.SetName("SetGimmick");
+				command.SetValue("Key", player + "/Hand/" + gimmick);
+			}
+			else if (SROptions.Current.AIが手札を捨てるか && hand.ObjectCount > 2 && self.GetValue("CurDiscardSetCnt").ValueToInteger() > 0)
+			{
+				// 一番弱い手札を素材にする
+				command.SetName("Charge");
+				command.SetValue("Key", player + "/Hand/" + hand.GetObjectKeys().OrderBy(x => hand.GetObject(x).GetValue("Power").ValueToInteger()).First());
+			}
+			else if (playedTurn != turn && hand.ObjectCount > 0 && anima.ObjectCount < TurnMain.AnimaSlots)
 			{
 				playedTurn = turn;
 				command.SetName("PlayCard");

@@ -211,6 +211,19 @@ namespace Assets.Revolve.Scripts.Battle.View
 			Send("Attack", "From", from, "To", to ?? string.Empty);
 		}
 
+		/// <summary>
+		/// 手札のカードの操作（"Charge" チャージ / "SetGimmick" ギミックセット）を送る
+		/// </summary>
+		public void SendHandCard(string move, string key)
+		{
+			if (!IsTurnWait)
+			{
+				return;
+			}
+			IsTurnWait = false;
+			Send(move, "Key", key);
+		}
+
 		public void BattleSceneFinish()
 		{
 			battleSceneFinish.OnNext(Unit.Default);
