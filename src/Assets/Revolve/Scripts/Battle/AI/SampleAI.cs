@@ -9,7 +9,7 @@ namespace Assets.Revolve.Scripts.Battle.AI
 {
 	/// <summary>
 	/// 相手（CPU）の操作。相手のターンで操作を待たれるたびに、SROptions の思考時間だけ考えてから一つ動く：
-	/// ギミックのスキルを持つ手札をセットする・一番弱い手札をチャージする（それぞれするかは SROptions）、
+	/// ほかに手札があればギミックのスキルを持つ手札をセットする・一番弱い手札をチャージする（それぞれするかは SROptions）、
 	/// 手札の先頭を空いた枠へ出す（ターンに一枚）、攻撃できる一番強いカードで攻撃する（攻撃するかは SROptions）、
 	/// どちらもできなければターンを終える
 	/// </summary>
@@ -54,7 +54,7 @@ namespace Assets.Revolve.Scripts.Battle.AI
 				.OrderByDescending(x => anima.GetObject(x).GetValue("Power").ValueToInteger()).FirstOrDefault();
 			var self = manager.GetObject(player);
 			var gimmick = hand.GetObjectKeys().FirstOrDefault(x => GimmickSkill.Row(hand.GetObject(x)) != null);
-			if (SROptions.Current.AIがギミックセットを行うか && gimmick != null
+			if (SROptions.Current.AIがギミックセットを行うか && gimmick != null && hand.ObjectCount > 1
 				&& self.GetValue("CurGmkSetCnt").ValueToInteger() < self.GetValue("GmkSetCnt").ValueToInteger())
 			{
 				command.SetName("SetGimmick");
