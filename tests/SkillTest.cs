@@ -105,6 +105,7 @@ namespace Game.Tests
             WaitMyTurn();
             Assert.Contains(card, Data.GetObject("PlayerOne/Grave").GetObjects());
             Assert.Equal(Math.Min(8000, life + 200), Data.GetValue("PlayerOne/Life").ValueToInteger());
+            Assert.Contains(Math.Min(8000, life + 200).ToString(), Host.Show("ObjectController/MineLife"));
             Assert.True(Host.Tap("Canvas/LogButton"));
             Assert.Contains("自分のHPを200回復", Host.Show("BattleLogUI/LogPanel"));
         }
