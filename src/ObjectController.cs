@@ -89,7 +89,7 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 					}
 					paths[card] = path;
 					// 場のカードは "<Player>Field/<枠>" の枠の Card の下へ
-					var slot = zone == "Anima" ? transform.Find(player + "Field/" + key + "/Card") : zone == "Gimmick" ? transform.Find(player + "Gimmick") : null;
+					var slot = zone == "Anima" ? transform.Find(player + "Field/" + key + "/Card") : zone == "Gimmick" && player == mine ? transform.Find(player + "Gimmick") : null;
 					var parent = slot != null ? slot : zone == "Hand" && player == mine ? mineHand : hiddenCards;
 					if (obj.transform.parent != parent)
 					{
