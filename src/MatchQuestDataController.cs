@@ -24,10 +24,21 @@ public class MatchQuestDataController : MonoBehaviour
 		windowHeader.GetScript<WindowHeaderManager>().SetHeaderText("クエスト", () => window.asyncCloseWindow(string.Empty));
 	}
 
+	private QuestCommonData quest;
+
 	public void SetQuestCommonData(QuestCommonData quest)
 	{
+		this.quest = quest;
 		questNoText.text = quest.QuestNo;
 		questNameText.text = quest.QuestName;
 		firstClearRewardText.text = quest.FirstClearReward != null ? "初回クリア報酬 " + quest.FirstClearReward.GetRewardName() : string.Empty;
+	}
+
+	/// <summary>
+	/// 挑戦ボタン: クエストのバトルへ
+	/// </summary>
+	public void OnStartButton()
+	{
+		PreBattleAction.PreBattleQuest(quest);
 	}
 }

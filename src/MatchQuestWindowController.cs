@@ -69,6 +69,8 @@ public class MatchQuestWindowController : WindowControllerAbstract
 				break;
 		}
 
+		TransitionSystem.SetArgument("quest_type", questType);
+		TransitionSystem.SetArgument("quest_id", questId);
 		var controller = parent.GetComponent<MatchQuestDataController>();
 		controller.SetQuestCommonData(commonData);
 	}

@@ -45,12 +45,16 @@ public class MissionDataController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 達成して未受取のミッションだけ受け取る
+	/// 達成して未受取のミッションは受け取る。挑戦中のミッションはリンク先のウィンドウを開く
 	/// </summary>
 	private void OnMissionTap(UserMissionModelData user, MasterMissionModel model, int state)
 	{
 		if (state != (int)MasterMissionModel.MissionState.CompleteNotReceive)
 		{
+			if (state != (int)MasterMissionModel.MissionState.Received && !string.IsNullOrEmpty(model.ModelData.LinkWindow))
+			{
+				GetComponent<Window>().asyncOpenWindow(model.ModelData.LinkWindow);
+			}
 			return;
 		}
 		var done = false;

@@ -72,7 +72,7 @@ namespace Game.Tests
         public void AQuestWinShowsClearRewardsDropsAndExpThenTheExQuestAndReturnsToMyPage()
         {
             var account = SignUp();
-            Quest("story", "story_002");
+            Quest("story", "2");
             ShowResult(Mode.Quest, Result.Win);
             var clear = Host.Show("ClearResult");
             Assert.Contains("ClearQuestNo \"1-2\"", clear);
@@ -108,7 +108,7 @@ namespace Game.Tests
             BackOnMyPage();
             Assert.Equal(60, (int)account.User["exp"]);
             Assert.Equal(1000 + 100 + 300, (int)account.User["gold"]);
-            Assert.Contains("story_002", account.ClearedQuests);
+            Assert.Contains("2", account.ClearedQuests);
             Assert.Empty(World.Errors);
         }
 
@@ -116,8 +116,8 @@ namespace Game.Tests
         public void AQuestClearedBeforeGraysItsFirstClearRewardAndASlowContinuedWinGetsNeitherBonus()
         {
             var account = SignUp();
-            account.ClearedQuests.Add("story_001");
-            Quest("story", "story_001");
+            account.ClearedQuests.Add("1");
+            Quest("story", "1");
             ShowResult(Mode.Quest, Result.Win, turn: 11, continues: 1);
             Tap("TapArea");
             var clear = Host.Show("ClearResult");

@@ -21,7 +21,7 @@ namespace GameServer
         public List<JObject> QuestDrops = new List<JObject> { Reward("card_001", "card", 1), Reward("item_001", "item", 2) };
         public List<JObject> QuestRareDrops = new List<JObject> { Reward("card_009", "card", 1) };
         /// <summary>The EX quest a quest's first clear brings out.</summary>
-        public Dictionary<string, string> ExQuests = new Dictionary<string, string> { { "story_002", "ex_001" } };
+        public Dictionary<string, string> ExQuests = new Dictionary<string, string> { { "2", "ex_001" } };
         /// <summary>Experience for any other battle, and the rank match points a win adds and a loss takes (not below 0).</summary>
         public int WinExp = 30, LoseExp = 10, RankWinPoint = 100, RankLosePoint = 50;
 

@@ -151,9 +151,9 @@ CREATE TABLE story_quest (quest_id TEXT PRIMARY KEY, chapter_id INTEGER, quest_n
   difficult_id INTEGER, user_deck_id TEXT, enemy_deck_id TEXT, cpu_id TEXT, cpu_costume TEXT, start_adv TEXT, end_adv TEXT,
   open_quest TEXT, battle_bg TEXT, battle_bgm TEXT, first_clear_reward TEXT, first_clear_amount INTEGER, main_reward TEXT,
   user_shuffle INTEGER, enemy_shuffle INTEGER);
-INSERT INTO story_quest VALUES ('story_001', 1, '1-1', '旅立ちの朝', 1, 1, '', 'deck_enemy_001', 'cpu_001', '001', 'adv_001', '', '',
+INSERT INTO story_quest VALUES ('1', 1, '1-1', '旅立ちの朝', 1, 1, '', 'deck_enemy_001', 'cpu_001', '001', 'adv_001', '', '',
   'bg_001', 'BGM_02', 'gem_free', 10, 'gold', 1, 1),
-  ('story_002', 1, '1-2', '炎の試練', 2, 2, '', 'deck_enemy_001', 'cpu_002', '001', '', 'adv_002', 'story_001', 'bg_002', 'BGM_03', 'card_003', 1, 'gold', 1, 1);
+  ('2', 1, '1-2', '炎の試練', 2, 2, '', 'deck_enemy_001', 'cpu_002', '001', '', 'adv_002', '1', 'bg_002', 'BGM_03', 'card_003', 1, 'gold', 1, 1);
 CREATE TABLE partner_quest AS SELECT *, '' AS partner_group FROM story_quest WHERE 0;
 INSERT INTO partner_quest VALUES ('partner_q_001', 1, 'P-1', '相方との特訓', 1, 1, '', 'deck_enemy_001', 'cpu_001', '001', '', '', '', 'bg_003',
   'BGM_02', 'medal', 5, 'gold', 1, 1, 'partner_001'), ('partner_q_002', 1, 'P-2', '相方の秘密', 2, 2, '', 'deck_enemy_001', 'cpu_002', '001',

@@ -75,6 +75,11 @@ namespace Revolve.DataContainer
 
 		public bool IsEnemyShuffle { get; set; }
 
+		/// <summary>
+		/// 負けたときにコンティニューできる (クエストの難易度の継続フラグ)
+		/// </summary>
+		public bool IsContinue { get; set; }
+
 		public int ContinueCount { get; set; }
 
 		public int ContinuePlayerLifePoint { get; set; }

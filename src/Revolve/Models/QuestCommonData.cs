@@ -9,5 +9,9 @@ namespace Revolve.Models
 		public string QuestNo;
 		public string QuestName;
 		public RewardModel FirstClearReward;
+		/// <summary>
+		/// クエストの行 (デッキ・CPU・難易度・背景など)
+		/// </summary>
+		public Revolve.ModelData.Abstract.QuestModelDataAbstract Data;
 	}
 }

@@ -15,7 +15,7 @@ namespace Revolve.Models.Abstract
 		{
 			var reward = string.IsNullOrEmpty(ModelData.FirstClearReward) ? null
 				: new RewadModelData { Id = ModelData.FirstClearReward, Num = ModelData.FirstClearRewardNum }.ToModel<RewardModel, RewadModelData>();
-			return new QuestCommonData { QuestId = ModelData.QuestId, QuestNo = ModelData.QuestNo, QuestName = ModelData.Name, FirstClearReward = reward };
+			return new QuestCommonData { QuestId = ModelData.QuestId, QuestNo = ModelData.QuestNo, QuestName = ModelData.Name, FirstClearReward = reward, Data = ModelData };
 		}
 	}
 }
