@@ -53,6 +53,7 @@ public class MissionDataController : MonoBehaviour
 		{
 			if (state != (int)MasterMissionModel.MissionState.Received && !string.IsNullOrEmpty(model.ModelData.LinkWindow))
 			{
+				TransitionSystem.ClearArguments();
 				GetComponent<Window>().asyncOpenWindow(model.ModelData.LinkWindow);
 			}
 			return;

@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The battle scene: a battle against the CPU on this machine, through the engine's process map.</summary>
-    public class BattleTest : GameTest
+    public class BattleTest : OutGameTest
     {
         public BattleTest() { SQLiteStartUp.SetUpDb(); }
 
@@ -33,22 +33,25 @@ namespace Game.Tests
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }
 
-        /// <summary>A quest battle as the quest screen sets it up: each deck of the first cards, both lives 3000.</summary>
-        static BattleDataContainer StartQuest(int deckSize, int limitTurn = 15)
+        /// <summary>A quest battle as a player starts it: a mission's link opens the quest window, whose button starts the quest (the player's deck of the first cards; the difficulty's limit turn as given).</summary>
+        void StartQuest(int deckSize, int limitTurn = 30)
         {
-            var deck = Enumerable.Range(1, deckSize).Select(i => CardModel.GetCardModel(string.Format("card_{0:000}", i))).ToList();
-            var data = new GameObject("BattleDataContainer").AddComponent<BattleDataContainer>();
-            data.BattleMode = BattleDataContainer.BattleModeEnum.Quest;
-            data.Controller = GameEngine.ControllerType.PlayerOne;
-            data.SetUserDeckCardList(deck);
-            data.SetEnemyDeckCardList(deck.ToList());
-            data.UserLeaderCardId = deck[0].ModelData.CardId;
-            data.PlayerLifePoint = data.EnemyLifePoint = 3000;
-            data.LimitTurn = limitTurn;
-            data.KeepDestory();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Battle");
+            LogIn("ミナト", a => a.Decks[0]["cards"] = string.Join(",", Enumerable.Range(1, deckSize).Select(i => string.Format("card_{0:000}", i))));
+            using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + System.IO.Path.Combine(DataDir, "mast-DB.db")))
+            {
+                db.Open();
+                var cmd = db.CreateCommand();
+                cmd.CommandText = "UPDATE quest_difficult SET limit_turn = $turn";
+                cmd.Parameters.AddWithValue("$turn", limitTurn);
+                cmd.ExecuteNonQuery();
+            }
+            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            Tap("MissionButton");
+            WaitOpen("MissionWindow");
+            Tap("MissionItem(Clone)/Button");
+            WaitOpen("MatchQuestWindow");
+            Tap("MatchQuestWindow/StartButton");
             WaitMyTurn();
-            return data;
         }
 
         /// <summary>Taps OK on the battle's confirmation popup.</summary>

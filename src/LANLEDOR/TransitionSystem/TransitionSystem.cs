@@ -88,6 +88,14 @@ namespace LANLEDOR.TransitionSystem
 		}
 
 		/// <summary>
+		/// 渡した値をすべて消す (引数なしでウィンドウを開く前)
+		/// </summary>
+		public static void ClearArguments()
+		{
+			arguments.Clear();
+		}
+
+		/// <summary>
 		/// SetArgumentで渡した値。無ければnull
 		/// </summary>
 		public static object GetArgement(string key)
