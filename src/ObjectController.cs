@@ -286,4 +286,45 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		var hand = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(GameEngine.Instance.GetControllerType("Mine") + "/Hand");
 		return hand == null || hand.ObjectCount == 0;
 	}
+
+	/// <summary>
+	/// ドロップ: クエストで自分のターンに相手のカードを破壊すると、コインを1枚と、
+	/// そのカード (レアリティ3以上はレアドロップ、それ未満は通常ドロップ) を落とす
+	/// </summary>
+	private const int RareDropReality = 3;
+	private readonly ReactiveProperty<int> dropCoin = new ReactiveProperty<int>(0);
+	private readonly ReactiveProperty<int> dropNormal = new ReactiveProperty<int>(0);
+	private readonly ReactiveProperty<int> dropRare = new ReactiveProperty<int>(0);
+	public IReadOnlyReactiveProperty<int> DropCoinReadOnlyReactiveProperty { get { return dropCoin; } }
+	public IReadOnlyReactiveProperty<int> DropNormalReadOnlyReactiveProperty { get { return dropNormal; } }
+	public IReadOnlyReactiveProperty<int> DropRareReadOnlyReactiveProperty { get { return dropRare; } }
+	/// <summary>落としたカードのID</summary>
+	public readonly System.Collections.Generic.List<string> DropNormalCards = new System.Collections.Generic.List<string>();
+	public readonly System.Collections.Generic.List<string> DropRareCards = new System.Collections.Generic.List<string>();
+
+	protected override void Start()
+	{
+		base.Start();
+		bool quest = GameEngine.Instance.BattleData.BattleMode == Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Quest;
+		transform.parent.Find("Drop").gameObject.SetActive(quest);
+		if (!quest) return;
+		Assets.Revolve.Scripts.Battle.View.UIController.Instance.PlayProcessAsObservable.Where(x => x.Key == "Break").TakeUntilDestroy(gameObject).Subscribe(x =>
+		{
+			var data = Core.Utility.Singleton<Core.Data.Manager>.Instance;
+			string mine = GameEngine.Instance.GetControllerType("Mine").ToString();
+			if (x.Jco.GetValue("ToPos").StartsWith(mine) || data.GetValue("Game/TurnPlayer").ValueToString() != mine) return;
+			var card = data.GetObject(x.Jco.GetValue("FromPos"));
+			dropCoin.Value++;
+			if (card.GetValue("Reality").ValueToInteger() >= RareDropReality)
+			{
+				DropRareCards.Add(card.GetValue("Id").ValueToString());
+				dropRare.Value++;
+			}
+			else
+			{
+				DropNormalCards.Add(card.GetValue("Id").ValueToString());
+				dropNormal.Value++;
+			}
+		});
+	}
 }

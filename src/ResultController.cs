@@ -43,6 +43,10 @@ public class ResultController : MonoBehaviour
 		result.BattlEndType = engine.ButtleEndType;
 		result.EnemyData = engine.BattleData.EnemyData;
 		result.ContinueCount = engine.BattleData.ContinueCount;
+		var objects = SingletonMonoBehaviour<ObjectController>.Instance;
+		result.DropCoin = objects.DropCoinReadOnlyReactiveProperty.Value;
+		result.DropNormalCards = objects.DropNormalCards.ToList();
+		result.DropRareCards = objects.DropRareCards.ToList();
 		var turn = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetValue("Game/TurnCount");
 		result.BattleTurn = turn == null ? 0 : turn.ValueToInteger();
 		result.GameEngineLog = LitJson.JsonMapper.ToObject<string[]>(engine.GetBattleEngineLog()).ToList();

@@ -46,6 +46,9 @@ public class ResultWindowController : WindowControllerAbstract
             { "quest_type", TransitionSystem.GetArgement("quest_type") as string },
             { "quest_id", TransitionSystem.GetArgement("quest_id") as string },
             { "rank_match_id", outGameData.LastBattleRankMatchId },
+            { "drop_coin", result.DropCoin.ToString() },
+            { "drop_cards", string.Join(",", result.DropNormalCards) },
+            { "rare_drop_cards", string.Join(",", result.DropRareCards) },
         };
         isLoading = true;
         new JsonApiModel().PostRequest<BattleResultResponse>("battle/result", param, outGameData.SessionModel.GetHeaderData())

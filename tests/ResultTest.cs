@@ -52,6 +52,9 @@ namespace Game.Tests
             container.BattleTurn = turn;
             container.ContinueCount = continues;
             container.GameEngineLog = new List<string> { "GameSet" };
+            container.DropCoin = 30;
+            container.DropNormalCards = new List<string> { "card_001", "card_002", "card_002" };
+            container.DropRareCards = new List<string> { "card_009" };
             TransitionSystem.getInstance("MainTransition").asyncAdvance("ResultWindow");
             Wait("リザルト");
         }
@@ -108,7 +111,8 @@ namespace Game.Tests
             BackOnMyPage();
             Assert.Equal(60, (int)account.User["exp"]);
             Assert.Equal(1000 + 100 + 300, (int)account.User["gold"]);
-            Assert.Contains("2", account.ClearedQuests);
+            Assert.Contains("story/2", account.ClearedQuests);
+            Assert.Contains(account.Cards, c => (string)c["card_master_id"] == "card_009");
             Assert.Empty(World.Errors);
         }
 
@@ -116,7 +120,7 @@ namespace Game.Tests
         public void AQuestClearedBeforeGraysItsFirstClearRewardAndASlowContinuedWinGetsNeitherBonus()
         {
             var account = SignUp();
-            account.ClearedQuests.Add("1");
+            account.ClearedQuests.Add("story/1");
             Quest("story", "1");
             ShowResult(Mode.Quest, Result.Win, turn: 11, continues: 1);
             Tap("TapArea");

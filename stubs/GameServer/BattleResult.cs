@@ -10,16 +10,18 @@ namespace GameServer
 {
     public partial class Account
     {
+        /// <summary>Quests cleared, as type/id.</summary>
         public HashSet<string> ClearedQuests = new HashSet<string>();
     }
 
     public partial class Server
     {
-        /// <summary>What a quest win gives; the speed-clear reward needs at most SpeedClearTurn turns, the no-continue one no continue.</summary>
-        public int QuestExp = 60, QuestGold = 300, QuestMedal = 3, SpeedClearTurn = 10;
-        public JObject ClearReward = Reward("gold", "gold", 100), SpeedClearReward = Reward("item_001", "item", 1), NoContinueReward = Reward("gem_free", "gem", 5);
-        public List<JObject> QuestDrops = new List<JObject> { Reward("card_001", "card", 1), Reward("item_001", "item", 2) };
-        public List<JObject> QuestRareDrops = new List<JObject> { Reward("card_009", "card", 1) };
+        /// <summary>What a quest win gives besides its master rows: exp, medals, the main reward's amount, the speed-clear reward (within the difficulty's speed_clear_turn) and the no-continue reward.</summary>
+        public int QuestExp = 60, QuestMedal = 3, MainRewardNum = 100;
+        public JObject SpeedClearReward = Reward("item_001", "item", 1), NoContinueReward = Reward("gem_free", "gem", 5);
+        /// <summary>The master table of each quest type.</summary>
+        static readonly Dictionary<string, string> QuestTables = new Dictionary<string, string> { { "story", "story_quest" }, { "partner", "partner_quest" },
+            { "event", "event_quest" }, { "daily", "daily_quest" }, { "ex", "ex_quest" }, { "scenario", "scenario_quest" } };
         /// <summary>The EX quest a quest's first clear brings out.</summary>
         public Dictionary<string, string> ExQuests = new Dictionary<string, string> { { "2", "ex_001" } };
         /// <summary>Experience for any other battle, and the rank match points a win adds and a loss takes (not below 0).</summary>
@@ -38,22 +40,32 @@ namespace GameServer
             {
                 exp = QuestExp;
                 var quest = Arg("quest_id");
-                bool first = a.ClearedQuests.Add(quest);
+                var row = QuestTables.TryGetValue(Arg("quest_type"), out var table)
+                    ? Master("SELECT q.*, d.speed_clear_turn FROM " + table + " q JOIN quest_difficult d ON d.difficult_id = q.difficult_id WHERE q.quest_id = $id", ("$id", quest)).FirstOrDefault() : null;
+                if (row == null) throw new ArgumentException("no quest " + quest);
+                bool first = a.ClearedQuests.Add(Arg("quest_type") + "/" + quest);
                 int.TryParse(Arg("turn"), out var turn);
-                var speed = turn <= SpeedClearTurn ? SpeedClearReward : null;
+                var main = RewardOf((string)row["main_reward"], MainRewardNum);
+                var speed = turn <= Convert.ToInt32(row["speed_clear_turn"]) ? SpeedClearReward : null;
                 var noContinue = Arg("continue_count") == "0" ? NoContinueReward : null;
-                foreach (var r in new[] { ClearReward, speed, noContinue }.Where(r => r != null).Concat(QuestDrops).Concat(QuestRareDrops)) Give(a, r);
-                a.User["gold"] = (int)a.User["gold"] + QuestGold;
+                var firstReward = first && !string.IsNullOrEmpty((string)row["first_clear_reward"]) ? RewardOf((string)row["first_clear_reward"], Convert.ToInt32(row["first_clear_amount"])) : null;
+                int.TryParse(Arg("drop_coin"), out var coins);
+                int gold = coins * Convert.ToInt32(Master("SELECT amount FROM gold_type ORDER BY id LIMIT 1").First()["amount"]);
+                List<JObject> Drops(string key) { return Arg(key).Split(',').Where(c => c != "").GroupBy(c => c).Select(c => Reward(c.Key, "card", c.Count())).ToList(); }
+                var drops = Drops("drop_cards");
+                var rareDrops = Drops("rare_drop_cards");
+                foreach (var r in new[] { main, speed, noContinue, firstReward }.Where(r => r != null).Concat(drops).Concat(rareDrops)) Give(a, r);
+                a.User["gold"] = (int)a.User["gold"] + gold;
                 var partner = a.Partners.FirstOrDefault(p => (string)p["partner_id"] == (string)a.User["partner_id"]);
                 if (partner != null) partner["medal"] = (int)partner["medal"] + QuestMedal;
-                res["gold"] = QuestGold;
+                res["gold"] = gold;
                 res["medal"] = QuestMedal;
-                res["clear_reward"] = ClearReward;
+                res["clear_reward"] = main;
                 res["speed_clear_reward"] = speed;
                 res["no_continue_reward"] = noContinue;
                 res["first_clear"] = first;
-                res["drop_rewards"] = new JArray(QuestDrops);
-                res["rare_drop_rewards"] = new JArray(QuestRareDrops);
+                res["drop_rewards"] = new JArray(drops);
+                res["rare_drop_rewards"] = new JArray(rareDrops);
                 res["ex_quest_id"] = first && ExQuests.TryGetValue(quest, out var ex) ? ex : "";
             }
             else if (Arg("battle_mode") == "RankMatch")
@@ -74,6 +86,13 @@ namespace GameServer
             a.User["exp"] = prevExp + exp;
             res["get_exp"] = exp;
             return res;
+        }
+
+        /// <summary>A master reward id as a reward: gold, gems, medals and tickets by their category, cards, else an item.</summary>
+        static JObject RewardOf(string item, int num)
+        {
+            string type = item == "gold" || item == "medal" ? item : item.StartsWith("gem") ? "gem" : item.StartsWith("card_") ? "card" : "item";
+            return Reward(item, type, num);
         }
 
         /// <summary>Adds the reward to the account by its type: gold, free gems, a card or an item.</summary>

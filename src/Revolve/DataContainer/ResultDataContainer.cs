@@ -46,6 +46,13 @@ namespace Revolve.DataContainer
         /// 送信するため変数名大文字はじめ
         /// </remarks>
         public int ContinueCount;
+
+        /// <summary>
+        /// クエストで落としたコインの数と、通常・レアドロップのカードID
+        /// </summary>
+        public int DropCoin;
+        public List<string> DropNormalCards = new List<string>();
+        public List<string> DropRareCards = new List<string>();
     }
 
 }
