@@ -147,6 +147,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonQuestOpensItsResultWithTheClearAndTheServerGrantsTheReward()
+        {
+            StartQuest(5);
+            var account = server.Accounts.Single();
+            Assert.Equal("見習い決闘者", Data.GetValue("PlayerTwo/Name").ValueToString());
+            Assert.Equal(2000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+            Assert.Equal(20, Data.GetObject("PlayerTwo/Library").ObjectCount);
+            Assert.True(Host.Find("Canvas/Drop/DropCoin").activeInHierarchy);
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => Host.Find("ClearResult") != null && Host.Show("ClearResult").Contains("ClearQuestName \"旅立ちの朝\""));
+            Assert.Equal(1000 + 100, (int)account.User["gold"]);
+            Assert.Contains("story/1", account.ClearedQuests);
+        }
+
+        [Fact]
         public void AFaultInTheEngineEndsTheBattleAsADisconnectedLoss()
         {
             StartQuest(5);
