@@ -33,6 +33,50 @@ public class ResultController : MonoBehaviour
 	public void Setup(bool isError)
 	{
 		var engine = SingletonMonoBehaviour<GameEngine>.Instance;
+		var data = engine.BattleData;
+		if (!isError && engine.GameResult == GameEngine.GameResultEnum.Lose && engine.ButtleEndType != GameEngine.ButtleEndTypeEnum.Giveup && data.BattleMode == BattleDataContainer.BattleModeEnum.Quest && data.IsContinue)
+		{
+			OpenContinue(data);
+			return;
+		}
+		Finish(engine);
+	}
+
+	/// <summary>
+	/// コンティニューを聞く。払えば自分のライフを戻し、相手のライフはそのままで同じバトルをやり直す。しなければ結果へ
+	/// </summary>
+	private void OpenContinue(BattleDataContainer data)
+	{
+		var engine = SingletonMonoBehaviour<GameEngine>.Instance;
+		var outGame = OutGameDataContainer.Instance;
+		var dialog = LANLEDOR.TransitionSystem.TransitionSystem.openDialog<GameContinueDialog>("Dialog/GameContinueDialog");
+		dialog.SetStoneInfo(GameContinueDialog.UseStoneType.Free, outGame.UserModel.ModelData.StoneFree);
+		LANLEDOR.TransitionSystem.TransitionSystem.bindDialogNegativeButton(() => Finish(engine));
+		LANLEDOR.TransitionSystem.TransitionSystem.bindDialogPositiveButton(() =>
+			new Revolve.ApiModels.JsonApiModel().PostRequest<Revolve.ApiResponseData.SuccessResponse>("battle/continue", new System.Collections.Generic.Dictionary<string, string>(), outGame.SessionModel.GetHeaderData())
+				.Subscribe(res =>
+				{
+					if (!res.Success)
+					{
+						Finish(engine);
+						return;
+					}
+					outGame.UserModel.ModelData.StoneFree -= ContinueCost;
+					data.KeepDestory();
+					data.ContinueCount++;
+					data.ContinuePlayerLifePoint = data.PlayerLifePoint;
+					data.ContinueEnemyLifePoint = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetValue(engine.GetControllerType("Op") + "/Life").ValueToInteger();
+					FadeSceneTransition.Instance.FadeChangeScene(SceneNameEnum.Battle);
+				}, _ => Finish(engine)));
+	}
+
+	/// <summary>
+	/// コンティニュー1回の無償ジェム
+	/// </summary>
+	private const int ContinueCost = 10;
+
+	private void Finish(GameEngine engine)
+	{
 		var result = SingletonMonoBehaviour<ResultDataContainer>.Instance;
 		if (result == null)
 		{

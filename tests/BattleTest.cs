@@ -163,6 +163,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALostQuestOffersAContinueForStonesThatRestartsTheBattleAndGivingUpThenGoesToTheResult()
+        {
+            StartQuest(5);
+            var account = server.Accounts.Single();
+            int stones = (int)account.User["gem_free"];
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(700));
+            Data.GetValue("PlayerOne/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => Host.Find("GameContinueDialog") != null);
+            Assert.Contains("StoneNum \"" + stones + "\"", Host.Show("GameContinueDialog"));
+            var lost = UIController.Instance;
+            Tap("GameContinueDialog/PositiveButton");
+            WaitFor(() => UIController.Instance != lost && UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            Assert.Equal(1, GameEngine.Instance.BattleData.ContinueCount);
+            Assert.Equal(stones - 10, (int)account.User["gem_free"]);
+            Assert.Equal(4000, Data.GetValue("PlayerOne/Life").ValueToInteger());
+            Assert.Equal(700, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+
+            Data.GetValue("PlayerOne/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => Host.Find("GameContinueDialog") != null);
+            Tap("GameContinueDialog/NegativeButton");
+            Assert.Equal(1, WaitResult().ContinueCount);
+        }
+
+        [Fact]
         public void AFaultInTheEngineEndsTheBattleAsADisconnectedLoss()
         {
             StartQuest(5);

@@ -88,6 +88,18 @@ namespace GameServer
             return res;
         }
 
+        /// <summary>Free gems a quest's continue costs.</summary>
+        public int ContinueCost = 10;
+
+        [Route("battle/continue")]
+        object BattleContinue(Account a, Dictionary<string, string> form)
+        {
+            int stones = (int)a.User["gem_free"];
+            if (stones < ContinueCost) return new { success = false };
+            a.User["gem_free"] = stones - ContinueCost;
+            return new { success = true };
+        }
+
         /// <summary>A master reward id as a reward: gold, gems, medals and tickets by their category, cards, else an item.</summary>
         static JObject RewardOf(string item, int num)
         {
