@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Revolve.DataContainer;
 using Revolve.Models;
+using Revolve.Utility;
 using UnityEngine;
 
 /// <summary>
@@ -33,38 +34,59 @@ public static class PreBattleAction
 	public static void PreBattleTutorial()
 	{
 		var battle = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("DIBattleTutorial").text)["battle"];
-		var user = QuestDeck((string)battle["UserDeck"]);
-		PreBattle(BattleDataContainer.BattleModeEnum.Tutorial, GameEngine.ControllerType.PlayerOne, QuestDeckCards(user));
+		var user = QuestDeckModel.GetDeck((string)battle["UserDeck"]);
+		PreBattle(BattleDataContainer.BattleModeEnum.Tutorial, GameEngine.ControllerType.PlayerOne, user.ToCardList());
 		var container = BattleDataContainer.Instance;
-		var enemy = QuestDeck((string)battle["EnemyDeck"]);
-		container.SetEnemyDeckCardList(QuestDeckCards(enemy));
-		container.UserLeaderCardId = user.LeaderCardId;
-		container.EnemyLeaderCardId = enemy.LeaderCardId;
+		var enemy = QuestDeckModel.GetDeck((string)battle["EnemyDeck"]);
+		container.SetEnemyDeckCardList(enemy.ToCardList());
+		container.UserLeaderCardId = user.ModelData.LeaderCardId;
+		container.EnemyLeaderCardId = enemy.ModelData.LeaderCardId;
 		container.PlayerLifePoint = container.EnemyLifePoint = (int)battle["Life"];
 		container.EnemyPartnerData = PartnerDataModel.GetPartner((string)battle["Enemy"]);
 		container.EnemyData = new BattleUserDataModel { UserName = container.EnemyPartnerData.ModelData.Name, PartnerCostumeId = container.EnemyPartnerData.ModelData.DefaultCostumeId };
 	}
 
-	static Revolve.ModelData.QuestDeckModelData QuestDeck(string deckId)
-	{
-		return Revolve.DbModels.DbModel.SimpleSelect<Revolve.ModelData.QuestDeckModelData>("quest_deck", "deck_id", deckId)[0];
-	}
-
 	/// <summary>
-	/// クエストデッキのカード（card1〜card20 の空でないもの）を順に
+	/// クエスト。デッキ・CPU・難易度・背景はクエストの行から、自分のデッキはクエストが指定しなければ今のデッキ。
+	/// バトルのあとはクエストの引数でリザルト、それからマイページ
 	/// </summary>
-	static List<CardModel> QuestDeckCards(Revolve.ModelData.QuestDeckModelData deck)
+	public static void PreBattleQuest(QuestCommonData quest)
 	{
-		var cards = new List<CardModel>();
-		for (int i = 1; i <= 20; i++)
+		var data = quest.Data;
+		var outGame = OutGameDataContainer.Instance;
+		var deck = outGame.GetCurrentDeck();
+		PreBattle(BattleDataContainer.BattleModeEnum.Quest, GameEngine.ControllerType.PlayerOne, deck.ToCardList());
+		var container = BattleDataContainer.Instance;
+		var userDeck = string.IsNullOrEmpty(data.QuestUserDeckId) ? null : QuestDeckModel.GetDeck(data.QuestUserDeckId);
+		if (userDeck != null)
 		{
-			var id = (string)typeof(Revolve.ModelData.QuestDeckModelData).GetField("Card" + i).GetValue(deck);
-			if (!string.IsNullOrEmpty(id))
-			{
-				cards.Add(CardModel.GetCardModel(id));
-			}
+			container.SetUserDeckCardList(userDeck.ToCardList());
+			container.UserLeaderCardId = userDeck.ModelData.LeaderCardId;
 		}
-		return cards;
+		var enemyDeck = QuestDeckModel.GetDeck(data.QuestEnemyDeckId);
+		container.SetEnemyDeckCardList(enemyDeck.ToCardList());
+		container.EnemyLeaderCardId = enemyDeck.ModelData.LeaderCardId;
+		var cpu = QuestCpuModel.GetCpu(data.CpuId).ModelData;
+		container.EnemyPartnerData = new Revolve.ModelData.PartnerDataModelData { PartnerId = cpu.Image, Name = cpu.Name, BattleVoiceName = cpu.Voice, Convenient = "005", Disfavour = "003" }
+			.ToModel<PartnerDataModel, Revolve.ModelData.PartnerDataModelData>();
+		container.EnemyData = new BattleUserDataModel { UserName = cpu.Name, PartnerCostumeId = data.CpuCostumeId };
+		var difficult = QuestDifficultModel.GetDifficult(data.DifficultId).ModelData;
+		container.PlayerLifePoint = difficult.Hp;
+		container.EnemyLifePoint = difficult.EnemyHp;
+		container.LimitTurn = difficult.LimitTurn;
+		container.SpeedClearTurn = difficult.SpeedClearLimitTurn;
+		container.ConvenientLifePoint = difficult.ConvenientHp;
+		container.DisfavourLifePoint = difficult.DisfavourHp;
+		container.IsContinue = difficult.ContinueFlag == 1;
+		container.ContinueCount = 0;
+		container.IsUserShuffle = data.UserShuffle == 1;
+		container.IsEnemyShuffle = data.EnemyShuffle == 1;
+		container.SetBattleFieldData(new BattleFieldDataModel { Bg = data.BattleBg, Bgm = data.BattleBgm, ConvenientBgm = difficult.ConvenientBgm, DisfavourBgm = difficult.DisfavourBgm });
+		outGame.ClearNextSceneAndWindow();
+		outGame.PushNextSceneNameEnum(Revolve.Utility.SceneNameEnum.Battle);
+		outGame.SetOpenWindowName("ResultWindow");
+		outGame.PushNextSceneNameEnum(Revolve.Utility.SceneNameEnum.Mypage);
+		FadeSceneTransition.Instance.FadeChangeScene(outGame.GetNextSceneNameEnum());
 	}
 
 	static void PreBattle(BattleDataContainer.BattleModeEnum mode, GameEngine.ControllerType controller, List<CardModel> deck)

@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The battle scene: a battle against the CPU on this machine, through the engine's process map.</summary>
-    public class BattleTest : GameTest
+    public class BattleTest : OutGameTest
     {
         public BattleTest() { SQLiteStartUp.SetUpDb(); }
 
@@ -33,22 +33,25 @@ namespace Game.Tests
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }
 
-        /// <summary>A quest battle as the quest screen sets it up: each deck of the first cards, both lives 3000.</summary>
-        static BattleDataContainer StartQuest(int deckSize, int limitTurn = 15)
+        /// <summary>A quest battle as a player starts it: a mission's link opens the quest window, whose button starts the quest (the player's deck of the first cards; the difficulty's limit turn as given).</summary>
+        void StartQuest(int deckSize, int limitTurn = 30)
         {
-            var deck = Enumerable.Range(1, deckSize).Select(i => CardModel.GetCardModel(string.Format("card_{0:000}", i))).ToList();
-            var data = new GameObject("BattleDataContainer").AddComponent<BattleDataContainer>();
-            data.BattleMode = BattleDataContainer.BattleModeEnum.Quest;
-            data.Controller = GameEngine.ControllerType.PlayerOne;
-            data.SetUserDeckCardList(deck);
-            data.SetEnemyDeckCardList(deck.ToList());
-            data.UserLeaderCardId = deck[0].ModelData.CardId;
-            data.PlayerLifePoint = data.EnemyLifePoint = 3000;
-            data.LimitTurn = limitTurn;
-            data.KeepDestory();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Battle");
+            LogIn("ミナト", a => a.Decks[0]["cards"] = string.Join(",", Enumerable.Range(1, deckSize).Select(i => string.Format("card_{0:000}", i))));
+            using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + System.IO.Path.Combine(DataDir, "mast-DB.db")))
+            {
+                db.Open();
+                var cmd = db.CreateCommand();
+                cmd.CommandText = "UPDATE quest_difficult SET limit_turn = $turn";
+                cmd.Parameters.AddWithValue("$turn", limitTurn);
+                cmd.ExecuteNonQuery();
+            }
+            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            Tap("MissionButton");
+            WaitOpen("MissionWindow");
+            Tap("MissionItem(Clone)/Button");
+            WaitOpen("MatchQuestWindow");
+            Tap("MatchQuestWindow/StartButton");
             WaitMyTurn();
-            return data;
         }
 
         /// <summary>Taps OK on the battle's confirmation popup.</summary>
@@ -141,6 +144,48 @@ namespace Game.Tests
             Assert.Equal(result, GameEngine.Instance.GameResult);
             Assert.Equal(cause, GameEngine.Instance.ButtleEndType);
             Assert.Equal(cause == GameEngine.ButtleEndTypeEnum.LibraryEmpty ? 3 : cause == GameEngine.ButtleEndTypeEnum.TurnLimit ? 2 : 1, TurnCount);
+        }
+
+        [Fact]
+        public void AWonQuestOpensItsResultWithTheClearAndTheServerGrantsTheReward()
+        {
+            StartQuest(5);
+            var account = server.Accounts.Single();
+            Assert.Equal("見習い決闘者", Data.GetValue("PlayerTwo/Name").ValueToString());
+            Assert.Equal(2000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+            Assert.Equal(20, Data.GetObject("PlayerTwo/Library").ObjectCount);
+            Assert.True(Host.Find("Canvas/Drop/DropCoin").activeInHierarchy);
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => Host.Find("ClearResult") != null && Host.Show("ClearResult").Contains("ClearQuestName \"旅立ちの朝\""));
+            Assert.Equal(1000 + 100, (int)account.User["gold"]);
+            Assert.Contains("story/1", account.ClearedQuests);
+        }
+
+        [Fact]
+        public void ALostQuestOffersAContinueForStonesThatRestartsTheBattleAndGivingUpThenGoesToTheResult()
+        {
+            StartQuest(5);
+            var account = server.Accounts.Single();
+            int stones = (int)account.User["gem_free"];
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(700));
+            Data.GetValue("PlayerOne/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => Host.Find("GameContinueDialog") != null);
+            Assert.Contains("StoneNum \"" + stones + "\"", Host.Show("GameContinueDialog"));
+            var lost = UIController.Instance;
+            Tap("GameContinueDialog/PositiveButton");
+            WaitFor(() => UIController.Instance != lost && UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            Assert.Equal(1, GameEngine.Instance.BattleData.ContinueCount);
+            Assert.Equal(stones - 10, (int)account.User["gem_free"]);
+            Assert.Equal(4000, Data.GetValue("PlayerOne/Life").ValueToInteger());
+            Assert.Equal(700, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+
+            Data.GetValue("PlayerOne/Life").Overwrite(new Core.Data.Value.Integer(0));
+            EndMyTurn();
+            WaitFor(() => Host.Find("GameContinueDialog") != null);
+            Tap("GameContinueDialog/NegativeButton");
+            Assert.Equal(1, WaitResult().ContinueCount);
         }
 
         [Fact]

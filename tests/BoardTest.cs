@@ -51,18 +51,26 @@ namespace Game.Tests
             Assert.Contains(card, Host.Show("PlayerOneField/3"));
         }
 
-        /// <summary>Plays the first hand card into that slot by tapping, then ends the turn and waits for the next own turn.</summary>
+        /// <summary>Plays the first hand card into that slot by tapping, then ends the turn and waits for the next own turn;
+        /// again while the CPU's answer (an attack or a card's skill) breaks the card.</summary>
         static string PlayAndEndTurn(int slot)
         {
-            var card = HandCard();
-            Assert.True(Host.Tap(card));
-            Assert.True(Host.Tap("PlayerOneField/" + slot + "/holder"));
-            WaitMyTurn();
-            int turn = Data.GetValue("Game/TurnCount").ValueToInteger();
-            Assert.True(Host.Tap("Canvas/TurnEndButton"));
-            WaitFor(() => Data.GetValue("Game/TurnCount").ValueToInteger() == turn + 2 && UIController.Instance.IsTurnWait && !Host.InputBlocked);
-            return "PlayerOne/Anima/" + slot;
+            var path = "PlayerOne/Anima/" + slot;
+            for (int i = 0; i < 4 && (i == 0 || Data.GetObject(path) == null); i++)
+            {
+                Assert.True(Host.Tap(HandCard()));
+                Assert.True(Host.Tap("PlayerOneField/" + slot + "/holder"));
+                WaitMyTurn();
+                int turn = Data.GetValue("Game/TurnCount").ValueToInteger();
+                Assert.True(Host.Tap("Canvas/TurnEndButton"));
+                WaitFor(() => Data.GetValue("Game/TurnCount").ValueToInteger() == turn + 2 && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            }
+            Assert.NotNull(Data.GetObject(path));
+            return path;
         }
+
+        /// <summary>The path of the CPU's first field card.</summary>
+        static string CpuCard() { return "PlayerTwo/Anima/" + Data.GetObject("PlayerTwo/Anima").GetObjectKeys().First(); }
 
         static int Power(string path) { return Data.GetValue(path + "/Power").ValueToInteger(); }
 
@@ -73,9 +81,9 @@ namespace Game.Tests
             WaitMyTurn();
             var mine = PlayAndEndTurn(1);
             var attacker = Data.GetObject(mine);
-            var defender = Data.GetObject("PlayerTwo/Anima/1");
-            Assert.NotNull(defender);
-            int a = Power(mine), d = Power("PlayerTwo/Anima/1");
+            var target = CpuCard();
+            var defender = Data.GetObject(target);
+            int a = Power(mine), d = Power(target);
             var attackerName = "Card" + attacker.GetValue("DataId").ValueToString();
             var defenderName = "Card" + defender.GetValue("DataId").ValueToString();
             Assert.True(Host.Tap(attackerName));
@@ -84,7 +92,7 @@ namespace Game.Tests
             Assert.Equal(a <= d, Data.GetObject("PlayerOne/Grave").GetObjects().Contains(attacker));
             Assert.Equal(d <= a, Data.GetObject("PlayerTwo/Grave").GetObjects().Contains(defender));
             Assert.Equal(a > d, Host.Show("PlayerOneField/1").Contains(attackerName));
-            Assert.Equal(d > a, Host.Show("PlayerTwoField/1").Contains(defenderName));
+            Assert.Equal(d > a, Host.Show("PlayerTwoField/" + target.Split('/')[2]).Contains(defenderName));
             Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
             Assert.Null(Data.GetObject("BattleTemp"));
             Assert.True(Host.Tap("Canvas/LogButton"));
@@ -107,10 +115,12 @@ namespace Game.Tests
             Assert.Equal(8000 - power, Data.GetValue("PlayerTwo/Life").ValueToInteger());
             Assert.Contains((8000 - power).ToString(), Host.Show("ObjectController/OpLife"));
 
-            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(power));
             Assert.True(Host.Tap("Canvas/TurnEndButton"));
             Assert.True(Host.Tap("BattlePopWindow/okButton"));
             WaitMyTurn();
+            if (Data.GetObject(mine) == null) PlayAndEndTurn(2);
+            power = Power(mine);
+            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(power));
             Assert.True(Host.Tap("Card" + Data.GetValue(mine + "/DataId").ValueToString()));
             Assert.True(Host.Tap("Canvas/OpFace"));
             WaitFor(() => GameEngine.Instance.GameResult != GameEngine.GameResultEnum.None);
@@ -151,24 +161,30 @@ namespace Game.Tests
             WaitMyTurn();
             Assert.NotNull(Data.GetObject(hand));
 
-            ui.PlayCard(hand, "2");
-            WaitMyTurn();
-            ui.Attack("PlayerOne/Anima/2", null);
-            WaitMyTurn();
-            Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
-
+            var target = CpuCard();
             var attacker = Data.GetObject(mine);
-            var defender = Data.GetObject("PlayerTwo/Anima/1");
+            var defender = Data.GetObject(target);
             defender.GetValue("Power").Overwrite(new Core.Data.Value.Integer(Power(mine)));
-            ui.Attack(mine, "PlayerTwo/Anima/1");
+            ui.Attack(mine, target);
             WaitMyTurn();
             Assert.Contains(attacker, Data.GetObject("PlayerOne/Grave").GetObjects());
             Assert.Contains(defender, Data.GetObject("PlayerTwo/Grave").GetObjects());
 
+            int life = Data.GetValue("PlayerTwo/Life").ValueToInteger();
+            ui.PlayCard(hand, "2");
+            WaitMyTurn();
+            // a card played this turn may not attack, even with attacks left in the turn
+            Data.GetValue("PlayerOne/System/TurnAttackCount").Overwrite(new Core.Data.Value.Integer(0));
+            ui.Attack("PlayerOne/Anima/2", null);
+            WaitMyTurn();
+            Assert.Equal(life, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+
+            // a ready card may not attack once the turn's attacks are used up
+            Data.GetValue("PlayerOne/System/TurnAttackCount").Overwrite(new Core.Data.Value.Integer(1));
             Data.GetValue("PlayerOne/Anima/2/CurAtkCount").Overwrite(new Core.Data.Value.Integer(1));
             ui.Attack("PlayerOne/Anima/2", null);
             WaitMyTurn();
-            Assert.Equal(8000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
+            Assert.Equal(life, Data.GetValue("PlayerTwo/Life").ValueToInteger());
         }
     
         [Fact]

@@ -53,6 +53,9 @@ namespace Game.Tests
             container.BattleTurn = turn;
             container.ContinueCount = continues;
             container.GameEngineLog = new List<string> { "GameSet" };
+            container.DropCoin = 30;
+            container.DropNormalCards = new List<string> { "card_001", "card_002", "card_002" };
+            container.DropRareCards = new List<string> { "card_009" };
             TransitionSystem.getInstance("MainTransition").asyncAdvance("ResultWindow");
             Wait("リザルト");
         }
@@ -73,7 +76,7 @@ namespace Game.Tests
         public void AQuestWinShowsClearRewardsDropsAndExpThenTheExQuestAndReturnsToMyPage()
         {
             var account = SignUp();
-            Quest("story", "story_002");
+            Quest("story", "2");
             ShowResult(Mode.Quest, Result.Win);
             var clear = Host.Show("ClearResult");
             Assert.Contains("ClearQuestNo \"1-2\"", clear);
@@ -109,7 +112,8 @@ namespace Game.Tests
             BackOnMyPage();
             Assert.Equal(60, (int)account.User["exp"]);
             Assert.Equal(1000 + 100 + 300, (int)account.User["gold"]);
-            Assert.Contains("story_002", account.ClearedQuests);
+            Assert.Contains("story/2", account.ClearedQuests);
+            Assert.Contains(account.Cards, c => (string)c["card_master_id"] == "card_009");
             Assert.Empty(World.Errors);
         }
 
@@ -117,8 +121,8 @@ namespace Game.Tests
         public void AQuestClearedBeforeGraysItsFirstClearRewardAndASlowContinuedWinGetsNeitherBonus()
         {
             var account = SignUp();
-            account.ClearedQuests.Add("story_001");
-            Quest("story", "story_001");
+            account.ClearedQuests.Add("story/1");
+            Quest("story", "1");
             ShowResult(Mode.Quest, Result.Win, turn: 11, continues: 1);
             Tap("TapArea");
             var clear = Host.Show("ClearResult");
