@@ -128,7 +128,7 @@ namespace Game.Tests
             Assert.Equal(GameEngine.ButtleEndTypeEnum.LifeBeat, GameEngine.Instance.ButtleEndType);
             Assert.True(Host.Tap("Canvas/LogButton"));
             Assert.Contains("GAME SET", Host.Show("BattleLogUI/LogPanel"));
-            Assert.Null(Data.GetObject("PlayerOne/Grave").GetObjects().FirstOrDefault());
+            Assert.Equal(8000, Data.GetValue("PlayerOne/Life").ValueToInteger());
         }
 
         [Fact]
