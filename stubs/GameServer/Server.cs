@@ -123,6 +123,8 @@ namespace GameServer
             var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json; charset=utf-8";
+            // one write with its length, not chunks: a trailing chunk would wait for the client's delayed ACK
+            ctx.Response.ContentLength64 = bytes.Length;
             try { ctx.Response.OutputStream.Write(bytes, 0, bytes.Length); ctx.Response.Close(); }
             catch (Exception) { }
         }
@@ -159,6 +161,7 @@ namespace GameServer
             if (path.StartsWith("environment/"))
                 return new { url_api = BaseUrl + "api/", url_resource = BaseUrl + "resource/" };
             if (path == "resource/tips.json") return Tips;
+            if (path.StartsWith("photon/")) return Photon(path.Substring(7), form);
             if (!path.StartsWith("api/")) { status = 404; return new { }; }
 
             switch (path.Substring(4))

@@ -1,14 +1,18 @@
 // Plain stand-in for Photon Unity Networking (PUN classic) and the Photon server it talks to. The
-// server is StandIn.PhotonServer: rooms on this machine only, each with its properties and players.
-// The game is one client (PhotonNetwork); a test may play other clients (PhotonServer.Peer). Every
-// answer comes at the end of the frame, as PUN sends it: a message by name (OnJoinedRoom...) to each
-// active MonoBehaviour that has it; events raised in a room reach its other players the same way.
-// Nothing of the game is computed.
+// server's rooms, players and events live in the game server stand-in (its photon/ routes), so every
+// copy of the program on this machine meets there. The game is one client (PhotonNetwork); a test may
+// play other clients (StandIn.PhotonServer.Peer). Each client asks the server at once and polls it
+// every frame for what the others did. Every answer comes at the end of the frame, as PUN sends it: a
+// message by name (OnJoinedRoom...) to each active MonoBehaviour that has it; events raised in a room
+// reach its other players the same way. Nothing of the game is computed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Reflection;
 using ExitGames.Client.Photon;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using StandIn;
 using UnityEngine;
 
@@ -24,15 +28,18 @@ public class PhotonPlayer
     public bool IsMasterClient { get; internal set; }
 }
 
+/// <summary>A room as the server last told its client.</summary>
 public class Room
 {
+    internal PhotonServer.Peer peer;
+    internal bool isOpen = true;
     public string Name { get; internal set; }
     public byte MaxPlayers { get; internal set; }
-    public bool IsOpen { get; set; } = true;
-    public bool IsVisible { get; set; } = true;
+    /// <summary>Closing the room its client is in tells the server.</summary>
+    public bool IsOpen { get { return isOpen; } set { isOpen = value; peer?.Open(value); } }
+    public bool IsVisible { get; internal set; } = true;
     public Hashtable CustomProperties { get; internal set; } = new Hashtable();
-    internal readonly List<PhotonServer.Peer> players = new List<PhotonServer.Peer>();
-    public int PlayerCount { get { return players.Count; } }
+    public int PlayerCount { get; internal set; }
 }
 
 public class RoomOptions
@@ -68,7 +75,12 @@ public static class PhotonNetwork
     public static Room room { get { return peer?.Room; } }
     public static PhotonPlayer player { get { return peer?.Player; } }
 
-    static PhotonNetwork() { World.Resetting += () => { peer = null; OnEventCall = null; }; }
+    static PhotonNetwork()
+    {
+        World.Resetting += () => { peer = null; OnEventCall = null; };
+        // leaving the program leaves its room, as PUN disconnects when the application quits
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { peer?.Leave(); } catch (HttpRequestException) { } };
+    }
 
     static void Send(string message, params object[] args)
     {
@@ -88,6 +100,7 @@ public static class PhotonNetwork
         peer = new PhotonServer.Peer(playerName) { Events = (code, content, sender) => World.AtEndOfFrame(() => OnEventCall?.Invoke(code, content, sender)) };
         peer.PlayerJoined = p => Send("OnPhotonPlayerConnected", p);
         peer.PlayerLeft = p => Send("OnPhotonPlayerDisconnected", p);
+        peer.Lost = () => { peer = null; Send("OnDisconnectedFromPhoton"); };
         Send("OnConnectedToMaster");
         return true;
     }
@@ -95,7 +108,7 @@ public static class PhotonNetwork
     public static void Disconnect()
     {
         if (peer == null) return;
-        peer.Leave();
+        peer.Close();
         peer = null;
         Send("OnDisconnectedFromPhoton");
     }
@@ -147,96 +160,139 @@ public static class PhotonNetwork
 
 namespace StandIn
 {
-    /// <summary>The Photon server: the rooms of this machine and the clients in them.</summary>
+    /// <summary>The Photon server: the rooms in the game server stand-in and the clients in them.</summary>
     public static class PhotonServer
     {
-        static readonly List<Room> rooms = new List<Room>();
-        static int lastPlayerId;
+        static readonly HttpClient http = new HttpClient();
+        static readonly List<Peer> peers = new List<Peer>();
 
-        static PhotonServer() { World.Resetting += () => { rooms.Clear(); lastPlayerId = 0; }; }
+        static PhotonServer()
+        {
+            World.Resetting += () => peers.Clear();
+            World.FrameEnd += () =>
+            {
+                foreach (var p in peers.Where(p => p.Room != null).ToList())
+                {
+                    try { p.Poll(); }
+                    catch (HttpRequestException) { p.Close(); p.Lost?.Invoke(); }
+                }
+            };
+        }
 
-        public static IReadOnlyList<Room> Rooms { get { return rooms; } }
+        /// <summary>Where the game server stand-in is, as the game finds it.</summary>
+        static string Url
+        {
+            get
+            {
+                var url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+                return (string.IsNullOrEmpty(url) ? Resources.Load<TextAsset>("Settings/server").text.Trim() : url) + "photon/";
+            }
+        }
+
+        static JToken Call(string route, Dictionary<string, string> form)
+        {
+            using (var res = http.Send(new HttpRequestMessage(HttpMethod.Post, Url + route) { Content = new FormUrlEncodedContent(form) }))
+                return JToken.Parse(res.Content.ReadAsStringAsync().Result);
+        }
+
+        public static IReadOnlyList<Room> Rooms { get { return Call("rooms", new Dictionary<string, string>()).Select(r => ToRoom(r, null)).ToList(); } }
+
+        static Room ToRoom(JToken r, Peer peer)
+        {
+            if (r == null || r.Type == JTokenType.Null) return null;
+            var room = new Room
+            {
+                peer = peer, Name = (string)r["name"], MaxPlayers = (byte)(int)r["max"], isOpen = (bool)r["open"], IsVisible = (bool)r["visible"],
+                PlayerCount = r["players"].Count(),
+            };
+            foreach (var p in (JObject)r["props"]) room.CustomProperties[p.Key] = ((JValue)p.Value).Value;
+            return room;
+        }
+
+        static PhotonPlayer ToPlayer(JToken p) { return new PhotonPlayer { ID = (int)p["id"], NickName = (string)p["name"], IsMasterClient = (bool)p["master"] }; }
 
         /// <summary>One client of the server; a test may act as another player with one of its own.</summary>
         public class Peer
         {
+            readonly string key = Guid.NewGuid().ToString("N");
             public string Name;
             public Room Room { get; private set; }
             public PhotonPlayer Player { get; private set; }
             /// <summary>Events of the other players (code, content, sender id), as they arrive.</summary>
             public Action<byte, object, int> Events;
             public Action<PhotonPlayer> PlayerJoined, PlayerLeft;
+            /// <summary>The server no longer answers.</summary>
+            public Action Lost;
             public readonly List<KeyValuePair<byte, object>> Received = new List<KeyValuePair<byte, object>>();
 
-            public Peer(string name) { Name = name; }
-
-            void Enter(Room room)
+            public Peer(string name)
             {
-                Player = new PhotonPlayer { ID = ++lastPlayerId, NickName = Name, IsMasterClient = room.players.Count == 0 };
-                foreach (var other in room.players) other.PlayerJoined?.Invoke(Player);
-                room.players.Add(this);
-                Room = room;
+                Name = name;
+                peers.Add(this);
+            }
+
+            JToken Call(string route, params string[] args)
+            {
+                var form = new Dictionary<string, string> { { "client", key }, { "name", Name } };
+                for (int i = 0; i < args.Length; i += 2) form[args[i]] = args[i + 1];
+                var res = PhotonServer.Call(route, form);
+                Room = ToRoom(res["room"], this);
+                Player = ToPlayer(res["player"]);
+                return res;
+            }
+
+            /// <summary>Null when it went well, else Photon's error code and message.</summary>
+            object[] Failure(JToken res)
+            {
+                var f = res["failure"];
+                return f.Type == JTokenType.Null ? null : new object[] { (short)f["code"], (string)f["message"] };
             }
 
             public bool CreateRoom(string name, RoomOptions options)
             {
-                if (Room != null) return false;
-                name = name ?? Guid.NewGuid().ToString("N");
-                if (rooms.Any(r => r.Name == name)) return false;
-                var room = new Room
-                {
-                    Name = name, MaxPlayers = options?.MaxPlayers ?? 0, IsOpen = options?.IsOpen ?? true, IsVisible = options?.IsVisible ?? true,
-                    CustomProperties = options?.CustomRoomProperties ?? new Hashtable(),
-                };
-                rooms.Add(room);
-                Enter(room);
-                return true;
+                return Failure(Call("create", "room", name ?? "", "max", (options?.MaxPlayers ?? 0).ToString(), "open", (options?.IsOpen ?? true).ToString(),
+                    "visible", (options?.IsVisible ?? true).ToString(), "props", JsonConvert.SerializeObject(options?.CustomRoomProperties ?? new Hashtable()))) == null;
             }
 
             /// <summary>Null when joined, else Photon's error code and message.</summary>
-            public object[] JoinRoom(string name)
-            {
-                if (Room != null) return new object[] { (short)-2, "Already in a room" };
-                var room = rooms.FirstOrDefault(r => r.Name == name);
-                if (room == null) return new object[] { (short)32758, "Game does not exist" };
-                if (!room.IsOpen || (room.MaxPlayers > 0 && room.PlayerCount >= room.MaxPlayers)) return new object[] { (short)32765, "Game full" };
-                Enter(room);
-                return null;
-            }
+            public object[] JoinRoom(string name) { return Failure(Call("join", "room", name ?? "")); }
 
             /// <summary>Joins an open, visible room that is not full and has those properties.</summary>
             public bool JoinRandomRoom(Hashtable expected, byte maxPlayers)
             {
-                if (Room != null) return false;
-                var room = rooms.FirstOrDefault(r => r.IsOpen && r.IsVisible && (r.MaxPlayers == 0 || r.PlayerCount < r.MaxPlayers)
-                    && (maxPlayers == 0 || r.MaxPlayers == maxPlayers)
-                    && (expected == null || expected.All(e => r.CustomProperties.TryGetValue(e.Key, out var v) && Equals(v, e.Value))));
-                if (room == null) return false;
-                Enter(room);
-                return true;
+                return Failure(Call("join_random", "props", JsonConvert.SerializeObject(expected ?? new Hashtable()), "max", maxPlayers.ToString())) == null;
             }
 
             public void RaiseEvent(byte code, object content)
             {
-                if (Room == null) return;
-                foreach (var other in Room.players.Where(p => p != this))
-                {
-                    other.Received.Add(new KeyValuePair<byte, object>(code, content));
-                    other.Events?.Invoke(code, content, Player.ID);
-                }
+                if (Room != null) Call("raise", "code", code.ToString(), "content", JsonConvert.SerializeObject(content));
             }
 
-            public void Leave()
+            internal void Open(bool open) { Call("open", "open", open.ToString()); }
+
+            public void Leave() { Call("leave"); }
+
+            /// <summary>Leaves and stops asking the server.</summary>
+            internal void Close()
             {
-                if (Room == null) return;
-                var room = Room;
-                room.players.Remove(this);
-                Room = null;
-                if (room.players.Count == 0) rooms.Remove(room);
-                else
+                peers.Remove(this);
+                if (Room != null) Leave();
+            }
+
+            /// <summary>Takes what the others did since the last poll: players coming and going, events.</summary>
+            internal void Poll()
+            {
+                foreach (var m in Call("poll")["messages"])
                 {
-                    room.players[0].Player.IsMasterClient = true;
-                    foreach (var other in room.players) other.PlayerLeft?.Invoke(Player);
+                    if (m["joined"] != null) PlayerJoined?.Invoke(ToPlayer(m["joined"]));
+                    else if (m["left"] != null) PlayerLeft?.Invoke(ToPlayer(m["left"]));
+                    else
+                    {
+                        var code = (byte)(int)m["event"];
+                        var content = m["content"].Type == JTokenType.Array ? m["content"].ToObject<string[]>() : m["content"].ToObject<object>();
+                        Received.Add(new KeyValuePair<byte, object>(code, content));
+                        Events?.Invoke(code, content, (int)m["sender"]);
+                    }
                 }
             }
         }
