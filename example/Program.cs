@@ -1,8 +1,10 @@
-// The host: plays Unity's part and no more. It starts the game server stand-in on this machine,
-// loads scene Init as a Unity player loads its first scene, and runs frames. Commands on standard
-// input, one a line, stand in for the finger on the screen:
+// The host: plays Unity's part and no more. It starts the game server stand-in on this machine (unless
+// a first copy already serves its address), loads scene Init as a Unity player loads its first scene,
+// and runs frames at the clock's pace. Commands on standard input, one a line, stand in for the finger
+// on the screen (frames run on while none is waiting):
 //   frames N | wait S | tap PATH | type PATH TEXT | show [PATH] | scene NAME | quit
 using System;
+using System.Collections.Concurrent;
 using System.Globalization;
 using StandIn;
 
@@ -10,13 +12,22 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        var url = new Uri(System.IO.File.ReadAllText(System.IO.Path.Combine(Prefabs.ResourcesRoot, "Settings/server.txt")).Trim());
+        var url = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? System.IO.File.ReadAllText(System.IO.Path.Combine(Prefabs.ResourcesRoot, "Settings/server.txt")).Trim());
         var server = new GameServer.Server();
-        server.Start(url.Port);
+        try { server.Start(url.Port); }
+        catch (System.Net.HttpListenerException) { Console.WriteLine("using the game server at " + url); }
+        var lines = new BlockingCollection<string>();
+        new System.Threading.Thread(() =>
+        {
+            string read;
+            while ((read = Console.ReadLine()) != null) lines.Add(read);
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+        Host.Paced = true;
         Host.Start("Init");
         World.Frame();
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while ((line = NextLine(lines)) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
@@ -43,5 +54,17 @@ public static class Program
         }
         server.Stop();
         return 0;
+    }
+
+    /// <summary>The next command; frames run on until one comes. Null at the end of the input.</summary>
+    static string NextLine(BlockingCollection<string> lines)
+    {
+        string line;
+        while (!lines.TryTake(out line))
+        {
+            if (lines.IsCompleted) return null;
+            Host.RunFrames(1);
+        }
+        return line;
     }
 }

@@ -224,6 +224,7 @@ public class MatchRoomGuestDataController : MatchRoom
         outGameData.PushNextSceneNameEnum(SceneNameEnum.Mypage);
         DeckModel deckModel = outGameData.DeckList.FirstOrDefault(x => x.ModelData.DeckId == outGameData.CurrentDeckId);
         outGameData.SetLastRoomData(new RoomMatchData(roomId, matchMode));
+        outGameData.SetLastBattleKey(battleKey);
 
         // battleKey is captured when this lambda runs, not now.
         outGameData.SetCreateOnRoomActionAsObservable(() => RoomObservableCreate(battleKey));

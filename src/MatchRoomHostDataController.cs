@@ -75,6 +75,7 @@ public class MatchRoomHostDataController : MatchRoom
 		outGameData.SetOpenWindowName("MatchRoomRematchWindow");
 		outGameData.PushNextSceneNameEnum(SceneNameEnum.Mypage);
 		outGameData.SetLastRoomData(new RoomMatchData(roomId, MatchRoomMode.eHost));
+		outGameData.SetLastBattleKey(battleKey);
 		outGameData.SetCreateOnRoomActionAsObservable(() => RoomObservableCreate(battleKey));
 		outGameData.SetLoseAction(() =>
 		{

@@ -48,6 +48,10 @@ public class ResultController : MonoBehaviour
 		result.GameEngineLog = LitJson.JsonMapper.ToObject<string[]>(engine.GetBattleEngineLog()).ToList();
 		result.KeepDestory();
 		var outGame = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
+		if (outGame != null)
+		{
+			outGame.EndBattle(engine.GameResult == GameEngine.GameResultEnum.Lose);
+		}
 		FadeSceneTransition.Instance.FadeChangeScene(outGame == null ? SceneNameEnum.Mypage : outGame.GetNextSceneNameEnum());
 	}
 }

@@ -49,7 +49,18 @@ public class ResultWindowController : WindowControllerAbstract
         };
         isLoading = true;
         new JsonApiModel().PostRequest<BattleResultResponse>("battle/result", param, outGameData.SessionModel.GetHeaderData())
-            .Subscribe(res => { response = res; isLoading = false; }, e =>
+            .SelectMany(res =>
+            {
+                response = res;
+                // 結果で変わった経験値・ゴールド・ポイント・戦績を読み直す
+                return new JsonApiModel().GetRequest<UserDataResponse>("user/data", outGameData.SessionModel.GetHeaderData());
+            })
+            .Subscribe(data =>
+            {
+                outGameData.SetUserData(outGameData.SessionModel, data);
+                outGameData.ChangeUserModel();
+                isLoading = false;
+            }, e =>
             {
                 Debug.LogError(e);
                 isLoading = false;

@@ -222,6 +222,17 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked, 20), Host.Show());
         }
 
+        /// <summary>Gives up from the battle menu and waits for my page.</summary>
+        static void GiveUp()
+        {
+            Tap("Canvas/MenuButton");
+            Tap("Canvas/Menu/GiveupButton");
+            BattlePopWindow popup = null;
+            Assert.True(Host.RunUntil(() => (popup = Object.FindObjectOfType<BattlePopWindow>()) != null && !Host.InputBlocked, 5));
+            popup.okButton.onClick.Invoke();
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20), string.Join("\n", World.Errors));
+        }
+
         static readonly string[] OpponentDeck = { "card_005", "card_004", "card_003", "card_002", "card_001" };
 
         /// <summary>A rank battle as that player number against the opponent, who joins the battle key's room and sends its data.</summary>
@@ -238,8 +249,31 @@ namespace Game.Tests
             opponent.Leave();
             if (opponent.JoinRoom("key-1") != null) opponent.CreateRoom("key-1", new RoomOptions { MaxPlayers = 2, IsVisible = false });
             Assert.True(Host.RunUntil(() => opponent.Room.PlayerCount == 2, 10));
-            Battle(opponent, "BattleData", Newtonsoft.Json.JsonConvert.SerializeObject(new { UserName = "ヒカリ", PartnerId = "partner_002", CostumeId = "001", LeaderCardId = "card_005", Deck = OpponentDeck }));
+            SendBattleData(opponent);
             return opponent;
+        }
+
+        static void SendBattleData(PhotonServer.Peer opponent)
+        {
+            Battle(opponent, "BattleData", Newtonsoft.Json.JsonConvert.SerializeObject(new { UserName = "ヒカリ", PartnerId = "partner_002", CostumeId = "001", LeaderCardId = "card_005", Deck = OpponentDeck }));
+        }
+
+        [Fact]
+        public void AWonRankBattleCountsInTheRecordAndThePointsTheRankScreenShows()
+        {
+            var opponent = StartRankBattle("1");
+            WaitMyTurn();
+            Battle(opponent, "Giveup", "PlayerTwo");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20), string.Join("\n", World.Errors));
+            WaitOpen("ResultWindow");
+            Assert.Equal(GameEngine.GameResultEnum.Win, ResultDataContainer.Instance.BattleResult);
+            while (Host.Find("ResultWindow") != null) { Tap("TapArea"); Host.RunFrames(60); }
+            WaitOpen("MultiTopWindow");
+            Menu("RankMatchButton", "MatchRankingWindow");
+            var shown = Host.Show("MatchRankingWindow");
+            Assert.Contains("Win \"1勝\"", shown);
+            Assert.Contains("Consecutive \"1勝\"", shown);
+            Assert.Contains("NextRp \"200\"", shown);
         }
 
         [Fact]
@@ -269,12 +303,7 @@ namespace Game.Tests
             Assert.Same(card, Data.GetObject("PlayerTwo/Anima/1"));
 
             // a give-up tells the room, records the result and goes on to the result window
-            Tap("Canvas/MenuButton");
-            Tap("Canvas/Menu/GiveupButton");
-            BattlePopWindow popup = null;
-            Assert.True(Host.RunUntil(() => (popup = Object.FindObjectOfType<BattlePopWindow>()) != null && !Host.InputBlocked, 5));
-            popup.okButton.onClick.Invoke();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20), string.Join("\n", World.Errors));
+            GiveUp();
             WaitOpen("ResultWindow");
             Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value).SequenceEqual(new[] { "Giveup", "PlayerOne" }));
             var result = ResultDataContainer.Instance;
@@ -309,9 +338,33 @@ namespace Game.Tests
             Assert.Null(guest.JoinRoom(roomId));
             Send(guest, "GuestReady");
             Assert.True(Host.RunUntil(() => Got(guest, "ChangeButtle"), 5));
+            var key = ((string[])guest.Received.Last().Value)[1];
             WaitBattle();
             Assert.Equal(BattleDataContainer.BattleModeEnum.Room, BattleDataContainer.Instance.BattleMode);
             Assert.Equal(roomId, OutGameDataContainer.Instance.LastRoomData.RoomId);
+            Assert.True(Host.RunUntil(() => PhotonNetwork.room?.Name == key, 10));
+        }
+
+        [Fact]
+        public void ARoomGuestMeetsTheHostInTheBattleKeysRoomAndALossGoesBackToTheMatchTop()
+        {
+            Enter(0);
+            var host = Opponent();
+            host.CreateRoom("54321", new RoomOptions { MaxPlayers = 2, IsVisible = false });
+            Menu("RoomGuestButton", "MatchRoomGuestWindow");
+            Host.Type("MatchRoomGuestWindow/Input", "54321");
+            Tap("MatchRoomGuestWindow/MatchButton");
+            Assert.True(Host.RunUntil(() => Got(host, "GuestReady"), 5));
+            Send(host, "ChangeButtle", "key-7", "1");
+            WaitBattle();
+            host.Leave();
+            Assert.True(Host.RunUntil(() => PhotonNetwork.room?.Name == "key-7", 10));
+            Assert.Null(host.JoinRoom("key-7"));
+            SendBattleData(host);
+            WaitMyTurn();
+            GiveUp();
+            WaitOpen("MultiTopWindow");
+            Assert.Null(Host.Find("MatchRoomRematchWindow"));
         }
 
         [Fact]

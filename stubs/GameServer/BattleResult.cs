@@ -1,6 +1,6 @@
 // The game server stand-in's battle-result route: the result screen sends how a battle ended, and the
 // server answers with the experience, gold, rewards and rank match points it gives for it, and keeps
-// them on the account.
+// them on the account, with the player's record (battles, wins, the rank match's winning streaks).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,11 @@ namespace GameServer
     public partial class Account
     {
         public HashSet<string> ClearedQuests = new HashSet<string>();
+        /// <summary>The record the action data carries: battles, wins, the rank match's wins and winning streaks.</summary>
+        public JObject Actions = new JObject();
+
+        public int Action(string key) { return (int?)Actions[key] ?? 0; }
+        public void Count(string key) { Actions[key] = Action(key) + 1; }
     }
 
     public partial class Server
@@ -33,6 +38,8 @@ namespace GameServer
             string Arg(string key) { return form.TryGetValue(key, out var v) ? v : ""; }
             bool win = Arg("result") == "Win";
             int prevExp = (int)a.User["exp"], exp = win ? WinExp : LoseExp;
+            a.Count("play_count");
+            if (win) a.Count("win_count");
             var res = new JObject { ["prev_exp"] = prevExp };
             if (Arg("battle_mode") == "Quest" && win)
             {
@@ -68,6 +75,14 @@ namespace GameServer
                 int point = (int)entry["point"], get = win ? RankWinPoint : Arg("result") == "Lose" ? -Math.Min(RankLosePoint, point) : 0;
                 entry["point"] = point + get;
                 entry["gain_point"] = (int)entry["gain_point"] + Math.Max(get, 0);
+                a.Count("rank_play_count");
+                if (win)
+                {
+                    a.Count("rank_win_count");
+                    a.Count("rank_succession");
+                }
+                else a.Actions["rank_succession"] = 0;
+                a.Actions["highest_rank_succession"] = Math.Max(a.Action("rank_succession"), a.Action("highest_rank_succession"));
                 res["prev_point"] = point;
                 res["get_point"] = get;
             }

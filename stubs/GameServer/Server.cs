@@ -276,7 +276,7 @@ namespace GameServer
                 ["user"] = a.User, ["cards"] = a.Cards, ["decks"] = a.Decks, ["current_deck_id"] = a.CurrentDeckId, ["partners"] = a.Partners,
                 ["items"] = a.Items, ["costume_items"] = a.CostumeItems, ["titles"] = a.Titles, ["presents"] = a.Presents,
                 ["information"] = new JArray(Information), ["exchanges"] = a.Exchanges, ["missions"] = a.Missions,
-                ["action_data"] = new JObject { ["login_count"] = a.LoginCount }, ["rank_matches"] = a.RankMatches,
+                ["action_data"] = new JObject(a.Actions.Properties()) { ["login_count"] = a.LoginCount }, ["rank_matches"] = a.RankMatches,
             };
         }
     }

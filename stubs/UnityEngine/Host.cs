@@ -19,7 +19,26 @@ namespace StandIn
             UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
         }
 
-        public static void RunFrames(int n) { for (int i = 0; i < n; i++) World.Frame(); }
+        /// <summary>Frames keep the clock's pace (1/60 s each), as on a device; off, they run as fast as they can (tests).</summary>
+        public static bool Paced;
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        static double nextFrameAt;
+
+        public static void RunFrames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                if (Paced)
+                {
+                    var now = clock.Elapsed.TotalSeconds;
+                    // a late frame moves the clock on rather than running the missed ones in a burst
+                    nextFrameAt = Math.Max(nextFrameAt, now - Time.FrameSeconds);
+                    if (nextFrameAt > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
+                    nextFrameAt += Time.FrameSeconds;
+                }
+                World.Frame();
+            }
+        }
 
         /// <summary>Runs frames for that many seconds of unscaled game time.</summary>
         public static void RunSeconds(float seconds) { RunFrames((int)Math.Ceiling(seconds / Time.FrameSeconds)); }

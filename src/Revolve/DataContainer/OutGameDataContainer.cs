@@ -262,6 +262,19 @@ namespace Revolve.DataContainer
 			loseAction = action;
 		}
 
+		/// <summary>
+		/// バトルが終わった: 負けなら負けたときの処理で列を組み直す。処理はそのバトル限り
+		/// </summary>
+		public void EndBattle(bool lose)
+		{
+			var action = loseAction;
+			loseAction = null;
+			if (lose && action != null)
+			{
+				action();
+			}
+		}
+
 		public void SetLastRoomData(RoomMatchData roomData)
 		{
 			LastRoomData = roomData;
