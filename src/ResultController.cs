@@ -47,6 +47,12 @@ public class ResultController : MonoBehaviour
 		result.BattleTurn = turn == null ? 0 : turn.ValueToInteger();
 		result.GameEngineLog = LitJson.JsonMapper.ToObject<string[]>(engine.GetBattleEngineLog()).ToList();
 		result.KeepDestory();
+		// 対人戦の部屋を出る (再戦の画面は対戦キーの部屋に入り直す)
+		var network = FindObjectOfType<NetworkEngine>();
+		if (network != null)
+		{
+			network.PhotonDisconnect();
+		}
 		var outGame = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
 		if (outGame != null)
 		{

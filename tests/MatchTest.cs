@@ -365,6 +365,7 @@ namespace Game.Tests
             GiveUp();
             WaitOpen("MultiTopWindow");
             Assert.Null(Host.Find("MatchRoomRematchWindow"));
+            Assert.False(PhotonNetwork.inRoom);
         }
 
         [Fact]
