@@ -62,6 +62,8 @@ public class MatchRoomRematchWindowController : WindowControllerAbstract
 	public override void onWindowClose()
 	{
 		Debug.Log("MatchRoomRematchWindowController onWindowClose");
+		// 画面を離れたら同じ相手との部屋も出る
+		PhotonMatchingController.GetOrCreate().Disconnect();
 	}
 
 	public override void onUpdate()

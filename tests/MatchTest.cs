@@ -404,12 +404,14 @@ namespace Game.Tests
             var data = OutGameDataContainer.Instance;
             Assert.Equal(Revolve.Utility.SceneNameEnum.Mypage, data.GetNextSceneNameEnum());
             UnityEngine.SceneManagement.SceneManager.LoadScene("Mypage");
-            WaitOpen("MypageTopWindow");
-            Open("MatchRoomRematchWindow");
+            WaitOpen("MatchRoomRematchWindow");
             Assert.Null(data.CreateOnRoomActionAsObservable);
             Assert.True(PhotonNetwork.inRoom);
             Assert.Equal("key-7", PhotonNetwork.room.Name);
             Assert.Null(host.JoinRoom("key-7"));
+            Tap("MatchRoomRematchWindow/BackButton");
+            WaitOpen("MultiTopWindow");
+            Assert.False(PhotonNetwork.inRoom);
         }
     }
 }
