@@ -52,6 +52,10 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		{
 			isSetup = true;
 			UpdateLife();
+			foreach (var place in places)
+			{
+				place.UpdateCardPlace();
+			}
 		});
 	}
 

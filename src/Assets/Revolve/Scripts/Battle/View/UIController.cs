@@ -170,11 +170,12 @@ namespace Assets.Revolve.Scripts.Battle.View
 		}
 
 		/// <summary>
-		/// 自分のターンを終える
+		/// 自分のターンを終える（エンジンが自分の操作を待っている間だけ）
 		/// </summary>
 		public void SetTurnEnd()
 		{
-			if (isTurnEnd)
+			// 相手のターンには送らない（対戦では相手の画面へ渡ってしまう）
+			if (isTurnEnd || !IsTurnWait)
 			{
 				return;
 			}
