@@ -102,6 +102,8 @@ namespace Game.Tests
             // 相手のターンの攻撃の後のライフから、自分のターンの始めに200（最大まで）戻る
             WaitFor(() => Data.GetValue("Game/TurnCount").ValueToInteger() == turn + 2);
             int life = Data.GetValue("PlayerOne/Life").ValueToInteger();
+            // 回復の前に、自分の顔で回復のエフェクトが再生される
+            WaitFor(() => Host.Show("Canvas/MineFace").Contains("buff_heal_00"));
             WaitMyTurn();
             Assert.Contains(card, Data.GetObject("PlayerOne/Grave").GetObjects());
             Assert.Equal(Math.Min(8000, life + 200), Data.GetValue("PlayerOne/Life").ValueToInteger());
@@ -129,6 +131,8 @@ namespace Game.Tests
             int power = target.GetValue("Power").ValueToInteger();
             Assert.True(Host.Tap(Name(card)));
             Assert.True(Host.Tap("PlayerOneField/1/holder"));
+            // ダメージの前に、狙われたカードでダメージのエフェクトが再生される
+            WaitFor(() => Host.Show(Name(target)).Contains("buff_damage_00"));
             WaitMyTurn();
             Assert.Equal(power - 300, target.GetValue("Power").ValueToInteger());
             Assert.Equal(power <= 300, Data.GetObject("PlayerTwo/Grave").GetObjects().Contains(target));

@@ -195,6 +195,7 @@ namespace Game.Battle
 			{
 				HandMove.MoveCard(card, owner + "/Anima/" + slot, owner + "/Grave", "Grave");
 				Send(param, "Play", "Prefab", "Break", "FromPos", "Game/Card/" + id, "ToPos", owner + "/Grave");
+				Send(param, "Play", "Prefab", "UpdateUI");
 			});
 		}
 	}
@@ -366,7 +367,7 @@ namespace Game.Battle
 			if (!wait)
 			{
 				Data.GetObject("Game").SafeGetValue("Timing", "String", "").Overwrite(new Core.Data.Value.String(timing));
-				if (Data.GetObject(turn + "/Gimmick").ObjectCount == 0)
+				if (Data.GetObject(turn + "/Gimmick").ObjectCount == 0 || !Assets.Revolve.Scripts.Battle.AI.SampleAI.UseGimmick(turn))
 				{
 					return ProcessResult.Running;
 				}
@@ -393,6 +394,7 @@ namespace Game.Battle
 				Send(param, "Play", "Prefab", "PlayGimmick");
 				Begin(GimmickProcess.Map, row.XmlId, card, row.Params, card.GetValue("DescG").ValueToString());
 				HandMove.MoveCard(card, path, turn + "/Grave", "Grave");
+				Send(param, "Play", "Prefab", "UpdateUI");
 				return Running ? Processing(param) : End(param);
 			}
 			return ProcessResult.Break;

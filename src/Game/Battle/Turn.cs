@@ -422,6 +422,8 @@ namespace Game.Battle
 			Data.GetObject(owner + "/Grave").AddObject(id, card);
 			card.GetValue("State").Overwrite(new Core.Data.Value.String("Grave"));
 			Send(param, "Play", "Prefab", "Break", "FromPos", "Game/Card/" + id, "ToPos", owner + "/Grave");
+			// 墓地の枚数の表示を更新させる（続行は待たない）
+			Send(param, "Play", "Prefab", "UpdateUI");
 		}
 	}
 

@@ -10,8 +10,8 @@ namespace Assets.Revolve.Scripts.Battle.AI
 	/// <summary>
 	/// 相手（CPU）の操作。相手のターンで操作を待たれるたびに、SROptions の思考時間だけ考えてから一つ動く：
 	/// ほかに手札があればギミックのスキルを持つ手札をセットする・一番弱い手札をチャージする（それぞれするかは SROptions）、
-	/// 手札の先頭を空いた枠へ出す（ターンに一枚）、攻撃できる一番強いカードで攻撃する（攻撃するかは SROptions）、
-	/// どちらもできなければターンを終える
+	/// 手札の先頭を空いた枠へ出す（ターンに一枚。アニマ錬成をするかは SROptions）、攻撃できる一番強いカードで攻撃する（攻撃するかは SROptions）、
+	/// どちらもできなければターンを終える。伏せたギミックを発動するかも SROptions（ギミック錬成）に従う
 	/// </summary>
 	public class SampleAI : MonoBehaviour
 	{
@@ -42,6 +42,15 @@ namespace Assets.Revolve.Scripts.Battle.AI
 			}
 		}
 
+		/// <summary>
+		/// player の側のギミックを発動してよいか。CPU の側なら SROptions のギミック錬成に従う
+		/// </summary>
+		public static bool UseGimmick(string player)
+		{
+			var ai = FindObjectOfType<SampleAI>();
+			return ai == null || !ai.UseAi || GameEngine.Instance.CheckMyObject(player) || SROptions.Current.AIがギミック錬成を使用するか;
+		}
+
 		private JSONCommunicateObject Think(string player)
 		{
 			var manager = Core.Utility.Singleton<Core.Data.Manager>.Instance;
@@ -66,7 +75,7 @@ namespace Assets.Revolve.Scripts.Battle.AI
 				command.SetName("Charge");
 				command.SetValue("Key", player + "/Hand/" + hand.GetObjectKeys().OrderBy(x => hand.GetObject(x).GetValue("Power").ValueToInteger()).First());
 			}
-			else if (playedTurn != turn && hand.ObjectCount > 0 && anima.ObjectCount < TurnMain.AnimaSlots)
+			else if (SROptions.Current.AIがアニマ錬成を行うか && playedTurn != turn && hand.ObjectCount > 0 && anima.ObjectCount < TurnMain.AnimaSlots)
 			{
 				playedTurn = turn;
 				command.SetName("PlayCard");
