@@ -12,7 +12,12 @@ namespace Game.Tests
     /// <summary>The test battle against the CPU played from the board: cards, moves, attacks.</summary>
     public class BoardTest : GameTest
     {
-        public BoardTest() { SQLiteStartUp.SetUpDb(); }
+        /// <summary>The CPU does not attack, as the debug option says, so the player's cards stay on the field (its own test turns it on).</summary>
+        public BoardTest()
+        {
+            SQLiteStartUp.SetUpDb();
+            SROptions.Current.AIが攻撃を行うか = false;
+        }
 
         public override void Dispose()
         {
@@ -102,8 +107,6 @@ namespace Game.Tests
         [Fact]
         public void ADirectAttackLowersTheOpponentsLifeByThePowerAndZeroLifeWins()
         {
-            // The CPU does not attack, as the debug option says, so the attacker stays on the field.
-            SROptions.Current.AIが攻撃を行うか = false;
             Host.Start("Battle");
             WaitMyTurn();
             var mine = PlayAndEndTurn(2);
@@ -134,6 +137,7 @@ namespace Game.Tests
         [Fact]
         public void TheCpuPlaysACardAndAttacksWithItWhenItIsReady()
         {
+            SROptions.Current.AIが攻撃を行うか = true;
             Host.Start("Battle");
             WaitMyTurn();
             Assert.True(Host.Tap("Canvas/TurnEndButton"));
