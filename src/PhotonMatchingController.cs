@@ -122,7 +122,8 @@ public class PhotonMatchingController : SingletonMonoBehaviour<PhotonMatchingCon
 			JoinRoom(playerName, roomName, joined =>
 			{
 				if (joined) done(true);
-				else CreateRoom(playerName, roomName, null, false, done);
+				// 同時に作られて作れなければ、その部屋に入り直す
+				else CreateRoom(playerName, roomName, null, false, created => { if (created) done(true); else JoinRoom(playerName, roomName, done); });
 			});
 			return Disposable.Empty;
 		});
