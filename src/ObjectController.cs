@@ -104,6 +104,8 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 			foreach (var place in places)
 			{
 				place.UpdateCardPlace();
+				// カードが去って空いた枠は、また押せるように
+				place.Active();
 			}
 		}
 	}
@@ -321,6 +323,16 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		bool quest = GameEngine.Instance.BattleData.BattleMode == Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Quest;
 		transform.parent.Find("Drop").gameObject.SetActive(quest);
 		if (!quest) return;
+		// ドロップの絵は Entry が読み込んだゴールドの種類の絵を id の順に（コイン・通常・レア）
+		Assets.Revolve.Scripts.Battle.View.UIController.Instance.SetupCompleteAsObservable.Take(1).TakeUntilDestroy(gameObject).Subscribe(_ =>
+		{
+			var drop = transform.parent.Find("Drop");
+			var golds = Revolve.Models.MasterGoldTypeModel.GetAllModel();
+			for (int i = 0; i < drop.childCount && i < golds.Count; i++)
+			{
+				drop.GetChild(i).GetComponentInChildren<UnityEngine.UI.RawImage>().texture = ImagePool.Instance.GetTexture(golds[i].ModelData.ImagePath);
+			}
+		});
 		Assets.Revolve.Scripts.Battle.View.UIController.Instance.PlayProcessAsObservable.Where(x => x.Key == "Break").TakeUntilDestroy(gameObject).Subscribe(x =>
 		{
 			var data = Core.Utility.Singleton<Core.Data.Manager>.Instance;

@@ -146,19 +146,60 @@ namespace Game.Tests
             Assert.Equal(cause == GameEngine.ButtleEndTypeEnum.LibraryEmpty ? 3 : cause == GameEngine.ButtleEndTypeEnum.TurnLimit ? 2 : 1, TurnCount);
         }
 
-        [Fact]
-        public void AWonQuestOpensItsResultWithTheClearAndTheServerGrantsTheReward()
+        /// <summary>Taps the card, then the target (a card or the opponent's face), and waits until the attack is over.</summary>
+        static void AttackWith(Core.Data.Object card, string target)
         {
-            StartQuest(5);
-            var account = server.Accounts.Single();
+            Tap("Card" + card.GetValue("DataId").ValueToString());
+            Tap(target);
+            WaitFor(() => GameEngine.Instance.GameResult != GameEngine.GameResultEnum.None || UIController.Instance.IsTurnWait && !Host.InputBlocked);
+        }
+
+        [Fact]
+        public void AQuestFromTheMyPageSlotWonByAttacksDropsTheBrokenCardAndTheServerGrantsIt()
+        {
+            var account = LogIn("ミナト", a => a.Decks[0]["cards"] = string.Join(",", Enumerable.Repeat("card_009", 10)));
+            Tap("MissionSlot/Mission/MissionItem/Button");
+            Tap("TwoButtonDialog/PositiveButton");
+            WaitOpen("MatchQuestWindow");
+            Tap("MatchQuestWindow/StartButton");
+            WaitMyTurn();
             Assert.Equal("見習い決闘者", Data.GetValue("PlayerTwo/Name").ValueToString());
-            Assert.Equal(2000, Data.GetValue("PlayerTwo/Life").ValueToInteger());
-            Assert.Equal(20, Data.GetObject("PlayerTwo/Library").ObjectCount);
-            Assert.True(Host.Find("Canvas/Drop/DropCoin").activeInHierarchy);
-            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(0));
-            EndMyTurn();
+            Assert.Equal("drop_gold_01", Host.Find("Canvas/Drop/DropCoin/Icon").GetComponent<UnityEngine.UI.RawImage>().texture.name);
+            // each turn: attack once (an opponent's weaker card until one drops, then the opponent), then play a card
+            string dropped = null;
+            int owned = 0;
+            Func<int> num = () => account.Cards.Where(c => (string)c["card_master_id"] == dropped).Sum(c => (int)c["num"]);
+            while (GameEngine.Instance.GameResult == GameEngine.GameResultEnum.None)
+            {
+                var attacker = Data.GetObject("PlayerOne/Anima").GetObjects().Where(x => x.GetValue("CurAtkCount").ValueToInteger() > 0)
+                    .OrderByDescending(x => x.GetValue("Power").ValueToInteger()).FirstOrDefault();
+                var target = dropped != null || attacker == null ? null
+                    : Data.GetObject("PlayerTwo/Anima").GetObjects().FirstOrDefault(x => x.GetValue("Power").ValueToInteger() < attacker.GetValue("Power").ValueToInteger());
+                if (target != null)
+                {
+                    AttackWith(attacker, "Card" + target.GetValue("DataId").ValueToString());
+                    dropped = target.GetValue("Id").ValueToString();
+                    owned = num();
+                    Assert.Contains("DropCoin \"1\"", Host.Show("Canvas/Drop"));
+                }
+                else if (attacker != null && dropped != null) AttackWith(attacker, "Canvas/OpFace");
+                if (GameEngine.Instance.GameResult != GameEngine.GameResultEnum.None) break;
+                int slot = Enumerable.Range(1, 5).First(i => Data.GetObject("PlayerOne/Anima/" + i) == null), turn = TurnCount;
+                Tap("Card" + Data.GetObject("PlayerOne/Hand").GetObjects().First().GetValue("DataId").ValueToString());
+                Tap("PlayerOneField/" + slot + "/holder");
+                WaitMyTurn();
+                Tap("Canvas/TurnEndButton");
+                WaitFor(() => GameEngine.Instance.GameResult != GameEngine.GameResultEnum.None || TurnCount == turn + 2 && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            }
+            Assert.Equal(GameEngine.GameResultEnum.Win, GameEngine.Instance.GameResult);
+            Assert.NotNull(dropped);
             WaitFor(() => Host.Find("ClearResult") != null && Host.Show("ClearResult").Contains("ClearQuestName \"旅立ちの朝\""));
-            Assert.Equal(1000 + 100, (int)account.User["gold"]);
+            Host.RunSeconds(3.2f);
+            Tap("TapArea");
+            Assert.Contains("RewardGold \"10\"", Host.Show("DropResult"));
+            Assert.Equal(1, Host.Find("DropList").transform.childCount);
+            Assert.Equal(1000 + 100 + 10, (int)account.User["gold"]);
+            Assert.Equal(owned + 1, num());
             Assert.Contains("story/1", account.ClearedQuests);
         }
 

@@ -78,7 +78,7 @@ namespace Game.Tests
             foreach (var badge in new[] { "Mission", "Present", "Notice", "Partner", "RPReward" })
                 Assert.Contains("\"!\"", Host.Show("CountArea/" + badge + "Count"));
             Assert.True(Shown("PresentButtonBadge") && !Shown("Buttons/PresentButton"));
-            Assert.Contains("ランクマッチで1勝しよう", Host.Show("MissionSlot"));
+            Assert.Contains("クエストに挑戦しよう", Host.Show("MissionSlot"));
             Assert.False(Shown("MissionSlot/Banner"));
             Assert.True(Revolve.Utility.IAP.IAPManager.Instance.IsInitialized);
 

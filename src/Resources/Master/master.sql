@@ -107,7 +107,7 @@ INSERT INTO normal_mission VALUES ('normal_001', 'クエストを1回クリア�
   ('normal_002', 'デッキを編集しよう', 'CardDeckMenuWindow', 'gem_free', 10), ('normal_003', 'パックを引こう', 'PackWindow', 'item_003', 1);
 CREATE TABLE achieve_mission (mission_id TEXT PRIMARY KEY, description TEXT, link_window TEXT, reward_id TEXT, reward_amount INTEGER,
   priority INTEGER, open_mission TEXT, forced_order INTEGER);
-INSERT INTO achieve_mission VALUES ('achieve_001', 'ランクマッチで1勝しよう', 'MatchRankingWindow', 'gem_free', 50, 1, '', 1),
+INSERT INTO achieve_mission VALUES ('achieve_001', 'クエストに挑戦しよう', 'MatchQuestWindow', 'gem_free', 50, 1, '', 1),
   ('achieve_002', 'カードを進化させよう', 'CardAlchemyWindow', 'gold', 1000, 2, 'achieve_001', 2),
   ('achieve_003', 'フレンドをフォローしよう', 'FriendWindow', 'ether', 100, 3, '', 0);
 CREATE TABLE event_mission (mission_id TEXT PRIMARY KEY, description TEXT, link_window TEXT, reward_id TEXT, reward_amount INTEGER,
@@ -134,7 +134,7 @@ INSERT INTO rank_match_schedule VALUES ('2020-01-01 00:00:00', '2020-12-31 23:59
 CREATE TABLE quest_difficult (difficult_id INTEGER PRIMARY KEY, difficult TEXT, hp INTEGER, enemy_hp INTEGER, ai_pattern TEXT,
   limit_turn INTEGER, continue_flag INTEGER, speed_clear_turn INTEGER, play_mode INTEGER, convenient_hp INTEGER, convenient_bgm TEXT,
   disfavour_hp INTEGER, disfavour_bgm TEXT);
-INSERT INTO quest_difficult VALUES (1, 'かんたん', 4000, 2000, 'easy', 30, 1, 10, 0, 4500, 'BGM_13', 3500, 'BGM_15'),
+INSERT INTO quest_difficult VALUES (1, 'かんたん', 4000, 1000, 'easy', 30, 1, 10, 0, 4500, 'BGM_13', 3500, 'BGM_15'),
   (2, 'ふつう', 4000, 4000, 'normal', 30, 1, 12, 0, 4500, 'BGM_13', 3500, 'BGM_15'),
   (3, 'むずかしい', 4000, 6000, 'hard', 30, 0, 15, 0, 4500, 'BGM_13', 3500, 'BGM_15');
 CREATE TABLE quest_cpu (cpu_id TEXT PRIMARY KEY, name TEXT, image TEXT, voice TEXT);
