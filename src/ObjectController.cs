@@ -323,6 +323,15 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 		bool quest = GameEngine.Instance.BattleData.BattleMode == Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Quest;
 		transform.parent.Find("Drop").gameObject.SetActive(quest);
 		if (!quest) return;
+		var battle = GameEngine.Instance.BattleData;
+		if (battle.ContinueCount > 0)
+		{
+			DropNormalCards.AddRange(battle.ContinueDropNormalCards);
+			DropRareCards.AddRange(battle.ContinueDropRareCards);
+			dropCoin.Value = battle.ContinueDropCoin;
+			dropNormal.Value = DropNormalCards.Count;
+			dropRare.Value = DropRareCards.Count;
+		}
 		// ドロップの絵は Entry が読み込んだゴールドの種類の絵を id の順に（コイン・通常・レア）
 		Assets.Revolve.Scripts.Battle.View.UIController.Instance.SetupCompleteAsObservable.Take(1).TakeUntilDestroy(gameObject).Subscribe(_ =>
 		{

@@ -66,6 +66,10 @@ public class ResultController : MonoBehaviour
 					data.ContinueCount++;
 					data.ContinuePlayerLifePoint = data.PlayerLifePoint;
 					data.ContinueEnemyLifePoint = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetValue(engine.GetControllerType("Op") + "/Life").ValueToInteger();
+					var objects = SingletonMonoBehaviour<ObjectController>.Instance;
+					data.ContinueDropCoin = objects.DropCoinReadOnlyReactiveProperty.Value;
+					data.ContinueDropNormalCards = objects.DropNormalCards.ToList();
+					data.ContinueDropRareCards = objects.DropRareCards.ToList();
 					FadeSceneTransition.Instance.FadeChangeScene(SceneNameEnum.Battle);
 				}, _ => Finish(engine)));
 	}

@@ -86,6 +86,13 @@ namespace Revolve.DataContainer
 
 		public int ContinueEnemyLifePoint { get; set; }
 
+		/// <summary>
+		/// コンティニューの前に落としたもの (コインの数、通常・レアのカードID)。やり直したバトルはその続きから数える
+		/// </summary>
+		public int ContinueDropCoin { get; set; }
+		public List<string> ContinueDropNormalCards { get; set; }
+		public List<string> ContinueDropRareCards { get; set; }
+
 		public PartnerDataModel PartnerData { get; set; }
 
 		public PartnerDataModel EnemyPartnerData { get; set; }
