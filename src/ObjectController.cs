@@ -92,6 +92,12 @@ public class ObjectController : SingletonMonoBehaviour<ObjectController>
 						obj = GetCardObject(card);
 					}
 					paths[card] = path;
+					// スキルなどで変わったパワーを見せ直す
+					var view = obj.GetComponent<BattleUiCardController>();
+					if (view.Data.Power != card.GetValue("Power").ValueToInteger())
+					{
+						view.Setup(card);
+					}
 					// 場のカードは "<Player>Field/<枠>" の枠の Card の下へ
 					var slot = zone == "Anima" ? transform.Find(player + "Field/" + key + "/Card") : zone == "Gimmick" && player == mine ? transform.Find(player + "Gimmick") : null;
 					var parent = slot != null ? slot : zone == "Hand" && player == mine ? mineHand : hiddenCards;

@@ -136,6 +136,7 @@ namespace Game.Tests
             WaitMyTurn();
             Assert.Equal(power - 300, target.GetValue("Power").ValueToInteger());
             Assert.Equal(power <= 300, Data.GetObject("PlayerTwo/Grave").GetObjects().Contains(target));
+            if (power > 300) Assert.Contains("\"" + (power - 300) + "\"", Host.Show(Name(target)));
             Assert.True(Host.Tap("Canvas/LogButton"));
             Assert.Contains("相手のカード1枚に300ダメージ", Host.Show("BattleLogUI/LogPanel"));
         }
