@@ -31,21 +31,10 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(condition, seconds), Host.Show());
         }
 
-        static void Battle(BattleDataContainer.BattleModeEnum mode = BattleDataContainer.BattleModeEnum.Quest)
+        static void Battle()
         {
-            var deck = Enumerable.Range(1, 5).Select(i => CardModel.GetCardModel(string.Format("card_{0:000}", i))).ToList();
-            var data = new GameObject("BattleDataContainer").AddComponent<BattleDataContainer>();
-            data.BattleMode = mode;
-            data.Controller = GameEngine.ControllerType.PlayerOne;
-            data.SetUserDeckCardList(deck);
-            data.SetEnemyDeckCardList(deck.ToList());
-            data.UserLeaderCardId = deck[0].ModelData.CardId;
-            data.PlayerLifePoint = data.EnemyLifePoint = 3000;
-            data.LimitTurn = 15;
-            data.KeepDestory();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Battle");
-            if (mode != BattleDataContainer.BattleModeEnum.Tutorial)
-                WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            Host.Start("Battle");
+            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }
 
         static CriAtomExPlayer Player(string name)

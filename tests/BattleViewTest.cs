@@ -29,19 +29,9 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(condition, seconds), string.Join("\n", World.Errors) + Host.Show());
         }
 
-        void StartQuest()
+        void StartBattle()
         {
-            var deck = Enumerable.Range(1, 5).Select(i => CardModel.GetCardModel(string.Format("card_{0:000}", i))).ToList();
-            var data = new GameObject("BattleDataContainer").AddComponent<BattleDataContainer>();
-            data.BattleMode = BattleDataContainer.BattleModeEnum.Quest;
-            data.Controller = GameEngine.ControllerType.PlayerOne;
-            data.SetUserDeckCardList(deck);
-            data.SetEnemyDeckCardList(deck.ToList());
-            data.UserLeaderCardId = deck[0].ModelData.CardId;
-            data.PlayerLifePoint = data.EnemyLifePoint = 3000;
-            data.LimitTurn = 15;
-            data.KeepDestory();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Battle");
+            Host.Start("Battle");
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
             engine = Communicator.CreateLocalCommunicator();
             engine.Connect("UI-Engine");
@@ -98,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void ACaptionWithACardShowsItsNameAndTextInTheBattleLog()
         {
-            StartQuest();
+            StartBattle();
             var key = HandCard("PlayerOne");
             Say("Play", "Prefab", "Caption", "Text", "ドローした", "Card", key);
             WaitContinue();
@@ -111,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void ACaptionWithoutACardOnlyContinues()
         {
-            StartQuest();
+            StartBattle();
             Say("Play", "Prefab", "Caption", "Text", "なにか");
             WaitContinue();
             Assert.False(Shown("Canvas/BattleInfo/_battleLogView"));
@@ -122,7 +112,7 @@ namespace Game.Tests
         [InlineData(GameEngine.ButtleEndTypeEnum.TurnLimit, "リミットターンに到達しました。")]
         public void TheGameEndCaptionNamesTheCause(GameEngine.ButtleEndTypeEnum cause, string text)
         {
-            StartQuest();
+            StartBattle();
             GameEngine.Instance.ButtleEndType = cause;
             Say("Play", "Prefab", "GameEndCaption", "Text", "あなた");
             WaitContinue();
@@ -133,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void DamageToThePlayerShowsTheNumberAndUpdatesTheLife()
         {
-            StartQuest();
+            StartBattle();
             Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(2500));
             Say("State", "Name", "Damage", "DamagePlayer", "PlayerTwo", "DamageValue", "500", "Invincible", "False");
             WaitFor(() => Shown("Canvas/OpDamageText"));
@@ -146,7 +136,7 @@ namespace Game.Tests
         [Fact]
         public void AnInvincibleHitShowsNothingAndContinues()
         {
-            StartQuest();
+            StartBattle();
             Say("State", "Name", "Damage", "DamagePlayer", "PlayerOne", "DamageValue", "500", "Invincible", "True");
             WaitContinue();
             Assert.False(Shown("Canvas/MineDamageText"));
@@ -156,7 +146,7 @@ namespace Game.Tests
         [Fact]
         public void TheLastBlowLosesSlowsTimeAndRampsItBack()
         {
-            StartQuest();
+            StartBattle();
             Data.GetValue("PlayerOne/Life").Overwrite(new Core.Data.Value.Integer(0));
             Say("State", "Name", "Damage", "DamagePlayer", "PlayerOne", "DamageValue", "3000", "Invincible", "False");
             WaitFor(() => Time.timeScale < 0.2f);
@@ -168,7 +158,7 @@ namespace Game.Tests
         [Fact]
         public void AnAttackDeclarationDrawsTheCursorFromTheAttackerAndContinuesAfterTheVoice()
         {
-            StartQuest();
+            StartBattle();
             var from = PlayMyCard();
             Say("State", "Name", "Battle", "From", "PlayerOne/Anima/1");
             WaitFor(() => AttackCursor.Instance.IsUse.Value);
@@ -181,7 +171,7 @@ namespace Game.Tests
         [Fact]
         public void ABrokenCardIsCarriedToTheGraveAndItsViewRemoved()
         {
-            StartQuest();
+            StartBattle();
             var pos = PlayMyCard();
             var view = ObjectController.Instance.GetCardObject(pos);
             Assert.IsType<AnimaObjectController>(view);
@@ -194,7 +184,7 @@ namespace Game.Tests
         [Fact]
         public void ACardCheckShowsTheCardDetailThenClosesIt()
         {
-            StartQuest();
+            StartBattle();
             var pos = PlayMyCard();
             Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "All");
             WaitFor(() => Shown("Canvas/MiniCardDetail"));
@@ -208,7 +198,7 @@ namespace Game.Tests
         [Fact]
         public void ACardCheckForTheOtherSideOnlyContinues()
         {
-            StartQuest();
+            StartBattle();
             var pos = PlayMyCard();
             Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "PlayerTwo");
             WaitContinue(2);
@@ -218,7 +208,7 @@ namespace Game.Tests
         [Fact]
         public void AChargeTellsTheViewItFinished()
         {
-            StartQuest();
+            StartBattle();
             string host = null;
             UIController.Instance.ChargeFinishAsObservable.Subscribe(x => host = x);
             Say("Play", "Prefab", "Charge", "Host", "PlayerOne", "Card", HandCard("PlayerOne"));
@@ -229,7 +219,7 @@ namespace Game.Tests
         [Fact]
         public void TheBatteryLabelShowsTheDeviceBattery()
         {
-            StartQuest();
+            StartBattle();
             WaitFor(() => Host.Show("Canvas/Battery").Contains("State:Charging Level:100%"));
         }
     }
