@@ -25,14 +25,14 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        static Manager Data { get { return Singleton<Manager>.Instance; } }
+        internal static Manager Data { get { return Singleton<Manager>.Instance; } }
 
-        static void WaitFor(Func<bool> condition, float seconds = 30)
+        internal static void WaitFor(Func<bool> condition, float seconds = 60)
         {
             Assert.True(Host.RunUntil(condition, seconds), Host.Show());
         }
 
-        static void WaitMyTurn()
+        internal static void WaitMyTurn()
         {
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }

@@ -7,6 +7,7 @@ using SQLiteTool;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.BoardTest;
 
 namespace Game.Tests
 {
@@ -19,18 +20,6 @@ namespace Game.Tests
         {
             SROptions.Current.AIがギミックセットを行うか = true;
             base.Dispose();
-        }
-
-        static Manager Data { get { return Singleton<Manager>.Instance; } }
-
-        static void WaitFor(Func<bool> condition, float seconds = 60)
-        {
-            Assert.True(Host.RunUntil(condition, seconds), Host.Show());
-        }
-
-        static void WaitMyTurn()
-        {
-            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }
 
         static string Name(Core.Data.Object card) { return "Card" + card.GetValue("DataId").ValueToString(); }
