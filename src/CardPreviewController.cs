@@ -16,6 +16,7 @@ public class CardPreviewController : MonoBehaviour
 		this.gameObject.SetActive(false);
 		// Requests arriving while a preview is already open are ignored.
 		UIController.Instance.CardPreviewAsObservable.Where(_=>!this.gameObject.activeInHierarchy).TakeUntilDestroy(gameObject).Subscribe(x=>Setup(x.Item1)).AddTo(this);
+		UIController.Instance.CardPreviewCloseAsObservable.Where(force=>force).TakeUntilDestroy(gameObject).Subscribe(_=>ForceClose()).AddTo(this);
 	}
 
 	private void Setup(string key){

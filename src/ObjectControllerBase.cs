@@ -24,10 +24,10 @@ public class ObjectControllerBase : SelectableObject
 
 	public override void OnLongTap()
 	{
-		string path = SingletonMonoBehaviour<ObjectController>.Instance.GetCardPath(this);
-		if (path != null)
+		// 詳細はカードの Game/Card の下の名前（DataId）で開く
+		if (SingletonMonoBehaviour<ObjectController>.Instance.GetCardPath(this) != null)
 		{
-			Assets.Revolve.Scripts.Battle.View.UIController.Instance.CardPreview(path, false);
+			Assets.Revolve.Scripts.Battle.View.UIController.Instance.CardPreview("Game/Card/" + Card.GetValue("DataId").ValueToString(), false);
 		}
 	}
 }

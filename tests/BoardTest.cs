@@ -196,8 +196,14 @@ namespace Game.Tests
         {
             Host.Start("Battle");
             WaitMyTurn();
+            var card = HandCard();
             var name = Data.GetObject("PlayerOne/Hand").GetObjects().First().GetValue("Name").ValueToString();
-            Assert.True(Host.LongPress(HandCard()));
+            // 枠の番号の名のカードが別の物である枠に出す
+            int slot = Enumerable.Range(1, 5).First(n => Data.GetValue("Game/Card/" + n + "/Name").ValueToString() != name);
+            Assert.True(Host.Tap(card));
+            Assert.True(Host.Tap("PlayerOneField/" + slot + "/holder"));
+            WaitMyTurn();
+            Assert.True(Host.LongPress(card));
             Assert.Contains(name, Host.Show("MiniCardDetail"));
             Assert.Contains(name, Host.Show("CardDetailDialog"));
         }

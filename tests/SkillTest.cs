@@ -124,6 +124,8 @@ namespace Game.Tests
             WaitFor(() => Host.Show(Name(target)).Contains("buff_damage_00"));
             WaitMyTurn();
             Assert.Equal(power - 300, target.GetValue("Power").ValueToInteger());
+            // スキルが見せたカードの詳細は閉じている
+            Assert.Null(Host.Find("CardDetailDialog"));
             Assert.Equal(power <= 300, Data.GetObject("PlayerTwo/Grave").GetObjects().Contains(target));
             if (power > 300) Assert.Contains("\"" + (power - 300) + "\"", Host.Show(Name(target)));
             Assert.True(Host.Tap("Canvas/LogButton"));

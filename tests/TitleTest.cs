@@ -87,6 +87,9 @@ namespace Game.Tests
             Assert.False(Host.Find("Canvas/LogButton").GetComponent<UnityEngine.UI.Button>().enabled);
             Assert.NotNull(Host.Find("Canvas/BattleTutorial/PlaneCollision"));
             Assert.True(Host.RunUntil(() => Host.Find("focus02") != null, 5));
+            // 案内を待つ間、その文は出たままで、持ち時間はターンを終えない
+            Host.RunSeconds(100);
+            Assert.True(Shown("手札のカードをタップ"));
             PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
             Assert.Equal(Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Tutorial, Revolve.DataContainer.ResultDataContainer.Instance.BattleMode);

@@ -28,6 +28,12 @@ namespace Game.Battle
 		private Arguments args;
 		private bool tapped;
 		private UnityEngine.GameObject effect;
+		private bool timerUse;
+
+		private static TurnTimerController TurnTimer
+		{
+			get { return UnityEngine.Object.FindObjectOfType<TurnTimerController>(); }
+		}
 
 		public override void ArgumentsInjection(Arguments args)
 		{
@@ -67,6 +73,8 @@ namespace Game.Battle
 				return ProcessResult.Break;
 			}
 			UnityEngine.Object.Destroy(effect);
+			SingletonMonoBehaviour<BattleInfoView>.Instance.Close();
+			TurnTimer.IsUse = timerUse;
 			Tutorial.SetPlaneCollision(false);
 			Tutorial.ResumeEngine();
 			wait = false;
@@ -78,7 +86,11 @@ namespace Game.Battle
 		{
 			var tutorial = Tutorial;
 			tutorial.StopEngine();
-			SingletonMonoBehaviour<BattleInfoView>.Instance.ShowBattleLog("チュートリアル", Arg("Text"), BattleLogView.BattleIconEnum.None, BattleLogView.BattleTitleIconEnum.None);
+			// 案内を待つ間は持ち時間を数えない
+			timerUse = TurnTimer.IsUse;
+			TurnTimer.IsUse = false;
+			// 案内の文は手順が済むまで出したまま（時間0）
+			SingletonMonoBehaviour<BattleInfoView>.Instance.ShowBattleLog("チュートリアル", Arg("Text"), BattleLogView.BattleIconEnum.None, BattleLogView.BattleTitleIconEnum.None, 0);
 			System.Action<SPFX.SPFXInstance> placed = e => effect = e.gameObject;
 			UnityEngine.Component target;
 			string path = Arg("Card");
