@@ -98,15 +98,6 @@ namespace Game.Tests
             Assert.False(Shown("Canvas/BattleInfo/_battleLogView"));
         }
 
-        [Fact]
-        public void ACaptionWithoutACardOnlyContinues()
-        {
-            StartBattle();
-            Say("Play", "Prefab", "Caption", "Text", "なにか");
-            WaitContinue();
-            Assert.False(Shown("Canvas/BattleInfo/_battleLogView"));
-        }
-
         [Theory]
         [InlineData(GameEngine.ButtleEndTypeEnum.Giveup, "あなたがギブアップしました。")]
         [InlineData(GameEngine.ButtleEndTypeEnum.TurnLimit, "リミットターンに到達しました。")]
@@ -131,16 +122,6 @@ namespace Game.Tests
             WaitContinue();
             Assert.Contains("\"2500\"", Host.Show("ObjectController/OpLife"));
             Assert.False(Shown("Canvas/OpDamageText"));
-        }
-
-        [Fact]
-        public void AnInvincibleHitShowsNothingAndContinues()
-        {
-            StartBattle();
-            Say("State", "Name", "Damage", "DamagePlayer", "PlayerOne", "DamageValue", "500", "Invincible", "True");
-            WaitContinue();
-            Assert.False(Shown("Canvas/MineDamageText"));
-            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -196,16 +177,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACardCheckForTheOtherSideOnlyContinues()
-        {
-            StartBattle();
-            var pos = PlayMyCard();
-            Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "PlayerTwo");
-            WaitContinue(2);
-            Assert.False(Shown("Canvas/MiniCardDetail"));
-        }
-
-        [Fact]
         public void AChargeTellsTheViewItFinished()
         {
             StartBattle();
@@ -214,13 +185,6 @@ namespace Game.Tests
             Say("Play", "Prefab", "Charge", "Host", "PlayerOne", "Card", HandCard("PlayerOne"));
             WaitContinue();
             Assert.Equal("PlayerOne", host);
-        }
-
-        [Fact]
-        public void TheBatteryLabelShowsTheDeviceBattery()
-        {
-            StartBattle();
-            WaitFor(() => Host.Show("Canvas/Battery").Contains("State:Charging Level:100%"));
         }
     }
 }

@@ -215,7 +215,8 @@ namespace Game.Tests
             WaitMyTurn();
             Host.RunSeconds(85);
             Assert.Equal(1, Data.GetValue("Game/TurnCount").ValueToInteger());
-            Assert.Contains("\"", Host.Show("Canvas/TurnTimer/TurnTimerText"));
+            // 残り9秒を切ると残りの秒数を見せる
+            Assert.Matches("TurnTimerText \"[1-9]\"", Host.Show("Canvas/TurnTimer/TurnTimerText"));
             WaitFor(() => Data.GetValue("Game/TurnCount").ValueToInteger() == 2, 12);
         }
     }

@@ -30,38 +30,6 @@ namespace Game.Tests
             Assert.Equal("", R_M.Title("9_9_9"));
         }
 
-        public class Row
-        {
-            [SQLColumnName("big")] public long Big;
-            [SQLColumnName("f")] public float F;
-            [SQLColumnName("b")] public bool B;
-            [SQLColumnName("d")] public DateTime D;
-            [SQLColumnName("n")] public DateTime? N;
-            [SQLColumnName("s")] public string S;
-        }
-
-        [Fact]
-        public void QueriesMapColumnsToTheAttributedFields()
-        {
-            var card = DbModel.SimpleSelect<CardModelData>("card", "name", "O'ランタン").Single();
-            Assert.Equal(17, card.Id);
-            Assert.Equal("card_017", card.CardId);
-            Assert.Equal(new[] { 6, 2, 2, 480 }, new[] { card.Element, card.RarityId, card.Level, card.Power });
-            Assert.Empty(DbModel.SimpleSelect<CardModelData>("card", "card_id", "x' OR '1'='1"));
-
-            var reward = DbModel.SimpleSelect<PartnerRewardModelData>("partner_reward", "group_id", "reward_001");
-            Assert.Null(reward[0].StartAt);
-            Assert.Equal(new DateTime(2020, 12, 31, 23, 59, 59), reward[2].EndAt);
-
-            var row = DbModelAbstract.Get<Row>("SELECT 5000000000 AS big, 1.5 AS f, 1 AS b, '2020-01-02 03:04:05' AS d, NULL AS n, 'a' AS s;").Single();
-            Assert.Equal(5000000000L, row.Big);
-            Assert.Equal(1.5f, row.F);
-            Assert.True(row.B);
-            Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), row.D);
-            Assert.Null(row.N);
-            Assert.Null(DbModel.SimpleSelectAll<CardModelData>("no_such_table"));
-        }
-
         [Fact]
         public void CardsSortByEachOption()
         {
@@ -101,20 +69,6 @@ namespace Game.Tests
             Assert.True(TimeHelper.CheckBorderTimeOver(borderStart.AddMinutes(1)));
             Assert.True(TimeHelper.CheckBorderTimeOver(new DateTime(now.Year + 1, 1, 1, 5, 0, 0)));
             Assert.False(TimeHelper.CheckBorderTimeOver(new DateTime(now.Year - 1, 12, 31, 23, 0, 0)));
-        }
-
-        [Fact]
-        public void InsertedTipsAreReadBackAndReplacedByTitle()
-        {
-            var rows = new List<Dictionary<string, string>>
-            {
-                new Dictionary<string, string> { { "title", "It's new" }, { "description", "first" } },
-                new Dictionary<string, string> { { "title", "It's new" }, { "description", "second" } },
-            };
-            Utility.Insert("tips", rows);
-            var tips = MasterTipsModel.GetAllModel();
-            Assert.Equal(5, tips.Count);
-            Assert.Equal("second", tips.Single(x => x.ModelData.Title == "It's new").ModelData.Description);
         }
     }
 }

@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstLaunchAgreesToTheTermsNamesThePlayerAndReachesMyPage()
+        public void FirstLaunchAgreesToTheTermsNamesThePlayerPlaysTheTutorialOnceAndASecondLaunchLogsStraightIn()
         {
             Launch();
             SignUp("");
@@ -71,17 +71,6 @@ namespace Game.Tests
             Tap("SingleButtonDialog/PositiveButton");
             Host.Type("InputFieldDialog/InputField", "テスト");
             Tap("InputFieldDialog/PositiveButton");
-            PlayTutorial();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
-            Assert.Contains("\"テスト\"", Host.Show());
-            Assert.Equal(server.Accounts.Single().PlayerId, PlayerPrefsManager.PlayerId);
-        }
-
-        [Fact]
-        public void FirstLaunchPlaysTheTutorialBattleOnceBeforeMyPage()
-        {
-            Launch();
-            SignUp("ユウキ");
             Assert.True(Host.RunUntil(() => Shown("手札のカードをタップ"), 20), Host.Show());
             Assert.Equal("Battle", World.ActiveScene);
             Assert.False(Host.Find("Canvas/LogButton").GetComponent<UnityEngine.UI.Button>().enabled);
@@ -92,27 +81,16 @@ namespace Game.Tests
             Assert.True(Shown("手札のカードをタップ"));
             PlayTutorial();
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
+            Assert.Contains("\"テスト\"", Host.Show());
+            Assert.Equal(server.Accounts.Single().PlayerId, PlayerPrefsManager.PlayerId);
             Assert.Equal(Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Tutorial, Revolve.DataContainer.ResultDataContainer.Instance.BattleMode);
-
-            Launch();
-            Tap("TapArea");
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
-            Assert.Empty(World.Errors);
-        }
-
-        [Fact]
-        public void ASecondLaunchTapsStartAndLogsStraightIn()
-        {
-            Launch();
-            SignUp("ミナト");
-            PlayTutorial();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
 
             Launch();
             Assert.Contains(PlayerPrefsManager.PlayerId, Host.Show("TitleTopWindow/PlayerId"));
             Tap("TapArea");
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
             Assert.Single(server.Accounts);
+            Assert.Empty(World.Errors);
         }
 
         [Fact]
@@ -144,13 +122,12 @@ namespace Game.Tests
             Wait("接続先を選んでください");
             Tap("AccessDialog/Release");
             Assert.Null(Host.Find("AccessDialog"));
-            SignUp("ミナト");
-            PlayTutorial();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+            Tap("TapArea");
+            Wait("利用規約");
         }
 
         [Fact]
-        public void ATransferCodeIsIssuedAndThenShownWithThePlayerId()
+        public void ATransferCodeIsIssuedShownWithThePlayerIdAndMovesTheAccountToAnotherDevice()
         {
             Launch();
             SignUp("ミナト");
@@ -170,20 +147,9 @@ namespace Game.Tests
             var view = Host.Show("TransferCodeViewWindow");
             Assert.Contains(account.PlayerId, view);
             Assert.Contains(account.PassCode, view);
-        }
 
-        [Fact]
-        public void TheTitleMenuTransfersAnAccountToThisDeviceWithItsCode()
-        {
-            Launch();
-            SignUp("ミナト");
-            PlayTutorial();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
-            var account = server.Accounts.Single();
-            account.PassCode = "CODE2345";
             PlayerPrefs.DeleteAll();
             PlayerPrefs.SetString("DeviceID", "new-device");
-
             void Transfer(string code)
             {
                 Tap("TransferButton");
@@ -196,7 +162,7 @@ namespace Game.Tests
             Transfer("WRONG");
             Wait("プレイヤーIDまたは引継ぎコードが正しくありません。");
             Tap("SingleButtonDialog/PositiveButton");
-            Transfer("CODE2345");
+            Transfer(account.PassCode);
             Wait("引継ぎが完了しました。");
             Tap("SingleButtonDialog/PositiveButton");
             Assert.True(Host.RunUntil(() => Shown(account.PlayerId) && !FadeSceneTransition.Instance.IsFading.Value, 10));
