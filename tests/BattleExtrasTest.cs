@@ -37,7 +37,7 @@ namespace Game.Tests
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }
 
-        static CriAtomExPlayer Player(string name)
+        internal static CriAtomExPlayer Player(string name)
         {
             return (CriAtomExPlayer)typeof(CRISoundPlayer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CRISoundPlayer.Instance);
         }

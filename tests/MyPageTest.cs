@@ -297,6 +297,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DraggingTheBgmSliderSetsTheVolumeThatARelaunchKeeps()
+        {
+            Enter();
+            Tap("OtherIcon/Button");
+            Tap("SoundOptionButton");
+            Assert.True(Host.RunUntil(() => MainShows("SoundOptionWindow"), 5));
+            Assert.True(Host.Drag("SoundOptionWindow/Bgm/Slider", -75, 0));
+            Assert.Equal(0.25f, BattleExtrasTest.Player("bgmPlayer").Volume, 3);
+            Host.Start("Init");
+            Assert.True(Host.RunUntil(() => Assets.CRISoundPlayer.Instance.isInit, 5));
+            Assert.Equal(0.25f, BattleExtrasTest.Player("bgmPlayer").Volume, 3);
+        }
+
+        [Fact]
         public void ReceiveManagerGrantsEachKindOfItemByItsId()
         {
             Enter();

@@ -249,7 +249,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    /// <summary>A drag moves the value left to right by the drag's share of the slider's width, as a drag of uGUI's handle does.</summary>
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
@@ -270,6 +271,7 @@ namespace UnityEngine.UI
             }
         }
         public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, _value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
+        public void OnDrag(PointerEventData eventData) { if (IsInteractable()) normalizedValue += eventData.delta.x / ((RectTransform)transform).rect.width; }
     }
 
     public class Scrollbar : Selectable { public float value; public float size; }
