@@ -49,9 +49,10 @@ public class GrowthBeatManager : SingletonMonoBehaviour<GrowthBeatManager>
 	/// <summary>
 	/// GrowthBeat立ち上げ&初期化処理
 	/// </summary>
-	public void Awake()
+	protected override void OnAwake()
 	{
 		Debug.Log("GrowthBeat Start");
+		KeepDestory();
 
 		//GrowthBeat初期化
 		InitGrowthBeat();

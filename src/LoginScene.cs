@@ -30,6 +30,7 @@ public class LoginScene : MonoBehaviour
 				return;
 			}
 			PlayerPrefsManager.SetPlayerId(res.PlayerId);
+			GrowthBeatManager.Instance.SendLaunchEvent();
 			var session = res.Session.ToModel<SessionModel, SessionModelData>();
 			jsonApi.GetRequest<UserDataResponse>("user/data", session.GetHeaderData()).Subscribe(data =>
 			{

@@ -25,6 +25,7 @@ namespace Game.Tests
             init.urlApi = server.BaseUrl + "api/";
             init.KeepDestory();
             new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
+            new GameObject("GrowthBeatManager").AddComponent<GrowthBeatManager>();
             SQLiteStartUp.SetUpDb();
             Revolve.Models.CardModel.CurrentSortOption = Revolve.Models.CardModel.SortOption.eNone;
         }

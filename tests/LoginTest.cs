@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Past the title: a game server stand-in of the test's own, the API address, the sound player and the master database.</summary>
+    /// <summary>Past the title: a game server stand-in of the test's own, the API address, the sound player, the push manager and the master database.</summary>
     public abstract class LoggedOutTest : ServerTest
     {
         protected LoggedOutTest()
@@ -19,6 +19,7 @@ namespace Game.Tests
             init.urlApi = server.BaseUrl + "api/";
             init.KeepDestory();
             new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
+            new GameObject("GrowthBeatManager").AddComponent<GrowthBeatManager>();
             SQLiteStartUp.SetUpDb();
         }
 

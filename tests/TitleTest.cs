@@ -113,6 +113,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePushManagerOutlivesInitAndSendsOneLaunchEventAfterLogin()
+        {
+            Launch();
+            SignUp("ソラ");
+            PlayTutorial();
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Init");
+            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
+            Tap("TapArea");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+            Assert.NotNull(Host.Find("GrowthBeatManager"));
+            Assert.Single(GrowthPush.GetInstance().Events, e => e.Key == "Launch");
+        }
+
+        [Fact]
         public void MaintenanceOnTheServerShowsTheMaintenanceDialog()
         {
             server.Maintenance = true;
