@@ -273,8 +273,8 @@ namespace Game.Tests
 
             Tap("SoundOptionButton");
             Assert.True(Host.RunUntil(() => MainShows("SoundOptionWindow"), 5));
-            Host.Find("SoundOptionWindow/Bgm/Slider").GetComponent<Slider>().value = 0.25f;
-            Assert.Equal(0.25f, PlayerPrefsManager.BgmVolume);
+            Assert.True(Host.Drag("SoundOptionWindow/Bgm/Slider", -75, 0));
+            Assert.Equal(0.25f, BattleExtrasTest.Player("bgmPlayer").Volume, 3);
             Tap("EnterButton");
             Assert.True(Host.RunUntil(() => MainShows("OtherMenuWindow"), 5));
 
@@ -294,17 +294,7 @@ namespace Game.Tests
             Host.RunFrames(1);
             Assert.Equal(1, TransitionSystem.getInstance("MainTransition").transform.childCount);
             Assert.Empty(World.Errors);
-        }
-
-        [Fact]
-        public void DraggingTheBgmSliderSetsTheVolumeThatARelaunchKeeps()
-        {
-            Enter();
-            Tap("OtherIcon/Button");
-            Tap("SoundOptionButton");
-            Assert.True(Host.RunUntil(() => MainShows("SoundOptionWindow"), 5));
-            Assert.True(Host.Drag("SoundOptionWindow/Bgm/Slider", -75, 0));
-            Assert.Equal(0.25f, BattleExtrasTest.Player("bgmPlayer").Volume, 3);
+            // 音量は次の起動でも同じ
             Host.Start("Init");
             Assert.True(Host.RunUntil(() => Assets.CRISoundPlayer.Instance.isInit, 5));
             Assert.Equal(0.25f, BattleExtrasTest.Player("bgmPlayer").Volume, 3);

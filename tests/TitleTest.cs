@@ -85,27 +85,16 @@ namespace Game.Tests
             Assert.Equal(server.Accounts.Single().PlayerId, PlayerPrefsManager.PlayerId);
             Assert.Equal(Revolve.DataContainer.BattleDataContainer.BattleModeEnum.Tutorial, Revolve.DataContainer.ResultDataContainer.Instance.BattleMode);
 
-            Launch();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Init");
+            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
             Assert.Contains(PlayerPrefsManager.PlayerId, Host.Show("TitleTopWindow/PlayerId"));
             Tap("TapArea");
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
             Assert.Single(server.Accounts);
-            Assert.Empty(World.Errors);
-        }
-
-        [Fact]
-        public void ThePushManagerOutlivesInitAndSendsOneLaunchEventAfterLogin()
-        {
-            Launch();
-            SignUp("ソラ");
-            PlayTutorial();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Init");
-            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
-            Tap("TapArea");
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+            // プッシュの管理は場面を越えて残り、起動のイベントは一日に一度
             Assert.NotNull(Host.Find("GrowthBeatManager"));
             Assert.Single(GrowthPush.GetInstance().Events, e => e.Key == "Launch");
+            Assert.Empty(World.Errors);
         }
 
         [Fact]
