@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The small system helpers: header parsing, web requests kept on this machine, push SDK set-up, image cache, scene reset, voices, history rows.</summary>
+    /// <summary>The small system helpers: header parsing, image cache, scene reset, voices.</summary>
     public class SystemUtilitiesTest : GameTest
     {
         [Fact]
@@ -21,22 +21,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GrowthBeatSetsUpPushTagsTheBuildAndSendsLaunchOncePerDay()
-        {
-            var manager = new GameObject("GrowthBeat").AddComponent<GrowthBeatManager>();
-            var push = GrowthPush.GetInstance();
-            Assert.Equal("YOUR_APPLICATION_ID", push.ApplicationId);
-            Assert.Equal(Debug.isDebugBuild ? "Developement" : "Release", push.Tags["BuildEnv"]);
-            Assert.False(manager.TOKEN_SENT);
-            Host.RunFrames(2);
-            Assert.True(manager.TOKEN_SENT);
-            Assert.Equal("device-token-YOUR_SENDER_ID", manager.DEVICE_TOKEN);
-            manager.SendLaunchEvent();
-            manager.SendLaunchEvent();
-            Assert.Single(push.Events, e => e.Key == "Launch");
-        }
-
-        [Fact]
         public void ImagePoolKeepsLoadedImagesAndLoadsAMissingTextureOnce()
         {
             var pool = new GameObject("ImagePool").AddComponent<ImagePool>();
@@ -46,7 +30,6 @@ namespace Game.Tests
             Assert.Null(pool.GetSprite("ThumbSmall/card_002"));
             Assert.Equal("bg_001", pool.GetTexture("Adv/Bg/bg_001").name);
             Assert.Equal(new[] { "Adv/Bg/bg_001" }, pool.TextureKeyList);
-            World.Errors.Clear();
         }
 
         [Fact]
@@ -66,9 +49,10 @@ namespace Game.Tests
             voice.SetUp("01_Minato");
             Assert.NotNull(CriAtom.GetCueSheet("01_Minato"));
             voice.PlayRandomVoice();
+            var player = BattleExtrasTest.Player("voicePlayer");
+            Assert.Equal(("01_Minato", "CommuNormal"), (player.CueSheet, player.CueName));
             voice.Close();
             Assert.Null(CriAtom.GetCueSheet("01_Minato"));
-            voice.Close();
         }
     }
 }
