@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using LANLEDOR.TransitionSystem;
 using Newtonsoft.Json.Linq;
 using Revolve.DataContainer;
@@ -13,46 +12,20 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The card menu and its screens, reached from My Page as a player reaches them, against a server of the test's own.</summary>
-    public class CardsTest : GameTest
+    public class CardsTest : OutGameTest
     {
-        readonly GameServer.Server server = new GameServer.Server();
         GameServer.Account account;
 
         public CardsTest()
         {
-            server.Start();
-            var init = new GameObject("InitializeDataContainer").AddComponent<InitializeDataContainer>();
-            init.urlApi = server.BaseUrl + "api/";
-            init.KeepDestory();
-            new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
-            new GameObject("GrowthBeatManager").AddComponent<GrowthBeatManager>();
-            SQLiteStartUp.SetUpDb();
             Revolve.Models.CardModel.CurrentSortOption = Revolve.Models.CardModel.SortOption.eNone;
         }
 
-        public override void Dispose()
-        {
-            server.Stop();
-            base.Dispose();
-        }
-
-        /// <summary>A new player (whose server data the test may change first) logs in and opens the card menu, as the footer's card tab does.</summary>
+        /// <summary>A new player (whose server data the test may change first) logs in and opens the card menu with the footer's card tab.</summary>
         void OpenCardMenu(Action<GameServer.Account> change = null)
         {
-            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "name", "ゆうき" }, { "uuid", DeviceIDManager.GetDeviceID() }, { "device", "android" } });
-            var res = JObject.Parse(new HttpClient().PostAsync(server.BaseUrl + "api/account/create", form).Result.Content.ReadAsStringAsync().Result);
-            PlayerPrefsManager.SetLoginId((int)res["session"]["login_id"]);
-            account = server.Accounts.Single();
-            change?.Invoke(account);
-            FadeSceneTransition.Instance.ChangeScene(new SceneTransitionConfig
-            {
-                SceneName = "Login", inTransitionType = TransitionType.BlackFade, outTransitionType = TransitionType.BlackFade,
-                waitTransitionType = TransitionWaitType.TipsProgress, LoadingWait = true, Interval = 0.3f, AsyncLoad = true,
-            });
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value && Host.Find("MypageTopWindow") != null, 20));
-            Host.Find("MypageTopWindow").GetComponent<Window>().asyncForceReplaceWindow("CardMenuWindow");
-            Assert.True(Host.RunUntil(() => Main.overlapped("CardMenuWindow"), 5));
-            Host.RunFrames(2);
+            account = LogIn("ゆうき", change);
+            Tab("CardIcon", "CardMenuWindow");
         }
 
         static TransitionSystem Main { get { return TransitionSystem.getInstance("MainTransition"); } }
