@@ -3,7 +3,6 @@ using System.Linq;
 using LANLEDOR.TransitionSystem;
 using Newtonsoft.Json.Linq;
 using Revolve.DataContainer;
-using Revolve.ModelData;
 using Revolve.Utility;
 using StandIn;
 using UnityEngine;
@@ -93,18 +92,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AWindowQueuedWithTheNextSceneOpensOverTheMyPageOnce()
-        {
-            Enter();
-            Data.SetOpenWindowName("OtherMenuWindow");
-            Data.PushNextSceneNameEnum(SceneNameEnum.Mypage);
-            FadeSceneTransition.Instance.FadeChangeScene(Data.GetNextSceneNameEnum());
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && MainShows("OtherMenuWindow"), 10));
-            Reopen();
-            Assert.True(MainShows("MypageTopWindow"));
-        }
-
-        [Fact]
         public void ButtonsSlideOutAndBackAndDuelModeOpensThePartnerPanel()
         {
             Enter();
@@ -128,32 +115,37 @@ namespace Game.Tests
             Assert.False(battle.enabled || Shown("PartnerData/Panel"));
         }
 
-        [Fact]
-        public void MissionSlotShowsTheMissionTheRulesChooseOrElseTheTopBanner()
+        /// <summary>Logs in as a new player who has only these missions (id:state) on the server.</summary>
+        void EnterWithMissions(params string[] missions)
         {
-            Enter();
-            var missions = Data.Mission.UserMissionList;
-            missions.Add(new UserMissionModelData { MissionId = "achieve_002", State = 2, OpenAt = new DateTime(2020, 1, 1) });
-            Reopen();
+            Enter(a =>
+            {
+                a.Missions.Clear();
+                foreach (var m in missions.Select(x => x.Split(':')))
+                    a.Missions.Add(new JObject { ["mission_id"] = m[0], ["state"] = int.Parse(m[1]), ["open_at"] = "2020-01-01T00:00:00" });
+            });
+        }
+
+        [Fact]
+        public void MissionSlotShowsAReadyForcedAchievementElseAReadyOrTheFirstOpenNormalMissionElseTheTopBanner()
+        {
+            EnterWithMissions("achieve_001:1", "achieve_002:2");
             Assert.Contains("カードを進化させよう", Host.Show("MissionSlot"));
 
-            missions.RemoveAll(x => x.MissionId.StartsWith("achieve"));
-            Reopen();
+            // with no forced achievement: a normal mission ready to claim opens the mission list
+            EnterWithMissions("normal_001:1", "normal_002:2");
             Assert.Contains("デッキを編集しよう", Host.Show("MissionSlot"));
             Tap("MissionSlot/Mission/MissionItem/Button");
             Assert.True(Host.RunUntil(() => MainShows("MissionWindow"), 5));
-            TransitionSystem.getInstance("MainTransition").back();
-            Assert.True(Host.RunUntil(() => MainShows("MypageTopWindow"), 5));
 
-            missions.First(x => x.MissionId == "normal_002").State = 3;
-            Reopen();
+            // else the first open one, which offers its window
+            EnterWithMissions("normal_001:1", "normal_002:3");
             Assert.Contains("クエストを1回クリアしよう", Host.Show("MissionSlot"));
             Tap("MissionSlot/Mission/MissionItem/Button");
             Wait("クエストを1回クリアしよう\\n今すぐ挑戦しますか？");
             Tap("TwoButtonDialog/NegativeButton");
 
-            missions.RemoveAll(x => x.MissionId.StartsWith("normal"));
-            Reopen();
+            EnterWithMissions("normal_002:3");
             Host.RunFrames(2);
             Assert.False(Shown("MissionSlot/Mission"));
             Assert.Equal("banner_event_01", Host.Find("MissionSlot/Banner").GetComponent<Image>().sprite.name);

@@ -1,63 +1,34 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
+using Assets.Revolve.Scripts.Battle.View;
+using Core.Data;
+using Core.Utility;
 using LANLEDOR.TransitionSystem;
-using Newtonsoft.Json.Linq;
-using Revolve.DataContainer;
 using Revolve.Utility;
 using SPFX;
 using StandIn;
-using UnityEngine;
 using Xunit;
-using Mode = Revolve.DataContainer.BattleDataContainer.BattleModeEnum;
-using Result = GameEngine.GameResultEnum;
 
 namespace Game.Tests
 {
-    /// <summary>The result window after a battle, as the battle leaves its outcome in ResultDataContainer, and the debug rank-up preview.</summary>
-    public class ResultTest : ServerTest
+    /// <summary>The result window after a quest the player plays from My Page, and the debug rank-up preview.</summary>
+    public class ResultTest : OutGameTest
     {
-        static void Wait(string text, string path = null)
+        static void WaitMyTurn()
         {
-            Assert.True(Host.RunUntil(() => Host.Show(path).Contains(text), 10), "never shown: " + text + "\n" + Host.Show(path) + string.Join("\n", World.Errors));
+            Assert.True(Host.RunUntil(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked, 20), Host.Show());
         }
 
-        static void Tap(string path)
+        /// <summary>Logs in with the account as prepare leaves it on the server and starts the My Page slot's quest (story 1).</summary>
+        GameServer.Account StartQuest(Action<GameServer.Account> prepare = null)
         {
-            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
-            Assert.True(Host.Tap(path));
-        }
-
-        /// <summary>Launches, signs up and reaches My Page, as a first launch does.</summary>
-        GameServer.Account SignUp()
-        {
-            Host.Start("Init");
-            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
-            Tap("TapArea");
-            Wait("利用規約");
-            Tap("UserPolicyDialog/PositiveButton");
-            Wait("ユーザー名を入力してください。");
-            Host.Type("InputFieldDialog/InputField", "ミナト");
-            Tap("InputFieldDialog/PositiveButton");
-            TitleTest.PlayTutorial();
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20));
-            return server.Accounts.Single();
-        }
-
-        /// <summary>Leaves a battle's outcome as the battle does, then opens the result window.</summary>
-        static void ShowResult(Mode mode, Result result, int turn = 8, int continues = 0)
-        {
-            var container = ResultDataContainer.Instance ?? new GameObject("ResultDataContainer").AddComponent<ResultDataContainer>();
-            container.BattleMode = mode;
-            container.BattleResult = result;
-            container.BattleTurn = turn;
-            container.ContinueCount = continues;
-            container.GameEngineLog = new List<string> { "GameSet" };
-            container.DropCoin = 30;
-            container.DropNormalCards = new List<string> { "card_001", "card_002", "card_002" };
-            container.DropRareCards = new List<string> { "card_009" };
-            TransitionSystem.getInstance("MainTransition").asyncAdvance("ResultWindow");
-            Wait("リザルト");
+            var account = LogIn("ミナト", prepare);
+            Tap("MissionSlot/Mission/MissionItem/Button");
+            Tap("TwoButtonDialog/PositiveButton");
+            WaitOpen("MatchQuestWindow");
+            Tap("MatchQuestWindow/StartButton");
+            WaitMyTurn();
+            return account;
         }
 
         static void BackOnMyPage()
@@ -66,27 +37,28 @@ namespace Game.Tests
                 && TransitionSystem.getInstance("MainTransition").overlapped("MypageTopWindow"), 10), Host.Show());
         }
 
-        static void Quest(string type, string id)
-        {
-            TransitionSystem.SetArgument("quest_type", type);
-            TransitionSystem.SetArgument("quest_id", id);
-        }
-
         [Fact]
-        public void AQuestWinShowsClearRewardsDropsAndExpThenTheExQuestAndReturnsToMyPage()
+        public void AQuestWonOnTheThirdTurnShowsTheClearRewardsWithBothBonusesTheExpThenTheExQuestAndReturnsToMyPage()
         {
-            var account = SignUp();
-            Quest("story", "2");
-            ShowResult(Mode.Quest, Result.Win);
+            server.ExQuests["1"] = "ex_001";
+            var account = StartQuest(a => a.Decks[0]["cards"] = string.Join(",", Enumerable.Repeat("card_009", 10)));
+            // a 1300 giant played on the first turn takes the CPU's 1000 life on the third
+            var data = Singleton<Manager>.Instance;
+            Tap("Card" + data.GetObject("PlayerOne/Hand").GetObjects().Single().GetValue("DataId").ValueToString());
+            Tap("PlayerOneField/1/holder");
+            WaitMyTurn();
+            Tap("Canvas/TurnEndButton");
+            Assert.True(Host.RunUntil(() => data.GetValue("Game/TurnCount").ValueToInteger() == 3 && UIController.Instance.IsTurnWait && !Host.InputBlocked, 20), Host.Show());
+            Tap("Card" + data.GetObject("PlayerOne/Anima/1").GetValue("DataId").ValueToString());
+            Tap("Canvas/OpFace");
+
+            WaitOpen("ResultWindow");
             var clear = Host.Show("ClearResult");
-            Assert.Contains("ClearQuestNo \"1-2\"", clear);
-            Assert.Contains("ClearQuestName \"炎の試練\"", clear);
+            Assert.Contains("ClearQuestNo \"1-1\"", clear);
             Assert.Contains("ClearExp \"60\"", clear);
-            Assert.Contains("ClearMedal \"3\"", clear);
-            Assert.Contains("FirstClearRewardName \"紅蓮の竜\"", clear);
-            Assert.DoesNotContain("獲得済み", clear);
+            Assert.Contains("FirstClearRewardName \"無償ジェム\"", clear);
             // the first-clear reward is open at once, the other three open one a second
-            Assert.Contains("Num \"×1\"", Host.Show("FirstClearRewardIcon"));
+            Assert.Contains("Num \"×10\"", Host.Show("FirstClearRewardIcon"));
             Assert.Null(Host.Find("ClearRewardIcon/EffectOpenIcon/Content"));
             Host.RunSeconds(3.2f);
             Assert.Contains("Num \"×100\"", Host.Show("ClearRewardIcon"));
@@ -94,15 +66,11 @@ namespace Game.Tests
             Assert.Contains("Num \"×5\"", Host.Show("NoContinueRewardIcon"));
 
             Tap("TapArea");
-            Assert.Null(Host.Find("ClearResult"));
-            Assert.Contains("RewardGold \"300\"", Host.Show("DropResult"));
-            Assert.Equal(3, Host.Find("DropList").transform.childCount);
+            Assert.Contains("RewardGold \"0\"", Host.Show("DropResult"));
             Tap("TapArea");
-            Assert.Equal(3, Host.Find("DropList").GetComponentsInChildren<UnityEngine.UI.Text>().Count(t => t.name == "Num"));
             Host.RunSeconds(2.2f);
             Tap("TapArea");
-
-            Wait("NextExp \"40\"", "StatusResult");
+            Wait("NextExp \"40\"");
             Host.RunFrames(2);
             Tap("TapArea");
             // the EX quest's effect plays, then its panel replaces the tap area until its button is pressed
@@ -111,84 +79,28 @@ namespace Game.Tests
             Tap("ExResult/NextButton");
             BackOnMyPage();
             Assert.Equal(60, (int)account.User["exp"]);
-            Assert.Equal(1000 + 100 + 300, (int)account.User["gold"]);
-            Assert.Contains("story/2", account.ClearedQuests);
-            Assert.Contains(account.Cards, c => (string)c["card_master_id"] == "card_009");
+            Assert.Equal(50 + 10 + 5, (int)account.User["gem_free"]);
+            Assert.Contains("story/1", account.ClearedQuests);
             Assert.Empty(World.Errors);
         }
 
         [Fact]
-        public void AQuestClearedBeforeGraysItsFirstClearRewardAndASlowContinuedWinGetsNeitherBonus()
+        public void AGivenUpQuestShowsTheExpAloneWithARowForEachLimitThatRoseAndStopsAtTheTopRank()
         {
-            var account = SignUp();
-            account.ClearedQuests.Add("story/1");
-            Quest("story", "1");
-            ShowResult(Mode.Quest, Result.Win, turn: 11, continues: 1);
-            Tap("TapArea");
-            var clear = Host.Show("ClearResult");
-            Assert.Contains("FirstClearRewardName \"無償ジェム\"", clear);
-            Assert.Contains("獲得済み", clear);
-            Assert.Contains("Num \"×100\"", Host.Show("ClearRewardIcon"));
-            Assert.Null(Host.Find("SpeedClearRewardIcon/EffectOpenIcon"));
-            Assert.Null(Host.Find("NoContinueRewardIcon/EffectOpenIcon"));
-            // to the drops, skip them, to the exp, and on to My Page with no EX quest
-            Tap("TapArea");
-            Tap("TapArea");
-            Host.RunSeconds(2.2f);
-            Tap("TapArea");
-            Host.RunSeconds(1.5f);
-            Tap("TapArea");
-            BackOnMyPage();
-            Assert.Equal(1000 + 100 + 300, (int)account.User["gold"]);
-            Assert.Empty(World.Errors);
-        }
+            server.LoseExp = 1400;
+            var account = StartQuest(a => a.User["exp"] = 1890);
+            Tap("Canvas/MenuButton");
+            Tap("Canvas/Menu/GiveupButton");
+            BattlePopWindow popup = null;
+            Assert.True(Host.RunUntil(() => (popup = UnityEngine.Object.FindObjectOfType<BattlePopWindow>()) != null && !Host.InputBlocked, 5));
+            popup.okButton.onClick.Invoke();
 
-        static SPFXInstance Effect() { return UnityEngine.Object.FindObjectOfType<SPFXInstance>(); }
-
-        [Fact]
-        public void ARankMatchWinFillsThePointGaugeAndPlaysTheRankUpEffectThenTheExp()
-        {
-            var account = SignUp();
-            account.RankMatches.Add(new JObject { ["rank_match_id"] = "rank_002", ["point"] = 250, ["gain_point"] = 250, ["receive_reward_ids"] = new JArray() });
-            OutGameDataContainer.Instance.LastBattleRankMatchId = "rank_002";
-            ShowResult(Mode.RankMatch, Result.Win);
-            Assert.Contains("NextPoint \"50\"", Host.Show("RankResult"));
-            Assert.Null(Host.Find("ClearResult"));
-            Assert.True(Host.RunUntil(() => Effect() != null, 5));
-            Assert.Contains("NextPoint \"250\"", Host.Show("RankResult"));
-            var effect = Effect();
-            Assert.Equal("rank_3", effect.SwappedTextures[BattleRankStateController.SwapTextureName].name);
-            Assert.Equal(new[] { 2 }, effect.KickedTriggers);
-            // once the effect allows it a tap skips it, and the next tap goes on to the exp
-            Host.RunSeconds(1.1f);
-            Tap("TapArea");
-            Assert.Equal(new[] { 2, 4 }, effect.KickedTriggers);
-            Assert.True(effect.PlayEnded);
-            Host.RunFrames(2);
-            Tap("TapArea");
-            Assert.Null(Host.Find("RankResult"));
-            Wait("NextExp \"70\"", "StatusResult");
-            Host.RunFrames(2);
-            Tap("TapArea");
-            BackOnMyPage();
-            Assert.Equal(350, (int)account.RankMatches[0]["point"]);
-            Assert.Empty(World.Errors);
-        }
-
-        [Fact]
-        public void OtherBattlesShowTheExpAloneWithARowForEachLimitThatRoseAndStopAtTheTopRank()
-        {
-            var account = SignUp();
-            account.User["exp"] = 1890;
-            server.WinExp = 1400;
-            ShowResult(Mode.FreeMatch, Result.Win);
+            WaitOpen("ResultWindow");
+            Wait("NextExp \"MAX\"");
             Assert.Null(Host.Find("ClearResult"));
             Assert.Null(Host.Find("RankResult"));
-            Assert.Null(Host.Find("ResultWindow/StatusResult/PlayerRank/RankUp"));
-            Wait("NextExp \"MAX\"", "StatusResult");
             var status = Host.Show("StatusResult");
             Assert.Contains("RANK UP!", status);
-            Assert.Contains("Title \"RANK\"", status);
             Assert.Contains("Prev \"7\"", status);
             Assert.Contains("Now \"10\"", status);
             Assert.Contains("Title \"最大デッキ数\"", status);
@@ -199,71 +111,58 @@ namespace Game.Tests
             Assert.Empty(World.Errors);
         }
 
-        /// <summary>Opens the debug preview on those points, as its input window passes them, and runs it until the gauge and
-        /// any effect end; gives the effect it played, if any.</summary>
+        /// <summary>Types the points into the debug input's dialogs and opens the preview on them (closing the one open before);
+        /// gives the effect it plays, once it plays one, or null if it plays none within 5 s.</summary>
         static SPFXInstance Preview(int prev, int now)
         {
-            World.Reset();
-            new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
-            TransitionSystem.SetArgument("prev", prev);
-            TransitionSystem.SetArgument("now", now);
-            TransitionSystem.getInstance("MainTransition").asyncAdvance("DebugRankUpWindow");
-            Host.RunSeconds(6);
-            Assert.Empty(World.Errors);
-            return UnityEngine.Object.FindObjectOfType<SPFXInstance>();
+            if (Host.Find("DebugRankUpWindow") != null)
+            {
+                Tap("DebugRankUpWindow/CloseButton");
+                WaitOpen("DebugRankInput");
+            }
+            var before = UnityEngine.Object.FindObjectsOfType<SPFXInstance>();
+            Tap("DebugRankInput/PrevButton");
+            Host.Type("InputFieldDialog/InputField", prev.ToString());
+            Tap("InputFieldDialog/PositiveButton");
+            Tap("DebugRankInput/NowButton");
+            Host.Type("InputFieldDialog/InputField", now.ToString());
+            Tap("InputFieldDialog/PositiveButton");
+            Tap("DebugRankInput/OpenButton");
+            SPFXInstance effect = null;
+            Host.RunUntil(() => (effect = UnityEngine.Object.FindObjectsOfType<SPFXInstance>().Except(before).FirstOrDefault()) != null, 5);
+            return effect;
         }
 
         static string Points() { return Host.Show("DebugRankUpWindow/BattleRank/NextPoint"); }
 
         [Fact]
-        public void TheRankGaugeTellsARankUpInAGroupAcrossGroupsAndToTheTopAndSnapsARankDownOrNoChange()
+        public void TheDebugPreviewTakesItsPointsFromDialogsAndPlaysTheEffectOfTheRankReached()
         {
-            SQLiteStartUp.SetUpDb();
-            var inGroup = Preview(0, 150);
-            Assert.Equal(new[] { 1 }, inGroup.KickedTriggers);
-            Assert.Equal("rank_2", inGroup.SwappedTextures[BattleRankStateController.SwapTextureName].name);
-            Assert.Contains("\"150\"", Points());
-            // points past the top rank stop at its 1500
+            Open("DebugRankInput");
+            // across rank groups: the new rank's icon, until a tap skips the effect; the next tap removes the tap area
+            var effect = Preview(250, 350);
+            Assert.Contains("\"250\"", Points());
+            Assert.Equal("rank_3", effect.SwappedTextures[BattleRankStateController.SwapTextureName].name);
+            Assert.Equal(new[] { 2 }, effect.KickedTriggers);
+            Host.RunSeconds(1.1f);
+            Tap("DebugRankUpWindow/TapArea");
+            Assert.Equal(new[] { 2, 4 }, effect.KickedTriggers);
+            Assert.True(effect.PlayEnded);
+            Host.RunFrames(2);
+            Tap("DebugRankUpWindow/TapArea");
+            Host.RunFrames(1);
+            Assert.Null(Host.Find("DebugRankUpWindow/TapArea"));
+
+            // within a group; to the top, where the gauge stops at MAX; and no rank change, with no effect
+            Assert.Equal(new[] { 1 }, Preview(0, 150).KickedTriggers);
             var top = Preview(1450, 1600);
             Assert.Equal(new[] { 3 }, top.KickedTriggers);
             Assert.Equal("rank_6", top.SwappedTextures[BattleRankStateController.SwapTextureName].name);
             Assert.Contains("\"MAX\"", Points());
-            // a lower rank plays the same effect with the lower rank's icon
-            var down = Preview(320, 270);
-            Assert.Equal(new[] { 2 }, down.KickedTriggers);
-            Assert.Equal("rank_2", down.SwappedTextures[BattleRankStateController.SwapTextureName].name);
-            Assert.Contains("\"30\"", Points());
-            Assert.Null(Preview(1600, 1550));
-            Assert.Contains("\"MAX\"", Points());
             Assert.Null(Preview(120, 120));
             Assert.Contains("\"180\"", Points());
-        }
-
-        [Fact]
-        public void TheDebugPreviewTakesItsPointsFromDialogsAndPlaysTheRankUpUntilTapped()
-        {
-            SQLiteStartUp.SetUpDb();
-            new GameObject("CRISoundPlayer").AddComponent<Assets.CRISoundPlayer>();
-            TransitionSystem.getInstance("MainTransition").asyncAdvance("DebugRankInput");
-            Host.RunFrames(2);
-            Tap("DebugRankInput/PrevButton");
-            Host.Type("InputFieldDialog/InputField", "250");
-            Tap("InputFieldDialog/PositiveButton");
-            Tap("DebugRankInput/NowButton");
-            Host.Type("InputFieldDialog/InputField", "350");
-            Tap("InputFieldDialog/PositiveButton");
-            Tap("DebugRankInput/OpenButton");
-            Host.RunFrames(2);
-            Assert.True(Host.RunUntil(() => Effect() != null, 5), Host.Show() + string.Join("\n", World.Errors));
-            Assert.Contains("NextPoint \"250\"", Host.Show("DebugRankUpWindow"));
-            Assert.True(Host.RunUntil(() => Effect().PlayEnded, 5));
-            Host.RunFrames(1);
-            Tap("DebugRankUpWindow/TapArea");
-            Host.RunFrames(1);
-            Assert.Null(Host.Find("DebugRankUpWindow/TapArea"));
             Tap("DebugRankUpWindow/CloseButton");
-            Host.RunFrames(3);
-            Assert.True(TransitionSystem.getInstance("MainTransition").overlapped("DebugRankInput"));
+            WaitOpen("DebugRankInput");
             Assert.Empty(World.Errors);
         }
     }

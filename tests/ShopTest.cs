@@ -59,29 +59,30 @@ namespace Game.Tests
             Wait("￥490");
             Assert.Equal(4, Host.Find("ShopWindow/List/Items").transform.childCount);
 
-            // the shop remembers the choice for the day and counts what was bought
-            OutGameDataContainer.Instance.SetTotalPurchase(4500);
+            // the shop remembers the choice for the day
             Tap("ShopWindow/Header/WindowHeader/BackButton");
             WaitOpen("MypageTopWindow");
             Tab("ShopIcon", "ShopWindow");
             Assert.DoesNotContain("年齢を選んでください。", Host.Show());
-            Assert.DoesNotContain("￥1,960", Host.Show("ShopWindow"));
-            Assert.Contains("￥490", Host.Show("ShopWindow"));
 
-            Tap("ShopWindow/List/Items/ShopItem(Clone)/Button");
+            // each purchase asks first; what no longer fits the cap leaves the list, and the dialog shows the spend so far against it
+            for (int i = 0; i < 2; i++)
+            {
+                Store.PayNext();
+                Tap("ShopWindow/List/Items/ShopItem[3]/Button");
+                Tap("ShopAgeInfoDialog/OkButton");
+                Wait("購入が完了しました。");
+                Tap("SingleButtonDialog/PositiveButton");
+            }
+            Assert.Equal(3920, OutGameDataContainer.Instance.GetTotalPurchase());
+            Assert.DoesNotContain("￥1,960", Host.Show("ShopWindow"));
+            Tap("ShopWindow/List/Items/ShopItem[2]/Button");
             Wait("16歳未満の方へ");
-            Assert.Contains("\"4,500円\"", Host.Show("ShopAgeInfoDialog"));
+            Assert.Contains("\"3,920円\"", Host.Show("ShopAgeInfoDialog"));
             Assert.Contains("\"5,000円\"", Host.Show("ShopAgeInfoDialog"));
             Tap("ShopAgeInfoDialog/CancelButton");
             Host.RunSeconds(1.5f);
             Assert.Null(Host.Find("ShopAgeInfoDialog"));
-
-            Store.PayNext();
-            Tap("ShopWindow/List/Items/ShopItem(Clone)/Button");
-            Tap("ShopAgeInfoDialog/OkButton");
-            Wait("購入が完了しました。");
-            Assert.Equal(4620, OutGameDataContainer.Instance.GetTotalPurchase());
-            Assert.DoesNotContain("￥490", Host.Show("ShopWindow"));
         }
 
         [Fact]
@@ -125,9 +126,7 @@ namespace Game.Tests
         public void APackBoughtWithFreeStonesPlaysItsEffectAndRevealsTheDrawnCards()
         {
             server.PackPools["pack_001"] = new Dictionary<string, int> { { "card_018", 1 } };
-            account = LogIn();
-            account.User["gem_free"] = 1000;
-            OutGameDataContainer.Instance.UserModel.ModelData.StoneFree = 1000;
+            account = LogIn(prepare: a => a.User["gem_free"] = 1000);
             OpenBuyDialog(0, "FreeButton");
             var shown = Host.Show("PackWindow");
             Assert.Contains("スターターパック", shown);
@@ -163,25 +162,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PaidStonesBuyTheServicePackOrABoxAndTooFewStonesBuyNothing()
+        public void PaidStonesBuyABoxAndThenTooFewBuyNoServicePack()
         {
-            account = LogIn();
+            account = LogIn(prepare: a => a.User["gem_payment"] = 1500);
             OpenBuyDialog(1, "ShareButton");
             var shown = Host.Show("BuyPackDialog");
             Assert.Contains("\"<color=#FF6000>サービスパック</color>輝石<color=#FF6000>75個</color>!!\"", shown);
             Assert.Contains("Text \"サービスパック\"", shown);
             Assert.Contains("UseNum \"75個\"", shown);
-            Tap("BuyPackDialog/Left/Button");
-            Wait("ジェムが足りません。");
-            Assert.Equal(50, (int)account.User["gem_free"]);
-            Tap("SingleButtonDialog/PositiveButton");
-
-            account.User["gem_payment"] = 1500;
-            OutGameDataContainer.Instance.UserModel.ModelData.StonePayment = 1500;
-            Tap(Pack1 + "/FreeButton");
-            Tap("BuyPackDialog/NegativeButton");
-            Assert.Null(TransitionSystem.GetDialogObject());
-            OpenBuyDialog(1, "ShareButton");
             Tap("BuyPackDialog/Right/Button");
             WaitOpen("PackEffectWindow");
             Assert.NotNull(Host.Find("GachaSilver(Clone)"));
@@ -193,6 +181,22 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Host.Find("PackResultWindow/NextButton").GetComponent<UnityEngine.UI.Button>().interactable, 20));
             Assert.Null(TransitionSystem.GetDialogObject());
             Assert.Equal(25, Host.Find("PackResultWindow/Back/Icons").transform.childCount);
+
+            // the result goes back to the pack tab over My Page, where the service pack now costs too much
+            Tap("PackResultWindow/NextButton");
+            WaitOpen("PackWindow");
+            OpenBuyDialog(1, "ShareButton");
+            Tap("BuyPackDialog/Left/Button");
+            Wait("ジェムが足りません。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Tap(Pack1 + "/FreeButton");
+            Tap("BuyPackDialog/NegativeButton");
+            Assert.Null(TransitionSystem.GetDialogObject());
+            Assert.Equal(50, (int)account.User["gem_free"]);
+            // the pack tab opened over My Page once: My Page opens alone after it
+            Tab("MypageIcon", "MypageTopWindow");
+            Host.RunSeconds(1);
+            Assert.Null(Host.Find("PackWindow"));
         }
     }
 }
