@@ -208,7 +208,8 @@ public class NetworkEngine : PhotonSingleton<NetworkEngine>
 		{
 			Raise("Giveup", controllerName);
 		}
-		if (UIController.Instance.IsTurnWait)
+		// 自分のターンでも相手のターンでも、エンジンがターンの操作を待っていれば解く
+		if (UIController.Instance.IsTurnWait || turnWaitPlayer != null && !GameEngine.Instance.CheckMyObject(turnWaitPlayer))
 		{
 			UIController.Instance.SendContinue();
 		}

@@ -333,6 +333,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGiveUpInTheOpponentsTurnEndsTheBattleAndSendsTheLoss()
+        {
+            var opponent = StartRankBattle("2");
+            Assert.True(Host.RunUntil(() => GameEngine.Instance.GetBattleEngineLog().Contains("\\\"Turn\\\"") && !Host.InputBlocked, 20), Host.Show());
+            GiveUp();
+            WaitOpen("ResultWindow");
+            Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value).SequenceEqual(new[] { "Giveup", "PlayerTwo" }));
+            Assert.Equal(GameEngine.GameResultEnum.Lose, ResultDataContainer.Instance.BattleResult);
+            Assert.Equal(1, account.Action("rank_play_count"));
+        }
+
+        [Fact]
         public void ARoomHostWaitsWithTheServersRoomIdAndStartsWhenTheGuestComes()
         {
             Enter(0);
