@@ -199,6 +199,23 @@ namespace Game.Tests
             Assert.Empty(World.Errors);
         }
 
+        [Fact]
+        public void ARankUpIsKeptAndMyPageShowsTheNewRankAfterARelaunch()
+        {
+            var account = SignUp();
+            account.User["exp"] = 90;
+            ShowResult(Mode.FreeMatch, Result.Win);
+            Wait("NextExp \"130\"", "StatusResult");
+            Host.RunFrames(2);
+            Tap("TapArea");
+            BackOnMyPage();
+            Host.Start("Init");
+            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
+            Tap("TapArea");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20));
+            Wait("Rank \"2\"", "UserData");
+        }
+
         /// <summary>Opens the debug preview on those points, as its input window passes them, and runs it until the gauge and
         /// any effect end; gives the effect it played, if any.</summary>
         static SPFXInstance Preview(int prev, int now)

@@ -1,6 +1,7 @@
 // The game server stand-in's battle-result route: the result screen sends how a battle ended, and the
 // server answers with the experience, gold, rewards and rank match points it gives for it, and keeps
-// them on the account, with the player's record (battles, wins, the rank match's winning streaks).
+// them (and the rank the experience reaches) on the account, with the player's record (battles, wins,
+// the rank match's winning streaks).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,6 +100,10 @@ namespace GameServer
                 res["get_point"] = get;
             }
             a.User["exp"] = prevExp + exp;
+            // the rank the new exp reaches (the last master row within it, as the client's result finds it) and its follow limit
+            var rank = Master("SELECT rank, max_follow_num FROM user_rank WHERE total_exp <= $exp ORDER BY rank DESC LIMIT 1", ("$exp", prevExp + exp)).First();
+            a.User["rank"] = Convert.ToInt32(rank["rank"]);
+            a.User["max_follow_num"] = Convert.ToInt32(rank["max_follow_num"]);
             res["get_exp"] = exp;
             return res;
         }
