@@ -5,6 +5,8 @@ using Revolve.Models;
 using UnityEngine.UI;
 using LANLEDOR.TransitionSystem;
 using LANLEDOR.SlideView;
+using Revolve.ApiModels;
+using Revolve.ApiResponseData;
 using Revolve.DataContainer;
 using Revolve.Utility.MonoBehaviour;
 using Assets.Revolve.Scripts.Utility.Prefab;
@@ -139,10 +141,19 @@ public class CardDeckMenuDataController : MonoBehaviour {
         int deckId = deckList[deckSlide.GetIndex()].ModelData.DeckId;
 
         // Selecting a deck for battle makes it the current deck for the next first open of this
-        // screen.
-        SingletonMonoBehaviour<OutGameDataContainer>.Instance.SetCurrentDeckId(deckId);
+        // screen, and on the server for the next login; the window closes once the server answers.
+        var outGameData = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
+        outGameData.SetCurrentDeckId(deckId);
 
-        this.gameObject.GetComponent<Window>().asyncCloseWindow(string.Empty);
+        bool sent = false;
+        Singleton<JsonApiModel>.Instance.GetRequest<SuccessResponse>("deck/current_change?deck_id=" + deckId, outGameData.SessionModel.GetHeaderData())
+            .Subscribe(res => sent = true);
+        FrontWindowEffecter.BlockingUi(this, () => {
+            if (sent) {
+                this.gameObject.GetComponent<Window>().asyncCloseWindow(string.Empty);
+            }
+            return sent;
+        });
     }
 
     /// <summary>

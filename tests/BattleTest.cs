@@ -33,10 +33,11 @@ namespace Game.Tests
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
         }
 
-        /// <summary>A quest battle as a player starts it: a mission's link opens the quest window, whose button starts the quest (the player's deck of the first cards; the difficulty's limit turn as given).</summary>
-        void StartQuest(int deckSize, int limitTurn = 30)
+        /// <summary>A quest battle as a player starts it: a mission's link opens the quest window, whose button starts the quest (the player's deck of the first cards; the difficulty's limit turn as given; what the player does first on My Page).</summary>
+        void StartQuest(int deckSize, int limitTurn = 30, Action first = null)
         {
             LogIn("ミナト", a => a.Decks[0]["cards"] = string.Join(",", Enumerable.Range(1, deckSize).Select(i => string.Format("card_{0:000}", i))));
+            first?.Invoke();
             using (var db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + System.IO.Path.Combine(DataDir, "mast-DB.db")))
             {
                 db.Open();
@@ -111,6 +112,25 @@ namespace Game.Tests
             Assert.Equal(0, Data.GetObject("PlayerTwo/Hand").ObjectCount);
             Assert.Equal(1, Data.GetObject("PlayerOne/Hand").ObjectCount);
             Assert.Equal(GameEngine.GameResultEnum.None, GameEngine.Instance.GameResult);
+        }
+
+        [Fact]
+        public void TheDeckChosenForBattleIsStillCurrentAfterARelaunchAndPlaysTheQuest()
+        {
+            StartQuest(5, first: () =>
+            {
+                Tab("CardIcon", "CardMenuWindow");
+                Tap("CardMenuWindow/Menu/DeckButton");
+                Wait("deckTilte \"デッキ1\"");
+                Assert.True(Host.Drag("CardDeckMenuWindow/Slide", -300, 0));
+                Wait("deckTilte \"デッキ2\"");
+                Tap("CardDeckMenuWindow/BattleSelectButton");
+                WaitOpen("CardMenuWindow");
+                ChangeToLogin();
+                WaitOpen("MypageTopWindow");
+                Assert.True(Host.RunUntil(() => !Revolve.Utility.FadeSceneTransition.Instance.IsFading.Value, 10));
+            });
+            Assert.Equal(30, GameEngine.Instance.BattleData.UserDeckCardList.Count);
         }
 
         [Fact]

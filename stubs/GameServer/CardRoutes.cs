@@ -160,6 +160,17 @@ namespace GameServer
             return new { success = true };
         }
 
+        /// <summary>The deck chosen for battle, one of the account's, becomes its current deck (sent at login and on its profile plate).</summary>
+        [Route("deck/current_change")]
+        object DeckCurrentChange(Account a, Dictionary<string, string> form)
+        {
+            form.TryGetValue("deck_id", out var deckId);
+            var deck = Deck(a, deckId);
+            if (deck == null) return new { success = false };
+            a.CurrentDeckId = (int)deck["id"];
+            return new { success = true };
+        }
+
         /// <summary>New cards for a deck, as many as it had, each owned and within its limit a deck; an ace that left becomes the first card.</summary>
         [Route("deck/save")]
         object DeckSave(Account a, Dictionary<string, string> form)
