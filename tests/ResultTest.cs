@@ -85,7 +85,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGivenUpQuestShowsTheExpAloneWithARowForEachLimitThatRoseAndStopsAtTheTopRank()
+        public void AGivenUpQuestShowsTheExpAloneWithARowForEachLimitThatRoseStopsAtTheTopRankAndMyPageKeepsIt()
         {
             server.LoseExp = 1400;
             var account = StartQuest(a => a.User["exp"] = 1890);
@@ -109,6 +109,11 @@ namespace Game.Tests
             BackOnMyPage();
             Assert.Equal(3290, (int)account.User["exp"]);
             Assert.Empty(World.Errors);
+            // 上がったランクは次の起動のマイページにも出る
+            Host.Start("Init");
+            Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
+            Tap("TapArea");
+            Wait("Rank \"10\"");
         }
 
         /// <summary>Types the points into the debug input's dialogs and opens the preview on them (closing the one open before);
