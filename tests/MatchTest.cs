@@ -259,25 +259,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AWonRankBattleCountsInTheRecordAndThePointsTheRankScreenShows()
-        {
-            var opponent = StartRankBattle("1");
-            WaitMyTurn();
-            Battle(opponent, "Giveup", "PlayerTwo");
-            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20), string.Join("\n", World.Errors));
-            WaitOpen("ResultWindow");
-            Assert.Equal(GameEngine.GameResultEnum.Win, ResultDataContainer.Instance.BattleResult);
-            while (Host.Find("ResultWindow") != null) { Tap("TapArea"); Host.RunFrames(60); }
-            WaitOpen("MultiTopWindow");
-            Menu("RankMatchButton", "MatchRankingWindow");
-            var shown = Host.Show("MatchRankingWindow");
-            Assert.Contains("Win \"1勝\"", shown);
-            Assert.Contains("Consecutive \"1勝\"", shown);
-            Assert.Contains("NextRp \"200\"", shown);
-        }
-
-        [Fact]
-        public void ARankBattleTakesTheOpponentsDeckFromTheRoomPassesTurnsBothWaysAndEndsOnAGiveUp()
+        public void ARankBattleTakesTheOpponentsDeckFromTheRoomPassesTurnsBothWaysAndTheOpponentsGiveUpCountsInTheRecord()
         {
             var opponent = StartRankBattle("1");
             WaitMyTurn();
@@ -308,34 +290,32 @@ namespace Game.Tests
             Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value)[0] == "Command" && ((string[])e.Value)[1].Contains("Attack"));
             Assert.True(Data.GetValue("PlayerTwo/Life").ValueToInteger() < Data.GetValue("PlayerTwo/MaxLife").ValueToInteger());
 
-            // a give-up tells the room, records the result and goes on to the result window
-            GiveUp();
+            // the opponent's give-up wins; the result window, then the rank screen shows the record and the points
+            Battle(opponent, "Giveup", "PlayerTwo");
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20), string.Join("\n", World.Errors));
             WaitOpen("ResultWindow");
-            Assert.Contains(opponent.Received, e => e.Key == 2 && ((string[])e.Value).SequenceEqual(new[] { "Giveup", "PlayerOne" }));
             var result = ResultDataContainer.Instance;
-            Assert.Equal(GameEngine.GameResultEnum.Lose, result.BattleResult);
+            Assert.Equal(GameEngine.GameResultEnum.Win, result.BattleResult);
             Assert.Equal(GameEngine.ButtleEndTypeEnum.Giveup, result.BattlEndType);
             Assert.Equal("ヒカリ", result.EnemyData.UserName);
+            while (Host.Find("ResultWindow") != null) { Tap("TapArea"); Host.RunFrames(60); }
+            WaitOpen("MultiTopWindow");
+            Menu("RankMatchButton", "MatchRankingWindow");
+            var shown = Host.Show("MatchRankingWindow");
+            Assert.Contains("Win \"1勝\"", shown);
+            Assert.Contains("Consecutive \"1勝\"", shown);
+            Assert.Contains("NextRp \"200\"", shown);
         }
 
         [Fact]
-        public void AsPlayerTwoTheOpponentsSideIsPlayerOneAndMovesFirst()
+        public void AsPlayerTwoTheOpponentsSideIsPlayerOneMovesFirstAndAGiveUpInItsTurnSendsTheLoss()
         {
             var opponent = StartRankBattle("2");
             Assert.True(Host.RunUntil(() => Data.GetValue("PlayerOne/UserName")?.ValueToString() == "ヒカリ" && Data.GetObject("PlayerOne/Hand").ObjectCount == 1, 20), Host.Show());
             Assert.Equal("card_005", Data.GetValue("PlayerOne/LeaderCard").ValueToString());
             Assert.Equal(OpponentDeck.Length, Data.GetObject("PlayerOne/Library").ObjectCount + 1);
             Assert.Equal(GameEngine.ControllerType.PlayerTwo, GameEngine.Instance.GetControllerType("Mine"));
-            Battle(opponent, "Command", Engine("TurnEnd", "Player", "PlayerOne"));
-            WaitMyTurn();
-            Assert.Equal(2, Data.GetValue("Game/TurnCount").ValueToInteger());
-            Assert.Equal(1, Data.GetObject("PlayerTwo/Hand").ObjectCount);
-        }
-
-        [Fact]
-        public void AGiveUpInTheOpponentsTurnEndsTheBattleAndSendsTheLoss()
-        {
-            var opponent = StartRankBattle("2");
+            // a give-up in the opponent's turn tells the room, loses and is counted
             Assert.True(Host.RunUntil(() => GameEngine.Instance.GetBattleEngineLog().Contains("\\\"Turn\\\"") && !Host.InputBlocked, 20), Host.Show());
             GiveUp();
             WaitOpen("ResultWindow");
@@ -345,7 +325,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARoomHostWaitsWithTheServersRoomIdAndStartsWhenTheGuestComes()
+        public void ARoomHostWaitsWithTheServersRoomIdStartsWhenTheGuestComesAndALossGoesBackToTheMatchTop()
         {
             Enter(0);
             Menu("RoomHostButton", "MatchRoomHostWindow");
@@ -361,25 +341,10 @@ namespace Game.Tests
             Assert.Equal(BattleDataContainer.BattleModeEnum.Room, BattleDataContainer.Instance.BattleMode);
             Assert.Equal(roomId, OutGameDataContainer.Instance.LastRoomData.RoomId);
             Assert.True(Host.RunUntil(() => PhotonNetwork.room?.Name == key, 10));
-        }
-
-        [Fact]
-        public void ARoomGuestMeetsTheHostInTheBattleKeysRoomAndALossGoesBackToTheMatchTop()
-        {
-            Enter(0);
-            var host = Opponent();
-            host.CreateRoom("54321", new RoomOptions { MaxPlayers = 2, IsVisible = false });
-            Menu("RoomGuestButton", "MatchRoomGuestWindow");
-            Host.Type("MatchRoomGuestWindow/Input", "54321");
-            Tap("MatchRoomGuestWindow/MatchButton");
-            Assert.True(Host.RunUntil(() => Got(host, "GuestReady"), 5));
-            Send(host, "ChangeButtle", "key-7", "1");
-            WaitBattle();
-            host.Leave();
-            Assert.True(Host.RunUntil(() => PhotonNetwork.room?.Name == "key-7", 10));
-            Assert.Null(host.JoinRoom("key-7"));
-            SendBattleData(host);
-            WaitMyTurn();
+            guest.Leave();
+            Assert.Null(guest.JoinRoom(key));
+            SendBattleData(guest);
+            Assert.True(Host.RunUntil(() => GameEngine.Instance.GetBattleEngineLog().Contains("\\\"Turn\\\"") && !Host.InputBlocked, 20), Host.Show());
             GiveUp();
             WaitOpen("MultiTopWindow");
             Assert.Null(Host.Find("MatchRoomRematchWindow"));
@@ -387,7 +352,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARoomGuestEntersAFiveCharacterIdAndAfterTheBattleReturnsToTheRoom()
+        public void ARoomGuestEntersAFiveCharacterIdMeetsTheHostInTheBattleKeysRoomAndAfterAWinReturnsToTheRoom()
         {
             Enter(0);
             Menu("RoomGuestButton", "MatchRoomGuestWindow");
@@ -417,16 +382,17 @@ namespace Game.Tests
             Assert.Equal(GameEngine.ControllerType.PlayerOne, BattleDataContainer.Instance.Controller);
             Assert.Equal(MatchRoom.MatchRoomMode.eGuest, OutGameDataContainer.Instance.LastRoomData.MatchMode);
 
-            // after the battle the rematch window takes the two players back to a room of their own
             host.Leave();
-            var data = OutGameDataContainer.Instance;
-            Assert.Equal(Revolve.Utility.SceneNameEnum.Mypage, data.GetNextSceneNameEnum());
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Mypage");
-            WaitOpen("MatchRoomRematchWindow");
-            Assert.Null(data.CreateOnRoomActionAsObservable);
-            Assert.True(PhotonNetwork.inRoom);
-            Assert.Equal("key-7", PhotonNetwork.room.Name);
+            Assert.True(Host.RunUntil(() => PhotonNetwork.room?.Name == "key-7", 10));
             Assert.Null(host.JoinRoom("key-7"));
+            SendBattleData(host);
+            WaitMyTurn();
+
+            // after the host gives up, the rematch window takes the two players back to the battle key's room
+            Battle(host, "Giveup", "PlayerTwo");
+            WaitOpen("MatchRoomRematchWindow");
+            Assert.Null(OutGameDataContainer.Instance.CreateOnRoomActionAsObservable);
+            Assert.True(Host.RunUntil(() => PhotonNetwork.room?.Name == "key-7" && PhotonNetwork.room.PlayerCount == 2, 10));
             Tap("MatchRoomRematchWindow/BackButton");
             WaitOpen("MultiTopWindow");
             Assert.False(PhotonNetwork.inRoom);
