@@ -16,6 +16,8 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             World.Reset();
+            // a window's arguments are kept in a static, which a new launch of the program starts without
+            LANLEDOR.TransitionSystem.TransitionSystem.ClearArguments();
         }
 
         public virtual void Dispose()

@@ -47,6 +47,7 @@ namespace Game.Tests
             Assert.Null(Host.Find("MatchRankingWindow"));
         }
 
+        // event and scenario quests: nothing in the program opens the quest window with these arguments yet
         [Fact]
         public void TheQuestWindowShowsTheQuestItsArgumentsName()
         {
