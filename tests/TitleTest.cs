@@ -89,6 +89,10 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Host.Find("TapArea") != null && !FadeSceneTransition.Instance.IsFading.Value, 10));
             Assert.Contains(PlayerPrefsManager.PlayerId, Host.Show("TitleTopWindow/PlayerId"));
             Tap("TapArea");
+            // 読み込み待ちの画面は、タイトルがサーバーから入れたヒントも持つ表からヒントを見せる
+            var tips = Revolve.Models.MasterTipsModel.GetAllModel();
+            Assert.Contains(tips, t => t.ModelData.Title == server.Tips[0]["title"]);
+            Assert.True(Host.RunUntil(() => tips.Any(t => Shown(t.ModelData.Description)), 10), Host.Show());
             Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage" && !FadeSceneTransition.Instance.IsFading.Value, 20), Host.Show());
             Assert.Single(server.Accounts);
             // プッシュの管理は場面を越えて残り、起動のイベントは一日に一度
