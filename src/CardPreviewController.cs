@@ -30,6 +30,7 @@ public class CardPreviewController : MonoBehaviour
 				{
 					this.gameObject.SetActive(false);
 					_cardDetailController = null;
+					UIController.Instance.CardPreviewClose(false);
 				},_isSystem);
 		}else{
 			this.gameObject.SetActive(false);

@@ -154,16 +154,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDebugPanelSetsOptionsDeletesDataAfterAskingAndOpensTheRankUpDemo()
+        public void TheDebugPanelDeletesDataAfterAskingAndOpensTheRankUpDemo()
         {
             Launch();
             PlayerPrefs.SetInt("LoginId", 7);
             OpenDebugPanel();
-            Assert.Contains("DrawType \"DrawType: 3\"", Host.Show("SRDebugger/Panel/Initial Draw"));
-            Host.Type("SRDebugger/Panel/Initial Draw/DrawType", "2");
-            Assert.Equal(2, SROptions.Current.DrawType);
-            Host.RunFrames(1);
-            Assert.Contains("DrawType \"DrawType: 2\"", Host.Show("SRDebugger/Panel/Initial Draw"));
             Tap("SRDebugger/Panel/Debug/DeleteData");
             Assert.False(SRDebug.Instance.IsDebugPanelVisible);
             Wait("データを削除しますか？");

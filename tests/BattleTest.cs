@@ -129,7 +129,13 @@ namespace Game.Tests
                 ChangeToLogin();
                 WaitOpen("MypageTopWindow");
                 Assert.True(Host.RunUntil(() => !Revolve.Utility.FadeSceneTransition.Instance.IsFading.Value, 10));
+                // the deck list opens on the current deck
+                Tab("CardIcon", "CardMenuWindow");
+                Tap("CardMenuWindow/Menu/DeckButton");
+                Wait("deckTilte \"デッキ2\"");
+                Tab("MypageIcon", "MypageTopWindow");
             });
+            // デッキ1 holds the 5 cards StartQuest gives it
             Assert.Equal(30, GameEngine.Instance.BattleData.UserDeckCardList.Count);
         }
 

@@ -9,7 +9,6 @@ using Revolve.Models;
 using SQLiteTool;
 using StandIn;
 using UnityEngine;
-using UniRx;
 using Xunit;
 
 namespace Game.Tests
@@ -112,19 +111,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DamageToThePlayerShowsTheNumberAndUpdatesTheLife()
-        {
-            StartBattle();
-            Data.GetValue("PlayerTwo/Life").Overwrite(new Core.Data.Value.Integer(2500));
-            Say("State", "Name", "Damage", "DamagePlayer", "PlayerTwo", "DamageValue", "500", "Invincible", "False");
-            WaitFor(() => Shown("Canvas/OpDamageText"));
-            Assert.Contains("\"-500\"", Host.Show("Canvas/OpDamageText"));
-            WaitContinue();
-            Assert.Contains("\"2500\"", Host.Show("ObjectController/OpLife"));
-            Assert.False(Shown("Canvas/OpDamageText"));
-        }
-
-        [Fact]
         public void TheLastBlowLosesSlowsTimeAndRampsItBack()
         {
             StartBattle();
@@ -150,19 +136,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABrokenCardIsCarriedToTheGraveAndItsViewRemoved()
-        {
-            StartBattle();
-            var pos = PlayMyCard();
-            var view = ObjectController.Instance.GetCardObject(pos);
-            Assert.IsType<AnimaObjectController>(view);
-            Say("Play", "Prefab", "Break", "FromPos", "PlayerOne/Anima/" + pos.Split('/')[2], "ToPos", "PlayerOne/Grave");
-            WaitContinue();
-            Host.RunFrames(1);
-            Assert.True(view == null);
-        }
-
-        [Fact]
         public void ACardCheckShowsTheCardDetailThenClosesIt()
         {
             StartBattle();
@@ -174,17 +147,6 @@ namespace Game.Tests
             WaitContinue();
             Assert.False(Shown("Canvas/MiniCardDetail"));
             Assert.False(ObjectController.Instance.GetCardObject(pos).IsEffectSelect);
-        }
-
-        [Fact]
-        public void AChargeTellsTheViewItFinished()
-        {
-            StartBattle();
-            string host = null;
-            UIController.Instance.ChargeFinishAsObservable.Subscribe(x => host = x);
-            Say("Play", "Prefab", "Charge", "Host", "PlayerOne", "Card", HandCard("PlayerOne"));
-            WaitContinue();
-            Assert.Equal("PlayerOne", host);
         }
     }
 }

@@ -206,6 +206,10 @@ namespace Game.Tests
             Assert.True(Host.LongPress(card));
             Assert.Contains(name, Host.Show("MiniCardDetail"));
             Assert.Contains(name, Host.Show("CardDetailDialog"));
+            Assert.True(Host.Tap("CardDetailDialog/PositiveButton"));
+            Host.RunSeconds(1);
+            Assert.Null(Host.Find("CardDetailDialog"));
+            Assert.Null(Host.Find("MiniCardDetail"));
         }
 
         [Fact]
