@@ -319,32 +319,34 @@ public class CardAlchemyDataController : MonoBehaviour
             TransitionSystem.openDialog("Dialog/TwoButtonDialog", R_M.Msg("2_3_2"));
             TransitionSystem.bindDialogPositiveButton(() =>
             {
-                // Gold and materials are changed locally before the request is sent, so the local
-                // data already shows the result while the request is in flight.
-                Evolution();
                 SessionModel sessionModel = SingletonMonoBehaviour<OutGameDataContainer>.Instance.SessionModel;
 
                 HTTP.Headers header = sessionModel.GetHeaderData();
 
                 JsonApiModel jsonAPI = new JsonApiModel();
 
-                // Set only by the request callback; the blocking UI keeps polling this until it
-                // reports success.
+                // Set only by the request callbacks; the blocking UI keeps polling until the server
+                // answers or the request fails, and only an accepted evolution counts as success.
                 bool success = false;
+                bool answered = false;
 
                 string id = "?recipe_id=" + selectAlchemy.ModelData.Id;
                 jsonAPI.GetRequest<SuccessResponse>("card/evolution" + id, header).Subscribe(
                     res =>
                     {
-                        success = true;
-                    }
+                        success = res.Success;
+                        answered = true;
+                    },
+                    e => answered = true
                     );
                 FrontWindowEffecter.BlockingUi(this, () =>
                 {
                     if (success)
                     {
-                        // On success the user model is refreshed and the window replaces itself,
+                        // Gold and materials change locally only once the server has made the
+                        // change; then the user model is refreshed and the window replaces itself,
                         // rebuilding lists from the new data.
+                        Evolution();
                         SingletonMonoBehaviour<OutGameDataContainer>.Instance.ChangeUserModel();
                         SingletonMonoBehaviour<CRISoundPlayer>.Instance.PlaySe(CRISoundPlayer.SeTypeEnum.SE_05);
                         TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("2_3_3"), true);
@@ -355,7 +357,7 @@ public class CardAlchemyDataController : MonoBehaviour
 
                         return true;
                     }
-                    return false;
+                    return answered;
                 }
                 );
 

@@ -46,9 +46,12 @@ public class CardBookUserCard : SelectableObject {
                 UserCardModel userCard = userCardList.FirstOrDefault(x => x.ModelData.CardId == card.ModelData.CardId);
                 if (userCard == null)
                 {
-                    // The colour is never reset to white here, so a reused tile that was grey
-                    // stays grey for an owned card.
                     cardImage.color = Color.gray;
+                }
+                else
+                {
+                    // A reused tile that was grey shows an owned card in full colour again.
+                    cardImage.color = Color.white;
                 }
             });
     }

@@ -50,6 +50,9 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
         // Old card objects are removed first, since this window creates new ones on every Open
         // rather than pooling.
         contents.DeleteChildren();
+        // A pick made for an earlier open is forgotten with its tile.
+        this.selectLeaderCard = null;
+        this.selectLeaderCardId = null;
 
         if (this.prefab == null) {
             this.prefab = LANLEDOR.TransitionSystem.TransitionSystemLoader.load<GameObject>("Card/DeckLeaderEdit/LeaderEditCard");
@@ -134,6 +137,7 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
             HTTP.Headers header = session.GetHeaderData();
 
             var result = false;
+            var answered = false;
 
             var param =
                 "?deck_id=" + this.editDeck.ModelData.DeckId +
@@ -142,12 +146,13 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
             JsonApiModel api = Singleton<JsonApiModel>.Instance;
             api.GetRequest<SuccessResponse>("deck/leader_card_change" + param, header)
                 .Subscribe(res => {
-                    // Set when a response arrives; the blocking check below reads this flag.
-                    result = true;
-                });
+                    // Set when the server accepts; the blocking check below reads these flags.
+                    result = res.Success;
+                    answered = true;
+                }, e => answered = true);
 
-            // The UI stays blocked until this check returns true, which only happens after the
-            // server call succeeded.
+            // The UI stays blocked until this check returns true, which happens once the server
+            // call has ended; only an accepted change is kept and closes the window.
             FrontWindowEffecter.BlockingUi(this, () => {
 
                 if (result) {
@@ -161,7 +166,7 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
                     return true;
                 }
 
-                return false;
+                return answered;
             });
         } else {
             // 戻る

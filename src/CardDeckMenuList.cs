@@ -46,6 +46,7 @@ public class CardDeckMenuList : MonoBehaviour {
                 objectPool.Add(obj);
             } else {
                 obj = objectPool[i];
+                obj.SetActive(true);
             }
 
             var deckListCard = obj.GetComponent<DeckListCard>();
@@ -59,6 +60,11 @@ public class CardDeckMenuList : MonoBehaviour {
                 deckListCard.SetLeader(true);
                 flg = true;
             }
+        }
+
+        // Pooled objects beyond this deck's cards are hidden, so a smaller deck shows no stale cards.
+        for (int i = cardList.Count; i < objectPool.Count; i++) {
+            objectPool[i].SetActive(false);
         }
     }
 }

@@ -95,34 +95,37 @@ public class CardToCraftPointDataController : CardSellDataController
         LANLEDOR.TransitionSystem.TransitionSystem.openDialog("Dialog/TwoButtonDialog", R_M.Msg("2_4_1_2"));
         LANLEDOR.TransitionSystem.TransitionSystem.bindDialogPositiveButton(() =>
         {
-            // Local card counts and craft points are updated before the request is sent, so they
-            // change even if the request never succeeds.
-            CardToCraftPoint();
             var sessionModel = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance.SessionModel;
             var header = sessionModel.GetHeaderData();
             var api = new Revolve.ApiModels.JsonApiModel();
-            // Set only by the response callback; the blocking UI below polls it.
+            // Set only by the request callbacks; the blocking UI below polls them until the server
+            // answers or the request fails.
             var isSendSuccess = false;
+            var isAnswered = false;
             var content = "?cards=" + Revolve.Models.SellCardModel.ListToIdString(sellCardList);
             api.GetRequest<Revolve.ApiResponseData.CardToCraftPointResponse>("card/analysis" + content, header).Subscribe(
                 res =>
                 {
-                    isSendSuccess = true;
-                }
+                    isSendSuccess = res.Success;
+                    isAnswered = true;
+                },
+                e => isAnswered = true
             );
 
-            // The UI stays blocked while the callback returns false, and is released once success
-            // is seen; the window is then replaced to rebuild from the updated data.
+            // The UI stays blocked while the callback returns false, and is released once the
+            // request has ended; on success local card counts and craft points are updated and
+            // the window is then replaced to rebuild from the updated data.
             FrontWindowEffecter.BlockingUi(this, () =>
             {
                 if (isSendSuccess)
                 {
+                    CardToCraftPoint();
                     Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Assets.CRISoundPlayer>.Instance.PlaySe(Assets.CRISoundPlayer.SeTypeEnum.SE_05);
                     LANLEDOR.TransitionSystem.TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("2_4_1_3"), true);
                     gameObject.GetComponent<LANLEDOR.TransitionSystem.Window>().asyncReplaceWindow("CardToCraftPointWindow", true);
                     return true;
                 }
-                return false;
+                return isAnswered;
             });
         });
     }

@@ -122,7 +122,10 @@ public class DeckAreaCardListController : MonoBehaviour {
     void DrawList(List<CardModel> cardList) {
 
         // The pool is refilled from the objects on screen right now, so nothing is ever created
-        // twice for one redraw.
+        // twice for one redraw; objects the last redraw left unused are destroyed, not dropped.
+        foreach (var leftObj in this.deckCardObjectPool) {
+            Destroy(leftObj);
+        }
         this.deckCardObjectPool.Clear();
 
         if (0 < this.deckContent.ItemList.Count) {
@@ -213,8 +216,9 @@ public class DeckAreaCardListController : MonoBehaviour {
         // 見えているカード数が0ならそのまま入れる
         float IndexNum;
         // A card already inside the first visible page needs no scroll, and the position stays at
-        // 0.
-        if (index < this.deckScroll.HorizontalViewElementCount) {
+        // 0; so does an index equal to the visible count, which would divide zero by zero when the
+        // whole deck fits.
+        if (index <= this.deckScroll.HorizontalViewElementCount) {
             IndexNum = 0;
         } else {
             // Example: 10 cards, 5 visible, index 7 gives (7-5)/(10-5) = 0.4. Equal total and

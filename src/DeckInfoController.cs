@@ -155,6 +155,10 @@ public class DeckInfoController : MonoBehaviour {
 					// Set on both success and failure so the UI block below is released either
 					// way.
 					open = true;
+				}, e => {
+					// A request that fails is told as a refused name and releases the block too.
+					TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("2_1_4_2"), true);
+					open = true;
 				});
 
 			

@@ -37,9 +37,10 @@ public class MaterialCardIconBase : CardIconBase
     /// <param name="itemId"></param>
     public void SetItem(string itemId)
     {
-        // Hiding the card image leaves only the item icon visible. An empty string is passed as
-        // the second SetItem argument.
+        // Hiding the card image and showing the item icon leaves only the item icon visible. An
+        // empty string is passed as the second SetItem argument.
         cardImage.gameObject.SetActive(false);
+        itemImageIcon.gameObject.SetActive(true);
         itemImageIcon.SetItem(itemId, string.Empty);
     }
 

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace Revolve.ApiResponseData
 {
 	/// <summary>
@@ -5,5 +7,7 @@ namespace Revolve.ApiResponseData
 	/// </summary>
 	public class CardToCraftPointResponse
 	{
+		[JsonProperty("success")]
+		public bool Success;
 	}
 }
