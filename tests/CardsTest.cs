@@ -139,6 +139,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CardBookTileGivenAnOwnedCardIsNoLongerGrey()
+        {
+            OpenCardMenu();
+            Open("CardBookButton", "CardBookWindow");
+            var tiles = Host.Find("CardBookWindow/List").GetComponentsInChildren<CardBookUserCard>();
+            var image = tiles[10].transform.Find("cardImage").GetComponent<UnityEngine.UI.Image>();
+            Assert.Equal(Color.gray, image.color);
+            tiles[10].SetCardData(tiles[0].CardModel);
+            Host.RunFrames(2);
+            Assert.Equal(Color.white, image.color);
+        }
+
+        [Fact]
         public void EvolutionSpendsSpareMaterialsAndGoldForTheEvolvedCard()
         {
             OpenCardMenu(a => { SetNum(a, "card_002", 5); a.Items["item_001"] = 2; });
@@ -165,6 +178,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EvolutionWhoseRequestFailsKeepsGoldAndMaterialsAndFreesTheScreen()
+        {
+            OpenCardMenu(a => { SetNum(a, "card_002", 5); a.Items["item_001"] = 2; });
+            Open("AlchemyButton", "CardAlchemyWindow");
+            Tap("CardAlchemyWindow/AlchemyButton");
+            Shows("カードを進化させますか？");
+            server.Stop();
+            Tap("TwoButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Assert.Equal(1000, OutGameDataContainer.Instance.UserModel.ModelData.Gold);
+            Assert.Contains("Count1 \"2/2\"", Host.Show("CardAlchemyWindow/AlchemyArea"));
+            Assert.DoesNotContain("カードが進化しました。", Host.Show());
+        }
+
+        [Fact]
         public void EvolutionIsRefusedWithoutGoldOrWithMaterialsInDecks()
         {
             OpenCardMenu(a => { SetNum(a, "card_002", 5); SetNum(a, "card_008", 6); a.User["gold"] = 999; });
@@ -177,6 +205,8 @@ namespace Game.Tests
             Shows("素材が足りません。");
             Tap("SingleButtonDialog/PositiveButton");
             Tap(Tile("CardAlchemyWindow/List", "フレイムナイト"));
+            // the second material was a card and is an item now: its icon shows
+            Assert.True(Active(Host.Find("CardAlchemyWindow/AlchemyArea/Material2").transform, "itemImageIcon"));
             Tap("CardAlchemyWindow/AlchemyButton");
             Shows("ゴールドが足りません。");
             Tap("SingleButtonDialog/PositiveButton");
@@ -297,6 +327,20 @@ namespace Game.Tests
             Assert.Empty(World.Errors);
         }
 
+        [Fact]
+        public void ConversionWhoseRequestFailsFreesTheScreen()
+        {
+            OpenCardMenu(a => SetNum(a, "card_001", 5));
+            Open("ToCraftPointButton", "CardToCraftPointWindow");
+            Tap(Host.Find("CardToCraftPointWindow/List").GetComponentInChildren<CardSellUserAreaCard>().gameObject);
+            Tap("CardToCraftPointWindow/SellButton");
+            Shows("選んだカードをBメタルに変換しますか？");
+            server.Stop();
+            Tap("TwoButtonDialog/PositiveButton");
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Assert.DoesNotContain("Bメタルに変換しました。", Host.Show());
+        }
+
         static string Deck(GameServer.Account a, int id, string key) { return (string)a.Decks.First(d => (int)d["id"] == id)[key]; }
 
         /// <summary>Opens the deck list from the card menu and waits until it has slid to the current deck.</summary>
@@ -361,6 +405,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DeckRenameWhoseRequestFailsSaysSoAndFreesTheScreen()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            Tap("CardDeckMenuWindow/DeckInfo/NameEditButton");
+            Host.Type("InputFieldDialog/InputField", "速攻");
+            server.Stop();
+            Tap("InputFieldDialog/PositiveButton");
+            Shows("デッキ名を変更できませんでした。");
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.Contains("deckTilte \"デッキ1\"", Host.Show("CardDeckMenuWindow/DeckInfo"));
+        }
+
+        [Fact]
+        public void DeckPageGivenASmallerDeckShowsOnlyItsCards()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            var page = Host.Find("CardDeckMenuWindow/Slide").GetComponentInChildren<CardDeckMenuList>();
+            page.SetCardList(OutGameDataContainer.Instance.DeckList[0].ToCardList().Take(3).ToList());
+            Assert.Equal(3, page.GetComponentsInChildren<DeckListCard>().Count(x => x.gameObject.activeInHierarchy));
+        }
+
+        [Fact]
         public void AceChangeSelectsADeckCardAndSavesItOnEnter()
         {
             OpenCardMenu();
@@ -388,6 +456,58 @@ namespace Game.Tests
             var marked = Host.Find("CardDeckMenuWindow/Slide").GetComponentsInChildren<DeckListCard>().Where(x => Active(x, "Leader"));
             Assert.Equal(new[] { "紅蓮の竜" }, marked.Select(x => x.CardModel.ModelData.Name));
             Assert.Empty(World.Errors);
+        }
+
+        /// <summary>Opens the ace change for the deck shown and taps 紅蓮の竜.</summary>
+        static void PickAce()
+        {
+            Tap("CardDeckMenuWindow/Header/WindowHeader/RightButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckLeaderEditWindow"), 5));
+            Host.RunFrames(2);
+            Tap(Tile("CardDeckLeaderEditWindow/Cards", "紅蓮の竜"));
+        }
+
+        [Fact]
+        public void AceChangeWhoseRequestFailsKeepsTheAceAndFreesTheScreen()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            PickAce();
+            server.Stop();
+            Tap("CardDeckLeaderEditWindow/EnterButton");
+            Assert.True(Host.RunUntil(() => !Host.InputBlocked, 5));
+            Assert.True(Main.overlapped("CardDeckLeaderEditWindow"));
+            Assert.Equal("card_001", OutGameDataContainer.Instance.DeckList[0].ModelData.LeaderCardId);
+        }
+
+        [Fact]
+        public void AceChangeOpenedForAnotherDeckForgetsTheEarlierPick()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            PickAce();
+            Host.Find("CardDeckLeaderEditWindow").GetComponent<CardDeckLeaderEditDataController>().Open(OutGameDataContainer.Instance.DeckList[1]);
+            Host.RunFrames(2);
+            Tap("CardDeckLeaderEditWindow/EnterButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckMenuWindow"), 5));
+            Assert.Equal("card_001", Deck(account, 2, "leader_card_id"));
+        }
+
+        [Fact]
+        public void DeckEditScrollStaysANumberWhenTheWholeDeckFits()
+        {
+            OpenCardMenu();
+            OpenDecks();
+            Tap("CardDeckMenuWindow/EditButton");
+            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckEditWindow"), 5));
+            Host.RunFrames(3);
+            Tap("CardDeckEditWindow/ResetButton");
+            for (int i = 0; i < 3; i++) Tap(Tile("CardDeckEditWindow/UserCards", "サラマンダー"));
+            for (int i = 0; i < 2; i++) Tap(Tile("CardDeckEditWindow/UserCards", "フレイムナイト"));
+            Assert.Contains("DeckCount \"5/30\"", Host.Show("CardDeckEditWindow"));
+            var deck = Host.Find("CardDeckEditWindow").GetComponent<CardDeckEditDataController>().DeckCardList;
+            Host.Find("CardDeckEditWindow/DeckArea").GetComponent<DeckAreaCardListController>().MoveScroll(deck[4]);
+            Assert.Equal(0f, Host.Find("CardDeckEditWindow/DeckArea/Scroll").GetComponent<FixedScrollRect>().TargetPosition.x);
         }
 
         [Fact]
