@@ -79,6 +79,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACommandOnTheEngineLineWhileTheBattleLoadsDoesNotLoadItAgain()
+        {
+            Host.Start("Battle");
+            WaitFor(() => UnityEngine.Object.FindObjectOfType<ImagePool>() != null, 10);
+            Send(EngineLine(), "TurnEnd", "Player", "PlayerOne");
+            WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<ImagePool>());
+            Assert.Equal(40, Data.GetObject("Game/Card").ObjectCount);
+            Assert.Empty(World.Errors);
+        }
+
+        [Fact]
         public void AnEmoteChosenOnThePaletteShowsAndPlaysItsVoice()
         {
             Battle();

@@ -59,6 +59,8 @@ namespace Game.Battle {
                     }
                 }
             }
+            // Still waiting: the step that started the wait does not run again.
+            if (wait) return result;
             if (State == Step.Connect) {
                 // Ordering by fresh Guids gives a random permutation; a null deck list is left as
                 // is rather than shuffled.
