@@ -87,7 +87,7 @@ namespace Game.Tests
             WaitFor(() => UIController.Instance != null && UIController.Instance.IsTurnWait && !Host.InputBlocked);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<ImagePool>());
             Assert.Equal(40, Data.GetObject("Game/Card").ObjectCount);
-            Assert.Empty(World.Errors);
+            Assert.True(World.Errors.Count == 0, string.Join("\n", World.Errors));
         }
 
         [Fact]
