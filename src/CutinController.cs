@@ -24,13 +24,14 @@ public class CutinController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Starting a new cut-in disposes the previous subject, so subscribers to a cut-in that is
-    /// still playing never receive its completion.
+    /// Starting a new cut-in stops the one still playing and disposes its subject, so its
+    /// subscribers never receive its completion.
     /// </summary>
     public IObservable<Unit> CutinAnimationAsObservable(Sprite imageSprite, bool isMine, CRISoundPlayer.SeTypeEnum seTypeEnum, CRISoundPlayer.VoiceTypeEnum voiceTypeEnum, string cueSheet) {
 
         if (cutinSubject != null) {
             cutinSubject.Dispose();
+            StopAllCoroutines();
         }
         cutinSubject = new Subject<Unit>();
         if (isMine) {
@@ -60,6 +61,7 @@ public class CutinController : MonoBehaviour {
     public IObservable<Unit> CutinAnimationAsObservable(Sprite imageSprite, bool isMine, CRISoundPlayer.VoiceTypeEnum voiceTypeEnum, string cueSheet) {
         if (cutinSubject != null) {
             cutinSubject.Dispose();
+            StopAllCoroutines();
         }
         cutinSubject = new Subject<Unit>();
         if (isMine) {

@@ -85,6 +85,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStartMessageOverOneStillPlayingPlaysToItsOwnEnd()
+        {
+            StartBattle();
+            Say("Play", "Prefab", "StartMessage", "Player", "PlayerOne", "Name", "CommuNormal");
+            Host.RunSeconds(1f);
+            Say("Play", "Prefab", "StartMessage", "Player", "PlayerOne", "Name", "CommuNormal");
+            float start = Time.time;
+            WaitContinue();
+            // the second cut-in's own 2 s (scale, voice, fade), not the rest of the first's
+            Assert.True(Time.time - start > 1.9f, (Time.time - start).ToString());
+        }
+
+        [Fact]
         public void ACaptionWithACardShowsItsNameAndTextInTheBattleLog()
         {
             StartBattle();
