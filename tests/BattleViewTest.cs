@@ -8,6 +8,7 @@ using Revolve.DataContainer;
 using Revolve.Models;
 using SQLiteTool;
 using StandIn;
+using UniRx;
 using UnityEngine;
 using Xunit;
 
@@ -95,6 +96,19 @@ namespace Game.Tests
             WaitContinue();
             // the second cut-in's own 2 s (scale, voice, fade), not the rest of the first's
             Assert.True(Time.time - start > 1.9f, (Time.time - start).ToString());
+        }
+
+        [Fact]
+        public void TheBattleMouseInputStillSpeaksAfterItsObjectIsSwitchedOffAndOn()
+        {
+            StartBattle();
+            var input = Revolve.Scripts.Battle.BattleMouseInput.Instance;
+            bool ended = false;
+            input.MouseButtonDownAsObservable.Subscribe(_ => { }, () => ended = true);
+            input.gameObject.SetActive(false);
+            input.gameObject.SetActive(true);
+            Host.RunFrames(1);
+            Assert.False(ended);
         }
 
         [Fact]

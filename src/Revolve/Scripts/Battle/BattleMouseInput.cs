@@ -50,24 +50,25 @@ namespace Revolve.Scripts.Battle
             this.UpdateAsObservable()
                 .Where(_ => Input.GetMouseButtonDown(0))
                 .TakeUntilDisable(this)
-                .Subscribe(_getMouseButtonDown);
+                .Subscribe(_getMouseButtonDown.OnNext);
 
             //マウスリリース
             this.UpdateAsObservable()
                 .Where(_ => Input.GetMouseButtonUp(0))
                 .TakeUntilDisable(this)
-                .Subscribe(_getMouseButtonUp);
+                .Subscribe(_getMouseButtonUp.OnNext);
 
             //マウスホールド
             this.UpdateAsObservable()
                 .Where(_ => Input.GetMouseButton(0))
                 .TakeUntilDisable(this)
-                .Subscribe(_getMouseButton);
+                .Subscribe(_getMouseButton.OnNext);
 
             //マウスポジション
             this.UpdateAsObservable()
                 .Select(_ => Input.mousePosition)
-                .Subscribe(_mousePositionSubject);
+                .TakeUntilDisable(this)
+                .Subscribe(_mousePositionSubject.OnNext);
         }
     }
 }
