@@ -163,6 +163,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEffectTextForAnotherCardLeavesALockedCardDetailAsItIs()
+        {
+            StartBattle();
+            var pos = PlayMyCard();
+            Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "All");
+            WaitFor(() => Shown("Canvas/MiniCardDetail"));
+            var detail = Revolve.Scripts.Battle.View.UI.MiniCardDetail.Instance;
+            Host.RunFrames(2);
+            var anchor = detail.rectTransform.anchorMin;
+            detail.ShowEffectText(Data.GetObject("PlayerTwo/Library").GetObjects().First(), Revolve.Scripts.Battle.View.UI.MiniCardDetail.ShowEffectTextType.Anima);
+            Host.RunFrames(2);
+            Assert.True(Shown("Canvas/MiniCardDetail/GimmickSection"));
+            Assert.Equal(anchor, detail.rectTransform.anchorMin);
+        }
+
+        [Fact]
         public void ACardCheckShowsTheCardDetailThenClosesIt()
         {
             StartBattle();

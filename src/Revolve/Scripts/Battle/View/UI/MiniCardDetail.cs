@@ -197,6 +197,11 @@ namespace Revolve.Scripts.Battle.View.UI
         /// </summary>
         public void ShowEffectText(Core.Data.Object card, ShowEffectTextType t, float time = 3f)
         {
+            // A locked popup keeps showing its own card.
+            if (isLock)
+            {
+                return;
+            }
             ShowMonsterInfo(card, false);
 
             switch (t)
