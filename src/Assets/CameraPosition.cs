@@ -153,9 +153,8 @@ namespace Assets
             {
                 var beforeQuaternion = Quaternion.Lerp(transform.rotation, _moveQuaternion, CameraRotateSpeed == 0 ? 1 : Time.deltaTime * CameraRotateSpeed);
                 transform.rotation = beforeQuaternion;
-                // Euler angles wrap, so 359 against 1 degrees reads as far apart and can keep this
-                // flag true longer than the visual gap suggests.
-                isMove2 = Mathf.Abs((transform.rotation.eulerAngles - _moveQuaternion.eulerAngles).magnitude) > 0.03f;
+                // The angle between the rotations, so 359 against 1 degrees reads as 2 degrees apart.
+                isMove2 = Quaternion.Angle(transform.rotation, _moveQuaternion) > 0.03f;
             }
 
             var beforeFov = Mathf.Lerp(MainCamera.fieldOfView, _moveFov, CameraFovChangeSpeed == 0 ? 1 : Time.deltaTime * CameraFovChangeSpeed);

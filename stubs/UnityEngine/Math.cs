@@ -64,6 +64,7 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 e) { return new Quaternion { w = 1, euler = e }; }
         public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return Euler(Vector3.Lerp(a.euler, b.euler, t)); }
+        public static float Angle(Quaternion a, Quaternion b) { return new Vector3(Mathf.DeltaAngle(a.euler.x, b.euler.x), Mathf.DeltaAngle(a.euler.y, b.euler.y), Mathf.DeltaAngle(a.euler.z, b.euler.z)).magnitude; }
     }
 
     [Serializable]
