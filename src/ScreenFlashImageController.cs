@@ -13,6 +13,7 @@ public class ScreenFlashImageController : MonoBehaviour
 	private Image nomalFlashImage;
 	[SerializeField]
 	private RawImage loseEffectImage;
+	private Texture2D blurSource;
 
 	public bool IsAnimFinished{ private set; get;}
 	/// <summary>
@@ -107,10 +108,12 @@ public class ScreenFlashImageController : MonoBehaviour
         float sh = Screen.height;
         // This is the capture width for the target aspect at the current height. For example, a
         // 16:9 target at height 1080 gives 1920.
-        sw = (Config.TargetAspect.x * sh) / (Config.TargetAspect.y * sw) * sw;
-        Texture2D blurSource = new Texture2D((int)sw, (int)sh, TextureFormat.RGB24 ,true);
-		// Centres the capture horizontally when the screen is wider or narrower than the target
-		// aspect.
+        // A screen narrower than the target aspect is captured at its own width.
+        sw = Mathf.Min((Config.TargetAspect.x * sh) / (Config.TargetAspect.y * sw) * sw, sw);
+        // The capture of an earlier playback is released before a new one is made.
+        if (blurSource != null) Destroy(blurSource);
+        blurSource = new Texture2D((int)sw, (int)sh, TextureFormat.RGB24 ,true);
+		// Centres the capture horizontally when the screen is wider than the target aspect.
 		float fromX = (Screen.width - sw) / 2;
 		blurSource.ReadPixels (new Rect(fromX, 0, sw ,sh),0, 0, true);
 		blurSource.Apply ();
