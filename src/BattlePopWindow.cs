@@ -78,7 +78,11 @@ public class BattlePopWindow : MonoBehaviour
     /// </summary>
     public void Cancel()
     {
-        // Cancel can run only once; the subject is set to null, so a second call throws.
+        // Cancel acts only once; the subject is set to null, and a later call does nothing.
+        if (cancelClickSubject == null)
+        {
+            return;
+        }
         cancelClickSubject.OnNext(Unit.Default);
         cancelClickSubject.OnCompleted();
         cancelClickSubject = null;

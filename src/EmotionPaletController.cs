@@ -88,7 +88,7 @@ public class EmotionPaletController : MonoBehaviour
     {
         // Spreads the buttons evenly across 180 degrees. For example, 5 icons give a step of 45
         // degrees, so the angles are -90, -45, 0, 45 and 90.
-        var div = 180f / (UIController.Instance.EmotionIcons.Length - 1f);
+        var div = 180f / Mathf.Max(UIController.Instance.EmotionIcons.Length - 1f, 1f);
         for (int i = 0; i < _buttonsObjects.Count; i++)
         {
             var rad = 0.017453292f * ((div * i) - 90);

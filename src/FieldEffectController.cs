@@ -118,6 +118,10 @@ public class FieldEffectController : MonoBehaviour {
             var shader = preloadShaders[(int)x];
             FieldShadowMaterial.shader = shader;
             SetShadowFieldType(FiledShadowType);
+            // The new shader's colour property takes the chosen shadow colour.
+            if (!string.IsNullOrEmpty(shadaDatas[x].ColorName)) {
+                FieldShadowMaterial.SetColor(shadaDatas[x].ColorName, ShadowColor);
+            }
         });
 
         // EdgeColor's alpha is rewritten every frame in Update, so this pushes the colour to the

@@ -44,7 +44,7 @@ public class ImagePool : Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Im
             yield return res;
             // The asset may be null if the path does not hold a sprite, and that null is still
             // cached under the path.
-            imagePoolData.Add(path, (Sprite) res.asset);
+            imagePoolData[path] = (Sprite) res.asset;
         }
         yield return 0;
     }
@@ -66,7 +66,7 @@ public class ImagePool : Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Im
         {
             ResourceRequest res = Resources.LoadAsync<Texture2D>(path);
             yield return res;
-            texturePoolData.Add(path, (Texture2D) res.asset);
+            texturePoolData[path] = (Texture2D) res.asset;
         }
         yield return 0;
     }

@@ -14,9 +14,9 @@ namespace Assets.Revolve.Scripts.Battle.View
         public float DesotyTimer = 1.0f;
         void OnEnable()
         {
-            // Each enable schedules one removal. A pooled object goes back to its pool instead of
-            // being destroyed, and enabling it again restarts the timer.
-            Observable.Interval(TimeSpan.FromSeconds(DesotyTimer)).Take(1).TakeUntilDestroy(gameObject).Subscribe(_ =>
+            // Each enable schedules one removal, which a disable cancels. A pooled object goes back
+            // to its pool instead of being destroyed, and enabling it again restarts the timer.
+            Observable.Interval(TimeSpan.FromSeconds(DesotyTimer)).Take(1).TakeUntilDisable(this).TakeUntilDestroy(gameObject).Subscribe(_ =>
             {
                
                 var poolObj = GetComponent<PrefabPoolObject>();
