@@ -8,6 +8,7 @@ using Revolve.DataContainer;
 using Revolve.Models;
 using SQLiteTool;
 using StandIn;
+using UniRx;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +86,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStartMessageOverOneStillPlayingPlaysToItsOwnEnd()
+        {
+            StartBattle();
+            Say("Play", "Prefab", "StartMessage", "Player", "PlayerOne", "Name", "CommuNormal");
+            Host.RunSeconds(1f);
+            Say("Play", "Prefab", "StartMessage", "Player", "PlayerOne", "Name", "CommuNormal");
+            float start = Time.time;
+            WaitContinue();
+            // the second cut-in's own 2 s (scale, voice, fade), not the rest of the first's
+            Assert.True(Time.time - start > 1.9f, (Time.time - start).ToString());
+        }
+
+        [Fact]
+        public void TheBattleMouseInputStillSpeaksAfterItsObjectIsSwitchedOffAndOn()
+        {
+            StartBattle();
+            var input = Revolve.Scripts.Battle.BattleMouseInput.Instance;
+            bool ended = false;
+            input.MouseButtonDownAsObservable.Subscribe(_ => { }, () => ended = true);
+            input.gameObject.SetActive(false);
+            input.gameObject.SetActive(true);
+            Host.RunFrames(1);
+            Assert.False(ended);
+        }
+
+        [Fact]
         public void ACaptionWithACardShowsItsNameAndTextInTheBattleLog()
         {
             StartBattle();
@@ -133,6 +160,22 @@ namespace Game.Tests
             WaitContinue();
             Assert.False(Shown("PlayerVoice/AttackAnim"));
             WaitFor(() => !AttackCursor.Instance.IsUse.Value);
+        }
+
+        [Fact]
+        public void AnEffectTextForAnotherCardLeavesALockedCardDetailAsItIs()
+        {
+            StartBattle();
+            var pos = PlayMyCard();
+            Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "All");
+            WaitFor(() => Shown("Canvas/MiniCardDetail"));
+            var detail = Revolve.Scripts.Battle.View.UI.MiniCardDetail.Instance;
+            Host.RunFrames(2);
+            var anchor = detail.rectTransform.anchorMin;
+            detail.ShowEffectText(Data.GetObject("PlayerTwo/Library").GetObjects().First(), Revolve.Scripts.Battle.View.UI.MiniCardDetail.ShowEffectTextType.Anima);
+            Host.RunFrames(2);
+            Assert.True(Shown("Canvas/MiniCardDetail/GimmickSection"));
+            Assert.Equal(anchor, detail.rectTransform.anchorMin);
         }
 
         [Fact]
