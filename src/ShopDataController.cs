@@ -128,6 +128,16 @@ public class ShopDataController : MonoBehaviour
                         isPurchaseStarted = false;
                     });
 
+                }, e =>
+                {
+                    // The transaction stays pending in the store; the in-progress dialog is
+                    // replaced and the lock is released on OK.
+                    TransitionSystem.closeDialog();
+                    TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("3_1_3"));
+                    TransitionSystem.bindDialogPositiveButton(() =>
+                    {
+                        isPurchaseStarted = false;
+                    });
                 });
                 return;
             }

@@ -52,6 +52,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APaidPurchaseTheServerRejectsIsReportedAndFreesTheShop()
+        {
+            OpenShop();
+            Tap("Over20Button");
+            Wait("￥1,960");
+            account.SessionId = null;
+            Store.PayNext();
+            Tap("ShopWindow/List/Items/ShopItem(Clone)/Button");
+            Wait("購入できませんでした。");
+            Assert.Single(Store.Pending);
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.Null(TransitionSystem.GetDialogObject());
+            // the store still holds it unfinished, so another try is declined
+            Tap("ShopWindow/List/Items/ShopItem(Clone)/Button");
+            Wait("購入できませんでした。");
+            Assert.Equal(0, (int)account.User["gem_payment"]);
+        }
+
+        [Fact]
         public void AnUnder16PlayerSeesWhatFitsTheCapAndConfirmsTheSpendFirst()
         {
             OpenShop();
