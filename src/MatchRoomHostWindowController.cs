@@ -32,6 +32,10 @@ public class MatchRoomHostWindowController : WindowControllerAbstract
                     {
                         this.roomId = res.RoomId;
                         this.isCompleate = true;
+                    }, e =>
+                    {
+                        // The window opens without a room and says so.
+                        this.isCompleate = true;
                     });
 
 	    
@@ -55,6 +59,12 @@ public class MatchRoomHostWindowController : WindowControllerAbstract
 	public override void onWindowOpen()
 	{
 		var controller = parent.GetComponent<MatchRoomHostDataController>();
+		if (string.IsNullOrEmpty(roomId))
+		{
+			TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("1_5_2", string.Empty));
+			TransitionSystem.bindDialogPositiveButton(() => parent.GetComponent<Window>().asyncCloseWindow(string.Empty));
+			return;
+		}
         controller.SetRoomIdText( roomId );
     }
 

@@ -353,6 +353,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARoomTheServerCannotMakeIsReportedAndTheMatchTopComesBack()
+        {
+            Enter(0);
+            Tab("MultiIcon", "MultiTopWindow");
+            account.SessionId = null;
+            Tap("MultiTopWindow/RoomHostButton");
+            Wait("対戦相手が見つかりませんでした。");
+            Tap("SingleButtonDialog/PositiveButton");
+            WaitOpen("MultiTopWindow");
+            Assert.False(PhotonNetwork.inRoom);
+        }
+
+        [Fact]
         public void ARoomGuestEntersAFiveCharacterIdMeetsTheHostInTheBattleKeysRoomAndAfterAWinReturnsToTheRoom()
         {
             Enter(0);
