@@ -262,9 +262,10 @@ public class BattleRankStateController : MonoBehaviour
                 this.expValueText.text = (this.animationNextRank.ModelData.NeedPoint - this.workExp).ToString();
                 yield return null;
             }
-            // The top rank has no next rank, so complete here. This path sends no OnNext.
+            // The top rank has no next rank, so finish here.
             if (MasterBattleRankModel.GetMaxRank(0) <= this.animationNowRank.ModelData.Rank)
             {
+                observer.OnNext(Unit.Default);
                 observer.OnCompleted();
                 yield break;
             }

@@ -7,6 +7,7 @@ using LANLEDOR.TransitionSystem;
 using Revolve.Utility;
 using SPFX;
 using StandIn;
+using UniRx;
 using Xunit;
 
 namespace Game.Tests
@@ -169,6 +170,18 @@ namespace Game.Tests
             Tap("DebugRankUpWindow/CloseButton");
             WaitOpen("DebugRankInput");
             Assert.Empty(World.Errors);
+        }
+
+        /// <summary>Both screens stop the points at the top rank's threshold, so the gauge is driven past it directly.</summary>
+        [Fact]
+        public void TheGaugeCarriedPastTheTopRanksThresholdStillSaysItHasFinished()
+        {
+            Open("DebugRankInput");
+            Preview(1450, 1500);
+            var gauge = Host.Find("DebugRankUpWindow/BattleRank").GetComponent<BattleRankStateController>();
+            int finished = 0;
+            gauge.ExpUpAnimationAsObservable(1450, 1600).Subscribe(_ => finished++);
+            Assert.True(Host.RunUntil(() => finished == 1, 5));
         }
     }
 }
