@@ -44,15 +44,15 @@ namespace Revolve.Utility
 		}
 
 		private ReactiveProperty<bool> _isFading = new BoolReactiveProperty(false);
+		private ReadOnlyReactiveProperty<bool> _isFadingReadOnly;
 		/// <summary>
-		/// Each read builds a new read-only wrapper, so callers should cache it rather than read it
-		/// every frame.
+		/// One read-only wrapper, built at the first read and shared by every later read.
 		/// </summary>
 		public ReadOnlyReactiveProperty<bool> IsFading
 		{
 			get
 			{
-				return _isFading.ToReadOnlyReactiveProperty();
+				return _isFadingReadOnly ?? (_isFadingReadOnly = _isFading.ToReadOnlyReactiveProperty());
 			}
 		}
 
