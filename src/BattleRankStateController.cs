@@ -211,6 +211,10 @@ public class BattleRankStateController : MonoBehaviour
         {
             this.seInst.Stop();
         }
+        if (this.animationStream != null)
+        {
+            this.animationStream.Dispose();
+        }
     }
 
     public IObservable<Unit> ExpUpAnimationAsObservable(int startExp, int endExp)

@@ -196,6 +196,10 @@ public class BattleResultRankController : MonoBehaviour
         {
             this.seInst.Stop();
         }
+        if (this.animationStream != null)
+        {
+            this.animationStream.Dispose();
+        }
     }
 
     /// <summary>
@@ -297,7 +301,7 @@ public class BattleResultRankController : MonoBehaviour
     {
         if (this.rankChangeImage.GetActive())
         {
-            Animator component = this.rankUpImage.GetComponent<Animator>();
+            Animator component = this.rankChangeImage.GetComponent<Animator>();
             component.Play("start");
         }
         else

@@ -16,7 +16,7 @@ public class GrovalNaviUserDataController : MonoBehaviour
         header.UpdateUserDataUi(Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance.UserModel);
 
         Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance.UserModelChangeStream
-        .TakeUntilDisable(this)
+        .TakeUntilDestroy(this)
         .Where(x => x != null)
         .Subscribe(
             user =>

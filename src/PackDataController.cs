@@ -42,6 +42,7 @@ public class PackDataController : MonoBehaviour
 
 		// Clears earlier buttons so calling Load again does not duplicate entries.
 		contents.DeleteChildren();
+		packButtonList.Clear();
 		//一覧取得
 		var dataList = MasterPackScheduleModel.GetCurrentPackMaster();
 		foreach (var data in dataList)
