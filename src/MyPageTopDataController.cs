@@ -104,7 +104,7 @@ class MyPageTopDataController : MonoBehaviour {
 						JsonApiModel api = Singleton<JsonApiModel>.Instance;
 						// The store transaction is completed only inside this success callback, so
 						// if the request fails the purchase stays pending and the waiting dialog
-						// is not closed here.
+						// gives way to the failure message.
 						api.GetRequest<ShopPurchaseResponse>("shop/purchase", parameters, session.GetHeaderData(), null, null).Subscribe(res => {
 							// The price sent with the purchase event comes from the shop entry
 							// whose purchaseId matches the store-specific id; with no match, no
@@ -125,6 +125,10 @@ class MyPageTopDataController : MonoBehaviour {
 
 							LANLEDOR.TransitionSystem.TransitionSystem.closeDialog(false);
 							LANLEDOR.TransitionSystem.TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("3_1_2",string.Empty), false);
+							LANLEDOR.TransitionSystem.TransitionSystem.bindDialogPositiveButton(()=>{}, false);
+						}, e => {
+							LANLEDOR.TransitionSystem.TransitionSystem.closeDialog(false);
+							LANLEDOR.TransitionSystem.TransitionSystem.openDialog("Dialog/SingleButtonDialog", R_M.Msg("3_1_3",string.Empty), false);
 							LANLEDOR.TransitionSystem.TransitionSystem.bindDialogPositiveButton(()=>{}, false);
 						});
 					}

@@ -170,6 +170,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PendingStorePurchaseTheServerDoesNotTakeIsReportedAndKept()
+        {
+            var payload = new JObject { ["json"] = new JObject { ["productId"] = "gem_002", ["orderId"] = "GPA.0001" }.ToString(), ["signature"] = "c2ln" };
+            Store.SetPendingPurchase("gem_002", new JObject { ["Payload"] = payload.ToString() }.ToString(), "GPA.0001");
+            var playerId = CreateAccount("たろう");
+            account = server.Accounts.First(a => a.PlayerId == playerId);
+            PlayerPrefsManager.FirstMypageTransition = 1;
+            ChangeToLogin();
+            // the session ends on the server as My Page opens
+            Assert.True(Host.RunUntil(() => World.ActiveScene == "Mypage", 20));
+            account.SessionId = null;
+            Wait("購入できませんでした。");
+            Assert.Single(Store.Pending);
+            Tap("SingleButtonDialog/PositiveButton");
+            Assert.Null(TransitionSystem.GetDialogObject());
+        }
+
+        [Fact]
         public void InformationListFetchesNewEntriesOpensTheDialogAndIsReadAfterwards()
         {
             Enter();
