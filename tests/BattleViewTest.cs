@@ -163,22 +163,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEffectTextForAnotherCardLeavesALockedCardDetailAsItIs()
-        {
-            StartBattle();
-            var pos = PlayMyCard();
-            Say("Play", "Prefab", "CardCheck", "Path", pos, "Type", "All");
-            WaitFor(() => Shown("Canvas/MiniCardDetail"));
-            var detail = Revolve.Scripts.Battle.View.UI.MiniCardDetail.Instance;
-            Host.RunFrames(2);
-            var anchor = detail.rectTransform.anchorMin;
-            detail.ShowEffectText(Data.GetObject("PlayerTwo/Library").GetObjects().First(), Revolve.Scripts.Battle.View.UI.MiniCardDetail.ShowEffectTextType.Anima);
-            Host.RunFrames(2);
-            Assert.True(Shown("Canvas/MiniCardDetail/GimmickSection"));
-            Assert.Equal(anchor, detail.rectTransform.anchorMin);
-        }
-
-        [Fact]
         public void ACardCheckShowsTheCardDetailThenClosesIt()
         {
             StartBattle();
@@ -187,6 +171,14 @@ namespace Game.Tests
             WaitFor(() => Shown("Canvas/MiniCardDetail"));
             Assert.True(ObjectController.Instance.GetCardObject(pos).IsEffectSelect);
             Assert.Contains(Data.GetObject(pos).GetValue("Power").ValueToInteger().ToString(), Host.Show("Canvas/MiniCardDetail"));
+            // an effect text for another card leaves the locked detail as it is
+            var detail = Revolve.Scripts.Battle.View.UI.MiniCardDetail.Instance;
+            Host.RunFrames(2);
+            var anchor = detail.rectTransform.anchorMin;
+            detail.ShowEffectText(Data.GetObject("PlayerTwo/Library").GetObjects().First(), Revolve.Scripts.Battle.View.UI.MiniCardDetail.ShowEffectTextType.Anima);
+            Host.RunFrames(2);
+            Assert.True(Shown("Canvas/MiniCardDetail/GimmickSection"));
+            Assert.Equal(anchor, detail.rectTransform.anchorMin);
             WaitContinue();
             Assert.False(Shown("Canvas/MiniCardDetail"));
             Assert.False(ObjectController.Instance.GetCardObject(pos).IsEffectSelect);

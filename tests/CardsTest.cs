@@ -494,23 +494,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DeckEditScrollStaysANumberWhenTheWholeDeckFits()
-        {
-            OpenCardMenu();
-            OpenDecks();
-            Tap("CardDeckMenuWindow/EditButton");
-            Assert.True(Host.RunUntil(() => Main.overlapped("CardDeckEditWindow"), 5));
-            Host.RunFrames(3);
-            Tap("CardDeckEditWindow/ResetButton");
-            for (int i = 0; i < 3; i++) Tap(Tile("CardDeckEditWindow/UserCards", "サラマンダー"));
-            for (int i = 0; i < 2; i++) Tap(Tile("CardDeckEditWindow/UserCards", "フレイムナイト"));
-            Assert.Contains("DeckCount \"5/30\"", Host.Show("CardDeckEditWindow"));
-            var deck = Host.Find("CardDeckEditWindow").GetComponent<CardDeckEditDataController>().DeckCardList;
-            Host.Find("CardDeckEditWindow/DeckArea").GetComponent<DeckAreaCardListController>().MoveScroll(deck[4]);
-            Assert.Equal(0f, Host.Find("CardDeckEditWindow/DeckArea/Scroll").GetComponent<FixedScrollRect>().TargetPosition.x);
-        }
-
-        [Fact]
         public void DeckEditSwapsCardsWithinTheLimitsAndSavesTheDeck()
         {
             OpenCardMenu(a => SetNum(a, "card_011", 3));
@@ -557,6 +540,13 @@ namespace Game.Tests
             Tap("CardDeckEditWindow/ResetButton");
             Assert.Contains("DeckCount \"0/30\"", Host.Show("CardDeckEditWindow"));
             Assert.Contains("cost1Text \"0\"", Host.Show("CardDeckEditWindow/DeckInfo"));
+            for (int i = 0; i < 3; i++) Tap(Tile("CardDeckEditWindow/UserCards", "サラマンダー"));
+            for (int i = 0; i < 2; i++) Tap(Tile("CardDeckEditWindow/UserCards", "フレイムナイト"));
+            Assert.Contains("DeckCount \"5/30\"", Host.Show("CardDeckEditWindow"));
+            // the whole deck fits: scrolling to its last card keeps the row at its start
+            var deck = Host.Find("CardDeckEditWindow").GetComponent<CardDeckEditDataController>().DeckCardList;
+            Host.Find("CardDeckEditWindow/DeckArea").GetComponent<DeckAreaCardListController>().MoveScroll(deck[4]);
+            Assert.Equal(0f, Host.Find("CardDeckEditWindow/DeckArea/Scroll").GetComponent<FixedScrollRect>().TargetPosition.x);
             Tap("CardDeckEditWindow/EnterButton");
             Assert.True(Main.overlapped("CardDeckEditWindow"));
             Tap("CardDeckEditWindow/Header/WindowHeader/BackButton");
