@@ -247,8 +247,8 @@ public class SROptions
     [Category("Utilities")]
     public void BugReport()
     {
-        // A second report is ignored while sendFlag is set; both the completion handler and the
-        // negative button clear it again.
+        // A second report is ignored while sendFlag is set; the completion and failure handlers and
+        // the negative button clear it again.
         if (sendFlag)
             return;
         SRDebug.Instance.HideDebugPanel();
@@ -269,6 +269,12 @@ public class SROptions
                     sendFlag = false;
                     TransitionSystem.closeDialog(false);
                     TransitionSystem.openDialog("Dialog/SingleButtonDialog", "送信完了");
+                    TransitionSystem.bindDialogPositiveButton(() => { TransitionSystem.closeDialog(false); });
+                }, _ =>
+                {
+                    sendFlag = false;
+                    TransitionSystem.closeDialog(false);
+                    TransitionSystem.openDialog("Dialog/SingleButtonDialog", "送信失敗");
                     TransitionSystem.bindDialogPositiveButton(() => { TransitionSystem.closeDialog(false); });
                 });
         });
@@ -295,12 +301,13 @@ public class SROptions
         sendForm.AddField("filetype", "text");
         sendForm.AddBinaryData("file", bytesToEncode);
 
-        // The parsed response is stored in sendResult but not checked; the log is cleared and
-        // completion is signalled once the request finishes.
+        // Only an upload the service reports as ok clears the log and signals completion; any
+        // other outcome is signalled as an error and the log is kept.
         yield return UniWebRx
             .Post("https://slack.com/api/files.upload", sendForm)
             .Select(x => JsonMapper.ToObject<SendSlackFileData>(x))
-            .StartAsCoroutine(result => { sendResult = result; });
+            .StartAsCoroutine(result => { sendResult = result; }, _ => { });
+        if (sendResult == null || !sendResult.ok) { observer.OnError(new Exception("bug report not sent")); yield break; }
         // Clearing comes after the upload, so the logs that were sent are not collected again in
         // the next report.
         d.Clear();

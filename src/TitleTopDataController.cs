@@ -259,6 +259,9 @@ public class TitleTopDataController : MonoBehaviour {
                 return true;
             }
 
+            if (isComplete) {
+                TransitionSystem.openDialog(URL_PATH + "SingleButtonDialog", "通信エラーが発生しました。\n電波のよい場所で再度お試しください。");
+            }
             return isComplete;
         });
     }

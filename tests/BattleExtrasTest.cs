@@ -187,7 +187,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABugReportAsksSendsAndClearsTheLog()
+        public void ABugReportTheServiceDoesNotTakeSaysSoAndKeepsTheLog()
         {
             Launch();
             Debug.Log("report me");
@@ -195,8 +195,11 @@ namespace Game.Tests
             SROptions.Current.BugReport();
             Wait("バグレポートを送信しますか？");
             Tap("TwoButtonDialog/PositiveButton");
-            Wait("送信完了");
-            Assert.DoesNotContain("report me", DebugLogger.Instance.GetLogMessages());
+            Wait("送信失敗");
+            Assert.Contains("report me", DebugLogger.Instance.GetLogMessages());
+            Tap("SingleButtonDialog/PositiveButton");
+            SROptions.Current.BugReport();
+            Wait("バグレポートを送信しますか？");
         }
     }
 }
