@@ -93,7 +93,7 @@ namespace Revolve.Utility
 			if (ImageRoot == null)
 			{
 				DestroyImmediate(gameObject);
-				var temp = Instance;
+				_ = Instance;
 				return;
 			}
 
@@ -141,11 +141,11 @@ namespace Revolve.Utility
 		public T GetPrefab<T>(string name)
 		{
 			var obj = Resources.Load("SceneTransition/" + name);
-			var obj2 = (GameObject)Instantiate(obj);
-			obj2.transform.SetParent(ImageRoot.transform, false);
-			obj2.transform.position = this.transform.position;
-			obj2.transform.localScale = Vector3.one;
-			return obj2.GetComponent<T>();
+			var go = (GameObject)Instantiate(obj);
+			go.transform.SetParent(ImageRoot.transform, false);
+			go.transform.position = this.transform.position;
+			go.transform.localScale = Vector3.one;
+			return go.GetComponent<T>();
 		}
 		
 		/// <summary>
@@ -157,7 +157,7 @@ namespace Revolve.Utility
 			IsUpdateProgress = false;
 			_isFading.Value = true;
 
-			SceneTransitionBase outOjb = null;
+			SceneTransitionBase outObj = null;
 			SceneTransitionBase inObj = null;
 			SceneTransitionWaitInterface waitObj = null;
 			IDisposable outLoadingProgressUpdateDisposable = null;
@@ -173,8 +173,8 @@ namespace Revolve.Utility
 
 			if (sceneTransitionConfig.outTransitionType != TransitionType.None)
 			{
-				outOjb = GetPrefab<SceneTransitionBase>(sceneTransitionConfig.outTransitionType.ToString());
-				outOjb.Reset(MoveType.Out);
+				outObj = GetPrefab<SceneTransitionBase>(sceneTransitionConfig.outTransitionType.ToString());
+				outObj.Reset(MoveType.Out);
 			}
 
 			if(sceneTransitionConfig.inTransitionType != TransitionType.None)
@@ -192,7 +192,7 @@ namespace Revolve.Utility
 			float time = 0f;
 			float interval = sceneTransitionConfig.Interval;
 
-			if(outOjb != null)
+			if(outObj != null)
 			{
 				// Uses <= so the last step passes a ratio at or just above 1; with interval 0.5
 				// and 60 fps about 31 steps run. Interval 0 divides by zero, so AnimationEnd sets
@@ -200,9 +200,9 @@ namespace Revolve.Utility
 				while (time <= interval)
 				{
 					time += Time.deltaTime;
-					yield return StartCoroutine(outOjb.AnimationAsEnumerable(Mathf.Lerp(0f, 1f, time / interval)));
+					yield return StartCoroutine(outObj.AnimationAsEnumerable(Mathf.Lerp(0f, 1f, time / interval)));
 				}
-				outOjb.AnimationEnd(1f);
+				outObj.AnimationEnd(1f);
 			}
 
 			if (sceneTransitionConfig.waitTransitionType != TransitionWaitType.None)
@@ -210,7 +210,7 @@ namespace Revolve.Utility
 				waitObj.WaitStart();
 				if (inObj != null) inObj.Reset(MoveType.In);
 				if (inObj != null) inObj.gameObject.SetActive(true);
-				if (outOjb != null) outOjb.gameObject.SetActive(false);
+				if (outObj != null) outObj.gameObject.SetActive(false);
 
 				time = 0f;
 				if (inObj != null)
@@ -252,19 +252,19 @@ namespace Revolve.Utility
 			if (sceneTransitionConfig.waitTransitionType != TransitionWaitType.None)
 			{
 				// Both overlays are reset because the earlier pass left them at their end values.
-				if (outOjb != null) outOjb.Reset(MoveType.Out);
+				if (outObj != null) outObj.Reset(MoveType.Out);
 				if (inObj != null) inObj.Reset(MoveType.In);
 				if (inObj != null) inObj.gameObject.SetActive(false);
-				if (outOjb != null) outOjb.gameObject.SetActive(true);
+				if (outObj != null) outObj.gameObject.SetActive(true);
 				time = 0f;
-				if (outOjb != null)
+				if (outObj != null)
 				{
 					while (time <= interval)
 					{
 						time += Time.deltaTime;
-						yield return StartCoroutine(outOjb.AnimationAsEnumerable(Mathf.Lerp(0f, 1f, time / interval)));
+						yield return StartCoroutine(outObj.AnimationAsEnumerable(Mathf.Lerp(0f, 1f, time / interval)));
 					}
-					outOjb.AnimationEnd(1f);
+					outObj.AnimationEnd(1f);
 				}
 
 				if (waitObj != null) waitObj.WaitEnd();
@@ -278,7 +278,7 @@ namespace Revolve.Utility
 
 			time = 0f;
 			if (inObj != null) inObj.gameObject.SetActive(true);
-			if (outOjb != null) outOjb.gameObject.SetActive(false);
+			if (outObj != null) outObj.gameObject.SetActive(false);
 			if (inObj != null)
 			{
 				while (time <= interval)
@@ -298,9 +298,9 @@ namespace Revolve.Utility
 				Destroy(inObj.gameObject);
 			}
 
-			if (outOjb != null)
+			if (outObj != null)
 			{
-				Destroy(outOjb.gameObject);
+				Destroy(outObj.gameObject);
 			}
 			
 		}
