@@ -109,19 +109,19 @@ namespace Game.Battle
                         AttackEndProc.End();
                         return ProcessResult.Finish;
                     }
-                    Core.Data.Object obj = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(from);
+                    Core.Data.Object attacker = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(from);
                     // The From and To objects must already have a "State" value, which is
                     // overwritten here.
-                    obj.GetValue("State").Overwrite(new Core.Data.Value.String("BattleAnima"));
-                    battle.AddObject("AttackAnima", obj);
+                    attacker.GetValue("State").Overwrite(new Core.Data.Value.String("BattleAnima"));
+                    battle.AddObject("AttackAnima", attacker);
                     battle.AddValue("AttackAnimaPos", new Core.Data.Value.String(from));
                     // An empty To means no defender: the attack is "Direct". Otherwise it is
                     // "Normal" and the defender is stored as "DamageAnima".
                     if (!string.IsNullOrEmpty(to))
                     {
-                        Core.Data.Object obj2 = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(to);
-                        obj2.GetValue("State").Overwrite(new Core.Data.Value.String("BattleAnima"));
-                        battle.AddObject("DamageAnima", obj2);
+                        Core.Data.Object defender = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(to);
+                        defender.GetValue("State").Overwrite(new Core.Data.Value.String("BattleAnima"));
+                        battle.AddObject("DamageAnima", defender);
                         battle.AddValue("DamageAnimaPos", new Core.Data.Value.String(to));
                         battle.AddValue("AttackType", new Core.Data.Value.String("Normal"));
                     }
