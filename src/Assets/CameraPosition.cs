@@ -65,13 +65,13 @@ namespace Assets
             }
         }
         private readonly IntReactiveProperty _moveindexReactiveProperty = new IntReactiveProperty(-1);
-        private ReadOnlyReactiveProperty<int> _readOnlyReactiveProperty;
+        private ReadOnlyReactiveProperty<int> _moveIndexReadOnlyReactiveProperty;
 
         public ReadOnlyReactiveProperty<int> MoveIndexReactiveProperty
         {
             get
             {
-                return _readOnlyReactiveProperty ?? (_readOnlyReactiveProperty = _moveindexReactiveProperty.ToReadOnlyReactiveProperty());
+                return _moveIndexReadOnlyReactiveProperty ?? (_moveIndexReadOnlyReactiveProperty = _moveindexReactiveProperty.ToReadOnlyReactiveProperty());
             }
         }
 
@@ -135,11 +135,10 @@ namespace Assets
             // A speed of zero gives a lerp factor of 1, which snaps to the target in one frame.
             // Otherwise the factor is deltaTime times speed, e.g. 0.016 * 1 = 0.016 per frame, an
             // ease-out that never quite arrives, hence the 0.03 thresholds below.
-            var beforePosition = Vector3.Lerp(transform.position, _movePosition, CameraMoveSpeed == 0 ? 1 : Time.deltaTime * CameraMoveSpeed);
-            transform.position = beforePosition;
+            transform.position = Vector3.Lerp(transform.position, _movePosition, CameraMoveSpeed == 0 ? 1 : Time.deltaTime * CameraMoveSpeed);
 
-            var isMove1 = Mathf.Abs((transform.position - _movePosition).magnitude) > 0.03f;
-            var isMove2 = false;
+            var isPositionMoving = Mathf.Abs((transform.position - _movePosition).magnitude) > 0.03f;
+            var isAimMoving = false;
 
             if (isSetLockAt)
             {
@@ -147,24 +146,22 @@ namespace Assets
                 // _moveQuaternion is not used.
                 _tempMoveLockAt = Vector3.Lerp(_tempMoveLockAt, _moveLockAt, CameraLockAtMoveSpeed == 0 ? 1 : Time.deltaTime * CameraLockAtMoveSpeed);
                 transform.LookAt(_tempMoveLockAt);
-                isMove2 = Mathf.Abs((_tempMoveLockAt - _moveLockAt).magnitude) > 0.03f;
+                isAimMoving = Mathf.Abs((_tempMoveLockAt - _moveLockAt).magnitude) > 0.03f;
             }
             else
             {
-                var beforeQuaternion = Quaternion.Lerp(transform.rotation, _moveQuaternion, CameraRotateSpeed == 0 ? 1 : Time.deltaTime * CameraRotateSpeed);
-                transform.rotation = beforeQuaternion;
+                transform.rotation = Quaternion.Lerp(transform.rotation, _moveQuaternion, CameraRotateSpeed == 0 ? 1 : Time.deltaTime * CameraRotateSpeed);
                 // The angle between the rotations, so 359 against 1 degrees reads as 2 degrees apart.
-                isMove2 = Quaternion.Angle(transform.rotation, _moveQuaternion) > 0.03f;
+                isAimMoving = Quaternion.Angle(transform.rotation, _moveQuaternion) > 0.03f;
             }
 
-            var beforeFov = Mathf.Lerp(MainCamera.fieldOfView, _moveFov, CameraFovChangeSpeed == 0 ? 1 : Time.deltaTime * CameraFovChangeSpeed);
-            MainCamera.fieldOfView = beforeFov;
+            MainCamera.fieldOfView = Mathf.Lerp(MainCamera.fieldOfView, _moveFov, CameraFovChangeSpeed == 0 ? 1 : Time.deltaTime * CameraFovChangeSpeed);
 
-            var isMove3 = Mathf.Abs(MainCamera.fieldOfView - _moveFov) > 0.03f;
+            var isFovMoving = Mathf.Abs(MainCamera.fieldOfView - _moveFov) > 0.03f;
 
             // The camera counts as moving while position, aim or field of view is more than 0.03
             // from its target.
-            if (isMove1 || isMove2 || isMove3)
+            if (isPositionMoving || isAimMoving || isFovMoving)
             {
                 _isMoveReactiveProperty.Value = true;
             }
