@@ -36,10 +36,10 @@ public class AttackAnimController : MonoBehaviour
 			To = jco.GetValue("To");
 		}
 		Core.Data.Object From = Singleton<Core.Data.Manager>.Instance.GetObject(jco.GetValue("From"));
-		var fromOjb = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<ObjectController>.Instance.GetCardObject( From );
-		if( fromOjb != null ) 
+		var fromObj = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<ObjectController>.Instance.GetCardObject( From );
+		if( fromObj != null ) 
 		{
-			GameObject fromObject = fromOjb.gameObject;
+			GameObject fromObject = fromObj.gameObject;
 			Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<AttackCursor>.Instance.PosStart = fromObject.transform.position;
 		}
 		// With no "To", the first path segment of "From" decides the side: if it matches our
@@ -54,12 +54,12 @@ public class AttackAnimController : MonoBehaviour
 			}
 		}else{
 			var fromPath = jco.GetValue("From").Split('/');
-			var now = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<GameEngine>.Instance.GetControllerType("Mine").ToString();
-			var op = fromPath[0] == now ? "Op" : "Mine";
-			var ojb = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<ObjectController>.Instance.GetCardObject( string.Format("{0}/Anima/3", Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<GameEngine>.Instance.GetControllerType(op)));
-			if( ojb != null ) 
+			var mine = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<GameEngine>.Instance.GetControllerType("Mine").ToString();
+			var op = fromPath[0] == mine ? "Op" : "Mine";
+			var targetObj = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<ObjectController>.Instance.GetCardObject( string.Format("{0}/Anima/3", Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<GameEngine>.Instance.GetControllerType(op)));
+			if( targetObj != null ) 
 			{
-				Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<AttackCursor>.Instance.PosEnd = ojb.transform.position;
+				Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<AttackCursor>.Instance.PosEnd = targetObj.transform.position;
 			}
 		}
 		// Cursor positions must be set before enabling it, since a card not found leaves the
