@@ -69,7 +69,7 @@ public class BattleSceneController : MonoBehaviour
         var attackCard = GetCardObject(attack);
         var damageCard = GetCardObject(damage);
         SingletonMonoBehaviour<ObjectController>.Instance
-            .AttackAsObservable(attackCard, damageCard, true, !damageWin, effectId, (int)element.value) .Delay(TimeSpan.FromSeconds(.5f))
+            .AttackAsObservable(attackCard, damageCard, true, !damageWin, effectId, element.value) .Delay(TimeSpan.FromSeconds(.5f))
             .Subscribe(xs =>
                 {
                     BattleSceneFieldFinish();

@@ -64,7 +64,7 @@ public class TurnTimerController : MonoBehaviour {
 
         if((TimeOut - NowTimer) <= AlertLimiTime)
         {
-            float TimeOutJudge = (float)(TimeOut - NowTimer);
+            float TimeOutJudge = TimeOut - NowTimer;
             _timerText.enabled = true;
             // Rounded up, so 8.1 seconds left shows as "9".
             _timerText.text = String.Format("{0:0}", Mathf.CeilToInt(TimeOutJudge));

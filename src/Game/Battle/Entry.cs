@@ -324,8 +324,7 @@ namespace Game.Battle {
                 ));
                 // Progress is reported before counting the finished image, e.g. 3 of 4 done shows
                 // 0.5; the 1f after the loop marks completion.
-                var prc = (float)i / (float)keys.Count;
-                FadeSceneTransition.Instance.UpdateProgress(prc);
+                FadeSceneTransition.Instance.UpdateProgress((float)i / keys.Count);
             }
             FadeSceneTransition.Instance.UpdateProgress(1f);
             yield return 0;
