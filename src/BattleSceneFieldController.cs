@@ -37,13 +37,13 @@ public class BattleSceneFieldController : MonoBehaviour
         //演出対象の取り出し
         var controller = Core.Utility.Singleton<Core.Data.Manager>.Instance.GetObject(ct.ToString());
 
-        var gobj = controller.GetObject("Anima");
-        var dataKeys = gobj.GetObjectKeys();
+        var anima = controller.GetObject("Anima");
+        var dataKeys = anima.GetObjectKeys();
         if (dataKeys != null)
         {
             foreach (var key in dataKeys)
             {
-                var data = gobj.GetObject(key);
+                var data = anima.GetObject(key);
                 cardIdList.Add(key, data);
             }
         }

@@ -29,15 +29,15 @@ public class CaptionController : MonoBehaviour
         this.gameObject.SetActive(false);
     }
 
-    public void Play(JSONCommunicateObject captionText)
+    public void Play(JSONCommunicateObject jco)
     {
-        var text = captionText.GetValue("Text");
+        var text = jco.GetValue("Text");
 
         string title = string.Empty;
         // With no Card key the caption is skipped, but the flow is still continued.
-        if (captionText.keys.FirstOrDefault(x => x == "Card") != null)
+        if (jco.keys.FirstOrDefault(x => x == "Card") != null)
         {
-            var path = captionText.GetValue("Card");
+            var path = jco.GetValue("Card");
             var card = Singleton<Manager>.Instance.GetObject(path);
             title = card.GetValue("Name").ValueToString();
         }
@@ -57,7 +57,7 @@ public class CaptionController : MonoBehaviour
         UIController.Instance.SendContinue();
     }
 
-    public void PlayGameEnd(JSONCommunicateObject captionText)
+    public void PlayGameEnd(JSONCommunicateObject jco)
     {
         var text = string.Empty;
         // An end type that is not listed leaves the text empty; only the title is shown.
@@ -65,13 +65,13 @@ public class CaptionController : MonoBehaviour
         {
             case GameEngine.ButtleEndTypeEnum.Giveup:
                 // In the first three cases Text holds the player's name, placed into the message.
-                text = string.Format("{0}がギブアップしました。", captionText.GetValue("Text"));
+                text = string.Format("{0}がギブアップしました。", jco.GetValue("Text"));
                 break;
             case GameEngine.ButtleEndTypeEnum.LibraryEmpty:
-                text = string.Format("{0}がデッキ切れになりました。", captionText.GetValue("Text"));
+                text = string.Format("{0}がデッキ切れになりました。", jco.GetValue("Text"));
                 break;
             case GameEngine.ButtleEndTypeEnum.LifeBeat:
-                text = string.Format("{0}のライフが0になりました。", captionText.GetValue("Text"));
+                text = string.Format("{0}のライフが0になりました。", jco.GetValue("Text"));
                 break;
             case GameEngine.ButtleEndTypeEnum.TurnLimit:
                 text = "リミットターンに到達しました。";

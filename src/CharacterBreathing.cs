@@ -49,7 +49,7 @@ public class CharacterBreathing : MonoBehaviour
     private void SetScale()
     {
         // E.g. from (1,1,1) toward (1.1,1.1,1.1) with TimeOut 1, at nowTime 0.5 the scale is 1.05.
-        var temp = nowTime / TimeOut;
-        transform.localScale = defaultScale + (updateScale * temp);
+        var rate = nowTime / TimeOut;
+        transform.localScale = defaultScale + (updateScale * rate);
     }
 }

@@ -101,8 +101,8 @@ public class CutinController : MonoBehaviour {
             // The clamp makes the last frame land exactly on the end colour, for example when 0.45
             // plus 0.1 would overshoot 0.5.
             workTime = Mathf.Clamp(workTime, 0f, fadeOutTimeSpan);
-            float tempTime = workTime / fadeOutTimeSpan;
-            BaseImage.color = Color.Lerp(alphaImage.initColor, alphaImage.endColor,tempTime);
+            float rate = workTime / fadeOutTimeSpan;
+            BaseImage.color = Color.Lerp(alphaImage.initColor, alphaImage.endColor,rate);
             yield return 0;
         }
 

@@ -88,8 +88,8 @@ public class DebugCardContent : MonoBehaviour
         //イメージ
         Core.Data.Value.Object cardValue = card.GetValue("Image");
         string imgUrl = string.Format("ThumbSmall/{0}", cardValue);
-        ImagePool ip = SingletonMonoBehaviour<ImagePool>.Instance;
-        _image.sprite = ip.GetSprite(imgUrl);
+        ImagePool imagePool = SingletonMonoBehaviour<ImagePool>.Instance;
+        _image.sprite = imagePool.GetSprite(imgUrl);
 
         //カメラ
         camera = cam;

@@ -67,17 +67,17 @@ public class PlayerDamageController : MonoBehaviour
             .TakeUntilDestroy(this.gameObject)
             .Subscribe(x =>
             {
-                var jco = x.DamageValue;
+                var damage = x.DamageValue;
 
                 if (x.Invincible)
                 {
                     // 持続ダメージ、無視フラグが立っていたら表示を抑制
-                    jco = 0;
+                    damage = 0;
                 }
 
                 // An invincible hit is passed on as 0, so PlayEffect skips all effects and only
                 // sends continue.
-                PlayEffect(jco, ValueType.Damage);
+                PlayEffect(damage, ValueType.Damage);
             })
             .AddTo(this);
 

@@ -94,9 +94,9 @@ public class PlayerState : MonoBehaviour {
 	{
 		var om = Core.Utility.Singleton<Core.Data.Manager>.Instance;
 
-		var turnCard = om.GetValue("Game/TurnPlayer");
+		var turnPlayer = om.GetValue("Game/TurnPlayer");
 
-		var type = GameEngine.Instance.GetControllerType(turnCard.ValueToString());
+		var type = GameEngine.Instance.GetControllerType(turnPlayer.ValueToString());
 
 		// The active player gets the ActiveSprite and full opacity, while others are dimmed to
 		// half alpha.
