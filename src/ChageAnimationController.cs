@@ -14,11 +14,9 @@ public class ChageAnimationController : MonoBehaviour {
     private Subject<Unit> animationEndsubject = new Subject<Unit>();
 
     public IObservable<Unit> ChageAnimationAsObsdervable(Texture2D tex) {
-        var mat = Image.material;
-        mat.mainTexture = tex;
+        Image.material.mainTexture = tex;
 
-        var mat2 = CopyImage.material;
-        mat2.mainTexture = tex;
+        CopyImage.material.mainTexture = tex;
 
         gameObject.SetActive(true);
         Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<CRISoundPlayer>.Instance.PlaySe(CRISoundPlayer.SeTypeEnum.SE_29);

@@ -42,7 +42,6 @@ public class DamageEffectController : MonoBehaviour {
         // of it.
         position.y = defaultPosition.y + 0.5f;
         transform.localPosition = position;
-        var nowPosition = position;
 
         yield return new WaitForSeconds(0.3f);
 
