@@ -30,7 +30,7 @@ public class DebugCardManager : MonoBehaviour
         get { return _rectTransform ? _rectTransform : _rectTransform = GetComponent<RectTransform>(); }
     }
 
-    private Core.Data.Object mineOjb;
+    private Core.Data.Object playerObj;
 
     private readonly List<DebugCardContent> _cardList = new List<DebugCardContent>();
     private void Start()
@@ -49,9 +49,9 @@ public class DebugCardManager : MonoBehaviour
     {
         // PlayerKey is turned into a controller type, and that type's name is the key of the
         // player's data object.
-        mineOjb = Core.Utility.Singleton<Manager>.Instance.GetObject(Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<GameEngine>.Instance
+        playerObj = Core.Utility.Singleton<Manager>.Instance.GetObject(Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<GameEngine>.Instance
             .GetControllerType(PlayerKey).ToString());
-        Core.Data.Object lib = mineOjb.GetObject("Library");
+        Core.Data.Object lib = playerObj.GetObject("Library");
 
         Reset();
         // The list is rebuilt only when the Library card count changes, so a reorder that keeps
@@ -69,7 +69,7 @@ public class DebugCardManager : MonoBehaviour
     /// </summary>
     private void Reset()
     {
-        Core.Data.Object lib = mineOjb.GetObject("Library");
+        Core.Data.Object lib = playerObj.GetObject("Library");
         // Destroy
         List<Core.Data.Object> objs = lib.GetObjects().ToList();
         // Walks backwards so removing from _cardList does not skip the following entry.
@@ -91,7 +91,7 @@ public class DebugCardManager : MonoBehaviour
             {
                 continue;
             }
-            GameObject instance = Instantiate(CardContentObject) as GameObject;
+            GameObject instance = Instantiate(CardContentObject);
             instance.SetActive(true);
             instance.transform.SetParent(ContentRoot, false);
             DebugCardContent val = instance.GetComponent<DebugCardContent>();
@@ -121,7 +121,7 @@ public class DebugCardManager : MonoBehaviour
     /// </summary>
     public void ApplayLibrary()
     {
-        Core.Data.Object lib = mineOjb.GetObject("Library");
+        Core.Data.Object lib = playerObj.GetObject("Library");
         // Sorting by sibling index makes _cardList follow the rows as they appear on screen.
         _cardList.Sort((x, y) =>
         {
