@@ -91,7 +91,7 @@ public class EmotionPaletController : MonoBehaviour
         var div = 180f / Mathf.Max(UIController.Instance.EmotionIcons.Length - 1f, 1f);
         for (int i = 0; i < _buttonsObjects.Count; i++)
         {
-            var rad = 0.017453292f * ((div * i) - 90);
+            var rad = Mathf.Deg2Rad * ((div * i) - 90);
             // Sine is used for x and cosine for y, so the buttons fan across the upper half circle
             // from left to right, at distance Move.
             var sinX = Mathf.Sin(rad);
