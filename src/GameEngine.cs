@@ -314,28 +314,28 @@ public class GameEngine : SingletonMonoBehaviour<GameEngine>
         _battleDataContenaer = gameObj.AddComponent<BattleDataContainer>();
 
         // プレイヤーデッキとして20枚のカードIDのリストを作成する
-        List<string> pD = new List<string>();
+        List<string> playerDeckIds = new List<string>();
         // Indexes the model list directly, so fewer than 20 models throws; the Count check can
         // never break early because one id is added per pass.
         for (int i = 0; i < 20; i++)
         {
-            if (pD.Count >= 20)
+            if (playerDeckIds.Count >= 20)
             {
                 break;
             }
 
             string cardId = fullDeckCardList[i].ModelData.CardId;
-            pD.Add(cardId);
+            playerDeckIds.Add(cardId);
         }
 
         // カードIDのリストから、プレイヤーデッキのリストを作る
         List<CardModel> playerListSrc = new List<CardModel>();
-        foreach (string id in pD)
+        foreach (string id in playerDeckIds)
         {
-            var param = new CardModel();
-            param.Select(id);
+            var cardModel = new CardModel();
+            cardModel.Select(id);
 
-            playerListSrc.Add(param);
+            playerListSrc.Add(cardModel);
         }
 
         // Both decks come from the same 20 cards, each taken after a separate shuffle, so the two
@@ -410,7 +410,7 @@ public class GameEngine : SingletonMonoBehaviour<GameEngine>
     /// </summary>
     public CardModel GetCardmodel(Core.Data.Object card)
     {
-        var param = new Revolve.Card.CardData()
+        var cardData = new Revolve.Card.CardData()
         {
             Id = card.GetValue("Id").ValueToString(),
             ImageId = card.GetValue("Image").ValueToString(),
@@ -431,9 +431,9 @@ public class GameEngine : SingletonMonoBehaviour<GameEngine>
             GimmickDesc = card.GetValue("DescG").ValueToString(),
         };
 
-        var temp = new CardModel();
-        temp.Select(param.Id);
-        return temp;
+        var model = new CardModel();
+        model.Select(cardData.Id);
+        return model;
     }
 
 }
