@@ -29,16 +29,16 @@ public class Move : MonoBehaviour
             multiDisposable = new CompositeDisposable();
 
         // Existing triggers are reused, so enabling again does not add more trigger components.
-        var trigerBeginDrag = GetComponent<ObservableDragTrigger>() ?? gameObject.AddComponent<ObservableDragTrigger>();
-        var trigerDrag = GetComponent<ObservableBeginDragTrigger>() ?? gameObject.AddComponent<ObservableBeginDragTrigger>();
-        var trigerEndDrag = GetComponent<ObservableEndDragTrigger>() ?? gameObject.AddComponent<ObservableEndDragTrigger>();
+        var triggerDrag = GetComponent<ObservableDragTrigger>() ?? gameObject.AddComponent<ObservableDragTrigger>();
+        var triggerBeginDrag = GetComponent<ObservableBeginDragTrigger>() ?? gameObject.AddComponent<ObservableBeginDragTrigger>();
+        var triggerEndDrag = GetComponent<ObservableEndDragTrigger>() ?? gameObject.AddComponent<ObservableEndDragTrigger>();
         DebugCardContent dcc = transform.GetComponentInParent<DebugCardContent>();
-        multiDisposable.Add(trigerDrag.OnBeginDragAsObservable().Subscribe(x =>
+        multiDisposable.Add(triggerBeginDrag.OnBeginDragAsObservable().Subscribe(x =>
         {
             dcc.IsDrag = true;
         }));
 
-        multiDisposable.Add(trigerBeginDrag.OnDragAsObservable().Subscribe(x =>
+        multiDisposable.Add(triggerDrag.OnDragAsObservable().Subscribe(x =>
         {
             var newPos = x.position;
             // The pointer is shifted up by a quarter of the row height before it is turned into a
@@ -56,7 +56,7 @@ public class Move : MonoBehaviour
             }
         }));
 
-        multiDisposable.Add(trigerEndDrag.OnEndDragAsObservable().Subscribe(x => {
+        multiDisposable.Add(triggerEndDrag.OnEndDragAsObservable().Subscribe(x => {
             dcc.IsDrag = false;
             // OnDragEnd runs after IsDrag is cleared.
             dcc.OnDragEnd();
