@@ -37,11 +37,11 @@ namespace Revolve.Scripts.Battle
             {
                 // Created lazily on first access; until a frame publishes a position it holds
                 // Vector3's default.
-                return _tmpMousePosition
-                    ?? (_tmpMousePosition = _mousePositionSubject.ToReadOnlyReactiveProperty());
+                return _mousePosition
+                    ?? (_mousePosition = _mousePositionSubject.ToReadOnlyReactiveProperty());
             }
         }
-        ReadOnlyReactiveProperty<Vector3> _tmpMousePosition;
+        ReadOnlyReactiveProperty<Vector3> _mousePosition;
         private readonly Subject<Vector3> _mousePositionSubject = new Subject<Vector3>();
 
         void OnEnable()

@@ -195,7 +195,7 @@ namespace Revolve.Scripts.Battle.View.UI
         /// Shows one effect section for a time in seconds, then closes unless the popup has been
         /// locked meanwhile.
         /// </summary>
-        public void ShowEffectText(Core.Data.Object card, ShowEffectTextType t, float time = 3f)
+        public void ShowEffectText(Core.Data.Object card, ShowEffectTextType type, float time = 3f)
         {
             // A locked popup keeps showing its own card.
             if (isLock)
@@ -204,7 +204,7 @@ namespace Revolve.Scripts.Battle.View.UI
             }
             ShowMonsterInfo(card, false);
 
-            switch (t)
+            switch (type)
             {
                 case ShowEffectTextType.Anima:
                     gimmickText.transform.parent.gameObject.SetActive(false);
