@@ -45,9 +45,9 @@ public class CancelPlainController : MonoBehaviour {
             Ray mouseRay = mainCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (Physics.Raycast(mouseRay, out hit)) {
-                return new tk<bool, RaycastHit>(true, hit);
+                return new StateHitPair<bool, RaycastHit>(true, hit);
             }
-            return new tk<bool, RaycastHit>(false, hit);
+            return new StateHitPair<bool, RaycastHit>(false, hit);
         }).TakeUntilDisable(this).Subscribe(x =>
         {
             if (x.State) {
