@@ -65,7 +65,7 @@ public class DeckUserCard : UserCardIconSimple {
     void DeckCheck(List<CardModel> cardList) {
 
         // Counts copies of this card already in the deck; empty (null) slots are skipped.
-        int num = cardList.Where(u => 
+        int inDeckCount = cardList.Where(u => 
             u == null ? false : u.ModelData.CardId == this.userCard.GetMaster().ModelData.CardId
         ).Count();
 
@@ -73,7 +73,7 @@ public class DeckUserCard : UserCardIconSimple {
 
         // The card is blocked once the deck holds as many copies as the player owns or as the
         // per-deck limit allows, whichever comes first.
-        if(this.userCard.ModelData.Num <= num || card.ModelData.CardLimitInDeck <= num) {
+        if(this.userCard.ModelData.Num <= inDeckCount || card.ModelData.CardLimitInDeck <= inDeckCount) {
             grayOutFrame.SetActive(true);
             this.canTap = false;
         } else {
@@ -92,18 +92,18 @@ public class DeckUserCard : UserCardIconSimple {
 
         // The shown maximum is the smaller of the deck limit and owned copies; limit 3 with 2
         // owned shows "n/2".
-        int d1 = card.ModelData.CardLimitInDeck;
-        int d2 = 0;
-        if(d1 < this.userCard.ModelData.Num) {
-            d2 = d1;
+        int deckLimit = card.ModelData.CardLimitInDeck;
+        int maxCount = 0;
+        if(deckLimit < this.userCard.ModelData.Num) {
+            maxCount = deckLimit;
         }else {
-            d2 = this.userCard.ModelData.Num;
+            maxCount = this.userCard.ModelData.Num;
         }
 
         // Mode 0 writes to the power counter, any other mode to the other counter, matching
         // ChangeModeType.
         Text text = this.cardModeType == 0 ? this.powerCountText : this.otherCountText;
-        text.text = num.ToString() + "/" + d2.ToString();
+        text.text = inDeckCount.ToString() + "/" + maxCount.ToString();
     }
 
     /// <summary>
