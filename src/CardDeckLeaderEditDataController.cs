@@ -58,7 +58,7 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
             this.prefab = LANLEDOR.TransitionSystem.TransitionSystemLoader.load<GameObject>("Card/DeckLeaderEdit/LeaderEditCard");
         }
         CardModel leaderCard = editDeck.GetLeaderCard();
-        bool flg = false;
+        bool isLeaderFound = false;
 
         foreach (var card in cardList) {
             GameObject deckCardObj = GameObject.Instantiate(prefab) as GameObject;
@@ -71,10 +71,10 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
 
             // Only the first copy of the ace card is marked, even when the deck holds several with
             // the same id.
-            if(!flg && card.ModelData.CardId == leaderCard.ModelData.CardId) {
+            if(!isLeaderFound && card.ModelData.CardId == leaderCard.ModelData.CardId) {
                 leaderEditCard.OnSelect();
                 this.selectLeaderCard = leaderEditCard;
-                flg = true;
+                isLeaderFound = true;
             }
 
             contents.ItemList.Add(deckCardObj);

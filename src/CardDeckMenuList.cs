@@ -31,7 +31,7 @@ public class CardDeckMenuList : MonoBehaviour {
             this.cardPrefab = LANLEDOR.TransitionSystem.TransitionSystemLoader.load<GameObject>("Card/Deck/DeckListCard");
         }
 
-        bool flg = false;
+        bool isLeaderFound = false;
 
         for (int i = 0; i < cardList.Count; i++) {
 
@@ -56,9 +56,9 @@ public class CardDeckMenuList : MonoBehaviour {
             deckListCard.SetLeader(false);
 
             // Only the first card with the leader id is marked; an empty id marks none.
-            if (!flg && !string.IsNullOrEmpty(leaderCardId) && cardList[i].ModelData.CardId == leaderCardId) {
+            if (!isLeaderFound && !string.IsNullOrEmpty(leaderCardId) && cardList[i].ModelData.CardId == leaderCardId) {
                 deckListCard.SetLeader(true);
-                flg = true;
+                isLeaderFound = true;
             }
         }
 
