@@ -61,7 +61,7 @@ public class CardDeckLeaderEditDataController : MonoBehaviour {
         bool isLeaderFound = false;
 
         foreach (var card in cardList) {
-            GameObject deckCardObj = GameObject.Instantiate(prefab) as GameObject;
+            GameObject deckCardObj = GameObject.Instantiate(prefab);
 
             // カードモデル設定
             var leaderEditCard = deckCardObj.GetComponent<LeaderEditCard>();

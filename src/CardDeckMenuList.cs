@@ -40,7 +40,7 @@ public class CardDeckMenuList : MonoBehaviour {
             // オブジェクトプール作成
             if (objectPool.Count <= i) {
 
-                obj = GameObject.Instantiate(cardPrefab) as GameObject;
+                obj = GameObject.Instantiate(cardPrefab);
                 tileList.AddItem(obj);
 
                 objectPool.Add(obj);

@@ -170,7 +170,7 @@ public class DeckAreaCardListController : MonoBehaviour {
                 this.prefab = LANLEDOR.TransitionSystem.TransitionSystemLoader.load<GameObject>("Card/Deck/DeckAreaCard");
             }
 
-            deckCardObj = GameObject.Instantiate(prefab) as GameObject;
+            deckCardObj = GameObject.Instantiate(prefab);
         }
 
         // カードモデル設定
