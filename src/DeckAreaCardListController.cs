@@ -174,12 +174,12 @@ public class DeckAreaCardListController : MonoBehaviour {
         }
 
         // カードモデル設定
-        var DeckAreaCard = deckCardObj.GetComponent<DeckAreaCard>();
-        DeckAreaCard.SetCard(card);
+        var deckAreaCard = deckCardObj.GetComponent<DeckAreaCard>();
+        deckAreaCard.SetCard(card);
 
         // Each reused object is bound again here, so every call adds one more subscription to the
         // deck stream on that card.
-        DeckAreaCard.SetDataController(this.deckEditController);
+        deckAreaCard.SetDataController(this.deckEditController);
 
         return deckCardObj;
     }
