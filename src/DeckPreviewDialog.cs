@@ -30,17 +30,17 @@ public class DeckPreviewDialog : Dialog
         // The empty string is passed as the deck name.
         deckInfo.SetDeckInfo(string.Empty, deckCardList);
         // The prefab is loaded once and then instantiated for each card.
-        var card = TransitionSystemLoader.load<GameObject>("Card/Deck/DeckListCard");
+        var cardPrefab = TransitionSystemLoader.load<GameObject>("Card/Deck/DeckListCard");
         var isLeader = false;
-        foreach (var userCard in deckCardList)
+        foreach (var card in deckCardList)
         {
-            var cardObj = Instantiate(card);
+            var cardObj = Instantiate(cardPrefab);
             var deckCard = cardObj.GetComponent<DeckListCard>();
-            deckCard.SetCard(userCard);
+            deckCard.SetCard(card);
             deckCard.SetLeader(false);
             // Only the first card whose id matches the leader id is marked. Duplicate copies stay
             // normal, and a null or empty id marks no card.
-            if (!isLeader && !string.IsNullOrEmpty(leaderCardId) && userCard.ModelData.CardId == leaderCardId)
+            if (!isLeader && !string.IsNullOrEmpty(leaderCardId) && card.ModelData.CardId == leaderCardId)
             {
                 deckCard.SetLeader(true);
                 isLeader = true;
