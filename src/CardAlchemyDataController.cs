@@ -330,8 +330,8 @@ public class CardAlchemyDataController : MonoBehaviour
                 bool success = false;
                 bool answered = false;
 
-                string id = "?recipe_id=" + selectAlchemy.ModelData.Id;
-                jsonAPI.GetRequest<SuccessResponse>("card/evolution" + id, header).Subscribe(
+                string query = "?recipe_id=" + selectAlchemy.ModelData.Id;
+                jsonAPI.GetRequest<SuccessResponse>("card/evolution" + query, header).Subscribe(
                     res =>
                     {
                         success = res.Success;
@@ -452,7 +452,7 @@ public class CardAlchemyDataController : MonoBehaviour
             // An item the user has never owned is missing from the map and fails the check.
             if (userItemMap.ContainsKey(materialId))
             {
-                int item = userItemMap[materialId];
+                int itemCount = userItemMap[materialId];
                 int usedCount = 0;
 
                 if (usedDeckCard.ContainsKey(materialId))
@@ -460,7 +460,7 @@ public class CardAlchemyDataController : MonoBehaviour
                     usedCount = usedDeckCard[materialId];
                 }
 
-                return amount <= (item - usedCount);
+                return amount <= (itemCount - usedCount);
             }
         }
 
