@@ -28,9 +28,9 @@ public class CardBookUserCardListController : CardIconListControlller {
         ObserveExtensions.ObserveEveryValueChanged(this, _ => cardList)
                 .Where(x => x != null)
                 .Take(1)
-                .Subscribe((List<CardModel> userCardList) =>
+                .Subscribe((List<CardModel> list) =>
                 {
-                    cardList = userCardList;
+                    cardList = list;
                     ReloadList();
                 });
     }
