@@ -95,8 +95,8 @@ public class CardDeckMenuDataController : MonoBehaviour {
 
         // スライドが終わったタイミング
         this.ObserveEveryValueChanged(_ => this.deckSlide.IsStartEnd())
-            .Subscribe(a => {
-                if(a) {
+            .Subscribe(isStartEnd => {
+                if(isStartEnd) {
                     this.deckSlide.MoveSlide(this.moveDeckIndex, () => {
                         // IsComplete turns true only after this first slide to the chosen deck
                         // finishes.
