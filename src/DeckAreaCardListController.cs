@@ -170,16 +170,16 @@ public class DeckAreaCardListController : MonoBehaviour {
                 this.prefab = LANLEDOR.TransitionSystem.TransitionSystemLoader.load<GameObject>("Card/Deck/DeckAreaCard");
             }
 
-            deckCardObj = GameObject.Instantiate(prefab) as GameObject;
+            deckCardObj = GameObject.Instantiate(prefab);
         }
 
         // カードモデル設定
-        var DeckAreaCard = deckCardObj.GetComponent<DeckAreaCard>();
-        DeckAreaCard.SetCard(card);
+        var deckAreaCard = deckCardObj.GetComponent<DeckAreaCard>();
+        deckAreaCard.SetCard(card);
 
         // Each reused object is bound again here, so every call adds one more subscription to the
         // deck stream on that card.
-        DeckAreaCard.SetDataController(this.deckEditController);
+        deckAreaCard.SetDataController(this.deckEditController);
 
         return deckCardObj;
     }
