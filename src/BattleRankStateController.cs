@@ -95,23 +95,23 @@ public class BattleRankStateController : MonoBehaviour
         this.nowExp = nowExp;
         this.nextExp = nextExp;
         this.isRankUp = isRankUp;
-        MasterBattleRankModel masterBattleRankModel = MasterBattleRankModel.NeedPointToRankModel(prevExp, 0);
+        MasterBattleRankModel nowRankModel = MasterBattleRankModel.NeedPointToRankModel(prevExp, 0);
         this.expBar.MaxValue = 1f;
-        if (MasterBattleRankModel.GetMaxRank(0) <= masterBattleRankModel.ModelData.Rank)
+        if (MasterBattleRankModel.GetMaxRank(0) <= nowRankModel.ModelData.Rank)
         {
             this.expValueText.text = "MAX";
             this.expBar.Value = 1f;
             return;
         }
-        MasterBattleRankModel nextRankModel = masterBattleRankModel.GetNextRankModel(1, 0);
-        float num = (float)(prevExp - masterBattleRankModel.ModelData.NeedPoint);
-        float num2 = (float)(nextRankModel.ModelData.NeedPoint - masterBattleRankModel.ModelData.NeedPoint);
-        this.expValueText.text = (num2 - num).ToString();
-        if (num2 <= 0f)
+        MasterBattleRankModel nextRankModel = nowRankModel.GetNextRankModel(1, 0);
+        float nowPoint = prevExp - nowRankModel.ModelData.NeedPoint;
+        float nextNeedPoint = nextRankModel.ModelData.NeedPoint - nowRankModel.ModelData.NeedPoint;
+        this.expValueText.text = (nextNeedPoint - nowPoint).ToString();
+        if (nextNeedPoint <= 0f)
         {
-            num2 = 1f;
+            nextNeedPoint = 1f;
         }
-        this.expBar.Value = num / num2;
+        this.expBar.Value = nowPoint / nextNeedPoint;
         Debug.Log(this.expBar.Value);
     }
 
@@ -148,7 +148,7 @@ public class BattleRankStateController : MonoBehaviour
             // effect.
             if (this.rankUpEffect != null && this.isRankUpTapAble)
             {
-                this.rankUpEffect.KickTrigger(4);
+                this.rankUpEffect.KickTrigger((int)RankUpPattern.KillAll);
                 this.isRankUpTapAble = false;
             }
         }
@@ -166,29 +166,29 @@ public class BattleRankStateController : MonoBehaviour
                 // method. That call re-runs the snap, which is harmless.
                 this.animationStream.Dispose();
             }
-            MasterBattleRankModel masterBattleRankModel = MasterBattleRankModel.NeedPointToRankModel(this.nowExp, 0);
-            if (MasterBattleRankModel.GetMaxRank(0) <= masterBattleRankModel.ModelData.Rank)
+            MasterBattleRankModel nowRankModel = MasterBattleRankModel.NeedPointToRankModel(this.nowExp, 0);
+            if (MasterBattleRankModel.GetMaxRank(0) <= nowRankModel.ModelData.Rank)
             {
                 this.expBar.Value = 1f;
                 this.expValueText.text = "MAX";
             }
             else
             {
-                float num = (float)(this.nowExp - masterBattleRankModel.ModelData.NeedPoint);
-                float num2 = (float)(this.nextExp - masterBattleRankModel.ModelData.NeedPoint);
-                if (num2 <= 0f)
+                float nowPoint = this.nowExp - nowRankModel.ModelData.NeedPoint;
+                float nextNeedPoint = this.nextExp - nowRankModel.ModelData.NeedPoint;
+                if (nextNeedPoint <= 0f)
                 {
-                    num2 = 1f;
+                    nextNeedPoint = 1f;
                 }
-                this.expBar.Value = num / num2;
+                this.expBar.Value = nowPoint / nextNeedPoint;
                 this.expValueText.text = (this.nextExp - this.nowExp).ToString();
             }
             // isAnimation stays true until the rank-up effect ends, so taps keep routing here and
             // can skip the effect.
             if (this.isRankUp)
             {
-                MasterBattleRankModel masterBattleRankModel2 = MasterBattleRankModel.NeedPointToRankModel(this.prevExp, 0);
-                this.BattleRankUp(masterBattleRankModel2, masterBattleRankModel).Subscribe(delegate(Unit _)
+                MasterBattleRankModel prevRankModel = MasterBattleRankModel.NeedPointToRankModel(this.prevExp, 0);
+                this.BattleRankUp(prevRankModel, nowRankModel).Subscribe(delegate(Unit _)
                 {
                     this.isAnimation = false;
                 });
@@ -256,8 +256,8 @@ public class BattleRankStateController : MonoBehaviour
                 {
                     this.workExp += speed;
                 }
-                float nowPoint = (float)(this.workExp - this.animationNowRank.ModelData.NeedPoint);
-                float nextNeedPoint = (float)(this.animationNextRank.ModelData.NeedPoint - this.animationNowRank.ModelData.NeedPoint);
+                float nowPoint = this.workExp - this.animationNowRank.ModelData.NeedPoint;
+                float nextNeedPoint = this.animationNextRank.ModelData.NeedPoint - this.animationNowRank.ModelData.NeedPoint;
                 if (nextNeedPoint <= 0f)
                 {
                     nextNeedPoint = 1f;
@@ -302,9 +302,9 @@ public class BattleRankStateController : MonoBehaviour
         isPlayRankUpAnimation = true;
         yield return AssetBundleHelper.LoadRankImage(nowRank.ModelData.Rank.ToString(), delegate(Sprite sprite)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.rankUpEffectPrefab);
-            this.rankUpEffect = gameObject.GetComponent<SPFXInstance>();
-            this.rankUpEffect.SwapTexture("rankicon", sprite.texture);
+            GameObject effectObject = UnityEngine.Object.Instantiate<GameObject>(this.rankUpEffectPrefab);
+            this.rankUpEffect = effectObject.GetComponent<SPFXInstance>();
+            this.rankUpEffect.SwapTexture(SwapTextureName, sprite.texture);
             // Clip events drive the effect: SEstart plays the sound, and tapOK allows a skip. The
             // subscription ends when this object is disabled.
             SparkEvent.SparkEventAsObservable(this).TakeUntilDisable(this).Subscribe(delegate (CLIPEVENTDATA x)
@@ -327,15 +327,15 @@ public class BattleRankStateController : MonoBehaviour
             // 1.
             if (nowRank.ModelData.Rank == MasterBattleRankModel.GetMaxRank(0))
             {
-                this.rankUpEffect.KickTrigger(3);
+                this.rankUpEffect.KickTrigger((int)RankUpPattern.God);
             }
             else if (nowRank.ModelData.RankGroup != prevRank.ModelData.RankGroup)
             {
-                this.rankUpEffect.KickTrigger(2);
+                this.rankUpEffect.KickTrigger((int)RankUpPattern.GradeUp);
             }
             else
             {
-                this.rankUpEffect.KickTrigger(1);
+                this.rankUpEffect.KickTrigger((int)RankUpPattern.Normal);
             }
         });
         // If the image failed to load and no effect was created, the wait is skipped so the flow

@@ -83,27 +83,27 @@ public class BattleResultRankController : MonoBehaviour
         this.nowExp = nowExp;
         this.nextExp = nextExp;
         this.isRankUp = isRankUp;
-        MasterBattleRankModel masterBattleRankModel = MasterBattleRankModel.NeedPointToRankModel(prevExp, 0);
+        MasterBattleRankModel nowRankModel = MasterBattleRankModel.NeedPointToRankModel(prevExp, 0);
         this.expBar.MaxValue = 1f;
-        if (MasterBattleRankModel.GetMaxRank(0) <= masterBattleRankModel.ModelData.Rank)
+        if (MasterBattleRankModel.GetMaxRank(0) <= nowRankModel.ModelData.Rank)
         {
             this.expValueText.text = "MAX";
             this.expBar.Value = 1f;
             return;
         }
-        MasterBattleRankModel nextRankModel = masterBattleRankModel.GetNextRankModel(1, 0);
+        MasterBattleRankModel nextRankModel = nowRankModel.GetNextRankModel(1, 0);
         // For example, prev 350 with this rank at 300 and the next at 500 gives a bar of 50/200 =
         // 0.25 and text 150.
-        float num = (float)(prevExp - masterBattleRankModel.ModelData.NeedPoint);
-        float num2 = (float)(nextRankModel.ModelData.NeedPoint - masterBattleRankModel.ModelData.NeedPoint);
+        float nowPoint = prevExp - nowRankModel.ModelData.NeedPoint;
+        float nextNeedPoint = nextRankModel.ModelData.NeedPoint - nowRankModel.ModelData.NeedPoint;
         // The text is computed before the zero-span guard, so it uses the raw span.
-        this.expValueText.text = (num2 - num).ToString();
+        this.expValueText.text = (nextNeedPoint - nowPoint).ToString();
         // A zero or negative span is replaced by 1 so the division cannot fail.
-        if (num2 <= 0f)
+        if (nextNeedPoint <= 0f)
         {
-            num2 = 1f;
+            nextNeedPoint = 1f;
         }
-        this.expBar.Value = num / num2;
+        this.expBar.Value = nowPoint / nextNeedPoint;
         Debug.Log(this.expBar.Value);
     }
 
@@ -147,22 +147,22 @@ public class BattleResultRankController : MonoBehaviour
         {
             this.animationStream.Dispose();
         }
-        MasterBattleRankModel masterBattleRankModel = MasterBattleRankModel.NeedPointToRankModel(this.nowExp, 0);
-        if (MasterBattleRankModel.GetMaxRank(0) <= masterBattleRankModel.ModelData.Rank)
+        MasterBattleRankModel nowRankModel = MasterBattleRankModel.NeedPointToRankModel(this.nowExp, 0);
+        if (MasterBattleRankModel.GetMaxRank(0) <= nowRankModel.ModelData.Rank)
         {
             this.expBar.Value = 1f;
             this.expValueText.text = "MAX";
         }
         else
         {
-            float num = (float)(this.nowExp - masterBattleRankModel.ModelData.NeedPoint);
+            float nowPoint = this.nowExp - nowRankModel.ModelData.NeedPoint;
             // nextExp comes from the caller and is used as the next rank's threshold.
-            float num2 = (float)(this.nextExp - masterBattleRankModel.ModelData.NeedPoint);
-            if (num2 <= 0f)
+            float nextNeedPoint = this.nextExp - nowRankModel.ModelData.NeedPoint;
+            if (nextNeedPoint <= 0f)
             {
-                num2 = 1f;
+                nextNeedPoint = 1f;
             }
-            this.expBar.Value = num / num2;
+            this.expBar.Value = nowPoint / nextNeedPoint;
             this.expValueText.text = (this.nextExp - this.nowExp).ToString();
         }
         this.isAnimation = false;
@@ -180,8 +180,8 @@ public class BattleResultRankController : MonoBehaviour
             // shows the overall from-rank and to-rank.
             this.animationPrevRank = MasterBattleRankModel.NeedPointToRankModel(this.prevExp, 0);
             this.animationNowRank = MasterBattleRankModel.NeedPointToRankModel(this.nowExp, 0);
-            int num = this.animationNowRank.ModelData.Rank - this.animationPrevRank.ModelData.Rank;
-            if (this.workRankUpCount < num)
+            int rankUpCount = this.animationNowRank.ModelData.Rank - this.animationPrevRank.ModelData.Rank;
+            if (this.workRankUpCount < rankUpCount)
             {
                 this.BattleRankUp();
                 this.BattleRankUpImage();
@@ -245,13 +245,13 @@ public class BattleResultRankController : MonoBehaviour
                 {
                     this.workExp += speed;
                 }
-                float num = (float)(this.workExp - this.animationNowRank.ModelData.NeedPoint);
-                float num2 = (float)(this.animationNextRank.ModelData.NeedPoint - this.animationNowRank.ModelData.NeedPoint);
-                if (num2 <= 0f)
+                float nowPoint = this.workExp - this.animationNowRank.ModelData.NeedPoint;
+                float nextNeedPoint = this.animationNextRank.ModelData.NeedPoint - this.animationNowRank.ModelData.NeedPoint;
+                if (nextNeedPoint <= 0f)
                 {
-                    num2 = 1f;
+                    nextNeedPoint = 1f;
                 }
-                this.expBar.Value = num / num2;
+                this.expBar.Value = nowPoint / nextNeedPoint;
                 this.expValueText.text = (this.animationNextRank.ModelData.NeedPoint - this.workExp).ToString();
                 yield return null;
             }
@@ -284,8 +284,8 @@ public class BattleResultRankController : MonoBehaviour
         // shown instead.
         if (this.rankUpImage.GetActive())
         {
-            Animator component = this.rankUpImage.GetComponent<Animator>();
-            component.Play("start");
+            Animator rankUpAnimator = this.rankUpImage.GetComponent<Animator>();
+            rankUpAnimator.Play("start");
         }
         else
         {
@@ -301,8 +301,8 @@ public class BattleResultRankController : MonoBehaviour
     {
         if (this.rankChangeImage.GetActive())
         {
-            Animator component = this.rankChangeImage.GetComponent<Animator>();
-            component.Play("start");
+            Animator rankChangeAnimator = this.rankChangeImage.GetComponent<Animator>();
+            rankChangeAnimator.Play("start");
         }
         else
         {
