@@ -60,8 +60,7 @@ public class ClearResultController : MonoBehaviour
         }
         else
         {
-            RewardModel firstClearReward = quest.FirstClearReward;
-            this.firstClearRwardUi.SetClearReward(firstClearReward);
+            this.firstClearRwardUi.SetClearReward(quest.FirstClearReward);
             this.firstClearRwardUi.GetArleady();
         }
         this.clearExpText.text = clearExp.ToString();

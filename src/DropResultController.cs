@@ -42,25 +42,25 @@ public class DropResultController : MonoBehaviour
         this.resultQuestInfo.SetQuest(quest);
         this.rewardGoldText.text = rewardGold.ToString();
         // Icons are added rare-first, so rare drops come before normal drops in the list.
-        GameObject gameObject = TransitionSystemLoader.load<GameObject>("Common/EffectOpenIcon");
-        foreach (RewardModel current in rareDropRewards)
+        GameObject iconPrefab = TransitionSystemLoader.load<GameObject>("Common/EffectOpenIcon");
+        foreach (RewardModel rareReward in rareDropRewards)
         {
-            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-            EffectOpenIconController component = gameObject2.GetComponent<EffectOpenIconController>();
-            component.SetRewardModel(current, true);
+            GameObject rareIconObject = UnityEngine.Object.Instantiate<GameObject>(iconPrefab);
+            EffectOpenIconController rareIcon = rareIconObject.GetComponent<EffectOpenIconController>();
+            rareIcon.SetRewardModel(rareReward, true);
             // Every drop icon is shrunk to 80 percent so it fits the tile grid.
-            component.transform.localScale = new Vector2(0.8f, 0.8f);
-            this.rareDropReard.Add(component);
-            this.dropResultContent.AddItem(gameObject2);
+            rareIcon.transform.localScale = new Vector2(0.8f, 0.8f);
+            this.rareDropReard.Add(rareIcon);
+            this.dropResultContent.AddItem(rareIconObject);
         }
-        foreach (RewardModel current2 in dropRewards)
+        foreach (RewardModel normalReward in dropRewards)
         {
-            GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-            EffectOpenIconController component2 = gameObject3.GetComponent<EffectOpenIconController>();
-            component2.SetRewardModel(current2, false);
-            component2.transform.localScale = new Vector2(0.8f, 0.8f);
-            this.normalDropReard.Add(component2);
-            this.dropResultContent.AddItem(gameObject3);
+            GameObject normalIconObject = UnityEngine.Object.Instantiate<GameObject>(iconPrefab);
+            EffectOpenIconController normalIcon = normalIconObject.GetComponent<EffectOpenIconController>();
+            normalIcon.SetRewardModel(normalReward, false);
+            normalIcon.transform.localScale = new Vector2(0.8f, 0.8f);
+            this.normalDropReard.Add(normalIcon);
+            this.dropResultContent.AddItem(normalIconObject);
         }
         // Resize once after all items are added so the scroll area matches the final count.
         this.dropResultContent.ResizeScrollArea();

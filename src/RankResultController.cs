@@ -22,23 +22,23 @@ public class RankResultController : MonoBehaviour
     {
         // Both ranks are looked up from cumulative points, so a rank-up is any change of rank
         // between the two.
-        MasterBattleRankModel masterBattleRankModel = MasterBattleRankModel.NeedPointToRankModel(prevRankPoint, 0);
-        MasterBattleRankModel masterBattleRankModel2 = MasterBattleRankModel.NeedPointToRankModel(nowRankPoint, 0);
-        MasterBattleRankModel nextRankModel = masterBattleRankModel2.GetNextRankModel(1, 0);
+        MasterBattleRankModel prevRankModel = MasterBattleRankModel.NeedPointToRankModel(prevRankPoint, 0);
+        MasterBattleRankModel nowRankModel = MasterBattleRankModel.NeedPointToRankModel(nowRankPoint, 0);
+        MasterBattleRankModel nextRankModel = nowRankModel.GetNextRankModel(1, 0);
         // At the last rank there is no next rank, so the current rank's own threshold serves as
         // the gauge end.
-        int num = (nextRankModel == null) ? masterBattleRankModel2.ModelData.NeedPoint : nextRankModel.ModelData.NeedPoint;
-        bool isRankUp = masterBattleRankModel.ModelData.Rank != masterBattleRankModel2.ModelData.Rank;
+        int nextPoint = (nextRankModel == null) ? nowRankModel.ModelData.NeedPoint : nextRankModel.ModelData.NeedPoint;
+        bool isRankUp = prevRankModel.ModelData.Rank != nowRankModel.ModelData.Rank;
         // Points are clamped to the gauge end, so the bar never overshoots. For example, 1500
         // points with the next rank at 1200 shows 1200.
-        nowRankPoint = Math.Min(nowRankPoint, num);
-        this.resultRank.SetExp(isRankUp, prevRankPoint, nowRankPoint, num);
+        nowRankPoint = Math.Min(nowRankPoint, nextPoint);
+        this.resultRank.SetExp(isRankUp, prevRankPoint, nowRankPoint, nextPoint);
         RectTransform rectTransform = this.scrollArea.gameObject.transform as RectTransform;
-        float y = rectTransform.sizeDelta.y;
-        float y2 = this.scrollArea.content.sizeDelta.y;
+        float viewHeight = rectTransform.sizeDelta.y;
+        float contentHeight = this.scrollArea.content.sizeDelta.y;
         // When the content fits inside the view, hide the scrollbar and turn off vertical
         // scrolling.
-        if (y2 <= y)
+        if (contentHeight <= viewHeight)
         {
             this.scrollArea.verticalScrollbar.gameObject.SetActive(false);
             this.scrollArea.vertical = false;

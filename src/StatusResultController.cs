@@ -46,10 +46,10 @@ public class StatusResultController : MonoBehaviour
             GameObject valueStetusItem = LANLEDOR.TransitionSystem.TransitionSystemLoader.load<GameObject>("Result/ValueChangeBar");
 
             //現在ランク
-            GameObject obj = GameObject.Instantiate(valueStetusItem);
-            ChangeValueBar valueBar = obj.GetComponent<ChangeValueBar>();
+            GameObject rankBar = GameObject.Instantiate(valueStetusItem);
+            ChangeValueBar valueBar = rankBar.GetComponent<ChangeValueBar>();
             valueBar.SetValue("RANK", prevUserRank.ModelData.Rank + "", nowUserRank.ModelData.Rank + "");
-            content.ItemList.Add(obj);
+            content.ItemList.Add(rankBar);
 
             if(prevUserRank.ModelData.MaxDeckNum != nowUserRank.ModelData.MaxDeckNum)
             {
