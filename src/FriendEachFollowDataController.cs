@@ -136,7 +136,7 @@ public class FriendEachFollowDataController : MonoBehaviour
     public void UpdateValueText()
     {
         // Mutual follows are the profiles whose State is 2.
-        int followingEachCount = userProfileList.Where(x => x.ModelData.State == 2).Count();
+        int followingEachCount = userProfileList.Where(x => x.ModelData.State == (int)Revolve.ModelData.ProfileModelData.eFollowState.eEachFollow).Count();
 
         var outGameDataContainer = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
         //フォロー中の人数を取得するためにユーザーモデルを見る

@@ -35,7 +35,7 @@ public class FriendEachFollowWindowController : WindowControllerAbstract
             {
                 foreach (var followModelData in res.EachFollowList)
                 {
-                    followModelData.State = 2;
+                    followModelData.State = (int)ProfileModelData.eFollowState.eEachFollow;
                     followModelList.Add(followModelData.ToModel<ProfileModel, ProfileModelData>());
                 }
                 isCompleate = true;

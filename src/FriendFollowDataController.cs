@@ -134,7 +134,7 @@ public class FriendFollowDataController : MonoBehaviour
     {
         // Profiles with State 2 are counted as mutual, but this value is written to the follow
         // count text.
-        int followingEachCount = userProfileList.Where(x => x.ModelData.State == 2).Count();
+        int followingEachCount = userProfileList.Where(x => x.ModelData.State == (int)Revolve.ModelData.ProfileModelData.eFollowState.eEachFollow).Count();
 
         //フォローしている人数を数える
         var nowFollowingNum = userProfileList.Count;

@@ -35,7 +35,7 @@ public class FriendFollowerWindowController : WindowControllerAbstract
 			    {
                     foreach (var followerModelData in res.FollowerList)
                     {
-                        followerModelData.State = 3;
+                        followerModelData.State = (int)ProfileModelData.eFollowState.eFollower;
                         followerModelList.Add(followerModelData.ToModel<ProfileModel, ProfileModelData>());
                     }
 		    	    nowFollowerNum = res.FollowerCount;
