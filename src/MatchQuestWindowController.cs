@@ -23,16 +23,16 @@ public class MatchQuestWindowController : WindowControllerAbstract
 
 	public override void onWindowOpen()
 	{
-		var questIdArg = TransitionSystem.GetArgement("quest_type");
-		if (questIdArg != null)
-		{
-			questType = questIdArg as string;
-		}
-
-		var questTypeArg = TransitionSystem.GetArgement("quest_id");
+		var questTypeArg = TransitionSystem.GetArgement("quest_type");
 		if (questTypeArg != null)
 		{
-			questId = questTypeArg as string;
+			questType = questTypeArg as string;
+		}
+
+		var questIdArg = TransitionSystem.GetArgement("quest_id");
+		if (questIdArg != null)
+		{
+			questId = questIdArg as string;
 		}
 
 		if (string.IsNullOrEmpty(questId) || string.IsNullOrEmpty(questType))
