@@ -29,7 +29,7 @@ public class MyPageMissionButton : MonoBehaviour
         {
             // State 2 opens the whole mission list; any other state offers to jump to the
             // mission's linked window.
-            if (state == 2)
+            if (state == (int)MasterMissionModel.MissionState.CompleteNotReceive)
             {
                 window.asyncOpenWindow("MissionWindow");
             }

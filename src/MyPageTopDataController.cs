@@ -204,9 +204,9 @@ class MyPageTopDataController : MonoBehaviour {
 		} else {
 			// With none ready to claim, the forced achievement with the lowest positive order is
 			// shown, for example orders 3, 1, 2 show the one with order 1.
-			var _fAList = activeMissionList.Where(x => 0 < x.Item2.GetForcedOrder()).ToList();
-			if(0 < _fAList.Count) {
-				var firstForced = _fAList.OrderBy(x => x.Item2.GetForcedOrder()).First();
+			var forcedList = activeMissionList.Where(x => 0 < x.Item2.GetForcedOrder()).ToList();
+			if(0 < forcedList.Count) {
+				var firstForced = forcedList.OrderBy(x => x.Item2.GetForcedOrder()).First();
 				missionButton.SetMission(firstForced.Item1, firstForced.Item2);
 			} else {
 				// Normal missions are used only when no achievement has a positive forced order;
@@ -214,9 +214,9 @@ class MyPageTopDataController : MonoBehaviour {
 				// opened.
 				var _normal = MissionManager.GetNormalMissions().FindAll(x => x.Item1.State == (int)MasterNormalMissionModel.MissionState.TargetComplete || x.Item1.State == (int)MasterNormalMissionModel.MissionState.CompleteNotReceive);
 				if(0 < _normal.Count) {
-					var _f = _normal.FirstOrDefault(x => x.Item1.State == (int)MasterNormalMissionModel.MissionState.CompleteNotReceive);
-					if(_f.Item1 != null) {
-						missionButton.SetMission(_f.Item1, _f.Item2);
+					var claimable = _normal.FirstOrDefault(x => x.Item1.State == (int)MasterNormalMissionModel.MissionState.CompleteNotReceive);
+					if(claimable.Item1 != null) {
+						missionButton.SetMission(claimable.Item1, claimable.Item2);
 					} else {
 						// A mission without an open date counts as opened.
 						var openedMission = _normal.Where(x => x.Item1.OpenAt.GetValueOrDefault() < DateTime.Now).OrderBy(x => x.Item1.MissionId).FirstOrDefault();
@@ -237,15 +237,13 @@ class MyPageTopDataController : MonoBehaviour {
 
 		var presentCount = countData.UserPresentMap.Values.Where(x => x.IsNotYetReceived()).Count();
 		
-		var missionString = string.Empty;
+		var presentString = string.Empty;
 		var noticeString = string.Empty;
 		var partnerString = string.Empty;
 		var RPRewardString = string.Empty;
 
-		// This flag drives the present button badge even though the variable is named for
-		// missions.
 		if(countData.IsUpdatePresent || 0 < presentCount) {
-			missionString = "!";
+			presentString = "!";
 		}
 
 		var lastDate = PlayerPrefsManager.InfoLastReadDate;
@@ -266,7 +264,7 @@ class MyPageTopDataController : MonoBehaviour {
 		}
 
 		SetButtonAndCount(noticeString, NoticeButtonObjects, NoticeCountObject);
-		SetButtonAndCount(missionString, PresentButtonObjects, PresentCountObject);
+		SetButtonAndCount(presentString, PresentButtonObjects, PresentCountObject);
 		SetButtonAndCount(partnerString, PartnerButtonObjects, PartnerCountObject);
 		SetButtonAndCount(RPRewardString, RPRewardButtonObjects, RPRewardCountObject);
 
