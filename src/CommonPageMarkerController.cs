@@ -27,11 +27,11 @@ public class CommonPageMarkerController : MonoBehaviour
         // Each call adds page markers to the existing ones without removing earlier markers.
         for (int i = 0; i < page; i++)
         {
-            var obj = Instantiate(PageMakerPrefab);
-            obj.transform.SetParent(this.transform);
-            obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = Vector3.zero;
-            PageMakerList.Add(obj.GetComponent<CommonPageMarker>());
+            var marker = Instantiate(PageMakerPrefab);
+            marker.transform.SetParent(this.transform);
+            marker.transform.localScale = Vector3.one;
+            marker.transform.localPosition = Vector3.zero;
+            PageMakerList.Add(marker.GetComponent<CommonPageMarker>());
         }
         // With zero pages there are no markers, so nothing is highlighted.
         if (0 < page)

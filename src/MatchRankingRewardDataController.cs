@@ -173,11 +173,11 @@ public class MatchRankingRewardDataController : MonoBehaviour
         // The UI stays blocked until open becomes true, either on error or after the received-item
         // dialog is dismissed.
         FrontWindowEffecter.BlockingUi(this, () => { if (open) { return true; } return false; });
-        SessionModel model_s = OutGameDataContainer.Instance.SessionModel;
+        SessionModel session = OutGameDataContainer.Instance.SessionModel;
         JsonApiModel jsonApi = JsonApiModel.Instance;
         // Local data, the item grant and the user model change only after the server accepts the
         // claim.
-        jsonApi.GetRequest<SuccessResponse>("room/reward_receive", param, model_s.GetHeaderData(), null)
+        jsonApi.GetRequest<SuccessResponse>("room/reward_receive", param, session.GetHeaderData(), null)
             .Subscribe(res =>
            {
                // データ受け取りチェック

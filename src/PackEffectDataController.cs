@@ -187,12 +187,12 @@ public class PackEffectDataController : MonoBehaviour
 			return;
 		}
 
-		int num = LotteryGoldCounts[LotteryNowCount];
+		int goldCount = LotteryGoldCounts[LotteryNowCount];
 		SparkTriggerNames trigger = SparkTriggerNames.None;
 
 		// Counts above 5 cannot occur in a group of five; counts 2 and 3 pick one of two
 		// animations at random.
-		switch (num)
+		switch (goldCount)
 		{
 		case 0: trigger = SparkTriggerNames.LotteryG0; break;
 		case 1: trigger = SparkTriggerNames.LotteryG1; break;

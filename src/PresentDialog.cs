@@ -273,8 +273,8 @@ public class PresentDialog : Dialog
     /// </summary>
     private void Delete()
     {
-        var cdc = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
-        var presentMap = cdc.UserPresentMap;
+        var outGameData = SingletonMonoBehaviour<OutGameDataContainer>.Instance;
+        var presentMap = outGameData.UserPresentMap;
         // Removes the present by id from the shared map that the list is rebuilt from.
         presentMap.Remove(presentModel.ModelData.PresentId);
     }

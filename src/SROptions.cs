@@ -221,7 +221,7 @@ public class SROptions
             // The enum value is used directly as an index into ScreenSizeLate, so the enum values
             // and the array entries must stay in the same order; None never reaches this line
             // because it takes the other branch.
-            float Nowscreenhight = (float)ScreenSizeLate[(int)resocutionLateEnum];
+            float Nowscreenhight = ScreenSizeLate[(int)resocutionLateEnum];
             float NowscreenHightRate = Nowscreenhight / InitScene.DefaultScreenHeight;
             if (NowscreenHightRate > 1.0f)
                 NowscreenHightRate = 1.0f;
@@ -287,10 +287,10 @@ public class SROptions
     {
         // The tick count makes each report's title and filename differ between sends.
         var dataName = DateTime.Now.Ticks;
-        var d = SingletonMonoBehaviour<DebugLogger>.Instance;
+        var logger = SingletonMonoBehaviour<DebugLogger>.Instance;
         // When logging is off nothing is sent, and the "sending" dialog is replaced at once.
         if (SingletonMonoBehaviour<DebugLogger>.Instance.IsLog == false) { observer.OnNext(Unit.Default); observer.OnCompleted(); yield break; }
-        var logs = d.GetLogMessages();
+        var logs = logger.GetLogMessages();
         var bytesToEncode = Encoding.UTF8.GetBytes(logs);
         SendSlackFileData sendResult = null;
         var sendForm = new WWWForm();
@@ -310,7 +310,7 @@ public class SROptions
         if (sendResult == null || !sendResult.ok) { observer.OnError(new Exception("bug report not sent")); yield break; }
         // Clearing comes after the upload, so the logs that were sent are not collected again in
         // the next report.
-        d.Clear();
+        logger.Clear();
         observer.OnNext(Unit.Default);
         observer.OnCompleted();
     }
