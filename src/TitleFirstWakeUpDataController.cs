@@ -20,7 +20,7 @@ public class TitleFirstWakeUpDataController : MonoBehaviour
     /// <summary>
     /// Holds the entered name between the input dialog and the coroutine that checks it.
     /// </summary>
-    string name;
+    string userName;
 
     public void OnEnable()
     {
@@ -68,7 +68,7 @@ public class TitleFirstWakeUpDataController : MonoBehaviour
         TransitionSystem.GetDialogPositiveButtonText(true).text = "決定";
         TransitionSystem.bindDialogPositiveButton(() =>
         {
-            name = input.GetInputValue();
+            userName = input.GetInputValue();
             StartCoroutine(CheckNameCoroutine());
         }, true);
     }
@@ -77,7 +77,7 @@ public class TitleFirstWakeUpDataController : MonoBehaviour
     {
         // Waits one frame so the input dialog can close before another dialog opens.
         yield return null;
-        if (name.Length == 0)
+        if (userName.Length == 0)
         {
             TransitionSystem.openDialog("Dialog/SingleButtonDialog", "ユーザー名が入力されていません。");
             TransitionSystem.bindDialogPositiveButton(() =>
@@ -92,7 +92,7 @@ public class TitleFirstWakeUpDataController : MonoBehaviour
             Dictionary<string, string> postParams = new Dictionary<string, string>();
             string deviceID = DeviceIDManager.GetDeviceID();
             postParams.Add("device", device);
-            postParams.Add("name", name);
+            postParams.Add("name", userName);
             postParams.Add("uuid", deviceID);
             bool open = false;
             // UI stays blocked until open becomes true, which happens only in the server response
@@ -124,9 +124,9 @@ public class TitleFirstWakeUpDataController : MonoBehaviour
 
 
                     // Name, pass code and login id are saved before moving to the Login scene.
-                    PlayerPrefsManager.SetUserName(name);
+                    PlayerPrefsManager.SetUserName(userName);
                     Debug.Log("NAME is OK!");
-                    Debug.Log("NAME:" + name);
+                    Debug.Log("NAME:" + userName);
                     PlayerPrefsManager.SetPassCode(res.PassCode);
                     PlayerPrefsManager.SetLoginId(res.Session.LoginId);
                     PlayerPrefsManager.TutorialBattle = 1;
