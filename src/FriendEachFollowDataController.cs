@@ -143,8 +143,8 @@ public class FriendEachFollowDataController : MonoBehaviour
         var nowFollowingNum = outGameDataContainer.UserModel.ModelData.FollowCount;
         //フォロー可能な最大人数を取得するためにユーザーモデルを見る
         //コンテナからユーザーモデルを取得しMaxFollowNumを取得している
-        var outGameDataUserModel = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
-        Revolve.Models.UserModel userModel = outGameDataUserModel.UserModel;
+        var outGameData = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
+        Revolve.Models.UserModel userModel = outGameData.UserModel;
         int maxFollowNum = userModel.ModelData.MaxFollowNum;
 
 

@@ -140,8 +140,8 @@ public class FriendFollowDataController : MonoBehaviour
         var nowFollowingNum = userProfileList.Count;
         //フォロー可能な最大人数を取得するためにユーザーモデルを見る
         //コンテナからユーザーモデルを取得しMaxFollowNumを取得している
-        var outGameDataUserModel = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
-        Revolve.Models.UserModel userModel = outGameDataUserModel.UserModel;
+        var outGameDataContainer = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
+        Revolve.Models.UserModel userModel = outGameDataContainer.UserModel;
         int maxFollowNum = userModel.ModelData.MaxFollowNum;
 
 
