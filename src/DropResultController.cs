@@ -87,33 +87,33 @@ public class DropResultController : MonoBehaviour
         {
             while (rareOpenIt.MoveNext())
             {
-                EffectOpenIconController current = rareOpenIt.Current;
-                current.StartResultFirstAnimation();
+                EffectOpenIconController rareIcon = rareOpenIt.Current;
+                rareIcon.StartResultFirstAnimation();
             }
         }
         using (List<EffectOpenIconController>.Enumerator normalOpenIt = this.normalDropReard.GetEnumerator())
         {
             while (normalOpenIt.MoveNext())
             {
-                EffectOpenIconController current2 = normalOpenIt.Current;
-                current2.StartResultFirstAnimation();
+                EffectOpenIconController normalIcon = normalOpenIt.Current;
+                normalIcon.StartResultFirstAnimation();
             }
         }
         // Each rare drop waits OpenTime before it opens, so three rares take about three seconds
         // at the default 1f.
         float t = 0f;
-        using (List<EffectOpenIconController>.Enumerator rareOpenIt2 = this.rareDropReard.GetEnumerator())
+        using (List<EffectOpenIconController>.Enumerator rareOpenIt = this.rareDropReard.GetEnumerator())
         {
-            while (rareOpenIt2.MoveNext())
+            while (rareOpenIt.MoveNext())
             {
-                EffectOpenIconController icon = rareOpenIt2.Current;
+                EffectOpenIconController rareIcon = rareOpenIt.Current;
                 t = 0f;
                 while (t < this.OpenTime)
                 {
                     t += Time.deltaTime;
                     yield return null;
                 }
-                base.StartCoroutine(icon.StartResultOpenAnimation(delegate
+                base.StartCoroutine(rareIcon.StartResultOpenAnimation(delegate
                 {
                     SingletonMonoBehaviour<CRISoundPlayer>.Instance.PlaySe(CRISoundPlayer.SeTypeEnum.SE_35);
                 }, delegate
@@ -134,10 +134,10 @@ public class DropResultController : MonoBehaviour
         int max = this.normalDropReard.Count;
         for (int step = 0; step < max; step++)
         {
-            EffectOpenIconController icon2 = this.normalDropReard[step];
+            EffectOpenIconController normalIcon = this.normalDropReard[step];
             if (step == 0)
             {
-                base.StartCoroutine(icon2.StartResultOpenAnimation(delegate
+                base.StartCoroutine(normalIcon.StartResultOpenAnimation(delegate
                 {
                     SingletonMonoBehaviour<CRISoundPlayer>.Instance.PlaySe(CRISoundPlayer.SeTypeEnum.SE_34);
                 }, delegate
@@ -146,7 +146,7 @@ public class DropResultController : MonoBehaviour
             }
             else
             {
-                base.StartCoroutine(icon2.StartResultOpenAnimation(delegate
+                base.StartCoroutine(normalIcon.StartResultOpenAnimation(delegate
                 {
                 }, delegate
                 {
@@ -171,16 +171,16 @@ public class DropResultController : MonoBehaviour
             {
                 while (rareOpenIt.MoveNext())
                 {
-                    EffectOpenIconController current = rareOpenIt.Current;
-                    current.Skip();
+                    EffectOpenIconController rareIcon = rareOpenIt.Current;
+                    rareIcon.Skip();
                 }
             }
             using (List<EffectOpenIconController>.Enumerator normalOpenIt = this.normalDropReard.GetEnumerator())
             {
                 while (normalOpenIt.MoveNext())
                 {
-                    EffectOpenIconController current2 = normalOpenIt.Current;
-                    current2.Skip();
+                    EffectOpenIconController normalIcon = normalOpenIt.Current;
+                    normalIcon.Skip();
                 }
             }
         }
