@@ -42,25 +42,25 @@ public class DropResultController : MonoBehaviour
         this.resultQuestInfo.SetQuest(quest);
         this.rewardGoldText.text = rewardGold.ToString();
         // Icons are added rare-first, so rare drops come before normal drops in the list.
-        GameObject gameObject = TransitionSystemLoader.load<GameObject>("Common/EffectOpenIcon");
-        foreach (RewardModel current in rareDropRewards)
+        GameObject iconPrefab = TransitionSystemLoader.load<GameObject>("Common/EffectOpenIcon");
+        foreach (RewardModel rareReward in rareDropRewards)
         {
-            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-            EffectOpenIconController component = gameObject2.GetComponent<EffectOpenIconController>();
-            component.SetRewardModel(current, true);
+            GameObject rareIconObject = UnityEngine.Object.Instantiate<GameObject>(iconPrefab);
+            EffectOpenIconController rareIcon = rareIconObject.GetComponent<EffectOpenIconController>();
+            rareIcon.SetRewardModel(rareReward, true);
             // Every drop icon is shrunk to 80 percent so it fits the tile grid.
-            component.transform.localScale = new Vector2(0.8f, 0.8f);
-            this.rareDropReard.Add(component);
-            this.dropResultContent.AddItem(gameObject2);
+            rareIcon.transform.localScale = new Vector2(0.8f, 0.8f);
+            this.rareDropReard.Add(rareIcon);
+            this.dropResultContent.AddItem(rareIconObject);
         }
-        foreach (RewardModel current2 in dropRewards)
+        foreach (RewardModel normalReward in dropRewards)
         {
-            GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-            EffectOpenIconController component2 = gameObject3.GetComponent<EffectOpenIconController>();
-            component2.SetRewardModel(current2, false);
-            component2.transform.localScale = new Vector2(0.8f, 0.8f);
-            this.normalDropReard.Add(component2);
-            this.dropResultContent.AddItem(gameObject3);
+            GameObject normalIconObject = UnityEngine.Object.Instantiate<GameObject>(iconPrefab);
+            EffectOpenIconController normalIcon = normalIconObject.GetComponent<EffectOpenIconController>();
+            normalIcon.SetRewardModel(normalReward, false);
+            normalIcon.transform.localScale = new Vector2(0.8f, 0.8f);
+            this.normalDropReard.Add(normalIcon);
+            this.dropResultContent.AddItem(normalIconObject);
         }
         // Resize once after all items are added so the scroll area matches the final count.
         this.dropResultContent.ResizeScrollArea();
@@ -87,33 +87,33 @@ public class DropResultController : MonoBehaviour
         {
             while (rareOpenIt.MoveNext())
             {
-                EffectOpenIconController current = rareOpenIt.Current;
-                current.StartResultFirstAnimation();
+                EffectOpenIconController rareIcon = rareOpenIt.Current;
+                rareIcon.StartResultFirstAnimation();
             }
         }
         using (List<EffectOpenIconController>.Enumerator normalOpenIt = this.normalDropReard.GetEnumerator())
         {
             while (normalOpenIt.MoveNext())
             {
-                EffectOpenIconController current2 = normalOpenIt.Current;
-                current2.StartResultFirstAnimation();
+                EffectOpenIconController normalIcon = normalOpenIt.Current;
+                normalIcon.StartResultFirstAnimation();
             }
         }
         // Each rare drop waits OpenTime before it opens, so three rares take about three seconds
         // at the default 1f.
         float t = 0f;
-        using (List<EffectOpenIconController>.Enumerator rareOpenIt2 = this.rareDropReard.GetEnumerator())
+        using (List<EffectOpenIconController>.Enumerator rareOpenIt = this.rareDropReard.GetEnumerator())
         {
-            while (rareOpenIt2.MoveNext())
+            while (rareOpenIt.MoveNext())
             {
-                EffectOpenIconController icon = rareOpenIt2.Current;
+                EffectOpenIconController rareIcon = rareOpenIt.Current;
                 t = 0f;
                 while (t < this.OpenTime)
                 {
                     t += Time.deltaTime;
                     yield return null;
                 }
-                base.StartCoroutine(icon.StartResultOpenAnimation(delegate
+                base.StartCoroutine(rareIcon.StartResultOpenAnimation(delegate
                 {
                     SingletonMonoBehaviour<CRISoundPlayer>.Instance.PlaySe(CRISoundPlayer.SeTypeEnum.SE_35);
                 }, delegate
@@ -134,10 +134,10 @@ public class DropResultController : MonoBehaviour
         int max = this.normalDropReard.Count;
         for (int step = 0; step < max; step++)
         {
-            EffectOpenIconController icon2 = this.normalDropReard[step];
+            EffectOpenIconController normalIcon = this.normalDropReard[step];
             if (step == 0)
             {
-                base.StartCoroutine(icon2.StartResultOpenAnimation(delegate
+                base.StartCoroutine(normalIcon.StartResultOpenAnimation(delegate
                 {
                     SingletonMonoBehaviour<CRISoundPlayer>.Instance.PlaySe(CRISoundPlayer.SeTypeEnum.SE_34);
                 }, delegate
@@ -146,7 +146,7 @@ public class DropResultController : MonoBehaviour
             }
             else
             {
-                base.StartCoroutine(icon2.StartResultOpenAnimation(delegate
+                base.StartCoroutine(normalIcon.StartResultOpenAnimation(delegate
                 {
                 }, delegate
                 {
@@ -171,16 +171,16 @@ public class DropResultController : MonoBehaviour
             {
                 while (rareOpenIt.MoveNext())
                 {
-                    EffectOpenIconController current = rareOpenIt.Current;
-                    current.Skip();
+                    EffectOpenIconController rareIcon = rareOpenIt.Current;
+                    rareIcon.Skip();
                 }
             }
             using (List<EffectOpenIconController>.Enumerator normalOpenIt = this.normalDropReard.GetEnumerator())
             {
                 while (normalOpenIt.MoveNext())
                 {
-                    EffectOpenIconController current2 = normalOpenIt.Current;
-                    current2.Skip();
+                    EffectOpenIconController normalIcon = normalOpenIt.Current;
+                    normalIcon.Skip();
                 }
             }
         }

@@ -136,15 +136,15 @@ public class FriendEachFollowDataController : MonoBehaviour
     public void UpdateValueText()
     {
         // Mutual follows are the profiles whose State is 2.
-        int followingEachCount = userProfileList.Where(x => x.ModelData.State == 2).Count();
+        int followingEachCount = userProfileList.Where(x => x.ModelData.State == (int)Revolve.ModelData.ProfileModelData.eFollowState.eEachFollow).Count();
 
         var outGameDataContainer = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
         //フォロー中の人数を取得するためにユーザーモデルを見る
         var nowFollowingNum = outGameDataContainer.UserModel.ModelData.FollowCount;
         //フォロー可能な最大人数を取得するためにユーザーモデルを見る
         //コンテナからユーザーモデルを取得しMaxFollowNumを取得している
-        var outGameDataUserModel = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
-        Revolve.Models.UserModel userModel = outGameDataUserModel.UserModel;
+        var outGameData = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
+        Revolve.Models.UserModel userModel = outGameData.UserModel;
         int maxFollowNum = userModel.ModelData.MaxFollowNum;
 
 

@@ -134,14 +134,14 @@ public class FriendFollowDataController : MonoBehaviour
     {
         // Profiles with State 2 are counted as mutual, but this value is written to the follow
         // count text.
-        int followingEachCount = userProfileList.Where(x => x.ModelData.State == 2).Count();
+        int followingEachCount = userProfileList.Where(x => x.ModelData.State == (int)Revolve.ModelData.ProfileModelData.eFollowState.eEachFollow).Count();
 
         //フォローしている人数を数える
         var nowFollowingNum = userProfileList.Count;
         //フォロー可能な最大人数を取得するためにユーザーモデルを見る
         //コンテナからユーザーモデルを取得しMaxFollowNumを取得している
-        var outGameDataUserModel = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
-        Revolve.Models.UserModel userModel = outGameDataUserModel.UserModel;
+        var outGameDataContainer = Revolve.Utility.MonoBehaviour.SingletonMonoBehaviour<Revolve.DataContainer.OutGameDataContainer>.Instance;
+        Revolve.Models.UserModel userModel = outGameDataContainer.UserModel;
         int maxFollowNum = userModel.ModelData.MaxFollowNum;
 
 
