@@ -69,8 +69,8 @@ namespace Assets.Revolve.Scripts.Battle.View
             var scale = 640.0f / info.width;
 
             VideoPlayer.target.rectTransform.sizeDelta = new Vector2(
-                    (float)info.width * scale,
-                    (float)info.height * scale);
+                    info.width * scale,
+                    info.height * scale);
 
 
             yield return 0;
